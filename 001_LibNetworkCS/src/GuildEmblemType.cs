@@ -1,0 +1,10 @@
+using Rudp;
+
+public enum GuildEmblemType : byte
+{
+    /// <summary>
+    /// Underlying byte values 0 and 1 are what travel on the wire.
+    /// </summary>
+    Custom = 0,
+    Nation = 1,
+}

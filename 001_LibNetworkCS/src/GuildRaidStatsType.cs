@@ -1,0 +1,13 @@
+using Rudp;
+
+public enum GuildRaidStatsType : byte
+{
+	LastWeek	= 0,
+	LastMonth	= 1,
+	Total		= 2,
+	
+	/// <summary>
+	/// Max is the count of stats periods (3), not a real period.
+	/// </summary>
+	Max			= 3,
+}

@@ -1,0 +1,11 @@
+using Rudp;
+
+public enum GuildRaidUnderAttackState : byte
+{
+	/// <summary>
+	/// Byte values 0 to 2 follow the order of an attack's phases.
+	/// </summary>
+	Ready		= 0,
+	Start		= 1,
+	End			= 2,
+}

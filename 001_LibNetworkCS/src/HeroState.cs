@@ -1,0 +1,11 @@
+using Rudp;
+
+public enum HeroState : byte
+{
+    /// <summary>
+    /// Implicit values 0, 1, 2; None is the default-initialised state.
+    /// </summary>
+    None,
+    Dead,
+    Revival,
+}

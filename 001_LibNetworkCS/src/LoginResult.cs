@@ -1,0 +1,11 @@
+using Rudp;
+
+public enum LoginResult
+{
+    /// <summary>
+    /// Backed by int, since no underlying type is given.
+    /// </summary>
+    Success = 0,
+    DeleteReady = 1,
+    Blocked = 2,
+}

@@ -1,0 +1,11 @@
+using Rudp;
+
+public enum PcBuffObjectStatProperty : byte
+{
+    /// <summary>
+    /// All is zero, so a default-initialised value covers both PvE and PvP.
+    /// </summary>
+    All   = 0,
+    PvE   = 1,
+    PvP   = 2,
+}

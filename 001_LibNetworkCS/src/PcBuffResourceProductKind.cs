@@ -1,0 +1,10 @@
+using Rudp;
+
+public enum PcBuffResourceProductKind : byte
+{
+    /// <summary>
+    /// Byte values 0 and 1 are sent as-is; keep the numbering fixed.
+    /// </summary>
+    Home        = 0,
+    Occupation  = 1,
+}

@@ -1,0 +1,29 @@
+public enum SgTrGameAccount : ushort
+{
+	/// <summary>
+	/// Codes start at 6100 and count up implicitly; inserting a member shifts all later codes.
+	/// </summary>
+	eSgTrGameAccountLoginReq = 6100,
+	eSgTrGameAccountLoginAck,
+	eSgTrGameAccountLoginByNameReq,
+	eSgTrGameAccountKickOutNtf,
+	eSgTrGameAccountContentsOptionReq,
+	eSgTrGameAccountContentsOptionAck,
+	eSgTrGameAccountPlayRaceSelectReq,
+	eSgTrGameAccountPlayRaceSelectAck,
+	eSgTrGameAccountClientSystemInfoCNtf,
+	eSgTrGameAccountAgreementReq,
+	eSgTrGameAccountAgreementAck,
+	eSgTrGameAccountSNSLoginReq,
+	eSgTrGameAccountSNSLoginAck,
+	eSgTrGameAccountSNSCheckReq,
+	eSgTrGameAccountSNSCheckAck,
+	eSgTrGameAccountDeleteReq,
+	eSgTrGameAccountDeleteAck,
+	eSgTrGameAccountDeleteCancelReq,
+	eSgTrGameAccountDeleteCancelAck,
+	/// <summary>
+	/// Max is one past the last code, 6119, and not sent as a message.
+	/// </summary>
+	eSgTrGameAccountMax,
+};

@@ -1,0 +1,18 @@
+/// <summary>
+/// Ranking group. The base 8200 is TrGameStart plus TrGameRanking (22) times TrStep.
+/// </summary>
+public enum SgTrGameRanking : ushort
+{
+    //Payload - Ranking
+    eSgTrGameRankingPcReq = 8200,
+    eSgTrGameRankingPcAck = 8201,
+    eSgTrGameRankingPcRaceReq = 8202,
+    eSgTrGameRankingPcRaceAck = 8203,
+    eSgTrGameRankingGuildReq = 8204,
+    eSgTrGameRankingGuildAck = 8205,
+
+    /// <summary>
+    /// Given explicitly, so it must be raised by hand when codes are added.
+    /// </summary>
+    eSgTrGameRankingMax = 8206
+}

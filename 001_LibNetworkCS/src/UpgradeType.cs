@@ -1,0 +1,11 @@
+/// <summary>
+/// Positional from 0. Max is 3.
+/// </summary>
+public enum UpgradeType : byte
+{
+    Object,
+    RaceSkill,
+    UpgradeBuff,
+
+    Max
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Assets.Scripts.Camera
+{
+    /// <summary>
+    /// Empty class.
+    /// </summary>
+    class GameCamera
+    {
+    }
+}
