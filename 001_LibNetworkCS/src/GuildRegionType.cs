@@ -1,4 +1,3 @@
-using Rudp;
 
 /// <summary>
 /// Backed by int rather than byte, unlike most enums here.

@@ -1,5 +1,4 @@
 using System;
-using Rudp;
 
 public enum GuildWarStateType :byte
 {

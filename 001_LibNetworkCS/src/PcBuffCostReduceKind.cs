@@ -1,4 +1,3 @@
-using Rudp;
 
 public enum PcBuffCostReduceKind : byte
 {

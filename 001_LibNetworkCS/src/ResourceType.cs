@@ -1,5 +1,4 @@
 using System.Text;
-using Rudp;
 
 public enum ResourceType : byte
 {

@@ -1,5 +1,4 @@
 using System;
-using Rudp;
 
 [Flags]
 public enum ServerStateFlag : int

@@ -12,4 +12,8 @@ public enum SgTrDice : ushort
 	eCTrTransmitBigTrReq,
 	eCTrEchoReq, // 핑체크
 	eCTrEchoAck, // 핑응답
+
+	// Range markers the client uses to name the codes of this group (BEGIN + 1 .. END - 1).
+	SG_TR_DICE_BEGIN = eTrDice - 1,
+	SG_TR_DICE_END = eCTrEchoAck + 1,
 };

@@ -26,4 +26,8 @@ public enum SgTrGameAccount : ushort
 	/// Max is one past the last code, 6119, and not sent as a message.
 	/// </summary>
 	eSgTrGameAccountMax,
+
+	// Range markers the client uses to name the codes of this group (BEGIN + 1 .. END - 1).
+	SG_TR_GAME_ACCOUNT_BEGIN = eSgTrGameAccountLoginReq - 1,
+	SG_TR_GAME_ACCOUNT_END = eSgTrGameAccountMax + 1,
 };

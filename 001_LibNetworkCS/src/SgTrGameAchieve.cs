@@ -18,4 +18,8 @@ public enum SgTrGameAchieve : ushort
     /// Max is one past the last code, 7311, and not a message.
     /// </summary>
     eSgTrGameAchieveMax,
+
+	// Range markers the client uses to name the codes of this group (BEGIN + 1 .. END - 1).
+	SG_TR_GAME_ACHIEVE_BEGIN = eSgTrGameAchieveInfoAllReq - 1,
+	SG_TR_GAME_ACHIEVE_END = eSgTrGameAchieveMax + 1,
 };

@@ -78,4 +78,8 @@ public enum SgTrGameBattle : ushort
 	/// Max follows 7765, so it is 7766 and not a message.
 	/// </summary>
 	eSgTrGameBattleMax,
+
+	// Range markers the client uses to name the codes of this group (BEGIN + 1 .. END - 1).
+	SG_TR_GAME_BATTLE_BEGIN = eSgTrGameBattleTargetListReq - 1,
+	SG_TR_GAME_BATTLE_END = eSgTrGameBattleMax + 1,
 };

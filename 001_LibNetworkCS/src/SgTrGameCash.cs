@@ -18,4 +18,8 @@ public enum SgTrGameCash : ushort
 	/// Max is one past the last code, 7811, and not a message.
 	/// </summary>
 	eSgTrGameCashMax,
+
+	// Range markers the client uses to name the codes of this group (BEGIN + 1 .. END - 1).
+	SG_TR_GAME_CASH_BEGIN = eSgTrGameCashUpdateNtf - 1,
+	SG_TR_GAME_CASH_END = eSgTrGameCashMax + 1,
 };

@@ -18,4 +18,8 @@ public enum SgTrGameChat : ushort
     /// Max is one past the last code, 8011, and not a message.
     /// </summary>
     eSgTrGameChatMax,
+
+	// Range markers the client uses to name the codes of this group (BEGIN + 1 .. END - 1).
+	SG_TR_GAME_CHAT_BEGIN = eSgTrGameChatReq - 1,
+	SG_TR_GAME_CHAT_END = eSgTrGameChatMax + 1,
 };

@@ -7,4 +7,8 @@ public enum SgTrGameCommon : ushort
 	eSgTrGameCommonJsonReq,
 	eSgTrGameCommonJsonAck,
 	eSgTrGameCommonMax,
+
+	// Range markers the client uses to name the codes of this group (BEGIN + 1 .. END - 1).
+	SG_TR_GAME_COMMON_BEGIN = eSgTrGameCommonErrorNtf - 1,
+	SG_TR_GAME_COMMON_END = eSgTrGameCommonMax + 1,
 };

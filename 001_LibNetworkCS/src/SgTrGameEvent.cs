@@ -7,4 +7,8 @@ public enum SgTrGameEvent : ushort
 	eSgTrGameEventListAck,
 	eSgTrGameEventInfoNtf,
     eSgTrGameEventMax,
+
+	// Range markers the client uses to name the codes of this group (BEGIN + 1 .. END - 1).
+	SG_TR_GAME_EVENT_BEGIN = eSgTrGameEventListReq - 1,
+	SG_TR_GAME_EVENT_END = eSgTrGameEventMax + 1,
 };

@@ -38,4 +38,8 @@ public enum SgTrGameGather : ushort
     /// Max is one past the last code, 8127, and not a message.
     /// </summary>
     eSgTrGameGatherMax,
+
+	// Range markers the client uses to name the codes of this group (BEGIN + 1 .. END - 1).
+	SG_TR_GAME_GATHER_BEGIN = eSgTrGameGatherBeginReq - 1,
+	SG_TR_GAME_GATHER_END = eSgTrGameGatherMax + 1,
 };

@@ -73,4 +73,8 @@ public enum SgTrGameGuild : ushort
     /// Max is one past the last code, 7656, and not a message.
     /// </summary>
     eSgTrGameGuildMax,
+
+	// Range markers the client uses to name the codes of this group (BEGIN + 1 .. END - 1).
+	SG_TR_GAME_GUILD_BEGIN = eSgTrGameGuildInfoReq - 1,
+	SG_TR_GAME_GUILD_END = eSgTrGameGuildMax + 1,
 };

@@ -37,4 +37,8 @@ public enum SgTrGameHero : ushort
     /// Max is one past the last code, 7927, and not a message.
     /// </summary>
     eSgTrGameHeroMax,
+
+	// Range markers the client uses to name the codes of this group (BEGIN + 1 .. END - 1).
+	SG_TR_GAME_HERO_BEGIN = eSgTrGameHeroListReq - 1,
+	SG_TR_GAME_HERO_END = eSgTrGameHeroMax + 1,
 };

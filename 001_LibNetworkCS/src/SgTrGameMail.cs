@@ -9,4 +9,8 @@ public enum SgTrGameMail : ushort
 	eSgTrGameMailReceiptReq,
 	eSgTrGameMailReceiptAck,
     eSgTrGameMailMax,
+
+	// Range markers the client uses to name the codes of this group (BEGIN + 1 .. END - 1).
+	SG_TR_GAME_MAIL_BEGIN = eSgTrGameMailListInfoReq - 1,
+	SG_TR_GAME_MAIL_END = eSgTrGameMailMax + 1,
 };

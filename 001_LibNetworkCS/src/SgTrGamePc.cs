@@ -209,5 +209,9 @@ public enum SgTrGamePc : ushort
     /// One past the last code, currently 6550 (50 codes after 6500). It must stay below 6600, where
     /// the next group's 100-code block starts.
     /// </summary>
-    eSgTrGamePcMax
+    eSgTrGamePcMax,
+
+    // Range markers the client uses to name the codes of this group (BEGIN + 1 .. END - 1).
+    SG_TR_GAME_PC_BEGIN = eSgTrGamePcListReq - 1,
+    SG_TR_GAME_PC_END = eSgTrGamePcMax + 1,
 }

@@ -14,5 +14,9 @@ public enum SgTrGameRanking : ushort
     /// <summary>
     /// Given explicitly, so it must be raised by hand when codes are added.
     /// </summary>
-    eSgTrGameRankingMax = 8206
+    eSgTrGameRankingMax = 8206,
+
+    // Range markers the client uses to name the codes of this group (BEGIN + 1 .. END - 1).
+    SG_TR_GAME_RANKING_BEGIN = eSgTrGameRankingPcReq - 1,
+    SG_TR_GAME_RANKING_END = eSgTrGameRankingMax + 1,
 }

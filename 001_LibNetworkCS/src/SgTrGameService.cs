@@ -20,5 +20,9 @@ public enum SgTrGameService : ushort
     /// <summary>
     /// Explicit end marker. Keep it one past the highest code when extending the group.
     /// </summary>
-    eSgTrGameServiceMax = 6309
+    eSgTrGameServiceMax = 6309,
+
+	// Range markers the client uses to name the codes of this group (BEGIN + 1 .. END - 1).
+	SG_TR_GAME_SERVICE_BEGIN = eSgTrGameServiceCouponUseReq - 1,
+	SG_TR_GAME_SERVICE_END = eSgTrGameServiceMax + 1,
 }

@@ -22,5 +22,9 @@ public enum SgTrGameShop : ushort
 	/// <summary>
 	/// Implicitly 7010, one past eSgTrGameShopFreeBoxInfoAck.
 	/// </summary>
-	eSgTrGameShopMax
+	eSgTrGameShopMax,
+
+	// Range markers the client uses to name the codes of this group (BEGIN + 1 .. END - 1).
+	SG_TR_GAME_SHOP_BEGIN = eSgTrGameShopOpenReq - 1,
+	SG_TR_GAME_SHOP_END = eSgTrGameShopMax + 1,
 }

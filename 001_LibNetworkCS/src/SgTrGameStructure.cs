@@ -94,5 +94,9 @@ public enum SgTrGameStructure : ushort
     /// <summary>
     /// Implicitly 6849. It must stay below 6900, the start of the next block.
     /// </summary>
-    eSgTrGameStructureMax
+    eSgTrGameStructureMax,
+
+	// Range markers the client uses to name the codes of this group (BEGIN + 1 .. END - 1).
+	SG_TR_GAME_STRUCTURE_BEGIN = eSgTrGameStructureInfoReq - 1,
+	SG_TR_GAME_STRUCTURE_END = eSgTrGameStructureMax + 1,
 }

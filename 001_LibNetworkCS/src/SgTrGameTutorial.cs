@@ -12,5 +12,9 @@ public enum SgTrGameTutorial : ushort
 	/// <summary>
 	/// Implicitly 7404.
 	/// </summary>
-	eSgTrGameTutorialMax
+	eSgTrGameTutorialMax,
+
+	// Range markers the client uses to name the codes of this group (BEGIN + 1 .. END - 1).
+	SG_TR_GAME_TUTORIAL_BEGIN = eSgTrGameTutorialListReq - 1,
+	SG_TR_GAME_TUTORIAL_END = eSgTrGameTutorialMax + 1,
 }

@@ -61,8 +61,17 @@ public class TcpSession : AsyncTcpSession
 	long m_SentPacketSize = 0;
 	long m_ReceivedPacketSize = 0;
 
+	// SuperSocket 0.9 takes the end point at Connect, so the constructor keeps it for Open.
+	EndPoint m_EndPoint;
+
+	TcpSession(EndPoint endPoint, int receiveBufferSize)
+	{
+		m_EndPoint = endPoint;
+		ReceiveBufferSize = receiveBufferSize;
+	}
+
 	public TcpSession(bool isIP, string strIP, string strPort, DisConnected onDisConnected = null, int receiveBufferSize = 32768) :
-		base(new IPEndPoint(isIP ? IPAddress.Parse(strIP) : Dns.GetHostEntry(strIP).AddressList[0],
+		this(new IPEndPoint(isIP ? IPAddress.Parse(strIP) : Dns.GetHostEntry(strIP).AddressList[0],
 		Convert.ToInt32(strPort)),
 		receiveBufferSize)
 	{
@@ -92,7 +101,7 @@ public class TcpSession : AsyncTcpSession
 
 		if (!this.IsConnected)
 		{
-			this.Connect();
+			this.Connect(m_EndPoint);
 			SetState(ConnectState.Try);
 		}
 		else

@@ -187,6 +187,10 @@ namespace LibNetworkCS.Network
 				Accept();
 				Receive(session);
 			}
+			catch (Exception ex) when (ex is ObjectDisposedException || (ex as SocketException)?.SocketErrorCode == SocketError.OperationAborted)
+			{
+				// Stop closed the listening socket; the pending accept ends here.
+			}
 			catch (Exception ex)
 			{
                 WriteError( __Function, ex.Message );
@@ -217,11 +221,23 @@ namespace LibNetworkCS.Network
 				if (readSize == 0)
 				{
 					Close(session.Sock);
+					if (OnClosed != null)
+						OnClosed(session);
 					return;
 				}
 				// 일부만 읽었으면 패킷 버퍼의 끝 인덱스 변경
 				if (session.RemainBuffer())
 					readSize += session.EndIndex;
+
+				// An HTTP request (GET) is handed over whole instead of being parsed as packets.
+				if (session.IsHTTPRequest())
+				{
+					if (OnHttp != null)
+						OnHttp(session, session.ParseHTTP(readSize));
+					session.Clear();
+					Receive(session);
+					return;
+				}
 
 				do
 				{

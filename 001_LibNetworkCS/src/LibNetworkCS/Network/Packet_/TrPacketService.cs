@@ -376,7 +376,7 @@ namespace LibNetworkCS.Network.Packet_
 
         public override short Size
         {
-            get { return (short)(base.Size + sizeof(byte) * 32); }
+            get { return (short)(base.Size + sizeof(char) * 32); }
         }
 
         public override void Write()

@@ -1,0 +1,153 @@
+using System.Collections.Concurrent;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using LibNetworkCS.Network;
+using LibNetworkCS.Network.Packet_;
+using Xunit;
+
+namespace Tests.LibNetwork
+{
+    // Jobs L1-L3 of the network library, each over a real loopback socket.
+    public class LibNetworkJobTests
+    {
+        const int Id = 2;
+
+        internal static void WaitFor(Func<bool> done, Action step = null)
+        {
+            var until = DateTime.UtcNow.AddSeconds(5);
+            while (!done())
+            {
+                Assert.True(DateTime.UtcNow < until, "timed out");
+                step?.Invoke();
+                Thread.Sleep(10);
+            }
+        }
+
+        // A NetworkMgr session connected to a listener on 127.0.0.1, and the server's end of it.
+        internal static (NetworkMgr, NetworkStream) Connect(ReceiveBase receive)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var mgr = new NetworkMgr();
+            mgr.Connect(Id, "127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port.ToString(), receive);
+            var server = listener.AcceptTcpClient();
+            listener.Stop();
+            WaitFor(() => mgr.IsConnected(Id));
+            return (mgr, server.GetStream());
+        }
+
+        // Reads one packet as the server sees it: the 2-byte size first, then the rest.
+        internal static byte[] ReadPacket(NetworkStream stream)
+        {
+            stream.ReadTimeout = 5000;
+            var head = new byte[2];
+            stream.ReadExactly(head);
+            var packet = new byte[BitConverter.ToInt16(head, 0)];
+            head.CopyTo(packet, 0);
+            stream.ReadExactly(packet, 2, packet.Length - 2);
+            return packet;
+        }
+
+        [Fact]
+        public void L1_SendRequest_ArrivesWithHeaderAndCipheredBody()
+        {
+            var (mgr, stream) = Connect(new ReceiveBase());
+
+            mgr.SendChat(Id, 7, "hello");
+            byte[] raw = ReadPacket(stream);
+
+            Assert.Equal(PacketBase.s_HeaderSize + 2 + Const.CHAT_MSG_LEN * 2, BitConverter.ToInt16(raw, 0));
+            Assert.Equal(1, raw[2]);
+            Assert.NotEqual(PacketID.Protocol_Chat_OnChat, BitConverter.ToUInt16(raw, 3));
+            var reader = new PacketReader();
+            reader.Read(raw, raw.Length);
+            Assert.Equal((ushort)SgTrGameChat.eSgTrGameChatReq, reader._ID);
+            Assert.Equal(7, reader._Reader.ReadUInt16());
+            Assert.Equal("hello", Encoding.Unicode.GetString(reader._Reader.ReadBytes(Const.CHAT_MSG_LEN * 2)).TrimEnd('\0'));
+            mgr.Destroy();
+        }
+
+        [Fact]
+        public void L2_ReceivedPieces_AreSplitDecipheredAndDispatched_UnlessIgnored()
+        {
+            var receive = new ReceiveBase();
+            var values = new List<int>();
+            var ignored = new List<ushort>();
+            receive.AddEventReceive(6503, (s, p) => { values.Add(-1); return true; });
+            receive.AddEventReceive(6101, (s, p) => { values.Add(p._Reader.ReadInt32()); return true; });
+            receive.SetIgnoreChecker(id => { if (id != 6503) return false; ignored.Add(id); return true; });
+            var (mgr, stream) = Connect(receive);
+
+            var refused = new PacketWriter();
+            refused.Write(6503, 4);
+            refused._Writer.Write(1);
+            var accepted = new PacketWriter();
+            accepted.Write(6101, 4);
+            accepted._Writer.Write(42);
+            accepted.Encrypt();
+            byte[] bytes = refused._Data.Concat(accepted._Data).ToArray();
+            foreach (var (from, to) in new[] { (0, 3), (3, 11), (11, bytes.Length) })
+            {
+                stream.Write(bytes, from, to - from);
+                stream.Flush();
+                Thread.Sleep(30);
+            }
+
+            WaitFor(() => values.Count > 0, mgr.Update);
+            Assert.Equal(new[] { 42 }, values);
+            Assert.Equal(new ushort[] { 6503 }, ignored);
+            mgr.Destroy();
+        }
+
+        // Ports of the tool server are Int16 settings, so the test picks a free one below 32768.
+        static int FreeToolPort()
+        {
+            for (int port = 20000 + Random.Shared.Next(10000); ; ++port)
+            {
+                try
+                {
+                    var probe = new TcpListener(IPAddress.Any, port);
+                    probe.Start();
+                    probe.Stop();
+                    return port;
+                }
+                catch (SocketException) { }
+            }
+        }
+
+        [Fact]
+        public void L3_AsyncServer_RaisesOnPacketForMonitorLogin_AndOnHttpForGet()
+        {
+            int port = FreeToolPort();
+            ServerInfoConfig.g_StarterPort = (short)port;
+            var packets = new BlockingCollection<Packet>();
+            var requests = new BlockingCollection<string>();
+            var server = new AsyncServer();
+            server.OnPacket = (s, p) => packets.Add(p);
+            server.OnHttp = (s, req) => requests.Add(req);
+            server.Start();
+
+            var login = new TrServerLoginReq { ID = "monitor", Password = "pw" };
+            login.Write();
+            using (var client = new TcpClient("127.0.0.1", port))
+            {
+                client.GetStream().Write(login.Buffer, 0, 10);
+                Thread.Sleep(30);
+                client.GetStream().Write(login.Buffer, 10, login.Size - 10);
+                Assert.True(packets.TryTake(out var packet, 5000));
+                var got = Assert.IsType<TrServerLoginReq>(packet);
+                Assert.Equal("monitor", got.ID);
+                Assert.Equal("pw", got.Password);
+            }
+            using (var client = new TcpClient("127.0.0.1", port))
+            {
+                client.GetStream().Write(Encoding.UTF8.GetBytes("GET /status HTTP/1.1\r\nHost: 127.0.0.1\r\n\r\n"));
+                Assert.True(requests.TryTake(out var request, 5000));
+                Assert.StartsWith("GET /status HTTP/1.1", request);
+            }
+            server.Stop();
+            Thread.Sleep(50);
+        }
+    }
+}
