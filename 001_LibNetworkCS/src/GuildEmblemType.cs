@@ -5,5 +5,8 @@ public enum GuildEmblemType : byte
     /// Underlying byte values 0 and 1 are what travel on the wire.
     /// </summary>
     Custom = 0,
+    Sigil  = Custom,
+    MyEmblem = Custom,
     Nation = 1,
+    Flag   = Nation,
 }

@@ -7,4 +7,5 @@ public enum GuildJoinResult :byte
 	Accept		= 0, // 가입승인
 	Reject		= 1, // 가입거절
         Invalid		= 2, // 처리불가능
+        Kickout		= 3,
 }

@@ -2,6 +2,7 @@
 public enum GuildJoinType : byte
 {
 	All = 0,
+	Any = All,
 	Auto = 1,
 	Manual = 2,
 	

@@ -2,6 +2,7 @@
 public enum GuildRaidStatsType : byte
 {
 	LastWeek	= 0,
+	Recent		= LastWeek,
 	LastMonth	= 1,
 	Total		= 2,
 	
@@ -9,4 +10,7 @@ public enum GuildRaidStatsType : byte
 	/// Max is the count of stats periods (3), not a real period.
 	/// </summary>
 	Max			= 3,
+	None		= 4,
+	Today		= 5,
+	Yesterday	= 6,
 }

@@ -6,5 +6,8 @@ public enum GuildWarUnderAttackState : byte
 	/// </summary>
 	Ready		= 0,
 	Start		= 1,
+	Attacking	= Start,
 	End			= 2,
+	Attacked	= End,
+	Defence		= 3,
 }

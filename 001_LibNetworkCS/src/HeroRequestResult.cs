@@ -6,6 +6,7 @@ public enum HeroRequestResult : byte
     /// </summary>
     None         = 0,
     Failed       = 1,
+    Fail         = Failed,
     Success      = 2,
     GreatSuccess = 3,
 }

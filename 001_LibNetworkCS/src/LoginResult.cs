@@ -6,5 +6,6 @@ public enum LoginResult
     /// </summary>
     Success = 0,
     DeleteReady = 1,
+    ReadyForDelete = DeleteReady,
     Blocked = 2,
 }

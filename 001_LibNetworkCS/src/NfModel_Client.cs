@@ -53,11 +53,13 @@ public enum AchieveType
 public enum AncientItemType : byte
 {
 	SageStone = 0,
+	Min       = SageStone,
 	Elixir,
 	BurningStone,
 	Mercury,
 	BlessingWater,
 	Max,
+	Amount = Max,
 }
 
 public enum AuthType : byte {
@@ -80,18 +82,34 @@ public enum BattleAncientDifficulty : byte {
 public enum BattleEventType : byte {
 	None			= 0,
 	AtkDropLeft,
+	DropType_Left = AtkDropLeft,
 	AtkDropRight,
+	DropType_Right = AtkDropRight,
 	AtkDropFront,
+	DropType_Front = AtkDropFront,
 	AtkObjectDie,
+	DestroyCreature = AtkObjectDie,
+	MonKilled = AtkObjectDie,
+	STRUCTURE_DEAD = AtkObjectDie,
 	DefObjectDie,
+	DestroyStructure = DefObjectDie,
+	EnemyMonKilled = DefObjectDie,
+	STRUCTURE_DESTORY = DefObjectDie,
 	AtkObjectRevival,
 	DefObjectRevival,
 	AtkHeroSkillUse,
+	USE_ACTIVE_SKILL = AtkHeroSkillUse,
+	UseHeroActiveSkill = AtkHeroSkillUse,
 	DefHeroSkillUse,
 	RaceSkillUse,			// Ability 발동
+	UseHeroRaceSkill = RaceSkillUse,
+	UseRaceSkill = RaceSkillUse,
 	WaveStart,
+	DefenceStartWave = WaveStart,
 	WaveEnd,
+	DefenceEndWave = WaveEnd,
 	Back,
+	BattleBack = Back,
 	Max,
 }
 
@@ -107,9 +125,18 @@ public enum BattleOccupationKind : byte {
 
 public enum BattleOccupationState : byte {
 	Close			= 0,		// 시작 전
+	None			= Close,
+	NotOccupied		= Close,
 	Open,						// 전투 가능
+	Normal = Open,
+	Opend = Open,
 	Occupation,
+	Occupy = Occupation,
 	Loss,
+	Event			= 4,
+	Invasion		= 5,
+	LockResource	= 6,
+	WasteResource	= 7,
 }
 
 public enum BattleOccupationType : byte {
@@ -117,6 +144,8 @@ public enum BattleOccupationType : byte {
 	Normal			= 1,
 	Event			= 2,		// 이벤트맵 - 일정 시간만 열리는 맵
 	Max,
+	Camp			= 4,
+	Condition		= 5,
 }
 
 public enum BattleOccupationUpgradeState : byte {
@@ -133,8 +162,14 @@ public enum BattlePvPSearchType : byte {
 
 public enum BattleResultType : byte {
 	None						= 0,
+	NONE						= None,
 	Victory						= 1,	// 승리
+	BATTLE_RESULT_WIN			= Victory,
+	VICTORY						= Victory,
+	WIN							= Victory,
 	Defeat						= 2,	// 패배
+	DEFEAT						= Defeat,
+	ATTACK_INTERRUPT			= 3,
 }
 
 public enum BattleSingleRaidState : byte {
@@ -146,6 +181,7 @@ public enum BattleSingleRaidState : byte {
 
 public enum BattleStoneType : byte {
 	Current							= 0,		// 보유 중인 배틀 스톤
+	Battle							= Current,
 	Daily							= 1,		// 오늘 획득한 배틀 스톤
 	Max								= 2,
 }
@@ -162,19 +198,96 @@ public enum BattleType : byte {
 	None			= 0,
 	// 기본
 	Occupation		= 1,		// 기본 선계(점령전)
+	BattleOccupation	= Occupation,
+	OCCUPATION		= Occupation,
+	OCCPATYOIN		= Occupation,
+	Occupy			= Occupation,
+	OCCUPY			= Occupation,
+	OccupationWar	= Occupation,
+	OCCUPATION_GATHER	= Occupation,
 	PvP				= 2,		// 경쟁(선괴환영단전)
+	VERSUS			= PvP,
+	Versus			= PvP,
+	UserVSUser		= PvP,
+	USER			= PvP,
+	VERSUS_GRADE	= PvP,
+	SERVER_LEAGUE	= PvP,
+	TrophyBattle	= PvP,
 	Rival			= 3,		// 견제(차기왕국전)
+	REPLAY_RIVAL	= Rival,
 	Defence			= 4,		// 방어전
+	BattleDefence	= Defence,
+	DEFENCE			= Defence,
+	DEFENSE			= Defence,
 	// 이벤트
 	GuildWar		= 5,		// 길드전
+	GUILD_WAR		= GuildWar,
+	GuildWarType	= GuildWar,
+	ClanWar			= GuildWar,
     //  중계전
     Relay           = 6,
+    BATTLE_RELAY    = Relay,
+    EventMode_Relay = Relay,
+    EventRelay      = Relay,
+    RELAY           = Relay,
 	SingleRaid		= 7,		// 다크포레스트(혼돈의숲)
+	BATTLE_SINGLE_RAID	= SingleRaid,
+	EventMode_SingleRaid	= SingleRaid,
+	EventSingleRaid	= SingleRaid,
+	RAID			= SingleRaid,
 	Stair			= 8,		// 창백한 말
+	BATTLE_STAIR	= Stair,
+	EventMode_Stair	= Stair,
+	EventStair		= Stair,
 	GuildRaid		= 9,		// 길드레이드
+	GUILD_RAID		= GuildRaid,
+	GuildRaidHistory	= GuildRaid,
 	Friendly		= 10,		// 친선전
 	Ancient			= 11,		// 고대유적전
+	ANCIENT			= Ancient,
+	ANCIENT_WAR		= Ancient,
+	AncientOccupation	= Ancient,
+	EventAncient	= Ancient,
 	Max,
+	MAX = Max,
+	ARENA			= 13,
+	OccupationEvent	= 14,
+	BATTLE_OCCUPATION_EVENT	= OccupationEvent,
+	BeOccupied		= 15,
+	CAMPAIGN		= 16,
+	CHIEFTAIN		= 17,
+	DAILY			= 18,
+	DUEL			= 19,
+	DUNGEONPVP		= 20,
+	DefenceBot		= 21,
+	DefenceRival	= 22,
+	EMPIRE			= 23,
+	ExterminationBot	= 24,
+	ExterminationRival	= 25,
+	FIND_GHOST		= 26,
+	GUILD_RAID_TEST	= 27,
+	GUILD_RANKING	= 28,
+	INFINITIVE		= 29,
+	INVASION		= 30,
+	ISLAND			= 31,
+	ISLAND_BOSS		= 32,
+	ISLAND_CHIEFTAIN	= 33,
+	ISLAND_RELAY	= 34,
+	ISLAND_STAIR	= 35,
+	IcebreakAttack	= 36,
+	MYROOM_PVP		= 37,
+	MyRevenge		= 38,
+	QUEST			= 39,
+	ReportBattle	= 40,
+	ResourceRival	= 41,
+	Scout			= 42,
+	Separate		= 43,
+	Siege			= 44,
+	SiegeExp		= 45,
+	TUTORIAL		= 46,
+	Try				= 47,
+	VISIT			= 48,
+	ENUM_NUM		= 49,
 }
 
 
@@ -188,13 +301,21 @@ public enum CashShopBuyLimitType
 {
 	None		= 0,		// 제한 없음
 	PcDay		= 1,		// PC별 일일 1회
+	Daily		= PcDay,
 	PcWeek		= 2,		// PC별 주간 1회
+	Weekly		= PcWeek,
 	PcMonth		= 3,		// PC별 월간 1회
+	Monthly		= PcMonth,
 	PcOnce		= 4,		// PC 계정 평생 1회
+	ForeverFirst	= PcOnce,
 	UserDay		= 5,		// 계정별 일일 1회
+	Ever_Daily	= UserDay,
 	UserWeek	= 6,		// 계정별 주간 1회
+	Ever_Weekly	= UserWeek,
 	UserMonth	= 7,		// 계정별 월간 1회
+	Ever_Monthly	= UserMonth,
 	UserOnce	= 8,		// 계정 평생 1회
+	JoinDeviceFirst	= UserOnce,
 }
 
 public enum CashShopSellFlag
@@ -221,10 +342,25 @@ public enum CashType : byte {
 
 public enum CashUseFlag : byte {
 	FlagNone		= 0,
+	NONE			= FlagNone,
 	FlagTime		= 1 << 0,
+	UpgradeTime		= FlagTime,
+	BuildTime		= FlagTime,
+	BuildFree		= FlagTime,
+	Apply			= FlagTime,
+	Boost			= FlagTime,
+	CASH			= FlagTime,
+	EnableUseCash	= FlagTime,
+	Force			= FlagTime,
+	IsCash			= FlagTime,
+	Use				= FlagTime,
+	Upgrade			= FlagTime,
 	FlagWholeMoney	= 1 << 1,
+	UpgradeFee		= FlagWholeMoney,
 	FlagLackMoney	= 1 << 2,
+	Money			= FlagLackMoney,
 	FlagWorker		= 1 << 3,
+	Worker			= FlagWorker,
 }
 
 
@@ -308,16 +444,25 @@ public enum ChangeReason : uint {
 public enum ChatGuildKind : byte
 {
 	Normal				= 0, // 채팅
+	DEFAULT				= Normal,
+	DEFAULT_2			= Normal,
 	JoinNtf				= 1, // 길드 가입 알림 (Main) 
 	JoinAutoNtf			= 2, // 길드 가입 알림 (마을 채팅) 
 	JoinReq				= 3, // 길드 가입 요청
+	GUILD_JOIN			= JoinReq,
+	REQ_JOIN			= JoinReq,
 	JoinAccept			= 4, // 길드 가입 수락
+	GUILD_JOIN_PERMISSION	= JoinAccept,
 	JoinReject			= 5, // 길드 가입 거절
+	GUILD_JOIN_REFUSE	= JoinReject,
 	JoinInvalid			= 6, // 길드 가입 실패
 	OutNtf				= 7, // 길드 탈퇴 알림
+	GUILD_LEAVE			= OutNtf,
 	KickOut				= 8, // 길드 추방
 	MemberGradeUp		= 9, // 길드 등급 승급          
+	GRADE_UP			= MemberGradeUp,
 	MemberGradeDown		= 10, // 길드 등급 강등          
+	GRADE_DOWN			= MemberGradeDown,
 	NoticeRegister		= 11, // 길드 공지 등록         
 	NoticeEdit			= 12, // 길드 공지 수정         
 	GiftBoxSend			= 13, // 길드 선물 상자 전송    	 	
@@ -326,27 +471,55 @@ public enum ChatGuildKind : byte
 	RaidJoin			= 16, // 길드 레이드 입장 알림  	
 	RaidConquer			= 17, // 길드 레이드 점령 알림  	
 	UnitReq				= 18, // 길드 병력 요청              	
+	SUPPORT				= UnitReq,
+	SUPPORT_UNIT		= UnitReq,
 	GuildMarkChanged	= 19, // 길드 마크 변경               
 	BattleShare			= 20, // 배틀 전투 결과 공유
+	BATTLE_SHARE		= BattleShare,
 	WorkerReq			= 21, // 일꾼 요청
 	LvUp				= 22, // 길드 레벨업
+	LV_UP				= LvUp,
 	GuildWarReady		= 23, // 길드전 시작 알림
+	GVG_START			= GuildWarReady,
 	GuildWarProgress	= 24, // 길드전 진행 알림
 	GuildWarWin			= 25, // 길드전 승리
 	GuildWarLose		= 26, // 길드전 패배
 	BattleFriendly		= 27, // 칭선전 상대 공유
+	BATTLE_FRIENDLY_REQUEST	= BattleFriendly,
+	FRIENDLY_BATTLE		= BattleFriendly,
 	
 	Deleted				= 200, // DB반영때문에 큰값 사용
+	BATTLE_FRIENDLY_TRUE	= 201,
+	BATTLE_FRIENDLY_FALSE	= 202,
+	BATTLE_START_SHARE	= 203,
+	GUILD_CREATE_5		= 204,
+	GUILD_JOIN_INVITATION	= 205,
+	GUILD_JOIN_INVITATION_RESULT	= 206,
+	GUILD_JOIN_INVITATION_SEND	= 207,
+	GVG_END				= 208,
+	GVG_ENTER			= 209,
+	GVG_EXIT			= 210,
+	JOIN_RESULT			= 211,
 }
 
 public enum ChatType : byte {
 	Normal				= 0,
+	PUBLIC				= Normal,
 	Guild				= 1,
+	GUILD				= Guild,
 	System				= 2,
+	SystemNotice		= System,
 	Local				= 3,
 	Notice				= 4,	// 전체 알림 - 'TID를 이용한 Text 필요'
+	NOTICE_CHAT			= Notice,
 	NoticeMsgBox		= 5,
+	Alert				= NoticeMsgBox,
     NoticeMsgBoxQuit    = 6,
+    NOTICE_SERVER       = NoticeMsgBoxQuit,
+    Comman              = 7,
+    GUILD_NOTICE_CHAT   = 8,
+    MENU_CHAT           = 9,
+    Search              = 10,
 }
 
 public enum ContentsOptionAncient
@@ -553,7 +726,8 @@ public enum ContentsOptionType
 	Max,
 	KindMax = Max,
 	
-	Cnt = 400
+	Cnt = 400,
+	GuildStroageCoolTime = 401,
 }
 
 public enum ContentsOptionWorkerObj
@@ -566,10 +740,14 @@ public enum ContentsOptionWorkerObj
 public enum ContentsSwitchType : uint {
 	AccountAll					= 0,
 	AchieveAll					= 1,
+	Achieve						= AchieveAll,
 	AchieveDailyAll				= 2,
+	Quest						= AchieveDailyAll,
 
 	BattleOccupation			= 3,
+	Occupation					= BattleOccupation,
 	BattlePvP					= 4,
+	Versus						= BattlePvP,
 	BattleRival					= 5,
 	BattleDefence				= 6,
 	BattleGuildWar				= 7,
@@ -579,12 +757,14 @@ public enum ContentsSwitchType : uint {
 	BattleGuildRaid				= 11,
 
 	CashShopAll					= 12,
+	Cash						= CashShopAll,
 	ChattingAll					= 13,
 
 	GatherAll					= 14,
 	GuildCreate					= 15,
 	GuildDelete					= 16,
 	GuildModify					= 17,
+	GuildInfoModify				= GuildModify,
 	GuildJoin					= 18,
 	GuildOut					= 19,
 	GuildMemberGrade			= 20,
@@ -592,17 +772,28 @@ public enum ContentsSwitchType : uint {
 	GuildBuff					= 22,
 	GuildStructureUnit			= 23,
 	GuildRaidAll				= 24,
+	GuildLaid					= GuildRaidAll,
+	GuildRaid					= GuildRaidAll,
 	GuildWarAll					= 25,
 	HeroAll						= 26,
 	MailAll						= 27,
+	Mail						= MailAll,
 	ShopAll						= 28,
+	RuneStore					= ShopAll,
+	Shop						= ShopAll,
 	StructureAll				= 29,
 	GuildUpdateName				= 30,
 	HeroRequest					= 31,
+	Request						= HeroRequest,
+	RequestStart				= HeroRequest,
 	GuildBattleFriendly			= 32,
+	Friendly					= GuildBattleFriendly,
+	FriendlyBattle				= GuildBattleFriendly,
+	FriendlyBattleRequest		= GuildBattleFriendly,
 	
 	// 고대유적
 	BattleAncient				= 33,
+	Ancient						= BattleAncient,
 	
 	Max,
 }
@@ -616,14 +807,23 @@ public enum CouponType : byte {
 
 public enum CreatureKind : byte {
 	Builder					= 0,
+	WORKER					= Builder,
+	Worker					= Builder,
 	Normal,
+	Attacker = Normal,
+	SOLDIER = Normal,
+	Unit = Normal,
 	Hero,
 	Monster,				// 몬스터 : 쓰러트리면 자원을 뿌리는 크리처
 	Npc,					// 일꾼 오브젝트-> (길드, Top...) : 전투 시 / 크리처 클릭 시 일꾼을 뿌리는 오브젝트
+	NpcCreature = Npc,
 	Boss,
+	BOSS = Boss,
 	UniqueMonster,
+	Unique = UniqueMonster,
 	BattleAlarm,		//	배틀 알람용 크리쳐 ( 배틀이 가지고 있다. )
 	Max,
+	FieldMonster			= 9,
 }
 
 enum FriendType : byte {
@@ -636,6 +836,7 @@ enum FriendType : byte {
 public enum GameEventType : byte {
 	None = 0,
 	TimeCashFree,								// 일정시간 무료
+	FreeTime = TimeCashFree,
 	Max,
 };
 

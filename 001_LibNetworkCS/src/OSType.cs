@@ -10,4 +10,5 @@ public enum OSType : byte
     /// Max is the count of platforms (4), not a real platform.
     /// </summary>
     Max         = 4,
+    None        = 5,
 }

@@ -7,4 +7,5 @@ public enum PcBuffObjectStatKind : byte
     Damage	= 0,
     HP		= 1,
     Mana	= 2,
+    REMOTE_TROOP_PABBLE_CAPACITY	= Mana,
 }

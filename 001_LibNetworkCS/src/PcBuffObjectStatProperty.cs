@@ -6,5 +6,7 @@ public enum PcBuffObjectStatProperty : byte
     /// </summary>
     All   = 0,
     PvE   = 1,
+    City  = PvE,
     PvP   = 2,
+    Battle = PvP,
 }

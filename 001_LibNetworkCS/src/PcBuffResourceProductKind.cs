@@ -5,5 +5,7 @@ public enum PcBuffResourceProductKind : byte
     /// Byte values 0 and 1 are sent as-is; keep the numbering fixed.
     /// </summary>
     Home        = 0,
+    HOME        = Home,
     Occupation  = 1,
+    OCCUPATION  = Occupation,
 }

@@ -6,4 +6,5 @@ public enum PcBuffStructureStatKind : byte
     /// </summary>
     Damage  = 0,
     HP      = 1,
+    VIDEODROP = HP,
 }

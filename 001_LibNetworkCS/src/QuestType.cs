@@ -6,4 +6,5 @@ public enum QuestType
     /// </summary>
     Achieve = 0,
     Dailiy  = 1,
+    Daily   = Dailiy,
 }

@@ -3,9 +3,12 @@ using System.Text;
 public enum RewardType : byte
 {
     Cash        	= 0,
+    Gem				= Cash,
     Money       	= 1,
+    Gold			= Money,
     Rune        	= 2,
     BattleStone 	= 3,
+    ArenaCoin		= BattleStone,
     Exp         	= 4,
     Hero        	= 5,
     GuildMedal  	= 6,

@@ -4,7 +4,9 @@
 public enum ShopPriceType : byte
 {
     Cash,
+    RefreshItemPC = Cash,
     Money,
+    Gold = Money,
     Rune,
     Trophy,
     BattleStone,

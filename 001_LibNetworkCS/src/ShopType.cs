@@ -6,5 +6,7 @@ public enum ShopType : byte
     Cash,
     Rune,
     BattleStone,
-    Max
+    Max,
+    TimeShop = 4,
+    LevelUpPackage = 5,
 }

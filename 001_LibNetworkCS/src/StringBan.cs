@@ -4,7 +4,9 @@
 public enum StringBan : byte
 {
 	Name = 1,
+	PlayerName = Name,
 	Chat,
+	CHAT_ALL = Chat,
 }
 
 /// <summary>

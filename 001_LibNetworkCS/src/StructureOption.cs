@@ -7,6 +7,7 @@ public enum StructureOption
     Unmoveable		= 1 << 0,
     // 그리드 맵 사용안함.
     NotGridMap		= 1 << 1,
+    GridPassThrough	= NotGridMap,
     // 타겟팅 안됨
     NoneTargeting	= 1 << 2,
     // 배틀중에서는 보이지 않음 : 트랩 오브젝트 등

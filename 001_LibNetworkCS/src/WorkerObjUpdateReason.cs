@@ -4,9 +4,15 @@
 public enum WorkerObjUpdateReason : byte
 {
 	StructureBuildStart = 1,
+	Buildstart          = StructureBuildStart,
 	StructureUpgrade,
+	Build = StructureUpgrade,
 	StructureCancel,
 	StructureBuildEnd,
+	Waitdone = StructureBuildEnd,
 	Insert,
+	Add = Insert,
 	Gather,
+	Nowaitdone          = 7,
+	BuyCash             = 8,
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LMA_preloading.Preloading.Util;
 
 public class AttendanceUI : WrapUIBase
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using UnityEngine;
-using UIEnums;
 
 public class BattleLibraryUI : WrapUIBase
 {

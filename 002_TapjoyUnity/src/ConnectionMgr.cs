@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 using SuperSocket.ClientEngine;
 
-using LibNet;
 
 /// <summary>
 /// Keeps the game server session alive: connects and logs in, watches for delays, errors, closed

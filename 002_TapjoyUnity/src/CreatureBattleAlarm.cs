@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Text;
-using Protocol;
-using ProtocolType;
 
 /// <summary>
 /// Village creature that walks from the terrain's battle-alarm start position and, when selected,

@@ -13,6 +13,7 @@ public class GlobalType
         ATTACK_01,
 
         Max,
+        MAX = Max,
     }
 
     // StructureForest property
@@ -67,6 +68,10 @@ public class GlobalType
         LOBBY_IDLE_01,
 
         Max,
+        MAX = Max,
+        HUMAN_ATTACK = ATTACK_01,
+        HUMAN_ATTACK2 = ATTACK_02,
+        SKILL_LOOP_01 = SKILL_02,
     }
 
     /// <summary>
@@ -107,6 +112,7 @@ public class GlobalType
         Guild,
 
         Max
+        ,Player = Pc
     }
     public enum TimeExpression
     {
@@ -199,6 +205,9 @@ public class GlobalType
         Support = 2,
 
         MAX = 3
+        ,Count = MAX,
+        Recovery = Resource,
+        Basement = Resource
     }
 
     public enum UIToggleGroup
@@ -215,4 +224,65 @@ public class GlobalType
         Chat_MainTab,
         Chat_OptionTab,
     }
+
+    // Kinds the scripts reach through GlobalType; values as in the table columns (Race, Type, Kind,
+    // Property) and the per-race arrays of GlobalValue.
+    public enum RaceType
+    {
+        Neutral = 0,
+        Human,
+        Elf,
+        Undead,
+
+        Max,
+    }
+
+    public enum ObjectType
+    {
+        Creature = 0,
+        Structure = 1,
+    }
+
+    public enum CreatureKindType
+    {
+        COMMON = 1,
+        HERO = 2,
+    }
+
+    public enum UnitPropType
+    {
+        BASE = 0,
+    }
+
+    /// <summary>Skill value rows are keyed by skill TID + level; Value is the first level.</summary>
+    public enum SkillTableType
+    {
+        Value = 1,
+    }
+
+    public enum StructureKind
+    {
+        STRUCT_PROLE = 5,
+        Skill_Tower = 13,
+        ANCIENT_TOWER = 18,
+    }
+
+    public enum STRUCTURE
+    {
+        CAMP = 5,
+    }
+
+    /// <summary>Ranks of the ladder (GlobalValue.s_LadderPoints).</summary>
+    public enum Ladder
+    {
+        Max = 14,
+    }
+
+    /// <summary>Hero kinds (GlobalValue.s_BattleRewardID).</summary>
+    public enum HeroType
+    {
+        MAX = 12,
+    }
+
+    public const int CreatureSkillCount = 4;
 }

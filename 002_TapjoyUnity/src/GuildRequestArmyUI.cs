@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Network;
-using GameDB;
 
 public class GuildRequestArmyUI : WrapUIBase
 {

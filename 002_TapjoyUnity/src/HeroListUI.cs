@@ -4,7 +4,6 @@ using System.Linq;
 
 using UnityEngine;
 
-using GameTable;
 
 using Input = UnityEngine.Input;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DrameTorLib;
 
 internal class HeroMark
 {

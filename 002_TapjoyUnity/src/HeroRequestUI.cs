@@ -2,9 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using AccountProtocol;
-using ClientCommon;
-using BasisCommon;
 using System.Linq;
 
 #region 의뢰 영웅 UI

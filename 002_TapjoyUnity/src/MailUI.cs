@@ -1,11 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using ClientCommon;
-using LibNetworkCS.Common;
-using LibNetworkCS.Message;
-using LibNetworkCS.Server;
-using GameActionNet;
 
 public class MailUI : WrapUIBase
 {

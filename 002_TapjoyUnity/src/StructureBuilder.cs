@@ -1,8 +1,5 @@
 using UnityEngine;
-using Protocol;
 
-using StructPacked = UnityPacket.Packed;
-using StructBit = UnityPacket.Bit;
 
 #region Structure
 /// <summary>

@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Protocol;
-using UI;
 
 /// <summary>
 /// Training camp that keeps trained units in storage, lines them up at attach points and sells

@@ -3,8 +3,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using StructPacked = UnityPacket.Packed;
-using StructBit = UnityPacket.Bit;
 
 #region Structure
 /// <summary>

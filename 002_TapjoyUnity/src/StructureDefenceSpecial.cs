@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 
-using StructPacked = UnityPacket.Packed;
-using StructBit = UnityPacket.Bit;
 
 #region Structure
 

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using GARDARIAMessage;
 
 /// <summary>
 /// 영웅 소환 건물 클래스.

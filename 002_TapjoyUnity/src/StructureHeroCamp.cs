@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using GARDARIAMessage;
 
 /// <summary>
 /// 영웅 캠프 건물 클래스.

@@ -67,7 +67,7 @@ public class TableLocalize : TableBase
 		// Header rows are read from the shared _arrContext, so the saved file keeps the same
 		// four-row layout that SetData skips.
 		for( byte ui = 0; ui < 4; ++ui ) {
-			System.Array arrData = TableLocalize._arrContext[ ui ];
+			System.Array arrData = this._arrContext[ ui ];
 			// All but the last cell get a trailing comma; the last cell is written bare and is
 			// never quoted.
 			for( int i = 0; i < arrData.Length-1; ++i ) {
@@ -133,7 +133,7 @@ public class TableLocalize : TableBase
 		SimpleCSVWriter w = new SimpleCSVWriter( filePath, false, encoding );
 
 		for( byte ui = 0; ui < 4; ++ui ) {
-			System.Array arrData = TableLocalize._arrContext[ ui ];
+			System.Array arrData = this._arrContext[ ui ];
 			for( int i = 0; i < arrData.Length-1; ++i ) {
                 if( ((string)arrData.GetValue( i )).Contains( "\"" ) || ((string)arrData.GetValue( i )).Contains( "," ) || ((string)arrData.GetValue( i )).Contains( "\'" ) )
                     w.Write( "\"" );

@@ -114,7 +114,7 @@ public class TableMail : TableBase
 		SimpleCSVWriter w = new SimpleCSVWriter( filePath, false, encoding );
 
 		for( byte ui = 0; ui < 4; ++ui ) {
-			System.Array arrData = TableMail._arrContext[ ui ];
+			System.Array arrData = this._arrContext[ ui ];
 			for( int i = 0; i < arrData.Length-1; ++i ) {
 		        if( ((string)arrData.GetValue( i )).Contains( "\"" ) || ((string)arrData.GetValue( i )).Contains( "," ) || ((string)arrData.GetValue( i )).Contains( "\'" ) )
                     w.Write( "\"" );
@@ -199,7 +199,7 @@ public class TableMail : TableBase
 		SimpleCSVWriter w = new SimpleCSVWriter( filePath, false, encoding );
 
 		for( byte ui = 0; ui < 4; ++ui ) {
-			System.Array arrData = TableMail._arrContext[ ui ];
+			System.Array arrData = this._arrContext[ ui ];
 			for( int i = 0; i < arrData.Length-1; ++i ) {
                 if( ((string)arrData.GetValue( i )).Contains( "\"" ) || ((string)arrData.GetValue( i )).Contains( "," ) || ((string)arrData.GetValue( i )).Contains( "\'" ) )
                     w.Write( "\"" );

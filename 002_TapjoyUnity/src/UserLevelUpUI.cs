@@ -1,5 +1,4 @@
 using System.Collections;
-using Shared.Regulation;
 using UnityEngine;
 
 /// <summary>
