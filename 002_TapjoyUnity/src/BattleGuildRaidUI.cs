@@ -1172,7 +1172,7 @@ public class BattleGuildRaidUI : WrapUIBase
 		UtilGameObject.SetActive(m_TrainBoostBtn, boostBtn);
 		if (boostBtn)
 		{
-			UIMgr.SetCashLabel(m_TrainBoostCost, needCash, needCashDiscount);
+			UIMgr.SetCashLabel(m_TrainBoostCost, needCash, needCashDiscount, GlobalValue.LABEL_WHITE);
 		}
 	}
 	#endregion	/// Refresh

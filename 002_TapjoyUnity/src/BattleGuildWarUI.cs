@@ -1584,7 +1584,7 @@ public class BattleGuildWarUI : WrapUIBase
                 if(m_GuildMember[(int)Versus.Other, i].PcNo != m_RecommenderPcNo) { continue; }
 
                 Transform root = m_GuildMember[(int)Versus.Other, i].GetRoot();
-                NGUIUtil.MoveWidgetByAlign(root.transform.Find("PcNameLabel"), (int)NGUIUtil.AlignPosition.Bottom, m_RecommenderLabel.transform, (int)NGUIUtil.AlignPosition.Middle, new Vector3(0, 0, -10));
+                NGUIUtil.MoveWidgetByAlign(root.transform.Find("PcNameLabel"), (int)NGUIUtil.UIAlign.Bottom, m_RecommenderLabel.transform, (int)NGUIUtil.UIAlign.Middle, new Vector3(0, 0, -10));
             }
         }
     }

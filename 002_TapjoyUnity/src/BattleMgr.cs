@@ -15,6 +15,7 @@ public class BattleMgr : MonoBehaviour
         Practice,    // 연습전
         Direct,
     }
+    public const int STAR_CNT = GlobalValue.s_MaxBattleResultStar;    // stars of a battle result
     public enum BattleState
     {
         Init = 0,

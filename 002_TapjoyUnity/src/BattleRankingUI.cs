@@ -1007,6 +1007,8 @@ public class BattleRankingUI : WrapUIBase
 		MAX
 	}
 
+	// The tabs under the names the ranking replies open them by.
+	public enum BattleRankPage { UserRankingRelated = (int)RankingType.UserRanking, UserRanking = (int)RankingType.UserRanking, GuildRanking = (int)RankingType.GuildRanking, GuildWar = (int)RankingType.GuildWarRanking, GuildRaid = (int)RankingType.GuildRaidRanking }
 	public enum RankingType
 	{
 		RankInfo,

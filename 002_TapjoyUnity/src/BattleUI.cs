@@ -2051,7 +2051,7 @@ public class BattleUI : WrapUIBase
             if (nBattleRemainTime < 0)
                 nBattleRemainTime = 0;
 
-            if (GameMgr.Battle.m_eState == BattleMgr.BattleState.Non ||
+            if (GameMgr.Battle.m_eState == BattleMgr.BattleState.Init ||
                 GameMgr.Battle.m_eState == BattleMgr.BattleState.Ready ||
                 GameMgr.Battle.m_eState == BattleMgr.BattleState.Fight)
             {

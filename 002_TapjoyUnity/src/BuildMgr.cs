@@ -1150,7 +1150,7 @@ public class BuildMgr : MonoBehaviour
 			CancelBuild();
 			GameMgr.Message.MessageBoxUI(_param, false);
 		}
-		else if (BitMask.IsSet((int)_reason, (int)MoneyMgr.FailedReason.Cash))
+		else if (BitMask.IsSet((int)_reason, (int)MoneyMgr.FailedReasonFlag.Cash))
 		{
 			// 캐시 미달, 상점으로
 			// not enough cash ! 

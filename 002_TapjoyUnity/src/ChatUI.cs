@@ -339,7 +339,7 @@ public class ChatUI : WrapUIBase
         string text = m_ChatInput.value;
         if (string.IsNullOrEmpty(text)) return;
 
-        GameMgr.Network.SendChat(ServerType.ZONE_SVR, (ushort)Application.systemLanguage, text);
+        GameMgr.Network.SendChat((int)ServerType.ZONE_SVR, (ushort)Application.systemLanguage, text);
         m_ChatInput.value = string.Empty;
     }
 
@@ -369,7 +369,7 @@ public class ChatUI : WrapUIBase
             return;
 
         // Converts back to the server's zero-based index. User input 1..1000 is sent as 0..999.
-        GameMgr.Network.SendChatChannelMove(ServerType.ZONE_SVR, input - 1); // Send Server Index
+        GameMgr.Network.SendChatChannelMove((int)ServerType.ZONE_SVR, input - 1); // Send Server Index
     }
 
     public void Callback_WholeChatOptionBtnClicked()
@@ -443,7 +443,7 @@ public class ChatUI : WrapUIBase
         GameMgr.ProcGame.m_OnBattleEnd += onBattleEnd;
         HideWholeChatContextMenu();
         ChatData data = m_WholeChatDataDic[m_SelectedUserDataIndex];
-        GameMgr.ProcGame.SendBattleScouting(BattleType.VISIT, data._PcNo, isPvP: true);
+        GameMgr.ProcGame.SendBattleScouting(BattleType.VISIT, data._PcNo, bVisit: true);
         ReturnToBelong();
     }
 
@@ -480,7 +480,7 @@ public class ChatUI : WrapUIBase
         ChatData data = m_WholeChatDataDic[m_SelectedUserDataIndex];
         if (data != null)
         {
-            GameMgr.Network.SendGuildInfo(ServerType.ZONE_SVR, data._GuildInfo._GuildNo);
+            GameMgr.Network.SendGuildInfo((int)ServerType.ZONE_SVR, data._GuildInfo._GuildNo);
         }
     }
     #endregion
@@ -501,7 +501,7 @@ public class ChatUI : WrapUIBase
         string text = m_GuildChatInput.value;
         if (string.IsNullOrEmpty(text)) return;
 
-        GameMgr.Network.SendChatGuild(ServerType.ZONE_SVR, (ushort)Application.systemLanguage, text);
+        GameMgr.Network.SendChatGuild((int)ServerType.ZONE_SVR, (ushort)Application.systemLanguage, text);
         m_GuildChatInput.value = string.Empty;
     }
 
@@ -587,7 +587,7 @@ public class ChatUI : WrapUIBase
         m_GuildNoticeBoardAdmin = GameMgr.Guild.IsGuildMaster() || GameMgr.Guild.IsGuildElder();
         if (m_GuildNoticeBoardAdmin == true)
         {
-            GameMgr.Network.SendGuildNoticeEditStart(ServerType.ZONE_SVR);
+            GameMgr.Network.SendGuildNoticeEditStart((int)ServerType.ZONE_SVR);
         }
         else
         {
@@ -599,7 +599,7 @@ public class ChatUI : WrapUIBase
     {
         if (m_GuildNoticeBoardAdmin == true)
         {
-            GameMgr.Network.SendGuildNoticeEditCancel(ServerType.ZONE_SVR);
+            GameMgr.Network.SendGuildNoticeEditCancel((int)ServerType.ZONE_SVR);
         }
         else
         {
@@ -614,11 +614,11 @@ public class ChatUI : WrapUIBase
         // edit is cancelled instead of saved.
         if (m_GuildNoticeBoardAdmin == true && guildAdmin == true)
         {
-            GameMgr.Network.SendGuildNoticeSet(ServerType.ZONE_SVR,m_GuildNoticeBoardTextAreaLabel.text);
+            GameMgr.Network.SendGuildNoticeSet((int)ServerType.ZONE_SVR,m_GuildNoticeBoardTextAreaLabel.text);
         }
         else
         {
-            GameMgr.Network.SendGuildNoticeEditCancel(ServerType.ZONE_SVR);
+            GameMgr.Network.SendGuildNoticeEditCancel((int)ServerType.ZONE_SVR);
         }
     }
 
@@ -664,7 +664,7 @@ public class ChatUI : WrapUIBase
             ulong infoKey = 0;
             if (ulong.TryParse(splits[0], out infoKey) == true && infoKey > 0)
             {
-                GameMgr.Network.SendBattleHistory(ServerType.ZONE_SVR, data._PcNo, infoKey);
+                GameMgr.Network.SendBattleHistory((int)ServerType.ZONE_SVR, data._PcNo, infoKey);
             }
             else
             {
@@ -738,7 +738,7 @@ public class ChatUI : WrapUIBase
         GameMgr.ProcGame.m_OnBattleEnd += onBattleEnd;
         HideGuildChatContextMenu();
         ChatData data = m_GuildChatDataDic[m_SelectedUserDataIndex];
-        GameMgr.ProcGame.SendBattleScouting(BattleType.VISIT, data._PcNo, isPvP:true);
+        GameMgr.ProcGame.SendBattleScouting(BattleType.VISIT, data._PcNo, bVisit:true);
         ReturnToBelong();
     }
 
@@ -768,7 +768,7 @@ public class ChatUI : WrapUIBase
     {
         if (param == null) return;
         long reqPcNo = (long)param[0];
-        GameMgr.Network.SendWorkerDonate(ServerType.ZONE_SVR, reqPcNo);
+        GameMgr.Network.SendWorkerDonate((int)ServerType.ZONE_SVR, reqPcNo);
     }
 
     public void Callback_GuildChatSupportDlgBtnClicked(ChatGuildItem itemUI)
@@ -790,7 +790,7 @@ public class ChatUI : WrapUIBase
             // Remembers which request item the dialog belongs to. The server's unit info reply is
             // handled in OpenGuildSupportDlg.
             m_SupportChatItemUI = itemUI;
-            GameMgr.Network.SendStructureGuildUnitInfoAll(ServerType.ZONE_SVR, data._PcNo);
+            GameMgr.Network.SendStructureGuildUnitInfoAll((int)ServerType.ZONE_SVR, data._PcNo);
         }
     }
 
@@ -1503,7 +1503,7 @@ public class ChatUI : WrapUIBase
 
     private void InitPossesionUnitList()
     {
-        var campList = GameMgr.PcOwn.GetStructuresByKind((uint)GlobalType.STRUCTURE.CAMP, false);
+        var campList = GameMgr.PcOwn.GetStructuresByKind((byte)GlobalType.STRUCTURE.CAMP, false);
         int cnt = campList.Count;
         for (int i = 0; i < cnt; ++i)
         {
@@ -1555,7 +1555,7 @@ public class ChatUI : WrapUIBase
 			UISprite newItemSprite = itemTr.Find("Sprite").GetComponent<UISprite>();
             GameMgr.Icon.SetIcon(newItemSprite, IconMgr.Type.Creature, tableInfo.Icon);
 
-            ushort id = cCamp.GetCreatureID();
+            ushort id = cCamp.GetCreatureID(0);
             CreatureBase creature;
             if (GameMgr.PcOwn.GetCreature(id, out creature) == true)
             {
@@ -1700,7 +1700,7 @@ public class ChatUI : WrapUIBase
         SupportUnitInfo sui = MakeSupportUnitItem(info.tid, info.lv);
 
         // 야전 부대 후원 
-        GameMgr.Network.SendStructureGuildUnitDonate(ServerType.ZONE_SVR, data._PcNo, id, info.tid, info.lv, 1);
+        GameMgr.Network.SendStructureGuildUnitDonate((int)ServerType.ZONE_SVR, data._PcNo, id, info.tid, info.lv, 1);
         
         m_SupportChatItemUI.IncreaseSupportCount(); // Update Item's supportCount
 

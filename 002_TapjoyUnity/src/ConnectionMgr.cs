@@ -128,7 +128,7 @@ public class ConnectionMgr : MonoBehaviour
                 LogMgr.Message(this.GetType().Name, "Network Closed on {0} state.", m_bPaused ? "Paused" : "Running");
 
                 // On the login screen a closed socket restarts at once with no message box.
-                if (GameMgr.Proc.CurrentProcType == ProcMgr.Type.PROCLogin)
+                if (GameMgr.Proc.CurrentProcType == ProcBase.Type.Login)
                 {
                     GameMgr.Auth.LoggedIn = false;
                     MsgCB_Restart();
@@ -358,7 +358,7 @@ public class ConnectionMgr : MonoBehaviour
 
         IsTryingToConnect = true;
         LogMgr.Message(this.GetType().Name, "Target : {0}:{1}", m_ServerURL[(int)m_ConntectType], m_ServerPort[(int)m_ConntectType]);
-        m_kSession = GameMgr.Network.ConnectURL(ServerType.SERVER_GAME, m_ServerURL[(int)m_ConntectType], m_ServerPort[(int)m_ConntectType], Singleton<GameMgr>.Instance.CreateReceive(), null);
+        m_kSession = GameMgr.Network.ConnectURL((int)ServerType.SERVER_GAME, m_ServerURL[(int)m_ConntectType], m_ServerPort[(int)m_ConntectType], Singleton<GameMgr>.Instance.CreateReceive(), null);
 
         m_WaitPackets.Clear();
         RegisterFunc();
@@ -408,7 +408,7 @@ public class ConnectionMgr : MonoBehaviour
 
         m_coWaitForInternetConnection = null;
 
-        if (GameMgr.Proc.CurrentProcType == ProcMgr.Type.PROCLogin)
+        if (GameMgr.Proc.CurrentProcType == ProcBase.Type.Login)
         {
             GameMgr.Auth.LoggedIn = false;
         }
@@ -434,7 +434,7 @@ public class ConnectionMgr : MonoBehaviour
         if (bWait)
         {
             LogMgr.Message("Reconnection", "Send for checking connection. ({0})", System.DateTime.Now.ToString());
-            GameMgr.Network.SendServiceAlive(ServerType.SERVER_GAME);
+            GameMgr.Network.SendServiceAlive((int)ServerType.SERVER_GAME);
 
             if (bShowWaitUI)
                 GameMgr.UI.OpenWaitIndicator(WaitIndicatorUI.BGType.None, true);
@@ -505,13 +505,14 @@ public class ConnectionMgr : MonoBehaviour
         {
             case PublisherType.GUEST:
                 {
-                    GameMgr.Network.SendAccountLogin( ServerType.SERVER_GAME, (byte)Singleton<GameMgr>.Instance._BuildSetting.m_PublisherType, m_GameID, Localization.language, "", 0 );
+                    GameMgr.Network.SendAccountLogin( (int)ServerType.SERVER_GAME, (byte)Singleton<GameMgr>.Instance._BuildSetting.m_PublisherType, m_GameID, Localization.language, "", 0 );
                 }
                 break;
             case PublisherType.KAKAO:
                 {
                     Debug.LogFormat("fpGameServerConnected : GameMgr.Auth.GetUserNo() : {0}", GameMgr.Auth.GetUserNo());
-                    GameMgr.Network.SendAccountLogin( ServerType.SERVER_GAME, (byte)Singleton<GameMgr>.Instance._BuildSetting.m_PublisherType, m_GameID, Localization.language, GameMgr.Auth.GetToken(), GameMgr.Auth.GetUserNo() );
+                    GameMgr.Network.SendAccountLogin( (int)ServerType.SERVER_GAME, (byte)Singleton<GameMgr>.Instance._BuildSetting.m_PublisherType, m_GameID, Localization.language, GameMgr.Auth.GetToken(), GameMgr.Auth.GetUserNo() );
+
                 }
                 break;
         }

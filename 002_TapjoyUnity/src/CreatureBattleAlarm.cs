@@ -175,7 +175,7 @@ public class CreatureBattleAlarm : CreatureBase
 		}
 		else
 		{
-			GameMgr.Network.SendBattleDefenceInfo( (byte)BattleIntrusionEvent.Opcode.INFO_CHECK );
+			GameMgr.Network.SendBattleDefenceInfo( (byte)ServerType.Game );
 			// The wait indicator stays open until the INFO_CHECK reply arrives.
 			GameMgr.UI.OpenWaitIndicator( WaitIndicatorUI.BGType.None, false );
 		}

@@ -800,7 +800,7 @@ public class CreatureListUI : WrapUIBase
             m_SelectStructure.m_NeedCreatures = uCreateCount;
             m_SelectStructure.m_uSendCreatureBuildCount = 0;
             GameMgr.Network.SendStructureJobUpdate((byte)2, m_SelectStructure.m_StructureInfo._ID, (byte)1, (byte)1, kData.m_UInt32, uCreateCount, 0, 0);
-            GameMgr.Indicator.SendIndicator(IndicatorType.BaseManager, (byte)BaseManagerEvent.UnitTraining, GlobalValue.s_RaceName[(int)tblObject.Race] + "_" + tblObject.Desc, IndicatorMgr.s_ParamString[(byte)IndicatorMgr.Param_Type.LV] + GameMgr.PcOwn.PcLv.ToString());
+            GameMgr.Indicator.SendIndicator(IndicatorType.BaseManager, (byte)BaseManagerEvent.UnitTraining, GlobalValue.s_RaceName[(int)tblObject.Race] + "_" + tblObject.Desc, IndicatorMgr.s_ParamString[(byte)IParamString.AccountLv] + GameMgr.PcOwn.PcLv.ToString());
 
             for (int i = 0; i < (byte)MoneyType.Max; ++i)
             {
@@ -889,7 +889,7 @@ public class CreatureListUI : WrapUIBase
             // currency.
             GameMgr.Network.SendStructureJobUpdate((byte)2, m_SelectStructure.m_StructureInfo._ID, (byte)1, (byte)1, m_SelectCreatureTID, uCreateCount, (byte)((byte)ResultStatusCode.SUCCESS + (byte)IncreaseResultStatusCode.RAPID), 0);
 
-            GameMgr.Indicator.SendIndicator(IndicatorType.BaseManager, (byte)BaseManagerEvent.UnitTraining, GlobalValue.s_RaceName[(int)tblObject.Race] + "_" + tblObject.Desc, IndicatorMgr.s_ParamString[(byte)IndicatorMgr.Param_Type.LV] + GameMgr.PcOwn.PcLv.ToString());
+            GameMgr.Indicator.SendIndicator(IndicatorType.BaseManager, (byte)BaseManagerEvent.UnitTraining, GlobalValue.s_RaceName[(int)tblObject.Race] + "_" + tblObject.Desc, IndicatorMgr.s_ParamString[(byte)IParamString.AccountLv] + GameMgr.PcOwn.PcLv.ToString());
         }
         else
         {
@@ -949,7 +949,7 @@ public class CreatureListUI : WrapUIBase
 
             TableObjectData tblObject = GameMgr.TableObject.Get(m_SelectCreatureTID);
             if(tblObject != null)
-                GameMgr.Indicator.SendIndicator(IndicatorType.BaseManager, (byte)BaseManagerEvent.UnitTraining, GlobalValue.s_RaceName[(int)tblObject.Race] + "_" + tblObject.Desc, IndicatorMgr.s_ParamString[(byte)IndicatorMgr.Param_Type.LV] + GameMgr.PcOwn.PcLv.ToString());
+                GameMgr.Indicator.SendIndicator(IndicatorType.BaseManager, (byte)BaseManagerEvent.UnitTraining, GlobalValue.s_RaceName[(int)tblObject.Race] + "_" + tblObject.Desc, IndicatorMgr.s_ParamString[(byte)IParamString.AccountLv] + GameMgr.PcOwn.PcLv.ToString());
         }
         else if (BitMask.IsSet(flag, MoneyMgr.FailedReasonFlag.MoneyLimit))
         {

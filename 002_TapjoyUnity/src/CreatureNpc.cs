@@ -72,7 +72,7 @@ public class CreatureNpc : CreatureBase
 			{
 				// Only HP-adding or HP-removing child skills ride along with the bullet; other
 				// kinds are dropped.
-				if (AddSkillTableData.Kind == (int)eSkillKind.Add_Hp || AddSkillTableData.Kind == (int)eSkillKind.Remove_Hp)
+				if (AddSkillTableData.Kind == (int)SkillKind.Heal || AddSkillTableData.Kind == (int)SkillKind.Damage)
 				{
 					GoAddSkillTableData = AddSkillTableData;
 					GoAddSkillValueTableData = AddSkillValueTableData;

@@ -236,9 +236,10 @@ public class EffectMgr : MonoBehaviour {
 	public EffectLoad LoadEffect(Type eType, 
 								string strEffectName, 
 								Vector3 kPos, 
-								float fScale, 
-								float fLifeTime, 
+								float fScale = 1.0f, 
+								float fLifeTime = 0.0f, 
 								ObjectBase kAttachBase = null)
+
 	{
 		// Throws on a null name; only the empty name is treated as "no effect".
 		if (strEffectName.Length == 0)

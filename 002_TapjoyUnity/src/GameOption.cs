@@ -11,6 +11,10 @@ public class GameOption : MonoBehaviour
     /// </summary>
     public float[] m_aContentsOptionValue = new float[400];
 
+    // Switches among the contents options (1: on), after the server's kinds, and their off value.
+    public enum Options { CONSTELLATION_UI_ENABLE = 391, GUILD_BOSSBATTLE_ENABLE = 392 }
+    public enum ContentsOption { Off = 0, On = 1 }
+
     // Contents Switch
     private Dictionary<ContentsSwitchType, bool> m_ContentsSwitch = new Dictionary<ContentsSwitchType, bool>();
 

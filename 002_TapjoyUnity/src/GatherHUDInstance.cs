@@ -101,7 +101,7 @@ public class GatherHUDInstance {
                 UpdateHUD(gInfo, selected, (int)tblObjectData.GridX, hudTop, hudBottom, hudScale, hudMenuScale);
         }
         void UpdateHUDStructure(GatherInfo gInfo, bool selected, Vector3 hudTop, Vector3 hudBottom, Vector3 hudScale, Vector3 hudMenuScale) {
-                UI.AnchorScript anchor = GameMgr.UI.m_AnchorScript;
+                AnchorScript anchor = GameMgr.UI.m_AnchorScript;
                 float screenX = anchor.m_Screen_HalfVector.x;
                 float screenY = anchor.m_Screen_HalfVector.y;
                 float screenZ = anchor.m_Screen_HalfVector.z;
@@ -158,7 +158,7 @@ public class GatherHUDInstance {
                 }
         }
         void UpdateHUDCreature(GatherInfo gInfo, bool selected, int gridX, Vector3 hudTop, Vector3 hudBottom, Vector3 hudScale, Vector3 hudMenuScale) {
-                UI.AnchorScript anchor = GameMgr.UI.m_AnchorScript;
+                AnchorScript anchor = GameMgr.UI.m_AnchorScript;
                 float screenX = anchor.m_Screen_HalfVector.x;
                 float screenY = anchor.m_Screen_HalfVector.y;
                 float screenZ = anchor.m_Screen_HalfVector.z;
@@ -233,7 +233,7 @@ public class GatherHUDInstance {
                 }
         }
         void UpdateHUD(GatherInfo gInfo, bool selected, int gridX, Vector3 hudTop, Vector3 hudBottom, Vector3 hudScale, Vector3 hudMenuScale) {
-                UI.AnchorScript anchor = GameMgr.UI.m_AnchorScript;
+                AnchorScript anchor = GameMgr.UI.m_AnchorScript;
                 float screenX = anchor.m_Screen_HalfVector.x;
                 float screenY = anchor.m_Screen_HalfVector.y;
                 float screenZ = anchor.m_Screen_HalfVector.z;

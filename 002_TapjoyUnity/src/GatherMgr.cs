@@ -643,7 +643,7 @@ public class GatherMgr : MonoBehaviour
 			structureGather.StartGather();
 		}
 		objectBase.m_bNeedHUDUpdate = true;
-		byte doWorkerNo = GameMgr.Worker.GetDoWorkerNo(objectBase.m_TableLvStat.BuildTime, 0u);
+		uint doWorkerNo = GameMgr.Worker.GetDoWorkerNo(objectBase.m_TableLvStat.BuildTime, 0);
 		GameMgr.Worker.CreateWorkToDo(ToDoKind.Gather, objectBase, doWorkerNo, false);
 		// IsReady is true here only while m_CanStarted is false, so this flips the gather from
 		// ready to running once.
@@ -686,7 +686,7 @@ public class GatherMgr : MonoBehaviour
 		if (objectBase)
 		{
 			objectBase.m_bNeedHUDUpdate = true;
-			byte doWorkerNo = GameMgr.Worker.GetDoWorkerNo(objectBase.m_TableLvStat.BuildTime, 0u);
+			uint doWorkerNo = GameMgr.Worker.GetDoWorkerNo(objectBase.m_TableLvStat.BuildTime, 0);
 			GameMgr.Worker.CreateWorkToDo(ToDoKind.Gather, objectBase, doWorkerNo, false);
 		}
 	}
@@ -978,7 +978,7 @@ public class GatherMgr : MonoBehaviour
 		}
 		MoneyMgr.ResourceParam param = new MoneyMgr.ResourceParam
 		{
-			Cash = (ulong)structureBase.m_TableLvStat.ReqCash,
+			Cash = (uint)structureBase.m_TableLvStat.ReqCash,
 			Money = new MoneyMgr.MoneyParam(structureBase.m_TableLvStat.ReqMoney.ToArray()),
 			Worker = new MoneyMgr.WorkerParam((byte)structureBase.m_TableLvStat.ReqWorker, 0u)
 		};
@@ -1003,7 +1003,7 @@ public class GatherMgr : MonoBehaviour
 				if (BitMask.IsSet((int)failedReasonFlag, 1))
 				{
 					this.Unselected();
-					GameMgr.ProcGame.OpenCashshopUI(true, true, 0);
+					GameMgr.ProcGame.OpenCashshopUI(true, true);
 					return;
 				}
 				if (failedReasonFlag == MoneyMgr.FailedReasonFlag.Worker)
@@ -1054,7 +1054,7 @@ public class GatherMgr : MonoBehaviour
 		}
 		else
 		{
-			GameMgr.ProcGame.OpenCashshopUI(true, true, 0);
+			GameMgr.ProcGame.OpenCashshopUI(true, true);
 		}
 	}
 
@@ -1125,7 +1125,8 @@ public class GatherMgr : MonoBehaviour
 				kind = IconResourceKind.Stone;
 				num3 = rewardData.Stone;
 			}
-			MessageBox.Param param = new MessageBox.GatherParam(UIMgr.GetString("&(UI_WORD_GATHER)", new object[0]), new MessageBox.CBFunc(this.MsgCB_StructureGatherStartClickOK), structureBase.m_Table.Name, structureBase.m_Table.Icon, kind, structureBase.m_TableLvStat.ReqMoney[0], (uint)structureBase.m_TableLvStat.ReqWorker, num3, new MessageBox.CBFunc(this.MsgCB_StructureGatherStartClickClose));
+			MessageBox.Param param = new MessageBox.GatherParam(UIMgr.GetString("&(UI_WORD_GATHER)", new object[0]), new MessageBox.CBFunc(this.MsgCB_StructureGatherStartClickOK), structureBase.m_Table.Name, structureBase.m_Table.Icon, kind, structureBase.m_TableLvStat.ReqMoney[0], (int)structureBase.m_TableLvStat.ReqWorker, num3,
+ new MessageBox.CBFunc(this.MsgCB_StructureGatherStartClickClose));
 			GameMgr.Message.MessageBoxUI(param, false, true);
 		}
 	}
@@ -1179,7 +1180,7 @@ public class GatherMgr : MonoBehaviour
 		}
 		else
 		{
-			GameMgr.ProcGame.OpenCashshopUI(true, true, 0);
+			GameMgr.ProcGame.OpenCashshopUI(true, true);
 		}
 	}
 

@@ -172,7 +172,7 @@ public class GlobalBuffMgr
 
   private void OnBuffLevelUpEffect(uint exp)
   {
-    List<StructureBase> list = GameMgr.PcOwn.GetStructuresByKind((byte)BuildingKind.TownCenter, false);
+    List<StructureBase> list = GameMgr.PcOwn.GetStructuresByKind((byte)StructureKind.Hall, false);
 
     // With no town center there is no source position, so the effect is not shown.
     if (list.Count == 0)

@@ -618,6 +618,23 @@ public class	GlobalValue
 	public const float	s_MeleeHitEffectDelta					= 0.8f;	// 바닥에서 단순 다가가며 떄릴 때의 높이
 	#endregion
 
+	// Names the skill and screen code reads these values under.
+	public const float	PERCENT								= s_ValueToPer;
+	public const float	RADIUS_INFINITY						= s_Max_Range;
+	public const float	BUILDING_SIZE_DIV					= s_StructureEffect_BaseSize;
+	public const float	SKILL_ETC_AIM_EFFECT_TIME			= s_Base_EffectTime;
+	public const float	SKILL_HIT_EFFECT_TIME				= s_Base_EffectTime;
+	public const int	SKILL_SOUL_ABSORB_MAX				= s_SoulAbsorbBulletLevel3;
+	public const int	SKILL_SOUL_ABSORB_EFFECT_MAX_COUNT	= s_SoulAbsorbBulletMaxLevel;
+	public const ushort	SUMMON_RACE_UNDEAD_OBJECT_ID		= s_RaceSummonParnetID;
+	public const ushort	SUMMON_CREATURE_OBJECT_ID			= s_SummonCreatureID;
+	public const byte	DROP_INDEX_GROUP_UNDEAD				= byte.MaxValue;		// summoned undead: no drop group
+	public const int	RQI_EFFECT							= 3200;					// effects over the UI (3000), under popups (3400)
+	public const float	s_Screen_4x3_Ratio					= s_ScreenRatio_4x3;
+	public const float	s_Screen_3x2_Ratio					= s_ScreenRatio_3x2;
+	public const float	s_Screen_16x10_Ratio				= s_ScreenRatio_16x10;
+	public const float	s_Screen_16x9_Ratio					= s_ScreenRatio_16x9;
+
 	#region TableValue
 	public static readonly	string[] s_PropertyString			= new string[] { "&(UI_PROPERTYNAME_FIRE)", 	"&(UI_PROPERTYNAME_WATER)",	 	"&(UI_PROPERTYNAME_WIND)", 		"&(UI_PROPERTYNAME_DARK)", 		"&(UI_PROPERTYNAME_LIGHT)" 		};
 

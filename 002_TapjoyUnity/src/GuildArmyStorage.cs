@@ -31,7 +31,8 @@ public class GuildArmyStorage
 
     public GuildArmyStorage()
     {
-        CoolTime = (int)GameMgr.GameOption.GetContentsOption(ContentsOptionType.GuildStroageCoolTime);
+        CoolTime = (int)GameMgr.GameOption.GetContentsOption((int)ContentsOptionType.GuildStroageCoolTime);
+
         GuildTowerUnitList = new List<GuildTowerUnit>();
         DecreaseInfo = new Dictionary<int, int>();
         RemainTime = 0;

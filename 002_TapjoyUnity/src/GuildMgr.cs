@@ -281,7 +281,7 @@ public class GuildMgr : MonoBehaviour
 		// The spawned object must carry a CreatureAttacker; GetComponent returns null otherwise
 		// and the next line would throw.
 		CreatureAttacker attacker = go.GetComponent<CreatureAttacker>();
-		attacker.m_FSMSystem.PerformTransition((int)CreatureAttacker.CreatureState.Run);
+		attacker.m_FSMSystem.PerformTransition((int)CreatureState.Move);
 		m_GuildArmyIDList.Add(attacker.m_CreatureInfo._ID);
 	}
 
@@ -1673,7 +1673,7 @@ public class GuildMgr : MonoBehaviour
 		BattleRankingUI BR = GameMgr.UI.Get("UIBattleRanking") as BattleRankingUI;
 		if(null != BR)
 		{
-			BR.SetSubUIData((int)BattleRankingUI.Ranking.Guild);
+			BR.SetSubUIData((int)BattleRankingUI.RankingType.GuildRanking);
 		}
 		
 		GameMgr.UI.CloseWaitIndicator();

@@ -3638,7 +3638,7 @@ public class GuildUI : WrapUIBase
         {   GameMgr.Network.SendGuildUpdateName( (byte)ServerType.Zone, m_TempGuildName );
         }
         else
-        {   GameMgr.ProcGame.OpenCashshopUI( cashTabEnable:true );
+        {   GameMgr.ProcGame.OpenCashshopUI( showCashTab:true );
         }
     }
     public void MsgBoxCallback_ChangeNameOK(Dictionary<MessageMgr.ParamType, object[]> _param = null)
@@ -3661,7 +3661,7 @@ public class GuildUI : WrapUIBase
         m_TempGuildName = content;
         // The name is stashed in a field because the cash confirm callback gets no name.
         MessageBox.Param msgParam = new MessageBox.CashParam( UIMgr.GetString( "&(UI_GUILD_CHAGENAME)" ), UIMgr.GetString( "MSG_GUILD_CHANGENAME_CONPIRM", content ), needCash, needCash, MsgBoxCallback_ChangeNameUseCashOK, null, null, true );
-        GameMgr.Message.MessageBoxUI( msgParam, cancellable:true );
+        GameMgr.Message.MessageBoxUI( msgParam );
     }
     // 길드 이름 바꾸기
     public void Callback_Manage_ClickBtnChangeGuildName()
@@ -3795,7 +3795,7 @@ public class GuildUI : WrapUIBase
             Close();
         }   // cash가 충분하지 않으면 캐시상점으로 보낸다.
         else
-        {   GameMgr.ProcGame.OpenCashshopUI( cashTabEnable: true );
+        {   GameMgr.ProcGame.OpenCashshopUI( showCashTab: true );
         }
     }
     #endregion

@@ -79,8 +79,8 @@ public class HeroCampUI : WrapUIBase
             // Rows with CompleteData 0 are left out here and in every list and preview below.
             if (iter.Current.Value.CompleteData == 0)
                 continue;
-            if (iter.Current.Value.Type == TableObjectData.OBJECTTYPE.CREATURE &&
-                iter.Current.Value.Kind == (int)CreatureMgr.CREATUREKIND.HERO)
+            if (iter.Current.Value.Type == (byte)ObjectType.Creature &&
+                iter.Current.Value.Kind == (int)CreatureKind.Hero)
                 m_HeroTableList.Add(iter.Current.Key, iter.Current.Value);
         }
 
@@ -199,10 +199,10 @@ public class HeroCampUI : WrapUIBase
         var navmesh = m_ViewUnit.m_GameObject.GetComponent<CompNavMesh>();
         if (navmesh != null)
         {
-            navmesh.NavMeshStart();
+            navmesh.NavMeshStart(false);
         }
 
-        UtilGameUI.GetViewTransfromPosition(m_ViewTransfrom);
+        UtilGameUI.GetViewTransfromPosition(m_ViewTransfrom, UtilGameUI.PosType.XY);
         m_ViewUnit.m_GameObject.transform.parent = m_ViewTransfrom;
 
         Vector3 vecPos = GlobalValue.s_UI_Creature_Pos;
@@ -503,7 +503,7 @@ public class HeroCampUI : WrapUIBase
 
                 // The cash price comes from the remaining revival time against the full build time
                 // for this level.
-                GameMgr.Money.GetNeedCashAmountTime((int)m_HeroInfo._RevivalTime, tblObjectLv.BuildTime, out cash, out remainTime);
+                GameMgr.Money.GetNeedCashAmountTime(m_HeroInfo._RevivalTime, tblObjectLv.BuildTime, out cash, out remainTime);
 
                 UIMgr.SetCashLabel(m_CashPosition, cash, remainTime, GlobalValue.LABEL_WHITE);
 
@@ -932,7 +932,7 @@ public class HeroCampUI : WrapUIBase
         {
             GameMgr.Network.SendHeroRevivalStart(2, m_HeroInfo._TID, (byte)MoneyType.GOLD);
         }
-        else if (result.IsSet(MoneyMgr.FailedReasonFlag.MoneyLimit))
+        else if (BitMask.IsSet(result, MoneyMgr.FailedReasonFlag.MoneyLimit))
         {
             MessageBox.Param kParam = new MessageBox.Param("MSG_BOX_TITLE_NEEDMOREBANK", "MSG_BOX_CONTENTS_NEEDMOREBANK");
             GameMgr.Message.MessageBoxUI(kParam);
@@ -963,7 +963,7 @@ public class HeroCampUI : WrapUIBase
 
         uint cash;
         uint remainTime;
-        GameMgr.Money.GetNeedCashAmountTime((int)m_HeroInfo._RevivalTime, tblObjectLv.BuildTime, out cash, out remainTime);
+        GameMgr.Money.GetNeedCashAmountTime(m_HeroInfo._RevivalTime, tblObjectLv.BuildTime, out cash, out remainTime);
 
         MessageBox.Param kParam = new MessageBox.CashParam(
             "MSG_BOX_TITLE_BOOST",

@@ -553,7 +553,7 @@ public class HeroDefenceUI : WrapUIBase
 
 		bBuffState |= UIMgr.GetGlobalBuffValue(GlobalBuffType.Offence, GlobalBuffOffenceKind.HP, (float)tblLvStat.HP, ref fBuffValue);
 		bBuffState |= UIMgr.GetGuildBuffValue(GuildbuffType.BonusOwnDeffenser, (float)tblLvStat.HP, ref fBuffValue, false);
-		bBuffState |= GameMgr.PcOwn.m_PcBuffMgr.GetAffectPcBuffValue((PcBuffType)PcBuffMgr.AffectType.LevelStatHero, (byte)PcBuffMgr.AffectSubType_LevelStatHero.HP, (byte)0, (decimal)tblLvStat.HP, ref fBuffValue);
+		bBuffState |= GameMgr.PcOwn.m_PcBuffMgr.GetAffectPcBuffValue(PcBuffType.UnitStat, (byte)PcBuffObjectStatKind.HP, (byte)0, (decimal)tblLvStat.HP, ref fBuffValue);
 
 		//HP
 		UIMgr.AddStatSlot(m_InfoStatFrame, IconStatKind.HP, m_InfoGrid.transform, UIMgr.GetStatString(tblLvStat.HP), bBuffState ? UIMgr.MakeCommaNum(fBuffValue) : string.Empty, false, false);
@@ -574,7 +574,7 @@ public class HeroDefenceUI : WrapUIBase
 
 		bBuffState |= UIMgr.GetGlobalBuffValue(GlobalBuffType.Offence, GlobalBuffOffenceKind.Attack, fDPS, ref fBuffValue);
 		bBuffState |= UIMgr.GetGuildBuffValue(GuildbuffType.BonusOwnDeffenser, fDPS, ref fBuffValue, true);
-		bBuffState |= GameMgr.PcOwn.m_PcBuffMgr.GetAffectPcBuffValue((PcBuffType)PcBuffMgr.AffectType.LevelStatHero, (byte)PcBuffMgr.AffectSubType_LevelStatHero.Atk_DPS, (byte)0, (decimal)fDPS, ref fBuffValue);
+		bBuffState |= GameMgr.PcOwn.m_PcBuffMgr.GetAffectPcBuffValue(PcBuffType.UnitStat, (byte)PcBuffObjectStatKind.Damage, (byte)0, (decimal)fDPS, ref fBuffValue);
 
 		string strDPS = UIMgr.GetDPSString(fDPS);
 		UIMgr.AddStatSlot(m_InfoStatFrame, IconStatKind.DPS, m_InfoGrid.transform, strDPS, bBuffState ? UIMgr.GetStatString(fBuffValue) : string.Empty, false, false);

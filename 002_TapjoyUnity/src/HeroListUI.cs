@@ -258,7 +258,7 @@ public class HeroListUI : WrapUIBase
         TableObjectLvStatData tblObjectLvSecond = GameMgr.TableObjectLvStat.Get(m_HeroInfo._TID + 1);
         if (tblObjectLvSecond == null) return;
 
-        long nCost = tblObject.OpenPriceValue;
+        long nCost = (long)tblObject.OpenPriceValue;
         MoneyMgr.FailedReasonFlag kFlag = GameMgr.Money.IsHavingEnoughMoney(tblObject.OpenPriceValue, MoneyType.Gold);
 
         // Race 0 heroes are bought with runes. All other heroes are bought with gold.
@@ -268,7 +268,7 @@ public class HeroListUI : WrapUIBase
             if (bHaveRune == true)
             {
                 GameMgr.UI.OpenWaitIndicator(WaitIndicatorUI.BGType.None);
-                GameMgr.Network.SendHeroBuy(2, kData.m_UInt32);
+                GameMgr.Network.SendHeroBuy(2, kData.m_UInt32, false);
 
                 GameMgr.Indicator.SendMoneyIndicator(IMoneyGetUseKind.Rune, -nCost, IMoneyGetUseReasonString.HeroBuy);
             }
@@ -282,7 +282,7 @@ public class HeroListUI : WrapUIBase
             if (kFlag == MoneyMgr.FailedReasonFlag.None)
             {
                 GameMgr.UI.OpenWaitIndicator(WaitIndicatorUI.BGType.None);
-                GameMgr.Network.SendHeroBuy(2, kData.m_UInt32);
+                GameMgr.Network.SendHeroBuy(2, kData.m_UInt32, false);
 
                 GameMgr.Indicator.SendMoneyIndicator(IMoneyGetUseKind.Gold, -nCost, IMoneyGetUseReasonString.HeroBuy);
             }
@@ -469,7 +469,7 @@ public class HeroListUI : WrapUIBase
                 //! 바로 업글 유닛 데이터 
                 GameMgr.Network.SendStructureJobUpdate(2, m_StructureHero.m_Info._ID,
                     8, 1,
-                    m_HeroInfo._TID, m_HeroInfo._Lv + 1, 0, 0);//!업글 비주얼 패킷
+                    m_HeroInfo._TID, m_HeroInfo._Lv + 1u, 0, 0);//!업글 비주얼 패킷
                 GameMgr.Sound.PlaySoundUI(SoundMgr.SoundUIKind.HeroLvUp, 0.1f);
 
                 //! 자원 감소 Indicator
@@ -535,7 +535,7 @@ public class HeroListUI : WrapUIBase
             //! 바로 업글 유닛 데이터 
             GameMgr.Network.SendStructureJobUpdate(2, m_StructureHero.m_Info._ID,
                 8, 1,
-                m_HeroInfo._TID, m_HeroInfo._Lv + 1, 0, 0);//!업글 비주얼 패킷
+                m_HeroInfo._TID, m_HeroInfo._Lv + 1u, 0, 0);//!업글 비주얼 패킷
             GameMgr.Sound.PlaySoundUI(SoundMgr.SoundUIKind.HeroLvUp, 0.1f);
         }
         else
@@ -579,7 +579,7 @@ public class HeroListUI : WrapUIBase
                 //! 바로 업글 유닛 데이터 
                 GameMgr.Network.SendStructureJobUpdate(2, m_StructureHero.m_Info._ID,
                     8, 1,
-                    m_HeroInfo._TID, m_HeroInfo._Lv + 1, 0, 0);//!업글 비주얼 패킷
+                    m_HeroInfo._TID, m_HeroInfo._Lv + 1u, 0, 0);//!업글 비주얼 패킷
                 GameMgr.Sound.PlaySoundUI(SoundMgr.SoundUIKind.HeroLvUp, 0.1f);
             }
             else
@@ -679,7 +679,7 @@ public class HeroListUI : WrapUIBase
             GameMgr.Network.SendStructureJobUpdate(2, m_StructureHero.m_Info._ID,
                 8, 1,
                 m_HeroInfo._TID,
-                m_HeroInfo._Lv + 1,
+                m_HeroInfo._Lv + 1u,
                 3, 0);
             GameMgr.Sound.PlaySoundUI(SoundMgr.SoundUIKind.HeroLvUp, 0.1f);
         }
@@ -733,7 +733,7 @@ public class HeroListUI : WrapUIBase
         GameMgr.Network.SendStructureJobUpdate(2, m_StructureHero.m_Info._ID,
             8, 1,
             m_HeroInfo._TID,
-            m_HeroInfo._Lv + 1,
+            m_HeroInfo._Lv + 1u,
             3, 0);
         GameMgr.Sound.PlaySoundUI(SoundMgr.SoundUIKind.HeroLvUp, 0.1f);
     }
@@ -1281,7 +1281,7 @@ public class HeroListUI : WrapUIBase
             //2. stat
             UIMgr.AddStatSlot(m_ManageStatFrame, IconStatKind.HP, m_ManageStatGrid.transform, UIMgr.MakeCommaNum(tblObjStat.HP));
             UIMgr.AddStatSlot(m_ManageStatFrame, IconStatKind.Speed, m_ManageStatGrid.transform, UIMgr.GetMoveSpeedString(tblObjStat.Speed));
-            UIMgr.AddStatSlot(m_ManageStatFrame, IconStatKind.Range, m_ManageStatGrid.transform, UIMgr.GetRangeString((float)tblObjStat.MaxRange));
+            UIMgr.AddStatSlot(m_ManageStatFrame, IconStatKind.Range, m_ManageStatGrid.transform, UIMgr.GetRangeString(tblObjStat.MaxRange));
 
             // DPS is Atk * AS / 120. For example, Atk 50 with AS 60 gives 25.
             float fCurrentDPS = tblObjStat.Atk * (tblObjStat.AS / 120f);
@@ -1324,7 +1324,7 @@ public class HeroListUI : WrapUIBase
                 // The buff may lower the displayed rune cost. The label turns red when the
                 // unbuffed ReqRune cannot be paid, and takes the positive colour when a buff
                 // applied.
-                bool bAffected = GameMgr.PcOwn.m_PcBuffMgr.GetAffectPcBuffValue(PcBuffType.HeroUpgradeRune, 0, (byte)PcBuff_GenType.HeroUpgradeRune, ref nRunefireAmt);
+                bool bAffected = GameMgr.PcOwn.m_PcBuffMgr.GetAffectPcBuffValue(PcBuffType.HeroUpgradeRune, 0, (byte)PcBuffCostReduceProperty.Hero, ref nRunefireAmt);
 
                 Color kColor = GlobalValue.LABEL_WHITE;
                 if (GameMgr.Money.IsHavingEnoughRune(tblStatNext.ReqRune))
@@ -1361,7 +1361,7 @@ public class HeroListUI : WrapUIBase
 
                 GameMgr.Money.GetNeedCashAmount(kCost, out uOrigin, out uAmount);
 
-                UIMgr.SetCashLabel(m_CashPosition, uOrigin, uAmount);
+                UIMgr.SetCashLabel(m_CashPosition, uOrigin, uAmount, GlobalValue.LABEL_WHITE);
             }
             
 
@@ -1464,7 +1464,7 @@ public class HeroListUI : WrapUIBase
           buff ? UIMgr.MakeCommaNum(value) : string.Empty);
 
         UIMgr.AddStatSlot(m_InfoStatFrame, IconStatKind.Speed, m_InfoGrid.transform, UIMgr.GetMoveSpeedString(tblObjStat.Speed));
-        UIMgr.AddStatSlot(m_InfoStatFrame, IconStatKind.Range, m_InfoGrid.transform, UIMgr.GetRangeString((float)tblObjStat.MaxRange));
+        UIMgr.AddStatSlot(m_InfoStatFrame, IconStatKind.Range, m_InfoGrid.transform, UIMgr.GetRangeString(tblObjStat.MaxRange));
 
         // Resets value before summing the DPS buffs.
         value = 0f;

@@ -557,7 +557,7 @@ public class IconEffectUI
             case IconResourceKind.Stone:
                 // Depends on Gold, Wood and Stone lying in the same order in both enums, so one
                 // offset picks the matching sound.
-                return SoundMgr.SoundUIKind.GushGold + ((int)eKind - (int)IconResourceKind.Gold);
+                return SoundMgr.SoundUIKind.GushGold + (byte)((int)eKind - (int)IconResourceKind.Gold);
 
             case IconResourceKind.RuneFire:
             case IconResourceKind.RuneWater:
@@ -585,7 +585,7 @@ public class IconEffectUI
             case IconResourceKind.Gold:
             case IconResourceKind.Wood:
             case IconResourceKind.Stone:
-                return SoundMgr.SoundUIKind.GetGold + ((int)eKind - (int)IconResourceKind.Gold);
+                return SoundMgr.SoundUIKind.GetGold + (byte)((int)eKind - (int)IconResourceKind.Gold);
 
             case IconResourceKind.RuneFire:
             case IconResourceKind.RuneWater:

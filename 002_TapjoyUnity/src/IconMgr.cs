@@ -14,7 +14,8 @@ public class IconMgr
 		Loading,
 		Guild,
 		CashShop,
-		Max
+		Max,
+		HALL = Structure, TROOP = Creature, Unit_Hero = Hero, Unit_Ally = Creature,
 	}
 	
 	/// <summary>
@@ -65,7 +66,7 @@ public class IconMgr
 			
 			m_arrUIAtlas[(int)eType] = skills.GetComponent<UIAtlas>();
 			// Moves the atlas under the shared UI atlas root.
-			m_arrUIAtlas[(int)eType].transform.parent = GameMgr.Resource.m_arrRoot[(int)ResourceMgr.ROOTNAME.UIATLAS].transform;
+			m_arrUIAtlas[(int)eType].transform.parent = GameMgr.Resource.m_arrRoot[(int)ResourceMgr.Type.Texture].transform;
 		}
 
 		// Set only after every atlas has been assigned. GetAtlas before this returns null entries.

@@ -311,7 +311,8 @@ public class LoadingMgr : MonoBehaviour
         m_LoadState = LoadState.Start;
         if (type == ProcBase.Type.Game)
         {
-            DecideRaceEmblem(GameMgr.Proc.m_TempProcInfo.m_PcBaseInfo._Race);
+            DecideRaceEmblem((RaceType)GameMgr.Proc.m_TempProcInfo.m_PcBaseInfo._Race);
+
 
             CloseDoor();
             while (m_ClosedDoor == false)

@@ -559,7 +559,7 @@ public class MailUI : WrapUIBase
 				// This is fetched on every hero, but it is only used for dead heroes, which are
 				// the revive candidates.
 				StructureHeroCamp heroCampStructure = GameMgr.PcOwn.GetHeroCampStructure();
-				if (heroInfo._State == (byte)UnitState.DEAD)
+				if (heroInfo._State == (byte)HeroState.Dead)
 				{
 					AddItemUseGridItem(itemUseCount++, heroCampStructure, heroInfo);
 				}

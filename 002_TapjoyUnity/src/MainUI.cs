@@ -835,7 +835,7 @@ public class MainUI : WrapUIBase
 		}
 
 		// The option value is read as a number, and any non-zero value means 4vs4 is on.
-		bool isUse4vs4 = System.Convert.ToBoolean(GameMgr.GameOption.GetContentsOption((uint)SharedDefine.CONTENTS_KEY_TYPE.USE_4VS4));
+		bool isUse4vs4 = System.Convert.ToBoolean(GameMgr.GameOption.GetContentsOption((int)SharedDefine.CONTENTS_KEY_TYPE.USE_4VS4));
 		if (isUse4vs4)
 		{
 			GameMgr.Network.SendHeroRequestList(ServerType.CENTER);
@@ -1363,7 +1363,7 @@ public class MainUI : WrapUIBase
 
 		GameMgr.ProcGame.PcLogOut();
 
-		GameMgr.Network.SendPcList(ServerType.CENTER);
+		GameMgr.Network.SendPcList((int)ServerType.CENTER);
 	}
 	#endregion
 
@@ -2278,7 +2278,7 @@ public class MainUI : WrapUIBase
 		else
 		{
 			UtilGameObject.SetActive( m_WorkerCountObj, true );
-			m_UsableWorkerCountLabel.text = UIMgr.MakeFraction(GameMgr.Worker.GetAvailableWorkerCount().ToString(), GameMgr.Worker.m_DicWorkerInfo.Count.ToString());
+			m_UsableWorkerCountLabel.text = UIMgr.MakeFraction(GameMgr.Worker.GetAvailableWorkerCount(0).ToString(), GameMgr.Worker.m_DicWorkerInfo.Count.ToString());
 		}
 	}
 	
@@ -2442,10 +2442,10 @@ public class MainUI : WrapUIBase
 
 		UtilGameObject.SetActive(m_LockVersus, hall == null || hall.m_Info._Lv < 2);
 
-		var offLockGuildWar = GameMgr.GameOption.GetContentsOption((uint)CONTENTS_KEY_TYPE.PLAYWAR);
+		var offLockGuildWar = GameMgr.GameOption.GetContentsOption((int)CONTENTS_KEY_TYPE.PLAYWAR);
 		UtilGameObject.SetActive(m_LockGuildWar, offLockGuildWar == 0 ? true : !GameMgr.Guild.IsHavingGuildTower());
 
-		var offLockGuildRaid = GameMgr.GameOption.GetContentsOption((uint)CONTENTS_KEY_TYPE.RAID);
+		var offLockGuildRaid = GameMgr.GameOption.GetContentsOption((int)CONTENTS_KEY_TYPE.RAID);
 		UtilGameObject.SetActive(m_LockGuildRaid, offLockGuildRaid == 0 ? true : !GameMgr.Guild.IsHavingGuildTower());
 	}
 

@@ -136,7 +136,7 @@ public class MoneyMgr : MonoBehaviour {
         return retFlag;
     }
 
-	public FailedReasonFlag IsHavingEnoughMoney(ulong uNeedMoney, MoneyType eMoneyType)
+	public FailedReasonFlag IsHavingEnoughMoney(ulong uNeedMoney, MoneyType eMoneyType = MoneyType.Gold)
     {
         return IsHavingEnoughMoney(uNeedMoney, (int)eMoneyType);
     }
@@ -237,7 +237,7 @@ public class MoneyMgr : MonoBehaviour {
         return Ret;
     }
 
-    public bool IsHavingEnoughRune(uint uNeedRune, int nRuneType)
+    public bool IsHavingEnoughRune(uint uNeedRune, int nRuneType = (int)RuneType.Fire)
     {
         return uNeedRune <= GameMgr.PcOwn.CurrentRune[nRuneType];
     }
@@ -818,6 +818,7 @@ public class MoneyMgr : MonoBehaviour {
 	public enum FailedReasonFlag : int
 	{
 		Success = 0,
+		None = Success, OK = Success, NoProblem = Success, NoFlag = Success, Successed = Success,
 		Cash = 1<<0,
 		Money = 1<<1,
 		Rune = 1<<2,

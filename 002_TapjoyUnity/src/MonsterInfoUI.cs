@@ -257,7 +257,7 @@ public class MonsterInfoUI : WrapUIBase
         }
         if (m_ReqWorkerText)
         {
-            if (oData.Kind == (byte)OBJECT_KIND.HARVEST)
+            if (oData.Kind == (byte)CreatureKind.Monster)
             {
                 // Harvest objects also show extra worker capacity, e.g. Req 2 and Max 5 gives
                 // "2(+3)".

@@ -21,6 +21,8 @@ public class NotificationMgr
     /// </summary>
     private static int s_Version = 3;
 
+    // The hero-request return push, a Normal push (PushNormalKind.EndHeroRequest).
+    public enum Notification_Index { NOTIFICATION_INDEX_HERORETURN = (int)PushNormalKind.EndHeroRequest }
     public enum PushType
     {
         Fix = 0,
@@ -651,7 +653,7 @@ public class NotificationMgr
         {
             if (GameMgr.PcOwn.m_AtkHeroInfo._IsDead)
             {
-                if (GameMgr.PcOwn.m_AtkHeroInfo._State == (int)HeroObjectState.DEAD)
+                if (GameMgr.PcOwn.m_AtkHeroInfo._State == (int)HeroState.Dead)
                 {
                     int heroRevivalTime = (int)GameMgr.PcOwn.m_AtkHeroInfo._RevivalTime;
                     time = heroRevivalTime > time ? heroRevivalTime : time;

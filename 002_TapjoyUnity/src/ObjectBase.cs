@@ -1807,7 +1807,8 @@ public class ObjectBase : MonoBehaviour
 		m_HUDBottom.y *= fScreenHeightRatio;
 	}
 
-	public void SetHUDTransform(Transform tr, float position, bool menuStyle, bool top, float relativePos = 0.0f)
+	public void SetHUDTransform(Transform tr, float position, bool menuStyle = false, bool top = true, float relativePos = 0.0f)
+
 	{
 		if (menuStyle == true)
 		{
@@ -1881,7 +1882,7 @@ public class ObjectBase : MonoBehaviour
 		GetSoundName( type, ref soundName, ref fVolume, ref fDelay );
 		if( string.IsNullOrEmpty(soundName) == false )
 		{
-			SoundMgr.Type soundType = (m_Table.Type == (byte)ObjectType.Creature) ? SoundMgr.Type.LocalCreature : SoundMgr.Type.LocalStructure;
+			SoundMgr.Type soundType = (m_Table.Type == (byte)ObjectType.Creature) ? SoundMgr.Type.Creature : SoundMgr.Type.Structure;
 			GameMgr.Sound.PlaySound2D( soundType, soundName, fVolume );
 		}
 	}

@@ -99,7 +99,7 @@ public class ObjectMgr : MonoBehaviour
 			}
 		}
 		HideSelectObject();
-		m_SelectObject_Root.transform.parent = GameMgr.Resource.m_arrRoot[(int)ResourceMgr.Layer.Blood].transform;
+		m_SelectObject_Root.transform.parent = GameMgr.Resource.m_arrRoot[(int)ResourceMgr.Type.Effect].transform;
 		
 		m_bPreLoaded = true;
 	}

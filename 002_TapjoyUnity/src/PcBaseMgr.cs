@@ -384,7 +384,7 @@ public class PcBaseMgr
         }
     }
 
-    public bool IsHavingStructure(byte uKind, uint uProperty)
+    public bool IsHavingStructure(byte uKind, uint uProperty = uint.MaxValue)
     {
         var enumerator = m_StructureMap.GetEnumerator();
         while (enumerator.MoveNext())
@@ -398,9 +398,10 @@ public class PcBaseMgr
             if (enumerator.Current.Value.m_ObjectBase.m_Table.Kind != uKind)
                 continue;
 
-            if (enumerator.Current.Value.m_ObjectBase.m_Table.Property == uProperty)
+            if (uProperty == uint.MaxValue || enumerator.Current.Value.m_ObjectBase.m_Table.Property == uProperty)
                 return true;
         }
+
 
         return false;
     }

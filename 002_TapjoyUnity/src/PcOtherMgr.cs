@@ -99,7 +99,8 @@ public class PcOtherMgr : PcBaseMgr
 
 				// A creature-type entry that spawns as a creature skips structure creation; if
 				// that spawn fails, it falls through and is built as a structure instead.
-				if (tableData.Type == ObjectType.Creature && CreateCreatureByStructureInfo(info, tableData))
+				if (tableData.Type == (byte)ObjectType.Creature && CreateCreatureByStructureInfo(info, tableData))
+
 					continue;
 
                 CreateStructure(info, null);

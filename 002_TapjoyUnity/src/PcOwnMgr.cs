@@ -134,6 +134,7 @@ public class PcOwnMgr : PcBaseMgr
     public CallbackChangeName m_ChangePcName;
 
     private const float m_DistroyUIDelayTime = 0.5f;
+    public const int cst_nAchieveStepMax = GlobalValue.s_Max_Achieve_step;   // steps of an achievement
 
     public Dictionary<GlobalType.ShopCategory, Dictionary<uint, StructureCountInfo>> m_StructureCountDic = new Dictionary<GlobalType.ShopCategory, Dictionary<uint, StructureCountInfo>>();
 
@@ -955,7 +956,7 @@ public class PcOwnMgr : PcBaseMgr
             var uiHistory = GameMgr.UI.Get("UIBattleHistory") as BattleHistoryUI;
             if (null != uiHistory && uiHistory.IsOpen())
             {
-                uiHistory.RefreshHistory(isAtk ? BattleHistoryUI.ContentType.BattleType_Attack : BattleHistoryUI.ContentType.BattleType_Defence);
+                uiHistory.RefreshHistory(isAtk ? BattleHistoryUI.ContentType.Atk : BattleHistoryUI.ContentType.Def);
             }
         }
 
@@ -3021,7 +3022,8 @@ public class PcOwnMgr : PcBaseMgr
     {
         // The hall level minus 1 is the unlock index. The last entry is used beyond the list's
         // length.
-        uint curHallLevel = GetStructureLevel(StructureKind.Hall) - 1;
+        uint curHallLevel = (uint)GetStructureLevel(StructureKind.Hall) - 1;
+
 
         TableObjectData table = GameMgr.TableObject.Get(structureTID);
         if (table == null || BitMask.IsSet((int)table.Option, 16))
@@ -4101,7 +4103,7 @@ public class PcOwnMgr : PcBaseMgr
                     // objectData is used without a null check.
                     GameMgr.Indicator.SendIndicator(IndicatorType.BaseManager, (byte)IndicatorBase.ImproveTroops,
                         objectData.Desc,
-                        IndicatorMgr.s_ParamString[(int)IndicatorString.Improvement] + kUpgradeObj._Lv);
+                        IndicatorMgr.s_ParamString[(int)IParamString.UnitUpgradeLv] + kUpgradeObj._Lv);
                     break;
                 }
 
@@ -4127,7 +4129,7 @@ public class PcOwnMgr : PcBaseMgr
 
                         GameMgr.Indicator.SendIndicator(IndicatorType.BaseManager, (byte)IndicatorBase.ImproveSkill,
                             tableGlobalBuff.Desc,
-                            IndicatorMgr.s_ParamString[(int)IndicatorString.GlobalBuff] + kUpgradeObj._Lv);
+                            IndicatorMgr.s_ParamString[(int)IParamString.BuffKind] + kUpgradeObj._Lv);
                     }
 
                     // 전역버프 설정

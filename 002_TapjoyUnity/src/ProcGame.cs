@@ -307,7 +307,8 @@ public class ProcGame : ProcBase
 
 		// VERSUS while holding a shield asks for confirmation first. Both the cancel callback and
 		// the second button clear the pending callbacks.
-		if (true == isShieldPanaltyBattleType(eBattleType) && true == GameMgr.PcOwn.m_PcBuffMgr.IsPcBuff(PcBuffType.SHIELD, (ushort)0, (byte)0))
+		if (true == isShieldPanaltyBattleType(eBattleType) && true == GameMgr.PcOwn.m_PcBuffMgr.IsPcBuff(PcBuffType.SHIELD, (byte)0, (byte)0))
+
 		{
  			MessageBox.Param param = new MessageBox.Param(	"&(UI_BATTLEVERSUS_BTN_CASHSHILD)",
 															"&(UI_BATTLEVERSUS_CASHSHILD_CONFIRM)",
@@ -624,7 +625,8 @@ public class ProcGame : ProcBase
             TableObjectData data = GameMgr.TableObject.Get(aStructure[i]._TID);
             if (null == data)	continue;
 
-            if (!BitMask.IsSet<int>((int)data.Option, (int)TableObjectData.Option.DEFENCE))
+            if (!BitMask.IsSet<int>((int)data.Option, (int)TableObjectOption.DEFENCE))
+
             {
                 structureList.Add(aStructure[i]);
             }
@@ -1809,7 +1811,7 @@ public class ProcGame : ProcBase
 						break;
 					}
 					// Structures that are currently gathering cannot be moved.
-					if (GameMgr.Gather.IsContainsID((int)(GatherMgr.Type.Gather), m_TouchStartObject.m_Info._ID))
+					if (GameMgr.Gather.IsContainsID((int)(ObjectType.STRUCTURE_GATHER), m_TouchStartObject.m_Info._ID))
 					{
 						break;
 					}
@@ -1915,7 +1917,7 @@ public class ProcGame : ProcBase
 						break;
 					}
 
-					if (GameMgr.Gather.IsContainsID((int)(GatherMgr.Type.Gather), m_TouchMoveObject.m_Info._ID))
+					if (GameMgr.Gather.IsContainsID((int)(ObjectType.STRUCTURE_GATHER), m_TouchMoveObject.m_Info._ID))
 					{
 						break;
 					}
@@ -2601,7 +2603,7 @@ public class ProcGame : ProcBase
 		m_ChatUI.Open();
 
 		// 로딩완료하고 리스트 받으면서 출력
-		GameMgr.Network.SendPcBuffList((int)ServerType.MAX);
+		GameMgr.Network.SendPcBuffList(ServerType.MAX);
 		// 로딩완료하고 리스트 받으면서 출력
 		GameMgr.Network.SendHeroList((int)ServerType.MAX);
 		// 튜토리얼 중간 부터 game을 가는 경우가 있기 때문에 상시 호출 해준다.
@@ -2623,7 +2625,7 @@ public class ProcGame : ProcBase
 		if (GameMgr.Guild.IsGuildMember())
 		{
 			GameMgr.Network.SendGuildWarRewardInfo((int)ServerType.MAX);
-			GameMgr.Network.SendGuildRaidRewardInfo((int)ServerType.MAX);
+			GameMgr.Network.SendGuildRaidRewardInfo(ServerType.MAX);
 			GameMgr.Guild.SendNeedGuildPackets();
 		}
 
@@ -2631,13 +2633,14 @@ public class ProcGame : ProcBase
 		GameMgr.Network.SendWorkerDonateInfo((int)ServerType.MAX);
 		GameMgr.Network.SendPcRank((int)ServerType.MAX);
 		GameMgr.Network.SendBattleSearchInfo((int)ServerType.MAX);
-		GameMgr.Network.SendFreeBoxInfo((int)ServerType.MAX, (byte)Packet.FREE_BOX_INFO_CS.InfoType.FREE_BOX_INFO_COUNT);
+		GameMgr.Network.SendFreeBoxInfo((int)ServerType.MAX, (byte)FreeBoxInfoType.FREE_BOX_INFO_COUNT);
 		GameMgr.Network.SendWorkerObjList((int)ServerType.MAX);
 
 		bool ValueBool = System.Convert.ToBoolean(GameMgr.GameOption.GetContentsOption((int)ServerContents.HERO_SKILL_UPGRADE));
 		if (true == ValueBool)
 		{
-			GameMgr.Network.SendHeroRequestList((int)ServerType.MAX);
+			GameMgr.Network.SendHeroRequestList(ServerType.MAX);
+
 		}		
 		GameMgr.Network.SendBattleOccupationInfoAll((int)ServerType.MAX);
 		GameMgr.Network.SendBattleTargetList((int)ServerType.MAX);
@@ -2646,7 +2649,7 @@ public class ProcGame : ProcBase
 		GameMgr.Network.SendPcList((int)ServerType.MAX);
 
 		// 로그인 완료
-		GameMgr.Indicator.SendIndicator(IndicatorType.Funnel, (byte)LoginStepType.LOGIN, GameMgr.Auth.GetLoginTypeString());
+		GameMgr.Indicator.SendIndicator(IndicatorType.Funnel, (byte)EventMap.EFunnel.LOGIN, GameMgr.Auth.GetLoginTypeString());
 		GameMgr.IAP.CheckBackup();
 		GameMgr.WebView.ShowWebPage(StoveSDK.StoveLaunchUI.GameGuide);
 

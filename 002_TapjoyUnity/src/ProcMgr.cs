@@ -43,7 +43,7 @@ public class ProcMgr : MonoBehaviour
     void Awake()
     {
         LogMgr.Message("ProcMgr::Awake", "Awake");
-        _LoadingMgr = gameObject.GetComponentForce<LoadingMgr>();
+        _LoadingMgr = UtilGameObject.GetComponentForce<LoadingMgr>(gameObject);
         MakeAvailRangePacket();
 
         RegisterCallback();
@@ -151,7 +151,7 @@ public class ProcMgr : MonoBehaviour
     /// </summary>
     public IEnumerator ReconnectLoading(ProcBase.Type eType)
     {
-        GameMgr.UI.CloseOpenedUI(bRestoreStackPointToRoot: false, bCallCloseCB: true);
+        GameMgr.UI.CloseOpenedUI(false, true);
 
         // 로딩 씬 로드
         yield return StartCoroutine(GameMgr.Loading.StartLoadScene(eType));
@@ -205,7 +205,7 @@ public class ProcMgr : MonoBehaviour
     /// </summary>
     public IEnumerator LoadFromOtherDevice(ProcBase.Type eType)
     {
-        GameMgr.UI.CloseOpenedUI(bRestoreStackPointToRoot: false, bCallCloseCB: true);
+        GameMgr.UI.CloseOpenedUI(false, true);
 
         if (m_CurrentProc != null && m_CurrentProc.m_Type != eType)
             yield break;

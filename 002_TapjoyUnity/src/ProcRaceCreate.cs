@@ -12,6 +12,8 @@ public class RaceInfo
 
 public class ProcRaceCreate : ProcBase
 {
+	// The race-create screen's tabs, read by RaceCreateUI under this name (its own Category).
+	public enum eType { AboutRace = (int)RaceCreateUI.Category.AboutRace, CreatureInfo = (int)RaceCreateUI.Category.CreatureInfo, StructureInfo = (int)RaceCreateUI.Category.StructureInfo, SkillInfo = (int)RaceCreateUI.Category.SkillInfo, Max = (int)RaceCreateUI.Category.Max }
 	/// <summary>
 	/// Set in the constructor, so it points to the most recently created instance, even after that
 	/// instance is destroyed.

@@ -88,7 +88,7 @@ public class RaceCreateUI : WrapUIBase
 
         if (CanStart((ushort)GetSelectedRaceType()))
         {
-            GameMgr.Network.SendAccountPlayRaceSelect((byte)ProcRaceSelect.eAction.ACTION_ENTER, (byte)GetSelectedRaceType());
+            GameMgr.Network.SendAccountPlayRaceSelect((byte)ProcRaceSelect.eAction.ACTION_ENTER, (byte)GetSelectedRaceType(), false);
         }
     }
 
@@ -465,7 +465,7 @@ public class RaceCreateUI : WrapUIBase
     public void OpenTab(int tab)
     {
         // This keeps the connection alive while the player browses tabs.
-        GameMgr.Connection.SendWaitAlivePacket();
+        GameMgr.Connection.SendWaitAlivePacket(true);
         for (int i = 0; i < (int)ProcRaceCreate.eType.Max; ++i)
         {
             UtilGameObject.SetActive(m_RCTabContents[i], (i == tab));

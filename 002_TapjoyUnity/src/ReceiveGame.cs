@@ -184,7 +184,7 @@ public class ReceiveGame {
 
 			GameMgr.Instance.ClearGame();
 			GameMgr.Network.SendAccountLogin(2,
-				(byte)LoginType.Normal,
+				(byte)PublisherType.Basic,
 				GameMgr.Connection.m_GameID,
 				Localization.language);
 		}

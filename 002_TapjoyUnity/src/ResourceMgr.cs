@@ -445,7 +445,7 @@ public class ResourceMgr
         if (result == AssetBundleProxy.Result.Wait)
           continue;
 
-        if (result == AssetBundleProxy.Result.Ok) {
+        if (result == AssetBundleProxy.Result.Done) {
           loadedBase.Init(true);
         }
       }

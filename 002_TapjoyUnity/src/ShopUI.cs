@@ -206,7 +206,7 @@ public class ShopUI : WrapUIBase
 				// colour.
 				bool isAffect = GameMgr.PcOwn.m_PcBuffMgr.GetAffectPcBuffValue(PcBuffType.ChangeShopCost, 0, 0, ref money);
 
-				if (GameMgr.Money.IsHavingEnoughMoney(money, type) == MoneyMgr.WalletErrorCode.Successful) {
+				if (GameMgr.Money.IsHavingEnoughMoney(money, type) == MoneyMgr.FailedReasonFlag.Success) {
 					m_MoneyLabel.color = isAffect ? GlobalValue.LABEL_POSITIVE : GlobalValue.LABEL_WHITE;
 				}
 				else {
@@ -346,7 +346,7 @@ public class ShopUI : WrapUIBase
 				continue;
 			}
 
-			if (iter.Current.Value.Race != GameMgr.PcOwn.Race) {
+			if (iter.Current.Value.Race != (byte)GameMgr.PcOwn.Race) {
 				continue;
 			}
 

@@ -687,7 +687,8 @@ public class SkillMgr : MonoBehaviour {
             // 이동 스킬
             case SkillKind.MoveCreature: {
                     CreatureBase creature = kObjectBase as CreatureBase;
-                    if (creature.m_TableObjectAI.Type == (int)TableObjectAIData.Type.Defence || creature.m_TableObjectAI.Type == (int)TableObjectAIData.Type.Ward) {
+                    if (creature.m_TableObjectAI.Type == (int)AttackAIType.Defence || creature.m_TableObjectAI.Type == (int)AttackAIType.Ward) {
+
                         return;
                     }
 

@@ -23,7 +23,8 @@ public class StorageInfo
     /// Full means one more load would exceed capacity: cost 3, 2 loaded, capacity 8 gives
     /// 3*3=9&gt;8. A zero cost never reports full.
     /// </summary>
-    public bool IsFull(uint uCapacity)
+    public bool IsFull(int uCapacity)
+
     {
         if (m_CreatureCost == 0)
             return false;

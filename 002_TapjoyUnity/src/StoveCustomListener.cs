@@ -456,7 +456,7 @@ public class StoveCustomListener : MonoBehaviour
 
 			// Outside the login flow, a login callback forces a restart so the game reloads with
 			// the new account.
-			if(GameMgr.Proc.CurrentProcType != ProcType.PT_LOGIN)
+			if(GameMgr.Proc.CurrentProcType != ProcBase.Type.Login)
 			{
 				Singleton<GameMgr>.Instance.RestartGame();
 			}

@@ -100,7 +100,7 @@ public class StructureAncientTowerLab : StructureBase
 			
 			// Outside normal mode neither the boost nor the normal menu is offered, even while
 			// working.
-			if( false == GameMgr.IsGameProcMode( ProcGame.Step.NormalMode ) )
+			if( false == GameMgr.Instance.IsGameProcMode( ProcGame.Step.NormalMode ) )
 			{
 				m_bShowSelect_Boost = false;
 				m_bShowSelect_Normal = false;
@@ -122,7 +122,7 @@ public class StructureAncientTowerLab : StructureBase
 			
 			RefreshHUDStatus();
 			
-			if( false == GameMgr.IsGameProcMode( ProcGame.Step.NormalMode ) )
+			if( false == GameMgr.Instance.IsGameProcMode( ProcGame.Step.NormalMode ) )
 			{
 				m_bShowSelect_Boost = false;
 				m_bShowSelect_Normal = false;

@@ -240,7 +240,8 @@ public class StructureBarrack : StructureBase
 				nextLevelData = GameMgr.TableObjectLvStat.Get((uint)(nextLevelTableData.TID + (uint)nextUpgradeLevel));
 				
 				if( nextLevelData.LimitLevel <= nBarrackLevel &&
-				    GameMgr.Money.IsHavingEnoughMoney( (ulong)nextLevelData.UnitUpgradeMoney[0] ) == MoneyUI.eResult.Success)
+				    GameMgr.Money.IsHavingEnoughMoney( (ulong)nextLevelData.UnitUpgradeMoney[0] ) == MoneyMgr.FailedReasonFlag.Success)
+
 				{
 					// Stops at the first troop that is affordable and allowed by the barracks
 					// level. The flag is only ever set to true here, never cleared.

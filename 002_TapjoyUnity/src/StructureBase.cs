@@ -458,7 +458,7 @@ public class StructureBase : ObjectBase
 			IconEffectParam param = new IconEffectParam();
 			param.SrcPos = m_Transform.position;
 			param.DestPos = GameMgr.ProcGame.m_MainUI.GetHeroUITr().position;
-			param.Amount = m_TableLvStat.Exp;
+			param.Amount = (ulong)m_TableLvStat.Exp;
 			param.AmountPerTime = 10;
 			param.Style = IconEffectMoveStyle.Curve;
 			param.Kind = IconResourceKind.Exp;
@@ -477,12 +477,12 @@ public class StructureBase : ObjectBase
 			case StructureJobType.HERO_LVUP:
 				// Stat tables are keyed by base TID plus level. TID 1000 at Lv 3 reads row 1003.
 				TableObjectLvStatData objectData = GameMgr.TableObjectLvStat.Get(uTID + uLv);
-				exp = objectData.Exp;
+				exp = (ulong)objectData.Exp;
 				break;
 
 			case StructureJobType.RACE_SKILL:
 				TableSkillValueData skillData = GameMgr.TableSkillValue.Get(uTID + uLv);
-				exp = skillData.Exp;
+				exp = (ulong)skillData.Exp;
 				break;
 		}
 
@@ -1581,7 +1581,7 @@ public class StructureBase : ObjectBase
 			{
 				UpdateStatus(StructureStatus.Working);
 
-				m_CastEffectLoad = GameMgr.Effect.LoadEffect(EffectMgr.Type.Common,	GlobalValue.s_AssembleTroopsLoop[GameMgr.PcOwn.Race],	m_Transform.localPosition,	GetWidth() / 6.8f, 9999f, null);
+				m_CastEffectLoad = GameMgr.Effect.LoadEffect(EffectMgr.Type.Common,	GlobalValue.s_AssembleTroopsLoop[(int)GameMgr.PcOwn.Race],	m_Transform.localPosition,	GetWidth() / 6.8f, 9999f, null);
 				
 				if (null != m_StructureHUD)
 				{
@@ -1681,8 +1681,8 @@ public class StructureBase : ObjectBase
 		// A buff not yet active starts at level 1. Otherwise it uses the next level.
 		byte nSendingLv = (byte)1;
 
-		if (GameMgr.PcOwn.IsActiveUpgrade((byte)UpgradeType.BUFF, kJobInfo._Tid))
-			nSendingLv = (byte)(GameMgr.PcOwn.GetUpgradeLv((byte)UpgradeType.BUFF, kJobInfo._Tid) + 1);
+		if (GameMgr.PcOwn.IsActiveUpgrade(UpgradeType.BUFF, kJobInfo._Tid))
+			nSendingLv = (byte)(GameMgr.PcOwn.GetUpgradeLv(UpgradeType.BUFF, kJobInfo._Tid) + 1);
 
 		TableGlobalBuffData globalBuffTable = GameMgr.TableGlobalBuff.Get(gbStructureTable.GlobalBuff + nSendingLv);
 
@@ -1730,7 +1730,8 @@ public class StructureBase : ObjectBase
 
 		TableSkillData tblSkill = null;
 		TableSkillValueData tblSkillValue = null;
-		SkillMgr.GetSkillTable(uSkillTID, (byte)(GameMgr.PcOwn.GetUpgradeLv((byte)UpgradeType.SKILL, kJobInfo._Tid) + 1), ref tblSkill, ref tblSkillValue);
+		SkillMgr.GetSkillTable(uSkillTID, (byte)(GameMgr.PcOwn.GetUpgradeLv(UpgradeType.SKILL, kJobInfo._Tid) + 1)
+, ref tblSkill, ref tblSkillValue);
 		if (null == tblSkill || null == tblSkillValue)
 			return;
 

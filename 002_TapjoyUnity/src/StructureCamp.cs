@@ -126,7 +126,7 @@ public class StructureCamp : StructureBase
     {
         // Only the owner sees the upgrade mark.
         if( m_Own )
-        m_fnCoAttach[(int)AdditionalObjectAttach.UpgradeMark] = AttachAdditionalObjectUpgradableMark;
+        m_fnCoAttach[(int)AdditionalObjectType.UpgradeableMark] = AttachAdditionalObjectUpgradableMark;
     }
 
     //=========================================================================================

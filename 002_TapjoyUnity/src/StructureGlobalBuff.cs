@@ -169,7 +169,7 @@ public class StructureGlobalBuff : StructureBase
             GameMgr.Money.GetNeedCashAmountTime(info.m_StructureJob._RemainSec, next.ReqTime, out cash, out cashDiscount);
 
             string strContents = UIMgr.GetString("MSGV_BOX_CONTENTS_BOOST_UPGRADE", UIMgr.MakeCommaNum(cashDiscount), buffName);
-            MessageBox.Param param = new MessageBox.CashParamEx("MSG_BOX_TITLE_BOOST", strContents, cash, cashDiscount, MsgCB_ConfirmBoostConstruction);
+            MessageBox.Param param = new MessageBox.CashParam("MSG_BOX_TITLE_BOOST", strContents, cash, cashDiscount, MsgCB_ConfirmBoostConstruction);
 
             GameMgr.Message.MessageBoxUI(param);
         }

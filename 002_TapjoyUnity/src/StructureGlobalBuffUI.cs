@@ -598,7 +598,7 @@ public class StructureGlobalBuffUI : WrapUIBase
 		uint tempSec = 0;
 		// 캐시 비용을 구하고 캐시 버튼 설정
 		GameMgr.Money.GetNeedCashAmountTime((uint)updateTime, (uint)updateTime, out tempCash, out tempSec, 1);
-		UIMgr.SetCashLabel(m_CashPosition, tempCash, tempSec, cashColor: GlobalValue.LABEL_WHITE);
+		UIMgr.SetCashLabel(m_CashPosition, tempCash, tempSec, GlobalValue.LABEL_WHITE);
 
 		string buffName = GetBuffNameFromTypeAndKind((GlobalBuffType)tableGlobalBuffData.Type, tableGlobalBuffData.Kind);
 		// The title template depends on m_eState, so RefreshTabState must set the state before
@@ -757,8 +757,8 @@ public class StructureGlobalBuffUI : WrapUIBase
 
 			// The wait for the ack is registered before the packet is sent so that a fast reply is
 			// not missed.
-			GameMgr.Connection.AddWaitPacketAck((int)PktStructureJobUpdateAck.STRUCTURE_JOB_UPDATE_ACK);
-			GameMgr.Network.SendStructureJobUpdate(type, m_StructureID, (byte)Kind.StructureJob.UPGRADE, (byte)1, m_SelectedGlobalBuff._TID, prevLv, 0, 0);
+			GameMgr.Connection.AddWaitPacketAck((int)PacketID.G2C.STRUCTURE_JOB_INFO);
+			GameMgr.Network.SendStructureJobUpdate(type, m_StructureID, (byte)StructureJobType.BuffUpgrade, (byte)1, m_SelectedGlobalBuff._TID, prevLv, 0, 0);
 
 			// 버프 업그레이드 사운드(건설 완료)
 			GameMgr.Sound.PlaySoundUI(global::SoundMgr.SoundUIKind.UpgradeBuff, 0.1f);
@@ -851,7 +851,7 @@ public class StructureGlobalBuffUI : WrapUIBase
 			// The cash path sends prevLv + 1 and a cash flag of 1, while the battle-stone path
 			// sends the current level from the table lookup and 0; the new level arrives later
 			// through the ack, which is why a coroutine waits for it.
-			GameMgr.Network.SendStructureJobUpdate(2, m_StructureID, (byte)Kind.StructureJob.UPGRADE, 1, m_SelectedGlobalBuff._TID, (byte)(prevLv + 1), 1, 0);
+			GameMgr.Network.SendStructureJobUpdate(2, m_StructureID, (byte)StructureJobType.BuffUpgrade, 1, m_SelectedGlobalBuff._TID, (byte)(prevLv + 1), 1, 0);
 
 			// 버프 업그레이드 사운드(건설 완료)
 			GameMgr.Sound.PlaySoundUI(global::SoundMgr.SoundUIKind.UpgradeBuff, 0.1f);
@@ -862,7 +862,7 @@ public class StructureGlobalBuffUI : WrapUIBase
 		else
 		{
 			// 캐시 충전 페이지
-			GameMgr.ProcGame.OpenCashshopUI(autoOpen: true, autoClose: true);
+			GameMgr.ProcGame.OpenCashshopUI(true, true);
 			// 폐장
 			Close();
 		}
@@ -906,7 +906,7 @@ public class StructureGlobalBuffUI : WrapUIBase
 		else
 		{
 			// 캐시 충전 페이지
-			GameMgr.ProcGame.OpenCashshopUI(autoOpen: true, autoClose: true);
+			GameMgr.ProcGame.OpenCashshopUI(true, true);
 			// 폐장
 			Close();
 		}
@@ -942,7 +942,7 @@ public class StructureGlobalBuffUI : WrapUIBase
 		else
 		{
 			// 캐시 충전 페이지
-			GameMgr.ProcGame.OpenCashshopUI(autoOpen: true, autoClose: true);
+			GameMgr.ProcGame.OpenCashshopUI(true, true);
 			// 폐장
 			Close();
 		}

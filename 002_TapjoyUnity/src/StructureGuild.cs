@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using GlobalType = TableManager.GlobalType;
 
 /// <summary>
 /// Clan building. It opens the clan screens, shows the army request cooldown and clan emblem, and

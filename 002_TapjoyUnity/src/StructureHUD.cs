@@ -267,7 +267,7 @@ public class StructureHUD
         }
 
         // The confirm menu follows only the placeholder structure being placed.
-        if (m_StructureBase.m_Info._ID.Equals((ushort)STRUCTURE_KIND.NEW_STRUCTURE)
+        if (m_StructureBase.m_Info._ID.Equals((ushort)BuildMgr.NEW_STRUCTURE_ID)
             && m_refStructureBuildConfirmMenu && m_refStructureBuildConfirmMenu.activeSelf)
         {
             m_StructureBase.SetHUDTransform(m_refStructureBuildConfirmMenu.transform, GameMgr.GameSetting.HUDMenuPos);
@@ -336,7 +336,7 @@ public class StructureHUD
                     HeroInfo heroInfo = GameMgr.PcOwn.m_AtkHeroInfo;
                     // The revival timer is shown only while the attacking hero exists and is dead.
                     // Otherwise the bar and labels keep their last values.
-                    if (heroInfo != null && heroInfo._State == (byte)(CREATURE_STATUS.DEATH))
+                    if (heroInfo != null && heroInfo._State == (byte)(HeroState.Dead))
                     {
                         float progress = 0f;
                         string time = string.Empty;

@@ -197,7 +197,7 @@ public class StructureHero : StructureBase
 		if (!base.CheckUpgradable())	return false;
 
 		ushort structureLevel = GameMgr.PcOwn.GetStructureLevel(StructureKind.StructureHero);
-		ulong money = GameMgr.PcOwn.CurrentMoney[(uint)CurrencyType.Gold];
+		ulong money = GameMgr.PcOwn.CurrentMoney[(uint)MoneyType.Gold];
 		foreach (HeroInfo heroInfo in GameMgr.PcOwn.m_HeroMap.Values)
 		{
 			// Heroes with a level above zero are already owned and never make the building flag.

@@ -376,7 +376,7 @@ public class StructureHeroDefence : StructureBase
 
             // Only an idle hero is sent back to walk around the tower's new edge; heroes in other
             // states keep their current action.
-            if (m_DefHero.m_FSMSystem.CurrentStateID == (uint)CreatureHero.StateID.Idle) {
+            if (m_DefHero.m_FSMSystem.CurrentStateID == (uint)StateID.Idle) {
                 FSMDefenceHeroIdle idleState = (FSMDefenceHeroIdle)m_DefHero.m_FSMSystem.CurrentState;
                 idleState.ResetUpdateMove(GetRandEdgePos(false));
             }

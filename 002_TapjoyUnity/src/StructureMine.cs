@@ -38,7 +38,7 @@ public class StructureMine : StructureBase
 
     protected override void InitAdditionalObjectAttachFn()
     {
-        m_fnCoAttach[(int)StructureBase.AdditionalObject.Destroyed] = AttachAdditionalObjectDestroyed;
+        m_fnCoAttach[(int)StructureBase.AdditionalObjectType.Destroyed] = AttachAdditionalObjectDestroyed;
     }
 
     public override void Update()

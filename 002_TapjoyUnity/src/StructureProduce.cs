@@ -63,7 +63,7 @@ public class StructureProduce : StructureBase
         if (m_Own && GameMgr.IsGameMode()) {
             // Produces only in these statuses and for structures that already have a server ID,
             // not temporary placement IDs.
-            if (m_eStatus == StructureStatus.Animation || m_eStatus == StructureStatus.Destroyed) {
+            if (m_eStatus == StructureStatus.Normal || m_eStatus == StructureStatus.Destroyed) {
                 if (m_Info != null && !GameMgr.Build.IsTempID(m_Info._ID)) {
                     int moneyType = (int)m_eMoneyType;
 

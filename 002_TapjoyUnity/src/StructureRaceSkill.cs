@@ -172,7 +172,8 @@ public class StructureRaceSkill : StructureBase
                 uint needCashAmount;
                 uint needCashTime;
 
-                GameMgr.Money.GetNeedCashAmountTime(jobInfo.m_StructureJob._RemainSec, tableSkillValue.UpgradeTime, out needCashAmount, out needCashTime, (uint)MoneyType.Cash);
+                GameMgr.Money.GetNeedCashAmountTime(jobInfo.m_StructureJob._RemainSec, tableSkillValue.UpgradeTime, out needCashAmount, out needCashTime, (byte)MoneyType.Cash);
+
                 string msgContent = UIMgr.GetString("MSGV_BOX_CONTENTS_BOOST_UPGRADE", UIMgr.MakeCommaNum(needCashTime), UIMgr.GetString(tableSkill.Name));
 
                 MessageBox.Param param = new MessageBox.CashParam("MSG_BOX_TITLE_BOOST", msgContent, needCashAmount, needCashTime, MsgCB_ConfirmBoostConstruction);
@@ -217,7 +218,7 @@ public class StructureRaceSkill : StructureBase
     {
         // upgrade mark.
         if (m_Own) {
-            m_fnCoAttach[(int)StructureBase.AdditionalObject.Upgradable] = AttachAdditionalObjectUpgradableMark;
+            m_fnCoAttach[(int)StructureBase.AdditionalObjectType.UpgradeableMark] = AttachAdditionalObjectUpgradableMark;
         }
     }
     

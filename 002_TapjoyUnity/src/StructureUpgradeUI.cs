@@ -348,7 +348,7 @@ public class StructureUpgradeUI : WrapUIBase
         if (ePcBuffType != PcBuffType.Max)
         {
             // The PC buff adds its own bonus into accumulatedAdded through the ref argument.
-            GameMgr.PcOwn.m_PcBuffMgr.GetAffectPcBuffValue(ePcBuffType, uPcBuffType1, uPcBuffType2, fStat, ref accumulatedAdded);
+            GameMgr.PcOwn.m_PcBuffMgr.GetAffectPcBuffValue(ePcBuffType, uPcBuffType1, uPcBuffType2, (decimal)fStat, ref accumulatedAdded);
         }
 
         // Only a positive total bonus counts as buffed; a negative total shows no buff text.
@@ -391,7 +391,7 @@ public class StructureUpgradeUI : WrapUIBase
         TableObjectLvStatData tblLv = m_kStructure.m_TableLvStat;
 
         // HP is hidden for structures flagged DoNotUseHP and for Armory.
-        if ((BitMask.IsSet(m_kStructure.m_Table.Option, (int)StructureBase.Option.DoNotUseHP) == false) &&
+        if ((BitMask.IsSet(m_kStructure.m_Table.Option, (int)STRUCTURE_OPTION.OPTION_UNBEATABLE) == false) &&
             m_kStructure.m_Table.Kind != (byte)StructureKind.Armory)
         {
             AttachInfoStat(IconStatKind.HP, tblLv.HP);
@@ -779,7 +779,7 @@ public class StructureUpgradeUI : WrapUIBase
         BitMask.Unset(ref eFlag, StructureBase.UpgradeFalseReason.NotEnoughMoney);
         BitMask.Unset(ref eFlag, StructureBase.UpgradeFalseReason.NotEnoughWorker);
 
-        if (eFlag == StructureBase.UpgradeFalseReason.NoProblem)
+        if (eFlag == StructureBase.UpgradeFalseReason.Success)
         {
             SetUpgradeCost();
         }
@@ -809,7 +809,7 @@ public class StructureUpgradeUI : WrapUIBase
         // At the user's max level all gains are 0, so only current values are shown.
         bool bAddNextValue = !(m_kStructure.IsUserMaxLv());
 
-        if ((BitMask.IsSet(m_kStructure.m_Table.Option, (int)StructureBase.Option.DoNotUseHP) == false))
+        if ((BitMask.IsSet(m_kStructure.m_Table.Option, (int)STRUCTURE_OPTION.OPTION_UNBEATABLE) == false))
         {
             AttachUpgradeStat(IconStatKind.HP, tblLv.HP, bAddNextValue ? tblNextLv.HP - tblLv.HP : 0);
         }
@@ -1347,7 +1347,7 @@ public class StructureUpgradeUI : WrapUIBase
 
         GameMgr.UI.OpenWaitIndicator();
         GameMgr.Network.SendStructureUpgrade(
-            (byte)StructureBase.ConstructFlag.Upgrade,
+            (byte)ServerType.Game,
             m_kStructure.m_StructureInfo._ID,
             uCashFlag);
 

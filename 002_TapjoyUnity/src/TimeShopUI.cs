@@ -548,7 +548,7 @@ public class TimeShopUI : WrapUIBase
 		string message = UIMgr.GetString( "MSG_TIMESHOP_REFRESHTIME_BODY", UIMgr.SecToTimeText( m_uShopRefreshRemainTime ) );
 		uint requestCost = (uint)m_TableShopData.RefreshPriceValue;
 
-        MessageBox.Param param = new MessageBox.CashParam("MSG_TIMESHOP_REFRESHTIME_TITLE", message, requestCost, requestCost);
+        MessageBox.Param param = new MessageBox.CashParam("MSG_TIMESHOP_REFRESHTIME_TITLE", message, requestCost, requestCost, null, null, null, false);
 		param += new MessageBox.ButtonInfo( MsgCB_RefreshTimeConfirm, string.Empty );
 
 		GameMgr.Message.MessageBoxUI( param );

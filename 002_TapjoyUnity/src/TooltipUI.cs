@@ -571,7 +571,7 @@ public class TooltipUI : WrapUIBase
         var msgBoxParam = new MessageBox.Param("MSG_UNIQUECREATURE_POPUP_SUPPORT_CANCEL_TITLE"
                         , "MSG_UNIQUECREATURE_POPUP_SUPPORT_CANCEL_BODY");
 
-        msgBoxParam += new MessageBox.ButtonInfo(MsgCB_CancelConfrim, strConfirm, pcNo);
+        msgBoxParam += new MessageBox.ButtonInfo(MsgCB_CancelConfrim, strConfirm, new object[] { pcNo });
 
         GameMgr.Message.MessageBoxUI(msgBoxParam, false);
     }

@@ -36,6 +36,18 @@ public class TutorialMgr : MonoBehaviour
 
         EventBattleDefence = 100,   // 방어 전투 이벤트
         EventBattleMode,            // 전투 이벤트
+        // Names the callers use for the kinds above.
+        Default = BuildStructure, Main = BuildStructure, _TUTO_BUILD_STRUCTURE = BuildStructure, CREATEBARRAKS_EXCEPT_SELECT = BuildStructure,
+        UNIT_TRAINING = UnitTraining, Troop = UnitTraining, STAGE_1 = UnitTraining,
+        Defence = DefenceDirect, BattleRegen = DefenceDirect, BattleNew = DefenceDirect,
+        Occupation = BattleOccupation, OccupationGrowth = BattleOccupation, HowToPlayCombat = BattleOccupation,
+        RequestReward = HeroSummon,
+        SetAttackHero = AttackHeroSet, TUTORIAL_ATTACKHERO = AttackHeroSet, AttackHero = AttackHeroSet,
+        Versus = BattleVersus, VERSUS = BattleVersus,
+        Structure_INFO = StructureInfo, BUILD_STRUCTURE_INFO = StructureInfo, StructureInfoHeroDefence = StructureInfo, Barrack = StructureInfo,
+        UseCash = UseCashBuildStructure, BUILD_STRUCTURE = UseCashBuildStructure,
+        EventDefenceMode = EventBattleDefence, HowToPlayDefenceStructure = EventBattleDefence,
+        SelectedEvent = EventBattleMode, EVENT_BATTLE = EventBattleMode,
     };
 
     // Step
@@ -541,7 +553,7 @@ public class TutorialMgr : MonoBehaviour
             case TutorialMgr.BattleOccupationStep.BattleBriefing:
             case TutorialMgr.BattleOccupationStep.SelectRaceSkill:
             case TutorialMgr.BattleOccupationStep.SelectHeroSkill:
-                GameMgr.Battle.StopBattle();
+                GameMgr.Battle.StopBattle(false);
                 break;
         }
     }
@@ -560,7 +572,7 @@ public class TutorialMgr : MonoBehaviour
         }
 
         // 0. 점령지 상태 체크
-        if (battleOccupation._State != (byte)BattleOccupation.RewardState.Enable)
+        if (battleOccupation._State != (byte)BattleOccupationState.Occupation)
         {
             // 완료처리를 해야 튜토리얼이 안걸릴테니
             CompleteTutorial(tblTutorial.TID);
@@ -812,7 +824,7 @@ public class TutorialMgr : MonoBehaviour
                     }
                     // The camera follows the hero, if any, while the battle is stopped for the
                     // next event.
-                    GameMgr.Battle.StopBattle();
+                    GameMgr.Battle.StopBattle(true);
                 }
                 break;
 
@@ -1706,7 +1718,8 @@ public class TutorialMgr : MonoBehaviour
         // are given it as their master.
         kCreTempPc._PcNo = long.MaxValue;
         kCreTempPc._Race = kTable.Race;
-        GameMgr.Pc.CreatePcOther(kCreTempPc);
+        GameMgr.Pc.CreatePcOther(kCreTempPc, null, null);
+
 
         // 공중유닛일 경우에 모선을 만들어 줌
         if ((int)ObjectTable.ERace.Air != kTable.Race)
@@ -1945,7 +1958,8 @@ public class TutorialMgr : MonoBehaviour
 
             case TutorialMgr.EventBattleModeStep.EndEventBattle:
                 {
-                    GameMgr.Battle.StopBattle();
+                    GameMgr.Battle.StopBattle(true);
+
                     m_Tutorial.SetActive(false);
                     ReturnCurFocusUI();
 

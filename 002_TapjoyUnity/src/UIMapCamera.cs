@@ -451,6 +451,14 @@ public class UIMapCamera : MonoBehaviour
         m_CameraMove.MoveEventPos(cameraPos);
     }
 
+    // The part of the map the camera shows: its view's corners in world space.
+    public void GetViewableRect(out Rect rect)
+    {
+        Vector3 min = m_Camera.ViewportToWorldPoint(Vector3.zero);
+        Vector3 max = m_Camera.ViewportToWorldPoint(Vector3.one);
+        rect = new Rect(min.x, min.y, max.x - min.x, max.y - min.y);
+    }
+
     // 확대/축소 입력은 이걸로
     public void SetNextRatio(float delta)
     {

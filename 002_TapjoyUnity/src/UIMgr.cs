@@ -1481,7 +1481,7 @@ public class UIMgr : MonoBehaviour
             cashDisplay.SetCash(cash, cashDiscount, targetGameobject.transform, color, bWithString);
     }
 
-    public static void MakeCustomBtnCallback<T>(ref T ui, ref UIButton btn, string methodName, bool remainBtnCallbacks, params object[] parameters) where T : WrapUIBase
+    public static void MakeCustomBtnCallback<T>(ref T ui, ref UIButton btn, string methodName, bool remainBtnCallbacks = false, params object[] parameters) where T : WrapUIBase
     {
         EventDelegate callback = new EventDelegate(ui, methodName);
 

@@ -1,0 +1,119 @@
+// The host's part: the Unity player's work for this game - the first scene (BuildSetting and GameMgr), the frame
+// loop in real time, and the player's hand for the screens that wait for a tap (terms, race and name).
+using System;
+using System.Diagnostics;
+using System.Threading;
+using GameServerStandIn;
+using UnityEngine;
+
+public class GamePlayer
+{
+    public const string FirstScene = "Main";
+    public const float FrameSeconds = 1f / 30f;
+
+    public string Host { get; private set; }
+    public int Port { get; private set; }
+    /// <summary>The in-process server when no server was set; null otherwise.</summary>
+    public GameServer Server { get; private set; }
+    public PlayerHand Hand { get; } = new PlayerHand();
+    public bool QuitRequested;
+
+    public bool InVillage =>
+        GameMgr.Proc != null && GameMgr.Proc.CurrentProcType == ProcBase.Type.Game && GameMgr.Loading != null && GameMgr.Loading.IsDone();
+
+    /// <summary>Resolves the server setting ("host:port"; none starts the stand-in in-process), then loads the first scene.</summary>
+    public static GamePlayer Start(string serverSetting, GameServer server = null)
+    {
+        GamePlayer p = new GamePlayer();
+        if (server != null || string.IsNullOrEmpty(serverSetting))
+        {
+            if (server == null)
+            {
+                server = new GameServer();
+                server.World.DataFile = Environment.GetEnvironmentVariable("GAME_SERVER_DATA");
+                server.World.Load();
+            }
+            p.Server = server;
+            p.Host = "127.0.0.1";
+            p.Port = p.Server.Port != 0 ? p.Server.Port : p.Server.Listen(0);
+        }
+        else
+        {
+            int colon = serverSetting.LastIndexOf(':');
+            p.Host = colon < 0 ? "127.0.0.1" : serverSetting.Substring(0, colon);
+            p.Port = int.Parse(colon < 0 ? serverSetting : serverSetting.Substring(colon + 1));
+        }
+        Debug.Log($"[player] game server {p.Host}:{p.Port}");
+        p.LoadFirstScene();
+        return p;
+    }
+
+    /// <summary>The first scene: the BuildSetting object, then the GameMgr object in Game mode; the server slot of the build points at the setting.</summary>
+    void LoadFirstScene()
+    {
+        RegisterScenes();
+        UnityEngine.SceneManagement.SceneManager.LoadScene(FirstScene);
+        PlayerLoop.RunFrame(0f);
+    }
+
+    /// <summary>
+    /// The build's scenes. The first: BuildSetting, the login screen's "UI Root" (a placeholder but for the terms
+    /// button, wired to UIEventLogin as the scene wires it), then GameMgr in Game mode. The build's server slot
+    /// is pointed at the setting once the managers exist (ConnectionMgr.SetServerInfo, as the server state file does).
+    /// </summary>
+    void RegisterScenes()
+    {
+        // The scenes ProcMgr loads by proc name hold their screens under "UI Root"; no file provides them.
+        UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder("Login", () => BuildLoginUI());
+        foreach (string scene in new[] { "RaceCreate", "Game" })
+            UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder(scene, () => Placeholder.Create("UI Root"));
+        UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder(FirstScene, () =>
+        {
+            BuildSetting setting = new GameObject("BuildSetting").AddComponent<BuildSetting>();
+            setting.m_BuildServerType = BuildSetting.BuildServerType.Live;
+            setting.m_PublisherType = PublisherType.Stove;
+
+            BuildLoginUI();
+
+            GameObject root = new GameObject("GameMgr");
+            root.SetActive(false);                      // serialized fields are set before Awake, as a scene load does
+            GameMgr gameMgr = root.AddComponent<GameMgr>();
+            gameMgr._Mode = GameMode.Game;
+            root.SetActive(true);
+
+            GameMgr.Connection.SetServerInfo(setting.m_BuildServerType, Host, Port.ToString());
+        });
+    }
+
+    static void BuildLoginUI()
+    {
+        GameObject uiRoot = Placeholder.Create("UI Root");
+        UIEventLogin uiEvent = uiRoot.AddComponent<UIEventLogin>();
+        UIButton terms = uiRoot.transform.Find("Manager/AgreementUI/Button").GetComponent<UIButton>();
+        terms.onClick.Add(new EventDelegate(uiEvent.Callback_Agreement));
+    }
+
+    /// <summary>Runs frames in real time until <paramref name="stop"/> holds or the time is up; true when it held.</summary>
+    public bool Run(Func<bool> stop, double seconds)
+    {
+        Stopwatch clock = Stopwatch.StartNew();
+        double last = 0;
+        while (clock.Elapsed.TotalSeconds < seconds)
+        {
+            if (stop()) return true;
+            double now = clock.Elapsed.TotalSeconds;
+            Hand.Act();
+            PlayerLoop.RunFrame((float)(now - last));
+            last = now;
+            int rest = (int)((FrameSeconds - (clock.Elapsed.TotalSeconds - now)) * 1000);
+            if (rest > 0) Thread.Sleep(rest);
+        }
+        return stop();
+    }
+
+    public void Quit()
+    {
+        PlayerLoop.Quit();
+        Server?.Stop();
+    }
+}

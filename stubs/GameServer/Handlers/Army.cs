@@ -1,0 +1,224 @@
+// Stands in for the game server: structure jobs (training, unit and race skill research, hero level ups) and heroes
+// (buy, attack, main and defence hero), with costs, times and level limits from the client's tables.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+
+namespace GameServerStandIn
+{
+    public class ArmyArea : IArea
+    {
+        public const byte JobEnd = 0, JobCancel = 1;   // the client's StructureJobResult
+        public static class Err { public const uint NoJob = 300, MaxLevel = 301, LimitLevel = 302, NoHero = 303, HeroOwned = 304, BadLevel = 305; }
+
+        /// <summary>Researched levels of a PC by upgrade type (UpgradeType: units, race skills, buffs) and TID.</summary>
+        static readonly ConditionalWeakTable<Pc, Dictionary<(byte, uint), byte>> s_Levels = new ConditionalWeakTable<Pc, Dictionary<(byte, uint), byte>>();
+        class JobTimer { public DateTime End; public ulong[] Paid = new ulong[3]; }
+        static readonly ConditionalWeakTable<Structure, JobTimer> s_Jobs = new ConditionalWeakTable<Structure, JobTimer>();
+
+        public void Register(Dictionary<ushort, Handler> h)
+        {
+            h[PacketID.Protocol_Structure_OnProtocol_Structure_Job_Update] = VillageArea.Pc(JobUpdate);
+            h[PacketID.Protocol_Structure_OnProtocol_Structure_Job] = VillageArea.Pc((c, r, pc) =>
+            {
+                Structure s = StructureArea.Find(pc, r._Reader.ReadUInt16());
+                if (s == null) c.Nak(r._ID, StructureArea.Err.NoStructure); else SendJob(c, s);
+            });
+            h[PacketID.Protocol_Structure_OnProtocol_Structure_Storage] = VillageArea.Pc((c, r, pc) =>
+            {
+                Structure s = StructureArea.Find(pc, r._Reader.ReadUInt16());
+                if (s == null) c.Nak(r._ID, StructureArea.Err.NoStructure); else SendStorage(c, s);
+            });
+            h[PacketID.Protocol_Hero_OnHeroBuy] = VillageArea.Pc(HeroBuy);
+            h[PacketID.Protocol_Hero_OnAttackSet] = VillageArea.Pc((c, r, pc) => SetHero(c, r, pc, tid => pc.AttackHeroTid = tid));
+            h[PacketID.Protocol_Hero_OnMainSet] = VillageArea.Pc((c, r, pc) => SetHero(c, r, pc, tid => pc.MainHeroTid = tid));
+            h[PacketID.Protocol_Hero_OnDefenceSet] = VillageArea.Pc((c, r, pc) =>
+            {
+                ushort no = r._Reader.ReadUInt16(); uint tid = r._Reader.ReadUInt32();
+                Hero hero = pc.Heroes.Find(x => x.Tid == tid);
+                if (tid != 0 && hero == null) { c.Nak(r._ID, Err.NoHero, tid); return; }
+                foreach (Hero x in pc.Heroes.Where(x => x.DefenceStructureNo == no)) x.DefenceStructureNo = 0;
+                if (hero != null) hero.DefenceStructureNo = no;
+                c.Reply(r, w => { w.Write(no); w.Write(tid); });
+            });
+        }
+
+        public static byte Level(Pc pc, UpgradeType type, uint tid) =>
+            s_Levels.GetOrCreateValue(pc).TryGetValue(((byte)type, tid), out byte lv) ? lv : (byte)(type == UpgradeType.Object ? 1 : 0);
+
+        public static void SendMoney(Client c, Pc pc) =>
+            c.Send((ushort)SgTrGamePc.eSgTrGamePcMoneyNtf, w => { foreach (ulong m in pc.Money) w.Write(m); foreach (ulong m in pc.MoneyMax) w.Write(m); });
+
+        static void SendJob(Client c, Structure s) =>
+            c.Send((ushort)SgTrGameStructure.eSgTrGameStructureJobNtf, w => { w.Write(s.Id); w.Write(s.JobType); w.Write(s.JobTid); w.Write(s.JobCnt); w.Write(JobRemain(s)); });
+
+        static void SendStorage(Client c, Structure s) =>
+            c.Send((ushort)SgTrGameStructure.eSgTrGameStructureStorageNtf, w => { w.Write(s.Id); w.Write(s.StorageTid); w.Write(s.StorageCnt); });
+
+        static uint JobRemain(Structure s) => s.JobType == 0 ? 0 : s.JobRemainSec = VillageArea.Remain(s_Jobs.GetValue(s, _ => new JobTimer { End = DateTime.UtcNow.AddSeconds(s.JobRemainSec) }).End);
+
+        /// <summary>What a job costs and takes: (upgrade type, money, seconds, required structure level), or null when the TID/level has no row.</summary>
+        public static (UpgradeType type, ulong[] cost, uint sec, byte limit)? Price(Pc pc, StructureJobType job, uint tid, uint cnt)
+        {
+            switch (job)
+            {
+                case StructureJobType.UnitTrain:
+                {
+                    LvStatRow st = ObjectTables.Stat(tid, Level(pc, UpgradeType.Object, tid));
+                    if (st == null || cnt == 0) return null;
+                    return (UpgradeType.Object, st.ReqMoney.Select(m => m * cnt).ToArray(), st.BuildTime * cnt, 0);
+                }
+                case StructureJobType.UnitUpgrade:
+                case StructureJobType.HeroLvUp:
+                {
+                    LvStatRow st = ObjectTables.Stat(tid, (int)cnt);
+                    if (st == null) return null;
+                    return (UpgradeType.Object, st.ReqMoney, st.UpgradeTime, st.LimitLevel);
+                }
+                case StructureJobType.RaceSkillUpgrade:
+                {
+                    SkillValueRow sv = SkillTables.Value(tid, (int)cnt);
+                    if (sv == null) return null;
+                    return (UpgradeType.RaceSkill, new ulong[] { sv.ReqMoney, 0, 0 }, sv.UpgradeTime, sv.UpgradeLimitLv);
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// One request starts, finishes (when its time is up, or for cash) or cancels the structure's job. A job state of
+        /// Start on a structure already running that job counts as its finish.
+        /// </summary>
+        static void JobUpdate(Client c, PacketReader r, Pc pc)
+        {
+            BinaryReader b = r._Reader;
+            Structure s = StructureArea.Find(pc, b.ReadUInt16());
+            StructureJobType job = (StructureJobType)b.ReadByte(); StructureJobState state = (StructureJobState)b.ReadByte();
+            uint tid = b.ReadUInt32(), cnt = b.ReadUInt32(); byte cashFlag = b.ReadByte(); b.ReadUInt32();
+            if (s == null) { c.Nak(r._ID, StructureArea.Err.NoStructure); return; }
+            bool running = s.JobType == (byte)job && s.JobTid == tid;
+            if (state == StructureJobState.Cancel) { if (running) Cancel(c, pc, s); else c.Nak(r._ID, Err.NoJob, tid); return; }
+            if (state == StructureJobState.End || running) { Finish(c, r, pc, s, cashFlag); return; }
+
+            if (s.JobType != 0 || StructureArea.Working(s)) { c.Nak(r._ID, StructureArea.Err.Busy, s.Id); return; }
+            var price = Price(pc, job, tid, cnt);
+            if (price == null) { c.Nak(r._ID, StructureArea.Err.NoObject, tid); return; }
+            var (type, cost, sec, limit) = price.Value;
+            if (job != StructureJobType.UnitTrain && job != StructureJobType.HeroLvUp && cnt != Level(pc, type, tid) + 1) { c.Nak(r._ID, Err.BadLevel, tid); return; }
+            if (job == StructureJobType.HeroLvUp && cnt != (pc.Heroes.Find(x => x.Tid == tid)?.Lv ?? 0) + 1) { c.Nak(r._ID, Err.NoHero, tid); return; }
+            if (limit > s.Lv) { c.Nak(r._ID, Err.LimitLevel, tid); return; }
+            bool instant = (cashFlag & (byte)CashUseFlag.FlagTime) != 0 || sec == 0;
+            if (instant && !StructureArea.PayCash(pc, StructureArea.TimeCash(sec))) { c.Nak(r._ID, StructureArea.Err.NotEnoughCash, tid); return; }
+            if (!StructureArea.Pay(pc, cost)) { c.Nak(r._ID, StructureArea.Err.NotEnoughMoney, tid); return; }
+            SendMoney(c, pc);
+
+            s.JobType = (byte)job; s.JobTid = tid; s.JobCnt = cnt; s.JobRemainSec = instant ? 0 : sec;
+            s_Jobs.AddOrUpdate(s, new JobTimer { End = DateTime.UtcNow.AddSeconds(s.JobRemainSec), Paid = cost });
+            SendJob(c, s);
+            if (instant) Finish(c, r, pc, s, cashFlag);
+        }
+
+        static void Finish(Client c, PacketReader r, Pc pc, Structure s, byte cashFlag)
+        {
+            if (s.JobType == 0) { c.Nak(r._ID, Err.NoJob); return; }
+            uint remain = JobRemain(s);
+            if (remain > StructureArea.FinishToleranceSec)
+            {
+                if ((cashFlag & (byte)CashUseFlag.FlagTime) == 0) { c.Nak(r._ID, StructureArea.Err.NotFinished, remain); return; }
+                if (!StructureArea.PayCash(pc, StructureArea.TimeCash(remain))) { c.Nak(r._ID, StructureArea.Err.NotEnoughCash, s.Id); return; }
+            }
+            StructureJobType job = (StructureJobType)s.JobType;
+            uint tid = s.JobTid, cnt = s.JobCnt;
+            switch (job)
+            {
+                case StructureJobType.UnitTrain:
+                    if (s.StorageTid != tid) { s.StorageTid = tid; s.StorageCnt = 0; }
+                    s.StorageCnt += cnt;
+                    SendStorage(c, s);
+                    break;
+                case StructureJobType.HeroLvUp:
+                    Hero hero = pc.Heroes.Find(x => x.Tid == tid);
+                    if (hero != null) hero.Lv = (byte)cnt;
+                    c.Send((ushort)SgTrGameHero.eSgTrGameHeroLevelUpAck, w => { w.HeroInfo(hero); w.Write(true); });
+                    break;
+                default:
+                    UpgradeType type = job == StructureJobType.RaceSkillUpgrade ? UpgradeType.RaceSkill : UpgradeType.Object;
+                    s_Levels.GetOrCreateValue(pc)[((byte)type, tid)] = (byte)cnt;
+                    c.Send((ushort)SgTrGamePc.eSgTrGamePcUpgradeNtf, w => { w.Write((byte)type); w.Write(tid); w.Write((byte)cnt); });
+                    break;
+            }
+            ClearJob(s);
+            c.Send((ushort)SgTrGameStructure.eSgTrGameStructureJobUpdateAck, w =>
+            {
+                w.Write(s.Id); w.Write((byte)job); w.Write(JobEnd); w.Write(tid); w.Write(cnt); w.Write((byte)0);
+                for (int i = 0; i < 3; i++) w.Write(0ul);
+            });
+        }
+
+        /// <summary>A cancelled job gives back what it cost.</summary>
+        static void Cancel(Client c, Pc pc, Structure s)
+        {
+            ulong[] refund = s_Jobs.TryGetValue(s, out JobTimer t) ? t.Paid : new ulong[3];
+            for (int i = 0; i < 3; i++) pc.Money[i] += refund[i];
+            byte job = s.JobType; uint tid = s.JobTid, cnt = s.JobCnt;
+            ClearJob(s);
+            SendMoney(c, pc);
+            c.Send((ushort)SgTrGameStructure.eSgTrGameStructureJobUpdateAck, w =>
+            {
+                w.Write(s.Id); w.Write(job); w.Write(JobCancel); w.Write(tid); w.Write(cnt); w.Write((byte)0);
+                foreach (ulong m in refund) w.Write(m);
+            });
+        }
+
+        static void ClearJob(Structure s) { s.JobType = 0; s.JobTid = 0; s.JobCnt = 0; s.JobRemainSec = 0; s_Jobs.Remove(s); }
+
+        /// <summary>A hero of the PC's race joins once; its price (the object's open price, in fire runes) is paid.</summary>
+        static void HeroBuy(Client c, PacketReader r, Pc pc)
+        {
+            uint tid = r._Reader.ReadUInt32(); r._Reader.ReadBoolean();
+            ObjectRow o = ObjectTables.Object(tid);
+            if (o == null || o.Race != pc.Race || o.Type != 0 || o.Kind != 2) { c.Nak(r._ID, Err.NoHero, tid); return; }
+            if (pc.Heroes.Any(x => x.Tid == tid)) { c.Nak(r._ID, Err.HeroOwned, tid); return; }
+            if (pc.Rune[0] < o.OpenPrice) { c.Nak(r._ID, StructureArea.Err.NotEnoughMoney, tid); return; }
+            pc.Rune[0] -= (uint)o.OpenPrice;
+            Hero hero = new Hero { Tid = tid, Lv = 1 };
+            pc.Heroes.Add(hero);
+            c.Send((ushort)SgTrGamePc.eSgTrGamePcRuneAck, w => { foreach (uint x in pc.Rune) w.Write(x); });
+            c.Send((ushort)SgTrGameHero.eSgTrGameHeroUpdateNtf, w => w.HeroInfo(hero));
+            c.Reply(r, w => w.Write(tid));
+        }
+
+        static void SetHero(Client c, PacketReader r, Pc pc, Action<uint> set)
+        {
+            uint tid = r._Reader.ReadUInt32();
+            if (tid != 0 && !pc.Heroes.Any(x => x.Tid == tid)) { c.Nak(r._ID, Err.NoHero, tid); return; }
+            set(tid);
+            c.Reply(r, w => w.Write(tid));
+        }
+    }
+
+    public class SkillValueRow { public uint Tid; public ulong ReqMoney; public uint UpgradeTime; public byte UpgradeLimitLv; public int Exp; }
+
+    /// <summary>TableSkillValue.csv: a skill's level row is the skill TID plus the level.</summary>
+    public static class SkillTables
+    {
+        static Dictionary<uint, SkillValueRow> s_Values;
+        public static SkillValueRow Value(uint tid, int lv)
+        {
+            if (s_Values == null)
+            {
+                s_Values = new Dictionary<uint, SkillValueRow>();
+                foreach (Func<string, string> c in ObjectTables.Rows("TableSkillValue.csv"))
+                {
+                    SkillValueRow v = new SkillValueRow { Tid = uint.Parse(c("TID")) };
+                    ulong.TryParse(c("ReqMoney"), out v.ReqMoney); uint.TryParse(c("UpgradeTime"), out v.UpgradeTime);
+                    byte.TryParse(c("UpgradeLimitLv"), out v.UpgradeLimitLv); int.TryParse(c("Exp"), out v.Exp);
+                    s_Values[v.Tid] = v;
+                }
+            }
+            return s_Values.TryGetValue(tid + (uint)lv, out SkillValueRow s) ? s : null;
+        }
+    }
+}

@@ -1,0 +1,237 @@
+// Stands in for the game server: player-versus-player battles (search, scout, ready, start, events, end and result,
+// history, replay). The client simulates the fight with the seed it sends; the server judges the end from the
+// structures the client reports destroyed and moves the loot between the two PCs.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace GameServerStandIn
+{
+    public class BattleRecord
+    {
+        public ulong Key; public byte Type; public long AtkNo, DefNo; public int Seed; public string Hash;
+        public DateTime Start; public bool Started, Ended; public byte Result; public uint RunSec;
+        public List<byte[]> Events = new List<byte[]>();          // the client's 29-byte event records
+        public List<Structure> DefStructures = new List<Structure>();
+        public ulong[] Loot = new ulong[3]; public int AtkTrophy, DefTrophy;
+    }
+
+    public class BattlesArea : IArea
+    {
+        public const int EventSize = 29;
+        public const int WinTrophy = 30, LoseTrophy = 10;
+        public const double WinDestroyRate = 0.5;     // half the defender's structures, or its hall, wins
+        public const uint SearchCooldownSec = 0;
+        public const uint SearchCashPrice = BattleArea.SearchCashPrice;
+
+        public static class Err { public const uint NoTarget = 200, NotReady = 201, BadHash = 202, NoRecord = 203, Ended = 204; }
+
+        static readonly Dictionary<long, BattleRecord> s_Current = new Dictionary<long, BattleRecord>();   // by attacker PC
+        public static readonly List<BattleRecord> History = new List<BattleRecord>();
+        static ulong s_NextKey = 1;
+
+        public void Register(Dictionary<ushort, Handler> h)
+        {
+            h[PacketID.Protocol_Battle_OnBattleSearch] = VillageArea.Pc(Search);
+            h[PacketID.Protocol_Battle_OnBattleScout] = VillageArea.Pc(Scout);
+            h[PacketID.Protocol_Battle_OnBattleScoutEnd] = VillageArea.Pc((c, r, pc) => c.Reply(r));
+            h[PacketID.Protocol_Battle_OnBattleReady] = VillageArea.Pc(Ready);
+            h[PacketID.Protocol_Battle_OnBattleStart] = VillageArea.Pc(Start);
+            h[PacketID.Protocol_Battle_OnBattleEvent] = VillageArea.Pc(Event);
+            h[PacketID.Protocol_Battle_OnBattleEnd] = VillageArea.Pc(End);
+            h[PacketID.Protocol_Battle_OnBattleHistoryList] = VillageArea.Pc(HistoryList);
+            h[PacketID.Protocol_Battle_OnBattleReplay] = VillageArea.Pc(Replay);
+        }
+
+        public static BattleRecord Current(Pc pc) => s_Current.TryGetValue(pc.No, out BattleRecord b) ? b : null;
+
+        static IEnumerable<Pc> Others(Client c, Pc pc) => c.World.Accounts.Values.SelectMany(a => a.Pcs.Values).Where(p => p.No != pc.No);
+        static Pc PcByNo(Client c, long no) => c.World.Accounts.Values.SelectMany(a => a.Pcs.Values).FirstOrDefault(p => p.No == no);
+
+        /// <summary>ReadBattleTarget, with the defender's race village as the map (a map of 0 aborts on the client).</summary>
+        static void Target(BinaryWriter w, Pc t, byte result = 0)
+        {
+            MemoryStream ms = new MemoryStream();
+            using (BinaryWriter tw = new BinaryWriter(ms, Encoding.Unicode, true)) BattleArea.Target(tw, t);
+            byte[] b = ms.ToArray();
+            BitConverter.GetBytes(t == null ? 0u : (uint)t.Race).CopyTo(b, 8 + 34);
+            b[b.Length - 25] = result;                                   // last result, before the three reward amounts
+            w.Write(b);
+        }
+
+        static void EmptyBuff(BinaryWriter w)
+        {
+            w.Write(0u); w.Write((byte)0); for (int i = 0; i < 30; i++) { w.Write(0u); w.Write((byte)0); }
+            w.Write((byte)0); for (int i = 0; i < 30; i++) w.Write(new byte[25]);
+        }
+
+        static void Reward(BinaryWriter w, ulong[] money, int exp = 0)
+        {
+            w.Write(0u); foreach (ulong m in money) w.Write(m);
+            for (int i = 0; i < 5; i++) w.Write(0u);
+            w.Write(0u); w.Write(exp); w.Write(0); w.Write(0u); w.Write(0u);
+            for (int i = 0; i < 5; i++) w.Write(0u);
+        }
+
+        /// <summary>The block scouting and ready share after the target: ratios, reward, buff, guild army, the village.</summary>
+        static void Village(BinaryWriter w, Pc t)
+        {
+            w.Write(0); w.Write(0);
+            Reward(w, t.Money.Select(m => m / 10).ToArray());
+            EmptyBuff(w);
+            w.Write((byte)0); for (int i = 0; i < 8; i++) { w.Write(0u); w.Write((byte)0); w.Write(0); }
+            List<Structure> built = t.Structures.Where(s => s.Lv > 0).ToList();
+            w.Write((ushort)built.Count);
+            foreach (Structure s in built) w.StructureInfo(s, t.No);
+        }
+
+        static void Search(Client c, PacketReader r, Pc pc) => c.Reply(r, w =>
+        {
+            List<Pc> found = Others(c, pc).Take(7).ToList();
+            w.Write((byte)0); w.Write(SearchCooldownSec); w.Write(SearchCashPrice);
+            for (int i = 0; i < 7; i++) Target(w, i < found.Count ? found[i] : null);
+        });
+
+        static void Scout(Client c, PacketReader r, Pc pc)
+        {
+            r._Reader.ReadByte();
+            Pc t = PcByNo(c, r._Reader.ReadInt64());
+            if (t == null || t == pc) { c.Nak(r._ID, Err.NoTarget); return; }
+            c.Reply(r, w => { Target(w, t); Village(w, t); });
+        }
+
+        static void Ready(Client c, PacketReader r, Pc pc)
+        {
+            BinaryReader b = r._Reader;
+            byte type = b.ReadByte(); b.ReadBoolean(); long no = b.ReadInt64(); b.ReadUInt64(); int seed = b.ReadInt32();
+            Pc t = PcByNo(c, no);
+            if (t == null || t == pc) { c.Nak(r._ID, Err.NoTarget, no); return; }
+            BattleRecord rec = new BattleRecord { Key = s_NextKey++, Type = type, AtkNo = pc.No, DefNo = t.No, Seed = seed, Start = DateTime.UtcNow,
+                DefStructures = t.Structures.Where(s => s.Lv > 0).Select(s => new Structure { Tid = s.Tid, Lv = s.Lv, Id = s.Id, X = s.X, Z = s.Z }).ToList() };
+            rec.Hash = Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes($"{rec.Key}:{pc.No}:{t.No}:{seed}")));
+            s_Current[pc.No] = rec;
+            c.Send((ushort)SgTrGameBattle.eSgTrGameBattleHashCodeNtf, w => w.Str(rec.Hash, 256));
+            c.Reply(r, w => { w.Write(type); Target(w, t); Village(w, t); });
+        }
+
+        static BattleRecord Check(Client c, PacketReader r, Pc pc)
+        {
+            string hash = r._Reader.Str(AuthKey.HASH_CODE_LENGTH);
+            BattleRecord rec = Current(pc);
+            if (rec == null) { c.Nak(r._ID, Err.NotReady); return null; }
+            if (rec.Hash != hash) { c.Nak(r._ID, Err.BadHash); return null; }
+            return rec;
+        }
+
+        static void Start(Client c, PacketReader r, Pc pc)
+        {
+            BattleRecord rec = Check(c, r, pc);
+            if (rec == null) return;
+            rec.Started = true; rec.Start = DateTime.UtcNow;
+            c.Reply(r);
+        }
+
+        static void Event(Client c, PacketReader r, Pc pc)
+        {
+            byte[] e = r._Reader.ReadBytes(EventSize);
+            Current(pc)?.Events.Add(e);
+            c.Reply(r, w => w.Write(BitConverter.ToUInt16(e, 0)));
+        }
+
+        /// <summary>Structure ids of the defender the events report destroyed (DefObjectDie), each once.</summary>
+        public static HashSet<ushort> Destroyed(BattleRecord rec) => new HashSet<ushort>(rec.Events
+            .Where(e => e[2] == (byte)BattleEventType.DefObjectDie)
+            .Select(e => BitConverter.ToUInt16(e, 2 + 4 + 4 + 4 + 4 + 4 + 1))
+            .Where(id => rec.DefStructures.Any(s => s.Id == id)));
+
+        /// <summary>
+        /// Win when the defender's hall or at least half its structures fell. The winner takes a tenth of the
+        /// defender's money times the share destroyed (within its storage cap) and trophies move between them.
+        /// </summary>
+        public static void Judge(BattleRecord rec, Pc atk, Pc def)
+        {
+            HashSet<ushort> down = Destroyed(rec);
+            double rate = rec.DefStructures.Count == 0 ? 0 : down.Count / (double)rec.DefStructures.Count;
+            bool hall = rec.DefStructures.Any(s => down.Contains(s.Id) && ObjectTables.Object(s.Tid)?.Kind == 0);
+            bool win = hall || rate >= WinDestroyRate;
+            rec.Result = (byte)(win ? BattleResultType.Victory : BattleResultType.Defeat);
+            for (int i = 0; i < 3; i++)
+            {
+                ulong loot = (ulong)(def.Money[i] / 10 * rate);
+                loot = Math.Min(loot, atk.MoneyMax[i] > atk.Money[i] ? atk.MoneyMax[i] - atk.Money[i] : 0);
+                rec.Loot[i] = loot; def.Money[i] -= loot; atk.Money[i] += loot;
+            }
+            rec.AtkTrophy = win ? WinTrophy : -Math.Min(LoseTrophy, atk.Trophy[0]);
+            rec.DefTrophy = win ? -Math.Min(WinTrophy, def.Trophy[0]) : LoseTrophy;
+            atk.Trophy[0] += rec.AtkTrophy; def.Trophy[0] += rec.DefTrophy;
+            rec.Ended = true;
+            rec.RunSec = (uint)Math.Max(0, (DateTime.UtcNow - rec.Start).TotalSeconds);
+        }
+
+        static void End(Client c, PacketReader r, Pc pc)
+        {
+            BattleRecord rec = Check(c, r, pc);
+            if (rec == null) return;
+            if (rec.Ended) { c.Nak(r._ID, Err.Ended); return; }
+            uint n = r._Reader.ReadUInt32();
+            for (uint i = 0; i < n; i++) rec.Events.Add(r._Reader.ReadBytes(EventSize));
+            Pc def = PcByNo(c, rec.DefNo);
+            Judge(rec, pc, def);
+            s_Current.Remove(pc.No);
+            History.Add(rec);
+            HashSet<ushort> down = Destroyed(rec);
+            c.Server.Log($"[server] battle {rec.Key}: PC {pc.No} vs {def.No}, {down.Count}/{rec.DefStructures.Count} destroyed, {(BattleResultType)rec.Result}");
+            c.Reply(r, w =>
+            {
+                w.Write(rec.Type);
+                w.Write(rec.Key); Target(w, def, rec.Result);
+                w.Write(rec.AtkTrophy); w.Write(rec.DefTrophy);
+                Reward(w, rec.Loot);
+                w.Write(rec.RunSec); w.Write(rec.RunSec); w.Write((byte)0); w.Write(0u);
+                List<Structure> fell = rec.DefStructures.Where(s => down.Contains(s.Id)).ToList();
+                w.Write((byte)fell.Count);
+                foreach (Structure s in fell) { w.Write(s.Tid); w.Write(s.Lv); w.Write(s.Id); w.Write((ushort)1); w.Write((ushort)1); }
+            });
+        }
+
+        static void HistoryList(Client c, PacketReader r, Pc pc)
+        {
+            bool atk = r._Reader.ReadBoolean();
+            List<BattleRecord> mine = History.Where(b => (atk ? b.AtkNo : b.DefNo) == pc.No).Reverse().Take(50).ToList();
+            c.Reply(r, w =>
+            {
+                w.Write(true); w.Write((byte)mine.Count);
+                foreach (BattleRecord b in mine)
+                {
+                    Pc o = PcByNo(c, atk ? b.DefNo : b.AtkNo);
+                    w.Write(b.Key); w.FileTime(b.Start); w.Write(b.Type); w.Write(b.Result);
+                    w.Write(o?.No ?? -1); w.Str(o?.Name, 17); w.Write(o?.Race ?? 0); w.Write(o?.Lv ?? 0);
+                    w.Write(o?.Trophy[0] ?? 0); w.Write(o?.Rank ?? 0); w.Write(o?.MainHeroTid ?? 0u);
+                }
+            });
+        }
+
+        /// <summary>The stored battle: the same seed, events and defender village the fight was played with.</summary>
+        static void Replay(Client c, PacketReader r, Pc pc)
+        {
+            BinaryReader b = r._Reader;
+            b.ReadInt64(); b.ReadByte(); ulong key = b.ReadUInt64();
+            BattleRecord rec = History.Find(x => x.Key == key);
+            if (rec == null) { c.Nak(r._ID, Err.NoRecord); return; }
+            Pc def = PcByNo(c, rec.DefNo);
+            c.Reply(r, w =>
+            {
+                w.Write(rec.Key); w.Write(rec.Type); w.Write(rec.AtkNo); Target(w, def, rec.Result);
+                w.Write(rec.Seed); w.Write(rec.RunSec); EmptyBuff(w);
+                w.Write((byte)0); for (int i = 0; i < 8; i++) { w.Write(0u); w.Write((byte)0); w.Write(0); }
+                w.Write((uint)Math.Min(rec.Events.Count, 512));
+                for (int i = 0; i < 512; i++) w.Write(i < rec.Events.Count ? rec.Events[i] : new byte[EventSize]);
+                w.Write((ushort)rec.DefStructures.Count);
+                foreach (Structure s in rec.DefStructures) w.StructureInfo(s, rec.DefNo);
+            });
+        }
+    }
+}

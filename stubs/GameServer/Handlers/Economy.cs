@@ -1,0 +1,295 @@
+// Stands in for the game server: economy requests (time shop and its free box, cash shop with the unpaid
+// billing, coupons, attendance, achievements and daily quests with their rewards).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+
+namespace GameServerStandIn
+{
+    public class ShopSlot { public uint Tid; public byte ProductType, PayType; public uint ProductKind, ProductValue, PayKind, PayValue, Bought, BuyMax = 1; }
+
+    /// <summary>A cash shop item: market items are paid through the publisher's billing, the others with cash (gems).</summary>
+    public class CashItem { public uint Tid, Category; public string Id = "", Name = ""; public bool Market; public byte ProductType; public uint ProductKind, ProductValue, Price; }
+
+    /// <summary>The economy side of the world: each PC's time shop, the cash shop catalogue, coupons.</summary>
+    public class Economy
+    {
+        static readonly ConditionalWeakTable<World, Economy> s_Of = new ConditionalWeakTable<World, Economy>();
+        public static Economy Of(World w) => s_Of.GetValue(w, _ => new Economy());
+
+        public const uint ShopRefreshSec = 3600, ShopRefreshCash = 10, ShopSlots = 3;
+        public const uint FreeBoxCooldownSec = 3600, FreeBoxMax = 5, FreeBoxGold = 100;
+
+        public readonly Dictionary<long, (DateTime refreshAt, List<ShopSlot> slots)> Shops = new Dictionary<long, (DateTime, List<ShopSlot>)>();
+        /// <summary>Category TID -> (order, type: 0 crystals from the market, 1 items bought with crystals, name).</summary>
+        public readonly Dictionary<uint, (byte order, byte type, string name)> CashCategories = new Dictionary<uint, (byte, byte, string)>
+        {
+            [1] = (0, 0, "Crystal"),
+            [2] = (1, 1, "Item"),
+        };
+        public readonly List<CashItem> CashItems = new List<CashItem>
+        {
+            new CashItem { Tid = 101, Category = 1, Id = "crystal_100", Name = "Crystal x100", Market = true, ProductType = (byte)RewardType.Cash, ProductValue = 100, Price = 1 },
+            new CashItem { Tid = 201, Category = 2, Id = "gold_1000", Name = "Gold x1000", ProductType = (byte)RewardType.Money, ProductKind = (uint)MoneyType.Gold, ProductValue = 1000, Price = 50 },
+            new CashItem { Tid = 202, Category = 2, Id = "wood_1000", Name = "Wood x1000", ProductType = (byte)RewardType.Money, ProductKind = (uint)MoneyType.Wood, ProductValue = 1000, Price = 50 },
+        };
+        /// <summary>Coupon code -> gift (cash); each PC uses a code once.</summary>
+        public readonly Dictionary<string, uint> Coupons = new Dictionary<string, uint>(StringComparer.OrdinalIgnoreCase);
+        public readonly HashSet<(long, string)> CouponsUsed = new HashSet<(long, string)>();
+        uint m_NextMailNo = 1;
+
+        /// <summary>A new stock every refresh: slot i sells 100 * i of money kind i - 1 for 5 * i cash.</summary>
+        public List<ShopSlot> Stock(Pc pc, bool renew = false)
+        {
+            if (renew || !Shops.TryGetValue(pc.No, out var shop) || shop.refreshAt <= DateTime.UtcNow)
+            {
+                var slots = new List<ShopSlot>();
+                for (uint i = 1; i <= ShopSlots; i++)
+                    slots.Add(new ShopSlot { Tid = i, ProductType = (byte)RewardType.Money, ProductKind = (i - 1) % 3, ProductValue = 100 * i, PayType = (byte)RewardType.Cash, PayValue = 5 * i });
+                shop = (DateTime.UtcNow.AddSeconds(ShopRefreshSec), slots);
+                Shops[pc.No] = shop;
+            }
+            return shop.slots;
+        }
+
+        public Mail SendMail(Client c, Pc pc, string sender, string text, byte giftType, uint giftKind, uint giftValue)
+        {
+            uint no = Math.Max(m_NextMailNo, pc.Mails.Count == 0 ? 1 : pc.Mails.Max(m => m.No) + 1);
+            m_NextMailNo = no + 1;
+            Mail m = new Mail { No = no, Type = 0, Sender = sender, Text = text, Expire = DateTime.UtcNow.AddDays(7), GiftType = giftType, GiftKind = giftKind, GiftValue = giftValue };
+            pc.Mails.Add(m);
+            foreach (Client x in c.Server.ClientsOf(pc.Account).Where(x => x.Pc == pc))
+                x.Send((ushort)SgTrGameMail.eSgTrGameMailArriveNtf, w => EconomyArea.MailInfo(w, m));
+            return m;
+        }
+    }
+
+    public class EconomyArea : IArea
+    {
+        public const uint ErrLackCash = 200, ErrSoldOut = 201, ErrNoSlot = 202, ErrFreeBoxWait = 203, ErrUnpaid = 204, ErrNoItem = 205,
+            ErrCouponUnknown = 206, ErrCouponUsed = 207, ErrNotDone = 208, ErrLackMoney = 209;
+
+        public void Register(Dictionary<ushort, Handler> h)
+        {
+            h[PacketID.Protocol_Shop_OnProtocol_Shop_Open] = VillageArea.Pc(ShopOpen);
+            h[PacketID.Protocol_Shop_OnProtocol_Shop_Update] = VillageArea.Pc(ShopRefresh);
+            h[PacketID.Protocol_Shop_OnProtocol_Shop_Buy] = VillageArea.Pc(ShopBuy);
+            h[PacketID.Protocol_Shop_OnProtocol_FreeBox_Open] = VillageArea.Pc(FreeBoxOpen);
+            h[PacketID.Protocol_CashShop_OnCashShopCategory] = VillageArea.Pc(CashCategory);
+            h[PacketID.Protocol_CashShop_OnCashShopInfo] = VillageArea.Pc(CashInfo);
+            h[PacketID.Protocol_CashShop_OnCashShopBuy] = VillageArea.Pc(CashBuy);
+            h[PacketID.Protocol_Service_OnProtocol_CouponUse] = VillageArea.Pc(Coupon);
+            h[PacketID.Protocol_Pc_OnProtocol_Pc_Attendance] = VillageArea.Pc(Attendance);
+            h[PacketID.Protocol_Achieve_OnProtocol_Achieve_Complete] = VillageArea.Pc(AchieveComplete);
+            h[PacketID.Protocol_Achieve_OnProtocol_DailyQuest_Complete] = VillageArea.Pc(DailyQuestComplete);
+        }
+
+        // ---- time shop -----------------------------------------------------------------------------------------
+
+        static void ShopOpen(Client c, PacketReader r, Pc pc)
+        {
+            byte type = r._Reader.ReadByte();
+            List<ShopSlot> stock = Economy.Of(c.World).Stock(pc);
+            c.Reply(r, w =>
+            {
+                w.Write(type); w.Write(ShopRemain(c, pc));
+                FreeBox(w, pc);
+                Slots(w, stock);
+            });
+        }
+
+        /// <summary>A new stock before its time, for cash.</summary>
+        static void ShopRefresh(Client c, PacketReader r, Pc pc)
+        {
+            byte type = r._Reader.ReadByte();
+            if (pc.Account.Cash < Economy.ShopRefreshCash) { c.Nak(r._ID, ErrLackCash); return; }
+            pc.Account.Cash -= Economy.ShopRefreshCash;
+            List<ShopSlot> stock = Economy.Of(c.World).Stock(pc, renew: true);
+            SendCash(c, pc);
+            c.Reply(r, w => { w.Write(type); w.Write(ShopRemain(c, pc)); Slots(w, stock); });
+        }
+
+        static void ShopBuy(Client c, PacketReader r, Pc pc)
+        {
+            byte type = r._Reader.ReadByte(), pos = r._Reader.ReadByte();
+            List<ShopSlot> stock = Economy.Of(c.World).Stock(pc);
+            ShopSlot s = pos < stock.Count ? stock[pos] : null;
+            uint state = s == null ? ErrNoSlot : s.Bought >= s.BuyMax ? ErrSoldOut : !Pay(pc, s.PayType, s.PayKind, s.PayValue) ? ErrLackCash : 0u;
+            if (state == 0)
+            {
+                s.Bought++;
+                Grant(pc, s.ProductType, s.ProductKind, s.ProductValue);
+                SendCash(c, pc); SendMoney(c, pc);
+            }
+            c.Reply(r, w => { w.Write(state); w.Write(type); w.Write(pos); Slot(w, s ?? new ShopSlot()); });
+        }
+
+        static void FreeBoxOpen(Client c, PacketReader r, Pc pc)
+        {
+            byte type = r._Reader.ReadByte();
+            if (pc.FreeBoxOpened >= Economy.FreeBoxMax || pc.FreeBoxNext > DateTime.UtcNow) { c.Nak(r._ID, ErrFreeBoxWait); return; }
+            pc.FreeBoxOpened++;
+            pc.FreeBoxNext = DateTime.UtcNow.AddSeconds(Economy.FreeBoxCooldownSec);
+            ulong before = pc.Money[0];
+            Grant(pc, (byte)RewardType.Money, (uint)MoneyType.Gold, Economy.FreeBoxGold);
+            ulong over = before + Economy.FreeBoxGold - pc.Money[0];     // what the storage could not hold
+            SendMoney(c, pc);
+            c.Reply(r, w =>
+            {
+                w.Write((uint)type); w.Write((byte)0);
+                FreeBox(w, pc);
+                w.Write((byte)0);                                           // reward box type
+                w.Write(0u); w.Write((ulong)Economy.FreeBoxGold); w.Write(0ul); w.Write(0ul);
+                for (int i = 0; i < 5; i++) w.Write(0u);
+                w.Write(0u); w.Write(0); w.Write(0); w.Write(0u); w.Write(0u);
+                for (int i = 0; i < 5; i++) w.Write(0u);
+                w.Write(over); w.Write(0ul); w.Write(0ul);
+            });
+        }
+
+        static uint ShopRemain(Client c, Pc pc) => VillageArea.Remain(Economy.Of(c.World).Shops[pc.No].refreshAt);
+
+        static void FreeBox(BinaryWriter w, Pc pc)
+        {
+            w.Write(VillageArea.Remain(pc.FreeBoxNext)); w.Write(ProgressArea.FreeBoxCash); w.Write(pc.FreeBoxOpened);
+        }
+
+        static void Slots(BinaryWriter w, List<ShopSlot> stock) { w.Write((byte)stock.Count); foreach (ShopSlot s in stock) Slot(w, s); }
+
+        static void Slot(BinaryWriter w, ShopSlot s)
+        {
+            w.Write(s.Tid); w.Str("", 64);
+            w.Write(s.ProductType); w.Write(s.ProductKind); w.Write(s.ProductValue);
+            w.Write(s.PayType); w.Write(s.PayKind); w.Write(s.PayValue);
+            w.Write(s.Bought); w.Write(s.BuyMax);
+        }
+
+        // ---- cash shop -----------------------------------------------------------------------------------------
+
+        static void CashCategory(Client c, PacketReader r, Pc pc)
+        {
+            var cats = Economy.Of(c.World).CashCategories;
+            c.Reply(r, w =>
+            {
+                w.Write((byte)cats.Count);
+                foreach (var k in cats) { w.Write(k.Key); w.Write(k.Value.order); w.Write(k.Value.type); w.Str(k.Value.name, 50); }
+            });
+        }
+
+        static void CashInfo(Client c, PacketReader r, Pc pc)
+        {
+            uint category = r._Reader.ReadUInt32();
+            List<CashItem> items = Economy.Of(c.World).CashItems.Where(i => i.Category == category).ToList();
+            c.Reply(r, w =>
+            {
+                w.Write(category);
+                w.Write((byte)items.Count);
+                foreach (CashItem i in items)
+                {
+                    w.Write(i.Tid); w.Write(World.RaceNone); w.Str(i.Name, 50); w.Str("", 50); w.Write((byte)i.Tid); w.Str(i.Id, 50);
+                    w.Write((byte)1); w.Write((byte)0); w.Write((byte)0); w.Write((byte)0);
+                    w.Write(i.ProductType); w.Write(i.ProductKind); w.Write(i.ProductValue);
+                    w.FileTime(DateTime.MinValue); w.FileTime(DateTime.MinValue); w.Str("", 50); w.Write(i.Price);
+                }
+            });
+        }
+
+        /// <summary>
+        /// Items bought with cash are paid here. A market item needs a receipt the publisher's billing has paid:
+        /// this server has no billing behind it (the stand-in answers unpaid), so every market purchase is refused.
+        /// </summary>
+        static void CashBuy(Client c, PacketReader r, Pc pc)
+        {
+            r._Reader.ReadUInt32(); uint category = r._Reader.ReadUInt32(); uint tid = r._Reader.ReadUInt32(); r._Reader.ReadByte();
+            r._Reader.Str(Const.MARKET_PRODUCT_ID_LEN); string receipt = r._Reader.Str(Const.RECEIPT_LEN);
+            CashItem item = Economy.Of(c.World).CashItems.Find(i => i.Tid == tid && i.Category == category);
+            if (item == null) { c.Nak(r._ID, ErrNoItem); return; }
+            if (item.Market) { c.Server.Log($"[server] market purchase of {item.Id} refused: unpaid"); c.Nak(r._ID, ErrUnpaid); return; }
+            if (pc.Account.Cash < item.Price) { c.Nak(r._ID, ErrLackCash); return; }
+            pc.Account.Cash -= item.Price;
+            Grant(pc, item.ProductType, item.ProductKind, item.ProductValue);
+            SendCash(c, pc); SendMoney(c, pc);
+            c.Reply(r, w => { w.Write(pc.Account.Cash); w.Write(item.ProductType == (byte)RewardType.Cash ? item.ProductValue : 0u); w.Write(true); });
+        }
+
+        // ---- coupons, attendance, achievements -----------------------------------------------------------------
+
+        /// <summary>A known code, once per PC: its gift comes by mail.</summary>
+        static void Coupon(Client c, PacketReader r, Pc pc)
+        {
+            r._Reader.ReadByte();
+            string code = r._Reader.Str(Define.COUPON_CODE_LEN_MAX).Trim();
+            Economy e = Economy.Of(c.World);
+            if (!e.Coupons.TryGetValue(code, out uint cash)) { c.Nak(r._ID, ErrCouponUnknown); return; }
+            if (!e.CouponsUsed.Add((pc.No, code.ToUpperInvariant()))) { c.Nak(r._ID, ErrCouponUsed); return; }
+            e.SendMail(c, pc, "Coupon", code, (byte)RewardType.Cash, 0, cash);
+            c.Reply(r, w => w.Write(cash));
+        }
+
+        /// <summary>The first check of a day counts and brings the day's gift (100 gold per day counted) by mail.</summary>
+        static void Attendance(Client c, PacketReader r, Pc pc)
+        {
+            if (!pc.AttendanceChecked)
+            {
+                pc.AttendanceChecked = true;
+                pc.AttendanceCnt++;
+                Economy.Of(c.World).SendMail(c, pc, "Attendance", "Day " + pc.AttendanceCnt, (byte)RewardType.Money, (uint)MoneyType.Gold, 100 * pc.AttendanceCnt);
+            }
+            c.Reply(r, w => w.Write(pc.AttendanceCnt));
+        }
+
+        /// <summary>An achievement with progress made moves one step up; its reward (10 cash a step) is paid.</summary>
+        static void AchieveComplete(Client c, PacketReader r, Pc pc)
+        {
+            uint tid = r._Reader.ReadUInt32();
+            if (!pc.Achieves.TryGetValue(tid, out var a) || a.progress == 0) { c.Nak(r._ID, ErrNotDone); return; }
+            pc.Achieves[tid] = ((byte)(a.step + 1), a.progress);
+            pc.Account.Cash += 10;
+            SendCash(c, pc);
+            c.Reply(r, w => w.Write(tid));
+        }
+
+        /// <summary>A daily quest with progress is completed once a day; its reward is 100 gold.</summary>
+        static void DailyQuestComplete(Client c, PacketReader r, Pc pc)
+        {
+            uint tid = r._Reader.ReadUInt32();
+            if (!pc.DailyQuests.TryGetValue(tid, out var q) || q.complete || q.progress == 0) { c.Nak(r._ID, ErrNotDone); return; }
+            pc.DailyQuests[tid] = (true, q.progress);
+            Grant(pc, (byte)RewardType.Money, (uint)MoneyType.Gold, 100);
+            SendMoney(c, pc);
+            c.Reply(r, w => w.Write(tid));
+        }
+
+        // ---- money ---------------------------------------------------------------------------------------------
+
+        static bool Pay(Pc pc, byte type, uint kind, uint value)
+        {
+            if (type == (byte)RewardType.Cash) { if (pc.Account.Cash < value) return false; pc.Account.Cash -= value; return true; }
+            if (type == (byte)RewardType.Money && kind < 3) { if (pc.Money[kind] < value) return false; pc.Money[kind] -= value; return true; }
+            return false;
+        }
+
+        /// <summary>Money fills up to the storage's cap; cash has none.</summary>
+        public static void Grant(Pc pc, byte type, uint kind, uint value)
+        {
+            if (type == (byte)RewardType.Cash) pc.Account.Cash += value;
+            else if (type == (byte)RewardType.Money && kind < 3) pc.Money[kind] = Math.Min(pc.MoneyMax[kind], pc.Money[kind] + value);
+        }
+
+        public static void SendCash(Client c, Pc pc) =>
+            c.Send((ushort)SgTrGameCash.eSgTrGameCashUpdateNtf, w => { w.Write(pc.Account.Cash); w.Write(pc.Account.Cash); });
+
+        public static void SendMoney(Client c, Pc pc) =>
+            c.Send((ushort)SgTrGamePc.eSgTrGamePcMoneyNtf, w => { foreach (ulong m in pc.Money) w.Write(m); foreach (ulong m in pc.MoneyMax) w.Write(m); });
+
+        /// <summary>ReadMailInfo.</summary>
+        public static void MailInfo(BinaryWriter w, Mail m)
+        {
+            w.Write(m.No); w.Write(m.Type); w.Write(VillageArea.Remain(m.Expire)); w.Write((byte)0);
+            w.Str(m.Sender, 17); w.Str(m.Text, 101);
+            w.Write(m.GiftType); w.Write(m.GiftKind); w.Write(m.GiftValue); w.Write((byte)0); w.Str("", 50); w.Str("", 50);
+        }
+    }
+}

@@ -1,0 +1,69 @@
+// Stands in for the game server: PC requests (list, create, total info).
+using System.Collections.Generic;
+using System.IO;
+
+namespace GameServerStandIn
+{
+    public class PcArea : IArea
+    {
+        public void Register(Dictionary<ushort, Handler> h)
+        {
+            h[PacketID.Protocol_Pc_OnProtocol_PC_List] = List;
+            h[PacketID.Protocol_Pc_OnProtocol_PC_Create] = Create;
+            h[PacketID.Protocol_Pc_OnProtocol_PC_Total_Info] = (c, r) => { if (c.Pc == null) c.Nak(r._ID, ErrorCode.PcNotFound); else SendTotalInfo(c, c.Pc); };
+        }
+
+        /// <summary>Four slots, one per race; an empty slot has PC number -1.</summary>
+        static void List(Client c, PacketReader r)
+        {
+            if (c.Account == null) { c.Nak(r._ID, ErrorCode.NotLoggedIn); return; }
+            c.Send((ushort)SgTrGamePc.eSgTrGamePcListAck, w =>
+            {
+                for (byte race = 0; race < 4; race++)
+                    w.PcInfo(c.Account.Pcs.TryGetValue(race, out Pc pc) ? pc : null);
+            });
+        }
+
+        static void Create(Client c, PacketReader r)
+        {
+            byte race = r._Reader.ReadByte();
+            string name = r._Reader.Str(17).Trim();
+            if (c.Account == null) { c.Nak(r._ID, ErrorCode.NotLoggedIn); return; }
+            if (race >= World.RaceNone || c.Account.Pcs.ContainsKey(race)) { c.Nak(r._ID, ErrorCode.PcExists, race); return; }
+            if (name.Length == 0 || name.Length > 16) { c.Nak(r._ID, ErrorCode.PcNameInvalid); return; }
+            if (c.World.NameTaken(name)) { c.Nak(r._ID, ErrorCode.PcNameTaken); return; }
+
+            Pc pc = c.World.CreatePc(c.Account, race, name);
+            c.Server.Log($"[server] PC {pc.No} '{name}' created, race {race}, {pc.Structures.Count} structure(s)");
+            c.Send((ushort)SgTrGamePc.eSgTrGamePcCreateAck, w => w.PcInfo(pc));
+        }
+
+        /// <summary>
+        /// The PC's base block, then the detail PcMgr.CreatePcOwn reads: research, guild, heroes,
+        /// battle reward flags, attendance, events and the village's structures.
+        /// </summary>
+        public static void SendTotalInfo(Client c, Pc pc)
+        {
+            c.Send((ushort)SgTrGamePc.eSgTrGamePcTotalInfoAck, w =>
+            {
+                w.PcInfo(pc);
+                for (int group = 0; group < 3; group++)              // research groups: nothing researched
+                {
+                    w.Write((byte)0);
+                    for (int i = 0; i < 30; i++) { w.Write(0u); w.Write((byte)0); }
+                }
+                w.NoGuildEx();
+                w.Write((byte)0);                                    // guild grade
+                w.HeroInfo(pc.Heroes.Find(h => h.DefenceStructureNo != 0));
+                for (int i = 0; i < 3; i++) w.HeroInfo(i < pc.Heroes.Count ? pc.Heroes[i] : null);
+                for (int i = 0; i < 12; i++) w.Write(false);         // battle rewards waiting
+                w.Write(0u);                                         // collect active time
+                w.Write(pc.AttendanceCnt);
+                w.Write(pc.AttendanceChecked);
+                for (int i = 0; i < 10; i++) { w.Write(0u); w.Write(false); w.Write((byte)0); w.Write((byte)0); w.Write(0u); }
+                w.Write((ushort)pc.Structures.Count);
+                foreach (Structure s in pc.Structures) w.StructureInfo(s, pc.No);
+            });
+        }
+    }
+}

@@ -1,0 +1,307 @@
+// Stands in for the game server: social requests (whole and guild chat, chat channels, mail receipt, guilds and
+// their members, history and notice, the friendly battle of a guild).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+
+namespace GameServerStandIn
+{
+    public class Guild
+    {
+        public uint No; public string Name = "", Intro = "", Notice = "";
+        public byte[] Emblem = new byte[8];
+        public byte JoinType; public int NeedTrophy; public byte Lv = 1;
+        public DateTime Created = DateTime.UtcNow;
+        public readonly Dictionary<long, byte> Members = new Dictionary<long, byte>();    // PC number -> grade
+        public readonly List<(DateTime time, byte type, Pc pc, long value)> History = new List<(DateTime, byte, Pc, long)>();
+        public readonly List<(byte kind, Pc pc, string text)> Chat = new List<(byte, Pc, string)>();
+        public readonly HashSet<long> FriendlyApplied = new HashSet<long>();
+        public const byte MemberMax = 30;
+    }
+
+    /// <summary>The social side of the world: guilds, who belongs where, chat channels.</summary>
+    public class Social
+    {
+        static readonly ConditionalWeakTable<World, Social> s_Of = new ConditionalWeakTable<World, Social>();
+        public static Social Of(World w) => s_Of.GetValue(w, _ => new Social());
+
+        public readonly List<Guild> Guilds = new List<Guild>();
+        public readonly ConditionalWeakTable<Client, object> Channels = new ConditionalWeakTable<Client, object>();
+        uint m_NextGuildNo = 1;
+
+        public Guild GuildOf(Pc pc) => pc == null ? null : Guilds.FirstOrDefault(g => g.Members.ContainsKey(pc.No));
+        public uint ChannelOf(Client c) => Channels.TryGetValue(c, out object ch) ? (uint)ch : 0u;
+
+        public Guild Create(Pc master, string name)
+        {
+            Guild g = new Guild { No = m_NextGuildNo++, Name = name };
+            g.Members[master.No] = (byte)GuildMemberGrade.Master;
+            Guilds.Add(g);
+            return g;
+        }
+    }
+
+    public class SocialArea : IArea
+    {
+        public const uint ChatChannels = 1000;
+        public const uint ErrGuildNameTaken = 100, ErrGuildNameInvalid = 101, ErrInGuild = 102, ErrGuildNotFound = 103,
+            ErrGuildFull = 104, ErrMailNotFound = 105, ErrNotInGuild = 106, ErrChannel = 107, ErrFriendlyOpen = 108;
+        public const int ChatRecordBytes = 202, GuildChatListSize = 200;
+
+        public void Register(Dictionary<ushort, Handler> h)
+        {
+            h[PacketID.Protocol_Chat_OnChat] = VillageArea.Pc(Chat);
+            h[PacketID.Protocol_Chat_OnChannelMove] = VillageArea.Pc(ChannelMove);
+            h[PacketID.Protocol_Chat_OnGuildChat] = VillageArea.Pc(GuildChat);
+            h[PacketID.Protocol_Chat_OnReqGuildChatList] = VillageArea.Pc(GuildChatList);
+            h[PacketID.Protocol_Mail_OnProtocol_Mail_Receipt_Req] = VillageArea.Pc(MailReceipt);
+            h[PacketID.Protocol_Guild_OnProtocol_Guild_Create] = VillageArea.Pc(GuildCreate);
+            h[PacketID.Protocol_Guild_OnProtocol_Guild_Search] = VillageArea.Pc(GuildSearch);
+            h[PacketID.Protocol_Guild_OnProtocol_Guild_Join] = VillageArea.Pc(GuildJoin);
+            h[PacketID.Protocol_Guild_OnProtocol_Guild_Info] = VillageArea.Pc(GuildInfo);
+            h[PacketID.Protocol_Guild_OnProtocol_Guild_MemberList] = VillageArea.Pc(GuildMemberList);
+            h[PacketID.Protocol_Guild_OnProtocol_Guild_HistoryAll] = VillageArea.Pc(GuildHistoryAll);
+            h[PacketID.Protocol_Guild_OnProtocol_Guild_Notice] = VillageArea.Pc((c, r, pc) =>
+                c.Send((ushort)SgTrGameGuild.eSgTrGameGuildNoticeNtf, w => w.Str(Social.Of(c.World).GuildOf(pc)?.Notice, 200)));
+            h[PacketID.Protocol_Guild_OnProtocol_Guild_Notice_Edit_Start] = VillageArea.Pc((c, r, pc) => InGuild(c, r, pc, g => c.Reply(r)));
+            h[PacketID.Protocol_Guild_OnProtocol_Guild_Notice_Edit_Cancel] = VillageArea.Pc((c, r, pc) => InGuild(c, r, pc, g => c.Reply(r)));
+            h[PacketID.Protocol_Guild_OnProtocol_Guild_Notice_Set] = VillageArea.Pc(GuildNoticeSet);
+            h[PacketID.Protocol_Guild_OnProtocol_GuildBattleFriendlyApply] = VillageArea.Pc(FriendlyApply);
+            h[PacketID.Protocol_Guild_OnProtocol_GuildBattleFriendlyCancel] = VillageArea.Pc((c, r, pc) => InGuild(c, r, pc, g =>
+            {
+                g.FriendlyApplied.Remove(pc.No);
+                foreach (Client x in Players(c, x => g.Members.ContainsKey(x.Pc.No))) x.Send((ushort)SgTrGameGuild.eSgTrGameGuildBattleFriendlyCancelAck, w => w.Write(pc.No));
+            }));
+        }
+
+        static void InGuild(Client c, PacketReader r, Pc pc, Action<Guild> then)
+        {
+            Guild g = Social.Of(c.World).GuildOf(pc);
+            if (g == null) c.Nak(r._ID, ErrNotInGuild); else then(g);
+        }
+
+        /// <summary>Every client in play (a PC entered), optionally only those <paramref name="to"/> accepts.</summary>
+        static IEnumerable<Client> Players(Client c, Func<Client, bool> to) =>
+            c.World.Accounts.Values.SelectMany(a => c.Server.ClientsOf(a)).Where(x => x.Pc != null && to(x));
+
+        // ---- chat ----------------------------------------------------------------------------------------------
+
+        /// <summary>A line said in the whole chat goes to everyone on the sender's channel.</summary>
+        static void Chat(Client c, PacketReader r, Pc pc)
+        {
+            ushort lang = r._Reader.ReadUInt16();
+            string text = r._Reader.Str(Const.CHAT_MSG_LEN);
+            if (text.Length == 0) return;
+            Social s = Social.Of(c.World);
+            uint channel = s.ChannelOf(c);
+            List<Client> to = Players(c, x => s.ChannelOf(x) == channel).ToList();
+            Guild g = s.GuildOf(pc);
+            foreach (Client x in to)
+                x.Send((ushort)SgTrGameChat.eSgTrGameChatAck, w =>
+                {
+                    w.Write((uint)to.Count);
+                    w.Write((byte)ChatType.PUBLIC); w.Write((byte)0); w.Write(lang); w.Write(0u);
+                    w.Write(pc.No); w.Write(pc.Trophy[0]); w.Write(pc.Rank);
+                    GuildInfo(w, g);
+                    w.Str(pc.Name, 17); w.Str(text, ChatRecordBytes / 2);
+                });
+        }
+
+        static void ChannelMove(Client c, PacketReader r, Pc pc)
+        {
+            uint channel = r._Reader.ReadUInt32();
+            if (channel >= ChatChannels) { c.Reply(r, w => w.Write(ErrChannel)); return; }
+            Social s = Social.Of(c.World);
+            s.Channels.AddOrUpdate(c, channel);
+            c.Reply(r, w => { w.Write(0u); w.Write(channel); });
+        }
+
+        static void GuildChat(Client c, PacketReader r, Pc pc)
+        {
+            ushort lang = r._Reader.ReadUInt16();
+            string text = r._Reader.Str(Const.CHAT_MSG_LEN);
+            Social s = Social.Of(c.World);
+            Guild g = s.GuildOf(pc);
+            if (g == null) { c.Nak(r._ID, ErrNotInGuild); return; }
+            if (text.Length == 0) return;
+            g.Chat.Add((0, pc, text));
+            if (g.Chat.Count > GuildChatListSize) g.Chat.RemoveAt(0);
+            foreach (Client x in Players(c, x => g.Members.ContainsKey(x.Pc.No)))
+                x.Send((ushort)SgTrGameChat.eSgTrGameChatGuildAck, w => { w.Write(0u); GuildChatRecord(w, g, 0, pc, text); });
+        }
+
+        /// <summary>The guild's last lines in a block of 200 records; unused records are blank.</summary>
+        static void GuildChatList(Client c, PacketReader r, Pc pc)
+        {
+            Guild g = Social.Of(c.World).GuildOf(pc);
+            c.Send((ushort)SgTrGameChat.eSgTrGameChatGuildListAck, w =>
+            {
+                int n = g == null ? 0 : g.Chat.Count;
+                for (int i = 0; i < GuildChatListSize; i++)
+                    if (i < n) GuildChatRecord(w, g, g.Chat[i].kind, g.Chat[i].pc, g.Chat[i].text);
+                    else GuildChatRecord(w, null, 0, null, null);
+            });
+        }
+
+        static void GuildChatRecord(BinaryWriter w, Guild g, byte kind, Pc pc, string text)
+        {
+            w.Write(kind);
+            w.Write(g != null && pc != null && g.Members.TryGetValue(pc.No, out byte grade) ? grade : (byte)0);
+            w.Write((ushort)0); w.Write(0u);
+            w.Write(pc == null ? 0L : pc.No); w.Write(pc == null ? 0 : pc.Trophy[0]); w.Write(pc == null ? (byte)0 : pc.Rank);
+            w.Str(pc?.Name, 17); w.Str(text, ChatRecordBytes / 2);
+        }
+
+        // ---- mail ----------------------------------------------------------------------------------------------
+
+        /// <summary>Takes the mail's gift (money kinds 0-2 and cash) and deletes it.</summary>
+        static void MailReceipt(Client c, PacketReader r, Pc pc)
+        {
+            uint no = r._Reader.ReadUInt32();
+            Mail m = pc.Mails.Find(x => x.No == no && x.Expire > DateTime.UtcNow);
+            if (m == null) { c.Reply(r, w => { w.Write(ErrMailNotFound); w.Write(no); }); return; }
+            if (m.GiftType == (byte)RewardType.Money && m.GiftKind < 3)
+                pc.Money[m.GiftKind] = Math.Min(pc.MoneyMax[m.GiftKind], pc.Money[m.GiftKind] + m.GiftValue);
+            else if (m.GiftType == (byte)RewardType.Cash)
+                pc.Account.Cash += m.GiftValue;
+            pc.Mails.Remove(m);
+            c.Reply(r, w => { w.Write(0u); w.Write(no); });
+        }
+
+        // ---- guild ---------------------------------------------------------------------------------------------
+
+        static void GuildCreate(Client c, PacketReader r, Pc pc)
+        {
+            string name = r._Reader.Str(Define.GUILD_NM_LEN_MAX).Trim();
+            string intro = r._Reader.Str(Define.GUILD_INTRO_LEN_MAX);
+            byte[] emblem = r._Reader.ReadBytes(8);
+            byte joinType = r._Reader.ReadByte();
+            int needTrophy = r._Reader.ReadInt32();
+            Social s = Social.Of(c.World);
+            if (s.GuildOf(pc) != null) { c.Nak(r._ID, ErrInGuild); return; }
+            if (name.Length == 0) { c.Nak(r._ID, ErrGuildNameInvalid); return; }
+            if (s.Guilds.Any(g => string.Equals(g.Name, name, StringComparison.OrdinalIgnoreCase))) { c.Nak(r._ID, ErrGuildNameTaken); return; }
+            Guild guild = s.Create(pc, name);
+            guild.Intro = intro; guild.Emblem = emblem; guild.JoinType = joinType; guild.NeedTrophy = needTrophy;
+            guild.History.Add((DateTime.UtcNow, (byte)GuildHistoryType.Create, pc, 0));
+            c.Server.Log($"[server] guild {guild.No} '{name}' created by PC {pc.No}");
+            c.Reply(r, w => GuildInfoEx(w, guild));
+        }
+
+        /// <summary>Guilds whose name holds the search word and that fit the member and level bounds.</summary>
+        static void GuildSearch(Client c, PacketReader r, Pc pc)
+        {
+            string word = r._Reader.Str(Define.GUILD_NM_LEN_MAX).Trim();
+            r._Reader.ReadByte(); r._Reader.ReadInt32();
+            byte memberMin = r._Reader.ReadByte(), memberMax = r._Reader.ReadByte(), lvMin = r._Reader.ReadByte(), lvMax = r._Reader.ReadByte();
+            List<Guild> found = Social.Of(c.World).Guilds.Where(g => g.Name.IndexOf(word, StringComparison.OrdinalIgnoreCase) >= 0
+                && g.Members.Count >= memberMin && (memberMax == 0 || g.Members.Count <= memberMax)
+                && g.Lv >= lvMin && (lvMax == 0 || g.Lv <= lvMax)).Take(50).ToList();
+            c.Reply(r, w => { w.Write((byte)found.Count); foreach (Guild g in found) GuildInfoEx(w, g); });
+        }
+
+        /// <summary>An open guild takes the PC at once; a guild that screens its members only notes the request.</summary>
+        static void GuildJoin(Client c, PacketReader r, Pc pc)
+        {
+            uint no = r._Reader.ReadUInt32();
+            Social s = Social.Of(c.World);
+            Guild g = s.Guilds.Find(x => x.No == no);
+            if (g == null) { c.Nak(r._ID, ErrGuildNotFound); return; }
+            if (s.GuildOf(pc) != null) { c.Nak(r._ID, ErrInGuild); return; }
+            if (g.Members.Count >= Guild.MemberMax) { c.Nak(r._ID, ErrGuildFull); return; }
+            bool requested = g.JoinType != (byte)GuildJoinType.Auto || pc.Trophy[0] < g.NeedTrophy;
+            if (!requested)
+            {
+                g.Members[pc.No] = (byte)GuildMemberGrade.Member;
+                g.History.Add((DateTime.UtcNow, (byte)GuildHistoryType.Join, pc, 0));
+            }
+            c.Reply(r, w => { w.Write(requested); GuildInfoEx(w, g); });
+        }
+
+        static void GuildInfo(Client c, PacketReader r, Pc pc)
+        {
+            uint no = r._Reader.ReadUInt32();
+            Guild g = Social.Of(c.World).Guilds.Find(x => x.No == no);
+            c.Reply(r, w => GuildInfoEx(w, g));
+        }
+
+        static void GuildMemberList(Client c, PacketReader r, Pc pc)
+        {
+            uint no = r._Reader.ReadUInt32();
+            Guild g = Social.Of(c.World).Guilds.Find(x => x.No == no);
+            if (g == null) { c.Nak(r._ID, ErrGuildNotFound); return; }
+            List<Pc> members = c.World.Accounts.Values.SelectMany(a => a.Pcs.Values).Where(p => g.Members.ContainsKey(p.No)).ToList();
+            c.Reply(r, w =>
+            {
+                w.Write((byte)members.Count);
+                foreach (Pc m in members)
+                {
+                    w.Write(m.No); w.Str(m.Name, 17); w.Write(m.Race); w.Write(m.Lv); w.Write(m.MainHeroTid);
+                    w.Write(m.Trophy[0]); w.Write(m.Rank); w.Write((byte)0); w.Write(g.Members[m.No]);
+                    w.Write(0u); w.Write(0); w.Write(0); w.FileTime(DateTime.MinValue); w.Write(false);
+                }
+            });
+        }
+
+        static void GuildHistoryAll(Client c, PacketReader r, Pc pc) => InGuild(c, r, pc, g => c.Reply(r, w =>
+        {
+            w.Write((byte)g.History.Count);
+            foreach (var e in g.History)
+            {
+                w.FileTime(e.time); w.Write(e.type); w.Write(e.pc.No); w.Str(e.pc.Name, 17); w.Write(e.pc.Race);
+                w.Write(e.pc.MainHeroTid); w.Write(e.pc.Rank); w.Write(e.value);
+            }
+        }));
+
+        /// <summary>A friendly battle offered to the guild: every member online hears of it (a 101-character slot for the name).</summary>
+        static void FriendlyApply(Client c, PacketReader r, Pc pc)
+        {
+            byte layout = r._Reader.ReadByte();
+            string text = r._Reader.Str(101);
+            InGuild(c, r, pc, g =>
+            {
+                if (!g.FriendlyApplied.Add(pc.No)) { c.Nak(r._ID, ErrFriendlyOpen); return; }
+                foreach (Client x in Players(c, x => g.Members.ContainsKey(x.Pc.No)))
+                    x.Send((ushort)SgTrGameGuild.eSgTrGameGuildBattleFriendlyApplyAck, w => { w.Write(pc.No); w.Str(pc.Name, 101); });
+            });
+        }
+
+        static void GuildNoticeSet(Client c, PacketReader r, Pc pc)
+        {
+            string text = r._Reader.Str(Define.GUILD_NOTICE_LEN_MAX);
+            InGuild(c, r, pc, g =>
+            {
+                g.Notice = text;
+                c.Reply(r);
+                foreach (Client x in Players(c, x => g.Members.ContainsKey(x.Pc.No)))
+                    x.Send((ushort)SgTrGameGuild.eSgTrGameGuildNoticeNtf, w => w.Str(text, 200));
+            });
+        }
+
+        /// <summary>ReadGuildInfo: number, name, emblem; no guild is number 0.</summary>
+        public static void GuildInfo(BinaryWriter w, Guild g)
+        {
+            w.Write(g == null ? 0u : g.No);
+            w.Str(g?.Name, 20);
+            w.Write(g == null ? new byte[8] : g.Emblem);
+        }
+
+        /// <summary>ReadGuildInfoEx; a null guild is written as "no guild".</summary>
+        public static void GuildInfoEx(BinaryWriter w, Guild g)
+        {
+            GuildInfo(w, g);
+            w.FileTime(g == null ? DateTime.MinValue : g.Created);
+            w.Write(g == null ? (byte)0 : g.JoinType);
+            w.Write(0); w.Write(0);
+            w.Write(g == null ? (byte)0 : g.Lv);
+            w.Write(0u);
+            w.Write(g == null ? (byte)0 : (byte)g.Members.Count);
+            w.Write(g == null ? (byte)0 : Guild.MemberMax);
+            w.Str(g?.Intro, 100);
+            w.Write(g == null ? 0 : g.NeedTrophy);
+            w.FileTime(DateTime.MinValue);
+        }
+    }
+}

@@ -1,0 +1,315 @@
+// Stands in for the game server: the village's structure requests (build, upgrade, finish, cancel, move, swap, destroy,
+// layouts, collecting production), with costs and times from the object tables the client reads.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+
+namespace GameServerStandIn
+{
+    public class StructureArea : IArea
+    {
+        public const byte Construction = 0x01;     // StateFlag bit: building (level 0) or upgrading (level >= 1)
+        public const ushort NoStructure = 65535;   // a worker on no structure is idle
+        public const uint FinishToleranceSec = 2;  // the client's timer may end a little before the server's
+        public const uint SecPerCash = 60;         // instant finish: one cash per started minute left (per worker)
+        public const int GridSize = 40;         // TableMap GridCountX/Z of the villages
+
+        public static class Err
+        {
+            public const uint NoObject = 100, NoStructure = 101, Occupied = 102, NotEnoughMoney = 103, NoWorker = 104, Busy = 105,
+                NotFinished = 106, MaxLevel = 107, HallLevel = 108, NotEnoughCash = 109, NotBuilding = 110, Fixed = 111;
+        }
+
+        class Timer { public DateTime End; public DateTime Collected = DateTime.UtcNow; }
+        static readonly ConditionalWeakTable<Structure, Timer> s_Timers = new ConditionalWeakTable<Structure, Timer>();
+
+        public void Register(Dictionary<ushort, Handler> h)
+        {
+            h[PacketID.Protocol_Structure_OnProtocol_Structure_Build_Start] = VillageArea.Pc(BuildStart);
+            h[PacketID.Protocol_Structure_OnProtocol_Structure_Upgrade] = VillageArea.Pc(Upgrade);
+            h[PacketID.Protocol_Structure_OnProtocol_Structure_Build_End] = VillageArea.Pc(BuildEnd);
+            h[PacketID.Protocol_Structure_OnProtocol_Structure_Build_Cancel] = VillageArea.Pc(BuildCancel);
+            h[PacketID.Protocol_Structure_OnProtocol_Structure_Move] = VillageArea.Pc(Move);
+            h[PacketID.Protocol_Structure_OnProtocol_Structure_Swap] = VillageArea.Pc(Swap);
+            h[PacketID.Protocol_Structure_OnProtocol_Structure_Destroy] = VillageArea.Pc(Destroy);
+            h[PacketID.Protocol_Structure_OnProtocol_Structure_Info] = VillageArea.Pc((c, r, pc) =>
+            {
+                Structure s = Find(pc, r._Reader.ReadUInt16());
+                if (s == null) c.Nak(r._ID, Err.NoStructure); else SendInfo(c, pc, s, false);
+            });
+            h[PacketID.Protocol_Structure_OnProtocol_Structure_GatherMoney] = VillageArea.Pc(GatherMoney);
+            h[PacketID.Protocol_Structure_OnProtocol_Structure_LayoutSelect] = VillageArea.Pc((c, r, pc) =>
+            {
+                byte idx = r._Reader.ReadByte();
+                if (idx >= pc.Layouts.Length) { c.Nak(r._ID, Err.NoObject, idx); return; }
+                pc.LayoutIdx = idx;
+                c.Reply(r, w => w.Write(idx));
+            });
+            h[PacketID.Protocol_Structure_OnProtocol_Structure_LayoutSave] = VillageArea.Pc(LayoutSave);
+            h[PacketID.Protocol_Structure_OnProtocol_Structure_LayoutCopy] = VillageArea.Pc((c, r, pc) =>
+            {
+                byte from = r._Reader.ReadByte(), to = r._Reader.ReadByte();
+                if (from >= pc.Layouts.Length || to >= pc.Layouts.Length) { c.Nak(r._ID, Err.NoObject); return; }
+                pc.Layouts[to] = pc.Layouts[from].Select(s => new LayoutSlot { Tid = s.Tid, No = s.No, X = s.X, Z = s.Z, Lv = s.Lv }).ToList();
+                c.Reply(r, w => { w.Write(from); w.Write(to); });
+            });
+        }
+
+        public static Structure Find(Pc pc, ushort id) => pc.Structures.Find(s => s.Id == id);
+        public static Structure Hall(Pc pc) => pc.Structures.Find(s => ObjectTables.Object(s.Tid)?.Kind == 0);
+        public static bool Working(Structure s) => (s.StateFlag & Construction) != 0;
+
+        /// <summary>Seconds left on a structure's build or upgrade (kept in BuildRemainSec too, for the lists the client reads).</summary>
+        public static uint Remain(Structure s)
+        {
+            if (!Working(s)) return s.BuildRemainSec = 0;
+            if (!s_Timers.TryGetValue(s, out Timer t)) s_Timers.Add(s, t = new Timer { End = DateTime.UtcNow.AddSeconds(s.BuildRemainSec) });
+            return s.BuildRemainSec = VillageArea.Remain(t.End);
+        }
+
+        static void StartTimer(Structure s, uint sec)
+        {
+            s_Timers.AddOrUpdate(s, new Timer { End = DateTime.UtcNow.AddSeconds(sec) });
+            s.BuildRemainSec = sec;
+            s.StateFlag = sec > 0 ? (byte)(s.StateFlag | Construction) : (byte)(s.StateFlag & ~Construction);
+        }
+
+        /// <summary>Cash to skip <paramref name="remain"/> seconds of work.</summary>
+        public static uint TimeCash(uint remain, byte workers = 1) => (uint)Math.Ceiling(remain / (double)SecPerCash) * Math.Max((byte)1, workers);
+
+        /// <summary>True when the PC holds every amount; then they are taken.</summary>
+        public static bool Pay(Pc pc, ulong[] cost)
+        {
+            for (int i = 0; i < 3; i++) if (pc.Money[i] < cost[i]) return false;
+            for (int i = 0; i < 3; i++) pc.Money[i] -= cost[i];
+            return true;
+        }
+
+        public static bool PayCash(Pc pc, uint cash)
+        {
+            if (pc.Account.Cash < cash) return false;
+            pc.Account.Cash -= cash;
+            return true;
+        }
+
+        /// <summary>Every grid cell of the object at (x, z) is inside the map and on no other structure.</summary>
+        public static bool Fits(Pc pc, ObjectRow o, int x, int z, params Structure[] ignore)
+        {
+            if (x < 0 || z < 0 || x + Math.Max((int)o.GridX, 1) > GridSize || z + Math.Max((int)o.GridZ, 1) > GridSize) return false;
+            foreach (Structure s in pc.Structures)
+            {
+                if (ignore.Contains(s)) continue;
+                ObjectRow so = ObjectTables.Object(s.Tid);
+                int sx = Math.Max((int)(so?.GridX ?? 1), 1), sz = Math.Max((int)(so?.GridZ ?? 1), 1);
+                if (x < s.X + sx && s.X < x + Math.Max((int)o.GridX, 1) && z < s.Z + sz && s.Z < z + Math.Max((int)o.GridZ, 1)) return false;
+            }
+            return true;
+        }
+
+        /// <summary>An idle worker of the PC; a PC without any gets its first (default) worker, told to the client.</summary>
+        public static Worker FreeWorker(Client c, Pc pc)
+        {
+            if (pc.Workers.Count == 0)
+            {
+                ObjectRow wo = ObjectTables.Objects.FirstOrDefault(o => o.Race == pc.Race && o.Type == 0 && o.Kind == 0 && o.Property == 0);
+                Worker first = new Worker { Tid = wo?.Tid ?? 0, No = 1, StructureNo = NoStructure, Default = true };
+                pc.Workers.Add(first);
+                SendWorker(c, WorkerObjUpdateReason.Add, first);
+            }
+            return pc.Workers.Find(k => k.StructureNo == NoStructure || k.StructureNo == 0);
+        }
+
+        public static void SendWorker(Client c, WorkerObjUpdateReason reason, Worker k) =>
+            c.Send((ushort)SgTrGameWorkerObj.eSgTrGameWorkerObjUpdateNty, w =>
+            {
+                w.Write((byte)reason); w.Write(k.Tid); w.Write(k.No); w.Write(VillageArea.Remain(k.Free)); w.Write(k.StructureNo); w.Write((byte)(k.Default ? 1 : 0));
+            });
+
+        static void ReleaseWorker(Client c, Pc pc, Structure s, WorkerObjUpdateReason reason)
+        {
+            foreach (Worker k in pc.Workers.Where(k => k.StructureNo == s.Id))
+            {
+                k.StructureNo = NoStructure;
+                k.Free = DateTime.MinValue;
+                SendWorker(c, reason, k);
+            }
+        }
+
+        public static void SendInfo(Client c, Pc pc, Structure s, bool silent)
+        {
+            Remain(s);
+            c.Send((ushort)SgTrGameStructure.eSgTrGameStructureInfoAck, w => { w.StructureInfo(s, pc.No); w.Write(silent); });
+        }
+
+        static void BuildStart(Client c, PacketReader r, Pc pc)
+        {
+            BinaryReader b = r._Reader;
+            uint tid = b.ReadUInt32(); byte x = b.ReadByte(), z = b.ReadByte(), idx = b.ReadByte(), cashFlag = b.ReadByte();
+            ObjectRow o = ObjectTables.Object(tid);
+            LvStatRow st = ObjectTables.Stat(tid, 1);
+            if (o == null || o.Type != 1 || st == null || o.Race != pc.Race) { c.Nak(r._ID, Err.NoObject, tid); return; }
+            if (!Fits(pc, o, x, z)) { c.Nak(r._ID, Err.Occupied, tid); return; }
+            bool instant = (cashFlag & (byte)CashUseFlag.FlagTime) != 0 || st.BuildTime == 0;
+            Worker k = instant ? null : FreeWorker(c, pc);
+            if (!instant && k == null) { c.Nak(r._ID, Err.NoWorker, tid); return; }
+            uint cash = st.ReqCash + (instant ? TimeCash(st.BuildTime, st.ReqWorker) : 0);
+            if (pc.Account.Cash < cash) { c.Nak(r._ID, Err.NotEnoughCash, tid); return; }
+            if (!Pay(pc, st.ReqMoney)) { c.Nak(r._ID, Err.NotEnoughMoney, tid); return; }
+            PayCash(pc, cash);
+
+            Structure s = new Structure { Tid = tid, Lv = 0, Id = pc.NextStructureId++, X = x, Z = z };
+            pc.Structures.Add(s);
+            StartTimer(s, instant ? 0 : st.BuildTime);
+            if (instant) s.Lv = 1;
+            else
+            {
+                k.StructureNo = s.Id; k.Free = DateTime.UtcNow.AddSeconds(st.BuildTime);
+                SendWorker(c, WorkerObjUpdateReason.StructureBuildStart, k);
+            }
+            c.Server.Log($"[server] PC {pc.No} builds {tid} as #{s.Id} at ({x},{z}): {st.BuildTime}s, cost {string.Join("/", st.ReqMoney)}");
+            c.Reply(r, w => { w.Write(s.Id); w.Write(idx); w.Write(cashFlag); w.Write(0u); });
+        }
+
+        static void Upgrade(Client c, PacketReader r, Pc pc)
+        {
+            Structure s = Find(pc, r._Reader.ReadUInt16());
+            byte cashFlag = r._Reader.ReadByte();
+            if (s == null) { c.Nak(r._ID, Err.NoStructure); return; }
+            ObjectRow o = ObjectTables.Object(s.Tid);
+            LvStatRow next = ObjectTables.Stat(s.Tid, s.Lv + 1);
+            if (Working(s)) { c.Nak(r._ID, Err.Busy, s.Id); return; }
+            if (o == null || next == null || s.Lv >= o.MaxLv) { c.Nak(r._ID, Err.MaxLevel, s.Id); return; }
+            Structure hall = Hall(pc);
+            if (o.Kind != 0 && hall != null && next.LimitLevel > hall.Lv) { c.Nak(r._ID, Err.HallLevel, s.Id); return; }
+            bool instant = (cashFlag & (byte)CashUseFlag.FlagTime) != 0 || next.BuildTime == 0;
+            Worker k = instant ? null : FreeWorker(c, pc);
+            if (!instant && k == null) { c.Nak(r._ID, Err.NoWorker, s.Id); return; }
+            uint cash = next.ReqCash + (instant ? TimeCash(next.BuildTime, next.ReqWorker) : 0);
+            if (pc.Account.Cash < cash) { c.Nak(r._ID, Err.NotEnoughCash, s.Id); return; }
+            if (!Pay(pc, next.ReqMoney)) { c.Nak(r._ID, Err.NotEnoughMoney, s.Id); return; }
+            PayCash(pc, cash);
+
+            if (instant) s.Lv++;
+            else
+            {
+                StartTimer(s, next.BuildTime);
+                k.StructureNo = s.Id; k.Free = DateTime.UtcNow.AddSeconds(next.BuildTime);
+                SendWorker(c, WorkerObjUpdateReason.StructureUpgrade, k);
+            }
+            c.Reply(r, w => { w.Write(s.Id); w.Write(cashFlag); });
+            SendInfo(c, pc, s, instant);
+        }
+
+        static void BuildEnd(Client c, PacketReader r, Pc pc)
+        {
+            Structure s = Find(pc, r._Reader.ReadUInt16());
+            bool useCash = r._Reader.ReadBoolean();
+            if (s == null) { c.Nak(r._ID, Err.NoStructure); return; }
+            if (!Working(s)) { c.Nak(r._ID, Err.NotBuilding, s.Id); return; }
+            uint remain = Remain(s);
+            if (remain > FinishToleranceSec)
+            {
+                if (!useCash) { c.Nak(r._ID, Err.NotFinished, remain); return; }
+                if (!PayCash(pc, TimeCash(remain))) { c.Nak(r._ID, Err.NotEnoughCash, s.Id); return; }
+            }
+            StartTimer(s, 0);
+            s.Lv++;
+            pc.Exp += ObjectTables.Stat(s.Tid, s.Lv)?.Exp ?? 0;
+            ReleaseWorker(c, pc, s, WorkerObjUpdateReason.StructureBuildEnd);
+            c.Reply(r, w => w.Write(s.Id));
+        }
+
+        /// <summary>Cancelling gives the level's whole cost back: a build removes the structure, an upgrade keeps the old level.</summary>
+        static void BuildCancel(Client c, PacketReader r, Pc pc)
+        {
+            Structure s = Find(pc, r._Reader.ReadUInt16());
+            if (s == null) { c.Nak(r._ID, Err.NoStructure); return; }
+            if (!Working(s)) { c.Nak(r._ID, Err.NotBuilding, s.Id); return; }
+            ulong[] refund = ObjectTables.Stat(s.Tid, s.Lv + 1)?.ReqMoney ?? new ulong[3];
+            for (int i = 0; i < 3; i++) pc.Money[i] = Math.Min(pc.Money[i] + refund[i], Math.Max(pc.MoneyMax[i], pc.Money[i]));
+            StartTimer(s, 0);
+            ReleaseWorker(c, pc, s, WorkerObjUpdateReason.StructureCancel);
+            if (s.Lv == 0) pc.Structures.Remove(s);
+            c.Reply(r, w => { w.Write(s.Id); foreach (ulong m in refund) w.Write(m); });
+        }
+
+        static void Move(Client c, PacketReader r, Pc pc)
+        {
+            Structure s = Find(pc, r._Reader.ReadUInt16());
+            byte x = r._Reader.ReadByte(), z = r._Reader.ReadByte();
+            if (s == null) { c.Nak(r._ID, Err.NoStructure); return; }
+            if (!Fits(pc, ObjectTables.Object(s.Tid), x, z, s)) { c.Nak(r._ID, Err.Occupied, s.Id); return; }
+            s.X = x; s.Z = z;
+            c.Reply(r);
+        }
+
+        /// <summary>Two structures trade places; each must fit at the other's place with only the two of them moved.</summary>
+        static void Swap(Client c, PacketReader r, Pc pc)
+        {
+            BinaryReader b = r._Reader;
+            Structure a = Find(pc, b.ReadUInt16()); byte ax = b.ReadByte(), az = b.ReadByte();
+            Structure d = Find(pc, b.ReadUInt16()); byte dx = b.ReadByte(), dz = b.ReadByte();
+            if (a == null || d == null) { c.Nak(r._ID, Err.NoStructure); return; }
+            byte[] old = { a.X, a.Z, d.X, d.Z };
+            a.X = ax; a.Z = az; d.X = dx; d.Z = dz;
+            if (!Fits(pc, ObjectTables.Object(a.Tid), ax, az, a) || !Fits(pc, ObjectTables.Object(d.Tid), dx, dz, d))
+            {
+                a.X = old[0]; a.Z = old[1]; d.X = old[2]; d.Z = old[3];
+                c.Nak(r._ID, Err.Occupied, a.Id);
+                return;
+            }
+            c.Reply(r);
+        }
+
+        /// <summary>Any structure but the hall may be removed; it gives nothing back.</summary>
+        static void Destroy(Client c, PacketReader r, Pc pc)
+        {
+            Structure s = Find(pc, r._Reader.ReadUInt16());
+            if (s == null) { c.Nak(r._ID, Err.NoStructure); return; }
+            if (s == Hall(pc)) { c.Nak(r._ID, Err.Fixed, s.Id); return; }
+            ReleaseWorker(c, pc, s, WorkerObjUpdateReason.StructureCancel);
+            pc.Structures.Remove(s);
+            c.Reply(r);
+        }
+
+        /// <summary>
+        /// A production structure makes Output of its money kind (the object's Property) per hour since the last
+        /// collection, up to its level's MoneyCapacity, and never past the PC's storage cap.
+        /// </summary>
+        static void GatherMoney(Client c, PacketReader r, Pc pc)
+        {
+            Structure s = Find(pc, r._Reader.ReadUInt16());
+            if (s == null) { c.Nak(r._ID, Err.NoStructure); return; }
+            ObjectRow o = ObjectTables.Object(s.Tid);
+            LvStatRow st = ObjectTables.Stat(s.Tid, s.Lv);
+            byte kind = (byte)Math.Min(o?.Property ?? 0, 2u);
+            Timer t = s_Timers.GetValue(s, _ => new Timer());
+            ulong made = Working(s) || st == null ? 0 : (ulong)((DateTime.UtcNow - t.Collected).TotalHours * st.Output);
+            ulong cap = st == null ? 0 : Math.Max(st.MoneyCapacity[kind], st.Capacity);
+            if (cap > 0) made = Math.Min(made, cap);
+            made = Math.Min(made, pc.MoneyMax[kind] > pc.Money[kind] ? pc.MoneyMax[kind] - pc.Money[kind] : 0);
+            pc.Money[kind] += made;
+            t.Collected = DateTime.UtcNow;
+            c.Reply(r, w => { w.Write(s.Id); w.Write(kind); w.Write(made); });
+        }
+
+        static void LayoutSave(Client c, PacketReader r, Pc pc)
+        {
+            BinaryReader b = r._Reader;
+            byte idx = b.ReadByte(); ushort n = b.ReadUInt16();
+            List<LayoutSlot> slots = new List<LayoutSlot>();
+            for (int i = 0; i < n; i++)
+            {
+                LayoutSlot s = new LayoutSlot { Tid = b.ReadUInt32(), No = b.ReadUInt16(), X = b.ReadByte(), Z = b.ReadByte(), Lv = b.ReadByte() };
+                b.ReadUInt32();
+                slots.Add(s);
+            }
+            if (idx >= pc.Layouts.Length) { c.Nak(r._ID, Err.NoObject, idx); return; }
+            if (slots.Any(s => Find(pc, s.No) == null)) { c.Nak(r._ID, Err.NoStructure); return; }
+            pc.Layouts[idx] = slots;
+            c.Reply(r, w => w.Write(idx));
+        }
+    }
+}

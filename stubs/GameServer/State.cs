@@ -1,0 +1,189 @@
+// Stands in for the game server: its small in-memory world (accounts by sign-in id, PCs, money, villages).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace GameServerStandIn
+{
+    public class Account
+    {
+        public string Key;                 // the sign-in id the client logged in with
+        public long No;
+        public bool Agreed;                // terms accepted once
+        public byte LastRace = World.RaceNone;
+        public uint Cash;
+        public DateTime BlockedUntil;      // refused login until then: the client shows the block box
+        public bool Blocked => BlockedUntil > DateTime.UtcNow;
+        public string BlockReason = string.Empty;
+        public DateTime DeleteAt;          // set while a deletion waits out its grace time
+        public Dictionary<byte, Pc> Pcs = new Dictionary<byte, Pc>();
+    }
+
+    public class Hero
+    {
+        public uint Tid; public byte Lv = 1; public uint Piece; public byte[] SkillLv = new byte[4]; public ushort DefenceStructureNo;
+    }
+
+    public class Structure
+    {
+        public uint Tid; public byte Lv = 1; public ushort Id; public byte StateFlag; public byte X, Z;
+        public uint BuildRemainSec, ElapsedSec;
+        public byte JobType; public uint JobTid, JobCnt, JobRemainSec;
+        public uint StorageTid, StorageCnt;
+    }
+
+    public class LayoutSlot { public uint Tid; public ushort No; public byte X, Z, Lv; }
+    public class SpawnSlot { public ushort StructureNo; public DateTime Ready; }
+    public class Worker { public uint Tid, No; public ushort StructureNo; public DateTime Free; public bool Default; }
+    public class Mail { public uint No; public byte Type; public string Sender = "", Text = ""; public DateTime Expire; public byte GiftType; public uint GiftKind, GiftValue; }
+
+    public class Pc
+    {
+        [System.Text.Json.Serialization.JsonIgnore] public Account Account;
+        public long No; public byte Race; public string Name; public byte Lv = 1; public int Exp;
+        public uint AttackHeroTid, MainHeroTid;
+        public int[] Trophy = new int[4]; public byte Rank;
+        public ulong[] Money = new ulong[3]; public ulong[] MoneyMax = new ulong[3];
+        public uint[] Rune = new uint[5]; public uint[] BattleStone = new uint[2]; public uint[] AncientItem = new uint[5];
+        public List<Structure> Structures = new List<Structure>();
+        public List<Hero> Heroes = new List<Hero>();
+        public HashSet<uint> Tutorials = new HashSet<uint>();
+        public uint AttendanceCnt; public bool AttendanceChecked;
+        public List<LayoutSlot>[] Layouts = { new List<LayoutSlot>(), new List<LayoutSlot>(), new List<LayoutSlot>() };
+        public List<SpawnSlot> SpawnSlots = new List<SpawnSlot>();
+        public List<Worker> Workers = new List<Worker>();
+        public List<Mail> Mails = new List<Mail>();
+        public Dictionary<uint, (byte step, ulong progress)> Achieves = new Dictionary<uint, (byte, ulong)>();
+        public Dictionary<uint, (bool complete, ulong progress)> DailyQuests = new Dictionary<uint, (bool, ulong)>();
+        public uint FreeBoxOpened; public DateTime FreeBoxNext;
+        public byte LayoutIdx;
+        public DateTime Created = DateTime.UtcNow;
+        public ushort NextStructureId = 1;
+    }
+
+    /// <summary>
+    /// The server's state and its rules for new PCs. Starting structures come from the object table
+    /// the client reads too (TableObject.csv: a race's structures of kind 0, the hall), so TIDs match.
+    /// </summary>
+    public class World
+    {
+        public const byte RaceNone = 4;           // a race value >= 4 means "no race"
+        public static readonly ulong[] StartMoney = { 1000, 1000, 0 };
+        public static readonly ulong[] StartMoneyMax = { 5000, 5000, 1000 };
+        public const uint StartCash = 500;
+        public const uint DeleteGraceSec = 24 * 3600;
+        public const byte MapCenter = 20;         // grid position of the hall
+
+        public const int ContentsOptionCount = 400;
+        /// <summary>Settings the login hands the client (index -> value), from ContentsOption.csv beside the server when present.</summary>
+        public readonly float[] ContentsOptions = new float[ContentsOptionCount];
+        /// <summary>Contents open or closed (type -> open), sent on the contents switch request.</summary>
+        public readonly Dictionary<uint, bool> ContentsSwitches = new Dictionary<uint, bool>();
+
+        public readonly Dictionary<string, Account> Accounts = new Dictionary<string, Account>();
+        public readonly object Lock = new object();
+        long m_NextAccountNo = 1, m_NextPcNo = 1000;
+        List<(uint tid, byte race, byte type, byte kind)> m_Objects;
+
+        public string TablesDir { get; set; }
+        public Action<string> Log = s => { };
+
+        public World()
+        {
+            string file = Path.Combine(AppContext.BaseDirectory, "ContentsOption.csv");
+            if (!File.Exists(file)) return;
+            foreach (string line in File.ReadAllLines(file))
+            {
+                string[] c = line.Split(',');
+                if (c.Length >= 2 && int.TryParse(c[0], out int i) && i >= 0 && i < ContentsOptionCount
+                    && float.TryParse(c[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float v))
+                    ContentsOptions[i] = v;
+            }
+        }
+
+        public Account GetOrCreateAccount(string key, out bool created)
+        {
+            created = !Accounts.TryGetValue(key, out Account a);
+            if (created)
+            {
+                a = new Account { Key = key, No = m_NextAccountNo++, Cash = StartCash };
+                Accounts.Add(key, a);
+            }
+            return a;
+        }
+
+        /// <summary>Where the accounts are kept between runs (none: in memory only).</summary>
+        public string DataFile { get; set; }
+        static readonly System.Text.Json.JsonSerializerOptions s_Json = new System.Text.Json.JsonSerializerOptions { IncludeFields = true };
+
+        public void Save()
+        {
+            if (string.IsNullOrEmpty(DataFile)) return;
+            File.WriteAllText(DataFile, System.Text.Json.JsonSerializer.Serialize(Accounts.Values.ToList(), s_Json));
+        }
+
+        public void Load()
+        {
+            if (string.IsNullOrEmpty(DataFile) || !File.Exists(DataFile)) return;
+            foreach (Account a in System.Text.Json.JsonSerializer.Deserialize<List<Account>>(File.ReadAllText(DataFile), s_Json))
+            {
+                Accounts[a.Key] = a;
+                m_NextAccountNo = Math.Max(m_NextAccountNo, a.No + 1);
+                foreach (Pc pc in a.Pcs.Values) { pc.Account = a; m_NextPcNo = Math.Max(m_NextPcNo, pc.No + 1); }
+            }
+            Log($"{Accounts.Count} account(s) loaded from {DataFile}");
+        }
+
+        public bool NameTaken(string name) =>
+            Accounts.Values.SelectMany(a => a.Pcs.Values).Any(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase));
+
+        public Pc CreatePc(Account a, byte race, string name)
+        {
+            Pc pc = new Pc { Account = a, No = m_NextPcNo++, Race = race, Name = name };
+            Array.Copy(StartMoney, pc.Money, 3);
+            Array.Copy(StartMoneyMax, pc.MoneyMax, 3);
+            foreach (uint tid in StartStructures(race))
+                pc.Structures.Add(new Structure { Tid = tid, Id = pc.NextStructureId++, X = MapCenter, Z = MapCenter });
+            a.Pcs[race] = pc;
+            return pc;
+        }
+
+        /// <summary>Halls (structure type 1, kind 0) of the race in the object table.</summary>
+        public IEnumerable<uint> StartStructures(byte race)
+        {
+            LoadObjects();
+            return m_Objects.Where(o => o.type == 1 && o.kind == 0 && o.race == race).Select(o => o.tid).Take(1);
+        }
+
+        void LoadObjects()
+        {
+            if (m_Objects != null) return;
+            m_Objects = new List<(uint, byte, byte, byte)>();
+            string file = FindTable("TableObject.csv");
+            if (file == null) { Log("TableObject.csv not found: new villages start empty"); return; }
+            // Rows 0-3 are the header block; columns: TID, Desc, Name, Race, CompleteData, Type, Kind.
+            foreach (string line in File.ReadAllLines(file).Skip(4))
+            {
+                string[] c = line.Split(',');
+                if (c.Length < 7 || !uint.TryParse(c[0], out uint tid)) continue;
+                byte.TryParse(c[3], out byte race); byte.TryParse(c[5], out byte type); byte.TryParse(c[6], out byte kind);
+                m_Objects.Add((tid, race, type, kind));
+            }
+            Log($"object table: {m_Objects.Count} rows from {file}");
+        }
+
+        string FindTable(string name)
+        {
+            var dirs = new List<string>();
+            if (!string.IsNullOrEmpty(TablesDir)) dirs.Add(TablesDir);
+            for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
+            {
+                dirs.Add(Path.Combine(d.FullName, "Assets", "Tables"));
+                dirs.Add(Path.Combine(d.FullName, "002_TapjoyUnity", "Assets", "Tables"));
+            }
+            dirs.Add(Path.Combine(Directory.GetCurrentDirectory(), "Assets", "Tables"));
+            return dirs.Select(d => Path.Combine(d, name)).FirstOrDefault(File.Exists);
+        }
+    }
+}

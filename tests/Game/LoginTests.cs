@@ -1,0 +1,101 @@
+// Jobs G1, G2 and G8 (alive ping, disconnect): the Player's first scene against the game server stand-in in-process.
+using System;
+using System.Linq;
+using GameServerStandIn;
+using UnityEngine;
+using Xunit;
+
+[Collection("Player")]
+public class LoginTests : IDisposable
+{
+    readonly GameServer m_Server = new GameServer { Log = s => { } };
+    GamePlayer m_Player;
+
+    public LoginTests() => PlayerLoop.Reset();
+
+    public void Dispose()
+    {
+        m_Player?.Quit();
+        m_Server.Stop();
+        PlayerLoop.Reset();
+    }
+
+    bool Run(Func<bool> until, double seconds = 60)
+    {
+        m_Player ??= GamePlayer.Start(null, m_Server);
+        return m_Player.Run(until, seconds);
+    }
+
+    Account KnownAccount(byte race)
+    {
+        Account a = m_Server.World.GetOrCreateAccount("member:" + StoveSDK.TestMemberNo, out _);
+        a.Agreed = true;
+        a.LastRace = race;
+        m_Server.World.CreatePc(a, race, "Known");
+        return a;
+    }
+
+    [Fact]
+    public void NewAccount_BootsLogsInCreatesPcAndEntersVillage()
+    {
+        Assert.True(Run(() => m_Player.InVillage));
+
+        Account a = Assert.Single(m_Server.World.Accounts.Values);
+        Assert.True(a.Agreed);
+        Pc pc = Assert.Single(a.Pcs.Values);
+        Assert.Equal(m_Player.Hand.Name, pc.Name);
+        Assert.Equal(pc.No, GameMgr.Proc.m_TempProcInfo.m_PcBaseInfo._PcNo);
+        Assert.NotNull(GameMgr.ProcGame);
+    }
+
+    [Fact]
+    public void KnownAccount_EntersVillageWithoutCreatingPc()
+    {
+        Account a = KnownAccount(2);
+        bool raceCreateSeen = false;
+
+        Assert.True(Run(() => { raceCreateSeen |= GameMgr.Proc != null && GameMgr.Proc.CurrentProcType == ProcBase.Type.RaceCreate; return m_Player.InVillage; }));
+
+        Assert.False(raceCreateSeen);
+        Assert.Single(a.Pcs);
+        Assert.Equal(2, GameMgr.Proc.m_TempProcInfo.m_PcBaseInfo._Race);
+    }
+
+    [Fact]
+    public void BlockedAccount_IsRefusedAtLogin()
+    {
+        Account a = KnownAccount(1);
+        a.BlockedUntil = DateTime.UtcNow.AddHours(1);
+
+        Run(() => GameMgr.Proc != null && GameMgr.Proc.IsInvoking("BlockTimer"), 30);
+
+        Assert.True(GameMgr.Proc.IsInvoking("BlockTimer"));
+        Assert.Equal(ProcBase.Type.Login, GameMgr.Proc.CurrentProcType);
+        Assert.True(Singleton<GameMgr>.Instance.m_AccountRemainTime > 0);
+    }
+
+    [Fact]
+    public void AlivePing_IsAnsweredAfterResume()
+    {
+        KnownAccount(1);
+        Assert.True(Run(() => m_Player.InVillage));
+
+        PlayerLoop.Pause(true);
+        PlayerLoop.Pause(false);
+        Assert.True(GameMgr.Connection.IsWaitingForAliveAck);
+
+        Assert.True(Run(() => !GameMgr.Connection.IsWaitingForAliveAck, 10));
+    }
+
+    [Fact]
+    public void ServerClosingTheConnection_AsksToReconnectAndLogsInAgain()
+    {
+        KnownAccount(1);
+        Assert.True(Run(() => m_Player.InVillage));
+
+        m_Server.DropClients();
+        Assert.True(Run(() => m_Player.Hand.ReconnectAsked, 10));
+
+        Assert.True(Run(() => m_Server.ClientCount == 1 && m_Player.InVillage, 60));
+    }
+}

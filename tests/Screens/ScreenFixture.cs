@@ -1,0 +1,33 @@
+// Jobs G6-G8 (screens): the Player's game against the game server stand-in in-process, taken to the village.
+using System;
+using GameServerStandIn;
+using UnityEngine;
+
+public abstract class ScreenTestBase : IDisposable
+{
+    protected readonly GameServer m_Server = new GameServer { Log = s => { } };
+    protected GamePlayer m_Player;
+
+    protected ScreenTestBase() => PlayerLoop.Reset();
+
+    public void Dispose()
+    {
+        m_Player?.Quit();
+        m_Server.Stop();
+        PlayerLoop.Reset();
+    }
+
+    /// <summary>Boots the Player and runs it until the village is entered.</summary>
+    protected bool EnterVillage()
+    {
+        m_Player = GamePlayer.Start(null, m_Server);
+        return m_Player.Run(() => m_Player.InVillage, 60);
+    }
+
+    protected bool Run(Func<bool> until, double seconds = 10) => m_Player.Run(until, seconds);
+
+    /// <summary>The server's record of the PC in play.</summary>
+    protected Pc ServerPc => m_Server.World.Accounts.Values.GetEnumerator() is var e && e.MoveNext() ? System.Linq.Enumerable.First(e.Current.Pcs.Values) : null;
+
+    protected static T Screen<T>(string name) where T : WrapUIBase => GameMgr.UI.Get(name) as T;
+}

@@ -1,0 +1,68 @@
+// Job G3 (village) and the rules it rests on: the Player in the village builds through BuildMgr against the
+// game server stand-in; costs and times come from the game's own tables.
+using System;
+using System.Linq;
+using GameServerStandIn;
+using UnityEngine;
+using Xunit;
+
+[Collection("Player")]
+public class VillageTests : IDisposable
+{
+    const uint GoldMine = 61000, Hall = 60000;
+    readonly GameServer m_Server = new GameServer { Log = s => { } };
+    GamePlayer m_Player;
+
+    public VillageTests() => PlayerLoop.Reset();
+
+    public void Dispose()
+    {
+        m_Player?.Quit();
+        m_Server.Stop();
+        PlayerLoop.Reset();
+    }
+
+    bool Run(Func<bool> until, double seconds = 20) => m_Player.Run(until, seconds);
+
+    /// <summary>A known race-1 PC with its hall and one idle worker, in the village.</summary>
+    Pc EnterVillage()
+    {
+        Account a = m_Server.World.GetOrCreateAccount("member:" + StoveSDK.TestMemberNo, out _);
+        a.Agreed = true;
+        a.LastRace = 1;
+        Pc pc = m_Server.World.CreatePc(a, 1, "Builder");
+        pc.Workers.Add(new Worker { Tid = 10000, No = 1, StructureNo = StructureArea.NoStructure, Default = true });
+        m_Player = GamePlayer.Start(null, m_Server);
+        Assert.True(Run(() => m_Player.InVillage, 60));
+        return pc;
+    }
+
+    /// <summary>Places a new structure of <paramref name="tid"/> at (x, z) through BuildMgr and confirms it.</summary>
+    Structure Build(Pc pc, uint tid, int x, int z)
+    {
+        GameMgr.Build.SetLastBuiltPos(x, z);
+        GameMgr.Build.BuildReadyStructure(tid);
+        Assert.True(Run(() => GameMgr.Build.m_BuildingStructure != null));
+        GameMgr.Build.CheckBuildStructure();
+        Structure s = null;
+        Assert.True(Run(() => (s = pc.Structures.Find(k => k.Tid == tid)) != null && GameMgr.PcOwn.GetStructure(s.Id, out _)));
+        return s;
+    }
+
+    [Fact]
+    public void BuildingAStructure_TakesTheTableCostAndTime()
+    {
+        Pc pc = EnterVillage();
+        ulong[] before = (ulong[])pc.Money.Clone();
+
+        Structure s = Build(pc, GoldMine, 4, 4);
+
+        TableObjectLvStatData stat = GameMgr.TableObjectLvStat.Get(GoldMine + 1);
+        for (int i = 0; i < 3; i++) Assert.Equal(before[i] - stat.ReqMoney[i], pc.Money[i]);
+        Assert.Equal(0, s.Lv);
+        Assert.InRange(StructureArea.Remain(s), stat.BuildTime - 2, stat.BuildTime);
+        Assert.True(GameMgr.PcOwn.GetStructure(s.Id, out StructureBase built));
+        Assert.True(built.IsBuilding());
+        Assert.Equal(s.Id, pc.Workers[0].StructureNo);
+    }
+}
