@@ -1,7 +1,7 @@
 // The host's part: the Unity player's work for this game - the first scene (BuildSetting and GameMgr), the frame
 // loop in real time, and the player's hand for the screens that wait for a tap (terms, race and name).
 using System;
-using System.Diagnostics;
+using Stopwatch = System.Diagnostics.Stopwatch;
 using System.Threading;
 using GameServerStandIn;
 using UnityEngine;
@@ -57,29 +57,29 @@ public class GamePlayer
     }
 
     /// <summary>
-    /// The build's scenes. The first: BuildSetting, the login screen's "UI Root" (a placeholder but for the terms
-    /// button, wired to UIEventLogin as the scene wires it), then GameMgr in Game mode. The build's server slot
+    /// The build's scenes. The first: BuildSetting, GameMgr in Game mode, then the login screen's "UI Root" (a
+    /// placeholder but for the terms button, wired to UIEventLogin as the scene wires it). The build's server slot
     /// is pointed at the setting once the managers exist (ConnectionMgr.SetServerInfo, as the server state file does).
     /// </summary>
     void RegisterScenes()
     {
         // The scenes ProcMgr loads by proc name hold their screens under "UI Root"; no file provides them.
         UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder("Login", () => BuildLoginUI());
-        foreach (string scene in new[] { "RaceCreate", "Game" })
-            UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder(scene, () => Placeholder.Create("UI Root"));
+        UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder("RaceCreate", () => Placeholder.Create("UI Root"));
+        UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder("Game", () => GameScreens.Build(Placeholder.Create("UI Root")));
         UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder(FirstScene, () =>
         {
             BuildSetting setting = new GameObject("BuildSetting").AddComponent<BuildSetting>();
             setting.m_BuildServerType = BuildSetting.BuildServerType.Live;
             setting.m_PublisherType = PublisherType.Stove;
 
-            BuildLoginUI();
-
             GameObject root = new GameObject("GameMgr");
             root.SetActive(false);                      // serialized fields are set before Awake, as a scene load does
             GameMgr gameMgr = root.AddComponent<GameMgr>();
             gameMgr._Mode = GameMode.Game;
             root.SetActive(true);
+
+            BuildLoginUI();                             // after GameMgr: its scripts reach GameMgr in Awake
 
             GameMgr.Connection.SetServerInfo(setting.m_BuildServerType, Host, Port.ToString());
         });

@@ -12,7 +12,7 @@ public class PlayerHand
     public void Act()
     {
         ProcLogin login = GameMgr.Proc != null ? GameMgr.Proc.LoginProc : null;
-        if (login != null && login.m_StepCurr == ProcLogin.Step.Agreement) Once("terms", AcceptTerms);
+        if (login != null && login.m_StepCurr == ProcLogin.Step.Agreement) AcceptTerms();
         else m_Done.Remove("terms");
     }
 
@@ -21,13 +21,17 @@ public class PlayerHand
         if (m_Done.Add(key)) act();
     }
 
-    /// <summary>Ticks both terms boxes and taps the button of the terms screen.</summary>
-    static void AcceptTerms()
+    /// <summary>Ticks both terms boxes, then, once the screen enables it, taps the button.</summary>
+    void AcceptTerms()
     {
         Transform ui = GameObject.Find("UI Root").transform.Find("Manager/AgreementUI");
-        ui.Find("CheckBox Service").GetComponent<UIToggle>().value = true;
-        ui.Find("CheckBox Private").GetComponent<UIToggle>().value = true;
-        Debug.Log("[player] terms accepted");
-        ui.Find("Button").gameObject.SendMessage("OnClick");
+        UIToggle service = ui.Find("CheckBox Service").GetComponent<UIToggle>(), privacy = ui.Find("CheckBox Private").GetComponent<UIToggle>();
+        if (!service.value || !privacy.value)
+        {
+            service.value = privacy.value = true;
+            return;
+        }
+        UIButton button = ui.Find("Button").GetComponent<UIButton>();
+        if (button.isEnabled) Once("terms", () => { Debug.Log("[player] terms accepted"); button.gameObject.SendMessage("OnClick"); });
     }
 }

@@ -177,12 +177,12 @@ namespace GameServerStandIn
         {
             var dirs = new List<string>();
             if (!string.IsNullOrEmpty(TablesDir)) dirs.Add(TablesDir);
-            for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
-            {
-                dirs.Add(Path.Combine(d.FullName, "Assets", "Tables"));
-                dirs.Add(Path.Combine(d.FullName, "002_TapjoyUnity", "Assets", "Tables"));
-            }
-            dirs.Add(Path.Combine(Directory.GetCurrentDirectory(), "Assets", "Tables"));
+            foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+                for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
+                {
+                    dirs.Add(Path.Combine(d.FullName, "Assets", "Tables"));
+                    dirs.Add(Path.Combine(d.FullName, "002_TapjoyUnity", "Assets", "Tables"));
+                }
             return dirs.Select(d => Path.Combine(d, name)).FirstOrDefault(File.Exists);
         }
     }

@@ -76,6 +76,18 @@ namespace UnityEngine
                 .OrderBy(f => f, StringComparer.Ordinal).FirstOrDefault();
         }
 
+        /// <summary>The kind of asset a file holds, by extension (null when unknown).</summary>
+        internal static Type KindOf(string file)
+        {
+            string ext = Path.GetExtension(file).ToLowerInvariant();
+            if (IsText(file)) return typeof(TextAsset);
+            if (ext == ".prefab") return typeof(GameObject);
+            if (ext == ".png" || ext == ".jpg" || ext == ".jpeg" || ext == ".tga" || ext == ".psd") return typeof(Texture2D);
+            if (ext == ".wav" || ext == ".ogg" || ext == ".mp3") return typeof(AudioClip);
+            if (ext == ".mat") return typeof(Material);
+            return null;
+        }
+
         internal static bool IsText(string file) { return s_textExt.Contains(Path.GetExtension(file).ToLowerInvariant()); }
 
         /// <summary>The asset of the asked type made from a file, or a blank placeholder (null for a missing text asset).</summary>
@@ -84,14 +96,7 @@ namespace UnityEngine
             string shortName = Path.GetFileName(name ?? "");
             if (file != null && IsText(file) && (type == null || type.IsAssignableFrom(typeof(TextAsset))))
                 return new TextAsset(File.ReadAllBytes(file), shortName);
-            if (file != null && type == null)
-            {
-                // an untyped load gives the file's main asset
-                string ext = Path.GetExtension(file).ToLowerInvariant();
-                if (ext == ".png" || ext == ".jpg" || ext == ".jpeg" || ext == ".tga" || ext == ".psd") type = typeof(Texture2D);
-                else if (ext == ".wav" || ext == ".ogg" || ext == ".mp3") type = typeof(AudioClip);
-                else if (ext == ".mat") type = typeof(Material);
-            }
+            if (file != null && type == null) type = KindOf(file);   // an untyped load gives the file's main asset
             if (file != null && type != null && typeof(Texture).IsAssignableFrom(type) && !type.IsAbstract || type == typeof(Texture))
             {
                 if (file == null) return Blank(shortName, type);
@@ -168,11 +173,12 @@ namespace UnityEngine
             return Directory.Exists(noExt) ? noExt : null;
         }
         public static AssetBundle LoadFromMemory(byte[] binary) { return new AssetBundle(null, ""); }
-        public string[] GetAllAssetNames()
+        /// <summary>The bundle folder's files, relative, as named on disk (a placeholder bundle has none).</summary>
+        string[] Files()
         {
             if (m_folder == null) return new string[0];
-            return Directory.GetFiles(m_folder, "*", SearchOption.AllDirectories).Where(f => !f.EndsWith(".meta"))
-                .Select(f => Path.GetRelativePath(m_folder, f).Replace('\\', '/').ToLowerInvariant()).ToArray();
+            return Directory.GetFiles(m_folder, "*", SearchOption.AllDirectories).Where(f => !f.EndsWith(".meta") && !f.EndsWith(".unity"))
+                .OrderBy(f => f, StringComparer.Ordinal).Select(f => Path.GetRelativePath(m_folder, f).Replace('\\', '/')).ToArray();
         }
         /// <summary>The bundle folder's .unity files; a placeholder bundle stands for one scene named after it.</summary>
         public string[] GetAllScenePaths()
@@ -201,7 +207,12 @@ namespace UnityEngine
             return r;
         }
         public T[] LoadAllAssets<T>() where T : Object { return LoadAllAssets(typeof(T)).OfType<T>().ToArray(); }
-        public Object[] LoadAllAssets(Type type) { return GetAllAssetNames().Select(n => LoadAsset(Path.ChangeExtension(n, null), type)).Where(o => o != null).ToArray(); }
+        /// <summary>One asset per file of the bundle folder (a blank placeholder for non-text files), named after the file.</summary>
+        public Object[] LoadAllAssets(Type type)
+        {
+            return Files().Where(n => { Type k = AssetFiles.KindOf(n); return k == null || type.IsAssignableFrom(k); })
+                .Select(n => LoadAsset(Path.ChangeExtension(n, null), type)).Where(o => o != null).ToArray();
+        }
         public void Unload(bool unloadAllLoadedObjects)
         {
             if (unloadAllLoadedObjects) foreach (Object o in m_loaded.Values) if (o is GameObject g) g.DestroyNow(); else if (o != null) o.m_destroyed = true;
@@ -209,7 +220,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Web/file access: local files (file:// or a path) are read; anything else answers an error without network.</summary>
+    /// <summary>Local files (file:// or a path) are read, a missing one reads empty (a blank bundle); other URLs answer an error: no network.</summary>
     public class WWW : CustomYieldInstruction, IDisposable
     {
         byte[] m_bytes;
@@ -220,9 +231,9 @@ namespace UnityEngine
             string path = url != null && url.StartsWith("file://") ? url.Substring(7) : url;
             try
             {
-                if (path != null && File.Exists(path)) m_bytes = File.ReadAllBytes(path);
-                else if (path != null && !path.Contains("://") && Path.IsPathRooted(path)) m_bytes = new byte[0];   // a local bundle no file provides: a blank one
-                else error = "Couldn't resolve host (no network in this player): " + url;
+                if (string.IsNullOrEmpty(path) || path.Contains("://")) error = "Couldn't resolve host (no network in this player): " + url;
+                else if (File.Exists(path)) m_bytes = File.ReadAllBytes(path);
+                else m_bytes = new byte[0];   // a local file (bundle) no file provides: a blank one
             }
             catch (Exception e) { error = e.Message; }
         }

@@ -33,8 +33,6 @@ namespace UnityEngine
             foreach (Type t in components) AddComponent(t);
         }
 
-        /// <summary>True for a blank object standing for a scene/prefab object no file provides.</summary>
-
         public Transform transform { get { return m_transform; } }
         public GameObject gameObject { get { return this; } }
         public string tag { get; set; } = "Untagged";

@@ -59,7 +59,6 @@ namespace UnityEngine
         public void SetTrigger(int id) { m_triggers.Add(id); }
         public void Play(string stateName) { m_state = StringToHash(stateName); }
         public void Play(int stateNameHash) { m_state = stateNameHash; }
-        public void Play(int stateNameHash, int layer, float normalizedTime) { m_state = stateNameHash; }
         public void StopPlayback() { }
     }
 
@@ -109,7 +108,7 @@ namespace UnityEngine
         public float endWidth { get; set; } = 1f;
     }
 
-    public enum LightShadows { None = 0, Hard = 1, Soft = 2 }
+    public enum LightShadows { None = 0 }
     public class Light : Behaviour
     {
         public LightShadows shadows { get; set; }

@@ -29,8 +29,6 @@ namespace UnityEngine.AI
         public bool hasPath { get { return m_hasPath; } }
         public Vector3 destination { get { return m_destination; } set { SetDestination(value); } }
 
-        static Vector3 Flat(Vector3 v) { return new Vector3(v.x, 0f, v.z); }
-
         public bool SetDestination(Vector3 target)
         {
             if (!isOnNavMesh) return false;

@@ -40,6 +40,7 @@ namespace UnityEngine
         int m_Mask;
         public static implicit operator LayerMask(int i) { return new LayerMask { m_Mask = i }; }
         static readonly string[] s_names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+        /// <summary>Built-in layers 0-5 by name; other names get layers from 8 up in the order first asked.</summary>
         public static int NameToLayer(string layerName)
         {
             int i = Array.IndexOf(s_names, layerName);

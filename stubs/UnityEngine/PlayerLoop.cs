@@ -127,6 +127,18 @@ namespace UnityEngine
                     if (c is MonoBehaviour mb && !mb.m_destroyed) Lifecycle.Message(mb, "OnApplicationQuit");
         }
 
+        /// <summary>Sends OnApplicationPause(paused) and OnApplicationFocus(!paused) to every active script (the app goes to / comes from the background).</summary>
+        public static void Pause(bool paused)
+        {
+            foreach (GameObject go in AllGameObjects())
+                foreach (Component c in go.m_components.ToArray())
+                    if (c is MonoBehaviour mb && mb.isActiveAndEnabled)
+                    {
+                        Lifecycle.Call(mb, "OnApplicationPause", paused, false);
+                        Lifecycle.Call(mb, "OnApplicationFocus", !paused, false);
+                    }
+        }
+
         /// <summary>Clears every object, queue, timer and clock (between tests).</summary>
         public static void Reset()
         {

@@ -159,7 +159,6 @@ namespace UnityEngine
     public class Font : Object
     {
         public Font() { }
-        public static event Action<Font> textureRebuilt;
         public bool HasCharacter(char c) { return true; }
     }
 }

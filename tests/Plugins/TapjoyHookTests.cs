@@ -1,3 +1,4 @@
+using System.Reflection;
 using TapjoyUnity.Internal;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -12,7 +13,9 @@ namespace Tests.Plugins
         [Fact]
         public void SceneLoadAndUnload_AreHandedToTheSdk()
         {
+            // A fresh process: no engine objects or scene hooks, and TapjoyUnityInit not yet run.
             PlayerLoop.Reset();
+            typeof(TapjoyUnityInit).GetField("initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             new GameObject("TapjoyUnity").AddComponent<TapjoyUnityInit>();
             Assert.True(ApiBindingAndroid.Installed);
 

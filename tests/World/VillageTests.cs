@@ -10,7 +10,7 @@ using Xunit;
 public class VillageTests : IDisposable
 {
     const uint GoldMine = 61000, Hall = 60000;
-    readonly GameServer m_Server = new GameServer { Log = s => { } };
+    readonly GameServer m_Server = new GameServer { Log = s => { if (Environment.GetEnvironmentVariable("SERVER_LOG") != null) Console.WriteLine(s); } };
     GamePlayer m_Player;
 
     public VillageTests() => PlayerLoop.Reset();

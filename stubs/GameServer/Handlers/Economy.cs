@@ -1,5 +1,5 @@
 // Stands in for the game server: economy requests (time shop and its free box, cash shop with the unpaid
-// billing, coupons, attendance, achievements and daily quests with their rewards).
+// billing, coupons, the seven-day attendance, achievements and daily quests with their rewards).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -38,6 +38,9 @@ namespace GameServerStandIn
         /// <summary>Coupon code -> gift (cash); each PC uses a code once.</summary>
         public readonly Dictionary<string, uint> Coupons = new Dictionary<string, uint>(StringComparer.OrdinalIgnoreCase);
         public readonly HashSet<(long, string)> CouponsUsed = new HashSet<(long, string)>();
+        public const uint AttendanceDays = 7, AttendanceEventTid = 1, AttendanceGold = 100;
+        /// <summary>PC number -> the day (UTC) its attendance gift was last taken.</summary>
+        public readonly Dictionary<long, DateTime> AttendanceTaken = new Dictionary<long, DateTime>();
         uint m_NextMailNo = 1;
 
         /// <summary>A new stock every refresh: slot i sells 100 * i of money kind i - 1 for 5 * i cash.</summary>
@@ -69,7 +72,7 @@ namespace GameServerStandIn
     public class EconomyArea : IArea
     {
         public const uint ErrLackCash = 200, ErrSoldOut = 201, ErrNoSlot = 202, ErrFreeBoxWait = 203, ErrUnpaid = 204, ErrNoItem = 205,
-            ErrCouponUnknown = 206, ErrCouponUsed = 207, ErrNotDone = 208, ErrLackMoney = 209;
+            ErrCouponUnknown = 206, ErrCouponUsed = 207, ErrNotDone = 208, ErrLackMoney = 209, ErrAttendanceTaken = 210;
 
         public void Register(Dictionary<ushort, Handler> h)
         {
@@ -81,7 +84,8 @@ namespace GameServerStandIn
             h[PacketID.Protocol_CashShop_OnCashShopInfo] = VillageArea.Pc(CashInfo);
             h[PacketID.Protocol_CashShop_OnCashShopBuy] = VillageArea.Pc(CashBuy);
             h[PacketID.Protocol_Service_OnProtocol_CouponUse] = VillageArea.Pc(Coupon);
-            h[PacketID.Protocol_Pc_OnProtocol_Pc_Attendance] = VillageArea.Pc(Attendance);
+            h[PacketID.Protocol_Pc_OnProtocol_PC_AttendanceEventInfo] = VillageArea.Pc(AttendanceInfo);
+            h[PacketID.Protocol_Pc_OnProtocol_PC_AttendanceEventReward] = VillageArea.Pc(AttendanceReward);
             h[PacketID.Protocol_Achieve_OnProtocol_Achieve_Complete] = VillageArea.Pc(AchieveComplete);
             h[PacketID.Protocol_Achieve_OnProtocol_DailyQuest_Complete] = VillageArea.Pc(DailyQuestComplete);
         }
@@ -228,16 +232,35 @@ namespace GameServerStandIn
             c.Reply(r, w => w.Write(cash));
         }
 
-        /// <summary>The first check of a day counts and brings the day's gift (100 gold per day counted) by mail.</summary>
-        static void Attendance(Client c, PacketReader r, Pc pc)
+        /// <summary>The seven-day attendance: the day reached (one more each day the gift is taken) and whether today's gift is taken.</summary>
+        static void AttendanceInfo(Client c, PacketReader r, Pc pc)
         {
-            if (!pc.AttendanceChecked)
+            Economy e = Economy.Of(c.World);
+            bool taken = e.AttendanceTaken.TryGetValue(pc.No, out DateTime last) && last == DateTime.UtcNow.Date;
+            byte day = (byte)Math.Min(Economy.AttendanceDays, pc.AttendanceCnt + (taken ? 0u : 1u));
+            c.Reply(r, w =>
             {
-                pc.AttendanceChecked = true;
-                pc.AttendanceCnt++;
-                Economy.Of(c.World).SendMail(c, pc, "Attendance", "Day " + pc.AttendanceCnt, (byte)RewardType.Money, (uint)MoneyType.Gold, 100 * pc.AttendanceCnt);
-            }
-            c.Reply(r, w => w.Write(pc.AttendanceCnt));
+                w.Write(day); w.Write(taken);
+                w.Write(Economy.AttendanceEventTid); w.FileTime(pc.Created.Date); w.FileTime(pc.Created.Date.AddDays(30));
+                for (byte d = 1; d <= Economy.AttendanceDays; d++)
+                {
+                    w.Write(Economy.AttendanceEventTid * 10 + d); w.Write(d); w.Write(0u);
+                    w.Write((byte)RewardType.Money); w.Write((uint)MoneyType.Gold); w.Write(Economy.AttendanceGold * d); w.Write((byte)0); w.Str("", 50); w.Str("", 50);
+                }
+            });
+        }
+
+        /// <summary>Today's gift, once a day, for the next day of the seven: 100 gold times the day.</summary>
+        static void AttendanceReward(Client c, PacketReader r, Pc pc)
+        {
+            Economy e = Economy.Of(c.World);
+            if (e.AttendanceTaken.TryGetValue(pc.No, out DateTime last) && last == DateTime.UtcNow.Date) { c.Nak(r._ID, ErrAttendanceTaken); return; }
+            if (pc.AttendanceCnt >= Economy.AttendanceDays) { c.Nak(r._ID, ErrAttendanceTaken); return; }
+            e.AttendanceTaken[pc.No] = DateTime.UtcNow.Date;
+            pc.AttendanceCnt++;
+            Grant(pc, (byte)RewardType.Money, (uint)MoneyType.Gold, Economy.AttendanceGold * pc.AttendanceCnt);
+            SendMoney(c, pc);
+            c.Reply(r);
         }
 
         /// <summary>An achievement with progress made moves one step up; its reward (10 cash a step) is paid.</summary>

@@ -47,7 +47,9 @@ namespace GameServerStandIn
     {
         public const uint ChatChannels = 1000;
         public const uint ErrGuildNameTaken = 100, ErrGuildNameInvalid = 101, ErrInGuild = 102, ErrGuildNotFound = 103,
-            ErrGuildFull = 104, ErrMailNotFound = 105, ErrNotInGuild = 106, ErrChannel = 107, ErrFriendlyOpen = 108;
+            ErrGuildFull = 104, ErrMailNotFound = 105, ErrNotInGuild = 106, ErrChannel = 107, ErrFriendlyOpen = 108, ErrLackGold = 109;
+        /// <summary>The contents option holding a guild's price in gold (the client shows it on the create page).</summary>
+        public const int GuildCreateCostOption = 120;
         public const int ChatRecordBytes = 202, GuildChatListSize = 200;
 
         public void Register(Dictionary<ushort, Handler> h)
@@ -183,6 +185,10 @@ namespace GameServerStandIn
             if (s.GuildOf(pc) != null) { c.Nak(r._ID, ErrInGuild); return; }
             if (name.Length == 0) { c.Nak(r._ID, ErrGuildNameInvalid); return; }
             if (s.Guilds.Any(g => string.Equals(g.Name, name, StringComparison.OrdinalIgnoreCase))) { c.Nak(r._ID, ErrGuildNameTaken); return; }
+            ulong cost = (ulong)c.World.ContentsOptions[GuildCreateCostOption];
+            if (pc.Money[(int)MoneyType.Gold] < cost) { c.Nak(r._ID, ErrLackGold); return; }
+            pc.Money[(int)MoneyType.Gold] -= cost;
+            EconomyArea.SendMoney(c, pc);
             Guild guild = s.Create(pc, name);
             guild.Intro = intro; guild.Emblem = emblem; guild.JoinType = joinType; guild.NeedTrophy = needTrophy;
             guild.History.Add((DateTime.UtcNow, (byte)GuildHistoryType.Create, pc, 0));

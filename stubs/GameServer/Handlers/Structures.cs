@@ -168,6 +168,7 @@ namespace GameServerStandIn
                 k.StructureNo = s.Id; k.Free = DateTime.UtcNow.AddSeconds(st.BuildTime);
                 SendWorker(c, WorkerObjUpdateReason.StructureBuildStart, k);
             }
+            ArmyArea.SendMoney(c, pc);
             c.Server.Log($"[server] PC {pc.No} builds {tid} as #{s.Id} at ({x},{z}): {st.BuildTime}s, cost {string.Join("/", st.ReqMoney)}");
             c.Reply(r, w => { w.Write(s.Id); w.Write(idx); w.Write(cashFlag); w.Write(0u); });
         }
@@ -198,6 +199,7 @@ namespace GameServerStandIn
                 k.StructureNo = s.Id; k.Free = DateTime.UtcNow.AddSeconds(next.BuildTime);
                 SendWorker(c, WorkerObjUpdateReason.StructureUpgrade, k);
             }
+            ArmyArea.SendMoney(c, pc);
             c.Reply(r, w => { w.Write(s.Id); w.Write(cashFlag); });
             SendInfo(c, pc, s, instant);
         }
@@ -232,6 +234,7 @@ namespace GameServerStandIn
             StartTimer(s, 0);
             ReleaseWorker(c, pc, s, WorkerObjUpdateReason.StructureCancel);
             if (s.Lv == 0) pc.Structures.Remove(s);
+            ArmyArea.SendMoney(c, pc);
             c.Reply(r, w => { w.Write(s.Id); foreach (ulong m in refund) w.Write(m); });
         }
 

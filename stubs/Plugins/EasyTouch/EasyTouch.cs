@@ -36,6 +36,8 @@ public class EasyTouch : MonoBehaviour
     public delegate void TouchUp2FingersHandler(Gesture gesture);
     public delegate void OverUIElementHandler(Gesture gesture);
 
+    // There is no touch input here, so these are never raised.
+#pragma warning disable CS0067
     public static event TouchStartHandler On_TouchStart;
     public static event TouchDownHandler On_TouchDown;
     public static event TouchUpHandler On_TouchUp;
@@ -45,6 +47,7 @@ public class EasyTouch : MonoBehaviour
     public static event TouchStart2FingersHandler On_TouchStart2Fingers;
     public static event TouchUp2FingersHandler On_TouchUp2Fingers;
     public static event OverUIElementHandler On_OverUIElement;
+#pragma warning restore CS0067
 
     public bool enableRemote = false;
     public bool autoSelect = false;
