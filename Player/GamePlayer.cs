@@ -85,6 +85,21 @@ public class GamePlayer
         });
     }
 
+    static readonly Type[] s_RaceCreateScreens = { typeof(RaceCreateUI), typeof(RaceIntroUI) };
+
+    /// <summary>
+    /// A proc scene's "UI Root/Manager" with its screens: a placeholder object per screen script, active so that
+    /// its Awake registers it with UIMgr, as the scene's screens do on load.
+    /// </summary>
+    static void BuildScreens(Func<Type, bool> inScene)
+    {
+        Transform manager = Placeholder.Create("UI Root").transform.Find("Manager");
+        Debug.Log("[player] screens of the scene");
+        foreach (Type t in typeof(GameMgr).Assembly.GetTypes())
+            if (typeof(WrapUIBase).IsAssignableFrom(t) && !t.IsAbstract && t != typeof(WrapUIBase) && inScene(t))
+                manager.Find(t.Name).gameObject.AddComponent(t);
+    }
+
     static void BuildLoginUI()
     {
         GameObject uiRoot = Placeholder.Create("UI Root");

@@ -30,24 +30,31 @@ public static class GameScreens
         }
     }
 
-    /// <summary>The scene's arrays of objects (tab pages, slot rows) as blank children; the stand-in leaves them empty.</summary>
+    /// <summary>
+    /// The scene's arrays of objects (tab pages, money frames, slot rows) as blank children: an empty serialized array
+    /// gets <see cref="ArrayLength"/> of them, and the empty places of an array the script sized itself are filled.
+    /// </summary>
     static void FillArrays(Component c)
     {
         for (Type t = c.GetType(); t != typeof(WrapUIBase); t = t.BaseType)
             foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
-                Type e = f.FieldType.IsArray ? f.FieldType.GetElementType() : null;
-                if (e == null || !typeof(UnityEngine.Object).IsAssignableFrom(e) || e.IsAbstract) continue;
-                if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true) || f.IsDefined(typeof(HideInInspector), true)) continue;
-                if (f.GetValue(c) is Array a && a.Length > 0) continue;
-                Array items = Array.CreateInstance(e, ArrayLength);
-                for (int i = 0; i < ArrayLength; i++)
+                Type e = f.FieldType.IsArray && f.FieldType.GetArrayRank() == 1 ? f.FieldType.GetElementType() : null;
+                if (e == null || !typeof(UnityEngine.Object).IsAssignableFrom(e) || e.IsAbstract || f.IsDefined(typeof(HideInInspector), true)) continue;
+                Array items = f.GetValue(c) as Array;
+                if (items == null || items.Length == 0)
                 {
+                    if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
+                    items = Array.CreateInstance(e, ArrayLength);
+                    f.SetValue(c, items);
+                }
+                for (int i = 0; i < items.Length; i++)
+                {
+                    if (items.GetValue(i) is UnityEngine.Object o && o != null) continue;
                     GameObject child = Placeholder.Create(f.Name + i);
                     child.transform.SetParent(c.transform, false);
                     items.SetValue(e == typeof(GameObject) ? child : e == typeof(Transform) ? child.transform : (object)child.AddComponent(e), i);
                 }
-                f.SetValue(c, items);
             }
     }
 }

@@ -14,11 +14,29 @@ public class PlayerHand
         ProcLogin login = GameMgr.Proc != null ? GameMgr.Proc.LoginProc : null;
         if (login != null && login.m_StepCurr == ProcLogin.Step.Agreement) AcceptTerms();
         else m_Done.Remove("terms");
+
+        RaceCreateUI raceCreate = GameMgr.Proc != null && GameMgr.Proc.RaceCreateProc != null && GameMgr.UI != null ? GameMgr.UI.Get("UIRaceCreate") as RaceCreateUI : null;
+        if (raceCreate != null && raceCreate.gameObject.activeInHierarchy && GameMgr.Proc.GetPcBaseInfoCount() == 0) Once("create", () => CreatePc(raceCreate));
+        else m_Done.Remove("create");
     }
 
     void Once(string key, System.Action act)
     {
         if (m_Done.Add(key)) act();
+    }
+
+    /// <summary>Picks the race, taps "create" and answers the name box with OK, as its OK button hands the typed name back.</summary>
+    void CreatePc(RaceCreateUI ui)
+    {
+        Debug.Log($"[player] creating a PC: race {(RaceType)Race}, name {Name}");
+        ui.SelectRaceType((RaceType)Race);
+        ui.CallbackClickCreateButton();
+        GameObject typed = new GameObject("NameInput");
+        UILabel label = typed.AddComponent<UILabel>();
+        label.text = Name;
+        ui.MsgBoxCallback_CreateNameOK(new Dictionary<MessageMgr.ParamType, object[]> { { MessageMgr.ParamType.Override, new object[] { label } } });
+        GameMgr.Message.CloseMessageBoxUI();
+        Object.Destroy(typed);
     }
 
     /// <summary>Ticks both terms boxes, then, once the screen enables it, taps the button.</summary>

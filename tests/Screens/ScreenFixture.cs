@@ -1,5 +1,8 @@
-// Jobs G6-G8 (screens): the Player's game against the game server stand-in in-process, taken to the village.
+// Jobs G6-G8 (screens): the Player's game against the game server stand-in in-process, taken to the village;
+// the screens are the game scene's placeholders, driven through their own button callbacks.
 using System;
+using System.Linq;
+using System.Reflection;
 using GameServerStandIn;
 using UnityEngine;
 
@@ -27,7 +30,11 @@ public abstract class ScreenTestBase : IDisposable
     protected bool Run(Func<bool> until, double seconds = 10) => m_Player.Run(until, seconds);
 
     /// <summary>The server's record of the PC in play.</summary>
-    protected Pc ServerPc => m_Server.World.Accounts.Values.GetEnumerator() is var e && e.MoveNext() ? System.Linq.Enumerable.First(e.Current.Pcs.Values) : null;
+    protected Pc ServerPc => m_Server.World.Accounts.Values.SelectMany(a => a.Pcs.Values).Single();
 
-    protected static T Screen<T>(string name) where T : WrapUIBase => GameMgr.UI.Get(name) as T;
+    protected static T Screen<T>(string name) where T : WrapUIBase => (T)GameMgr.UI.Get(name);
+
+    /// <summary>A screen's private state, read as its own code keeps it.</summary>
+    protected static T Field<T>(object o, string name) =>
+        (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
 }

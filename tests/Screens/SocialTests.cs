@@ -1,4 +1,6 @@
-// Job G6 (social): chat in the whole and guild channels, a guild created and joined, mail received.
+// Job G6 (social): chat in the whole and guild channels, a guild created, mail received; then the checks the
+// screens make on what the player enters.
+using System.Collections.Generic;
 using System.Linq;
 using GameServerStandIn;
 using UnityEngine;
@@ -8,16 +10,57 @@ using Xunit;
 public class SocialTests : ScreenTestBase
 {
     [Fact]
-    public void WholeChat_LineSaidReachesTheChatScreen()
+    public void ChatGuildAndMail_SentFromTheScreensAndShownOnReply()
+    {
+        Assert.True(EnterVillage());
+        Pc pc = ServerPc;
+        ChatUI chat = Screen<ChatUI>("UIChat");
+
+        Field<UIInput>(chat, "m_ChatInput").value = "hello village";
+        chat.Callback_WholeChatEnterBtnClicked();
+        Assert.True(Run(() => Field<Dictionary<uint, ChatData>>(chat, "m_WholeChatDataDic").Values.Any(d => d._Message == "hello village")));
+
+        GuildUI guild = Screen<GuildUI>("UIGuild");
+        guild.transform.Find("ScreenArea/Contents/ContentArea/CreateGuild/BG/Container/GuildNameInput/Label").GetComponent<UILabel>().text = "Builders";
+        guild.Callback_Create_ClickCreateGuild();
+        Assert.True(Run(() => GameMgr.Guild.MyGuildInfoEx._GuildNo != 0));
+        Assert.Equal("Builders", Social.Of(m_Server.World).GuildOf(pc).Name);
+        Assert.Equal("Builders", GameMgr.Guild.MyGuildInfoEx._GuildNm);
+
+        Field<UIInput>(chat, "m_GuildChatInput").value = "guild hello";
+        chat.Callback_GuildChatEnterBtnClicked();
+        Assert.True(Run(() => Field<Dictionary<uint, ChatData>>(chat, "m_GuildChatDataDic").Values.Any(d => d._Message == "guild hello")));
+
+        ulong gold = pc.Money[0];
+        Mail mail;
+        lock (m_Server.World.Lock)
+            mail = Economy.Of(m_Server.World).SendMail(m_Server.ClientsOf(pc.Account).Single(), pc, "Ops", "gift", (byte)RewardType.Money, 0, 50);
+        Assert.True(Run(() => GameMgr.PcOwn.m_MailInfoMap.ContainsKey(mail.No)));
+        GameObject slot = new GameObject("MailSlot");
+        slot.AddComponent<UI_Data>().m_UInt32 = mail.No;
+        Screen<MailUI>("UIMail").Callback_RecieveMail(slot);
+        Assert.True(Run(() => !GameMgr.PcOwn.m_MailInfoMap.ContainsKey(mail.No)));
+        Assert.Empty(pc.Mails);
+        Assert.Equal(gold + 50, pc.Money[0]);
+    }
+
+    [Fact]
+    public void EnteredTextOutOfBounds_IsNotSent()
     {
         Assert.True(EnterVillage());
         ChatUI chat = Screen<ChatUI>("UIChat");
-        Assert.NotNull(chat);
+        uint channel = GameMgr.Proc.m_TempProcInfo.m_ChatServerChannel;
 
-        UIInput input = chat.transform.Find("ScreenArea/Contents/Whole/Chat Input").GetComponent<UIInput>();
-        input.value = "hello village";
-        chat.Callback_WholeChatEnterBtnClicked();
+        chat.Callback_WholeChatChannelInputSubmit("1001");               // channels are 1..1000
+        GuildUI guild = Screen<GuildUI>("UIGuild");
+        guild.transform.Find("ScreenArea/Contents/ContentArea/CreateGuild/BG/Container/GuildNameInput/Label").GetComponent<UILabel>().text = "ThirteenChars";
+        guild.Callback_Create_ClickCreateGuild();                         // guild names are 1..12 characters
+        Run(() => false, 2);
 
-        Assert.True(Run(() => chat.GetComponentsInChildren<UILabel>(true).Any(l => l.text.Contains("hello village"))));
+        Assert.Equal(channel, GameMgr.Proc.m_TempProcInfo.m_ChatServerChannel);
+        Assert.Empty(Social.Of(m_Server.World).Guilds);
+
+        chat.Callback_WholeChatChannelInputSubmit("7");
+        Assert.True(Run(() => GameMgr.Proc.m_TempProcInfo.m_ChatServerChannel == 6));
     }
 }

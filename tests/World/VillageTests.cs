@@ -1,41 +1,12 @@
 // Job G3 (village) and the rules it rests on: the Player in the village builds through BuildMgr against the
 // game server stand-in; costs and times come from the game's own tables.
-using System;
-using System.Linq;
 using GameServerStandIn;
-using UnityEngine;
 using Xunit;
 
 [Collection("Player")]
-public class VillageTests : IDisposable
+public class VillageTests : WorldFixture
 {
-    const uint GoldMine = 61000, Hall = 60000;
-    readonly GameServer m_Server = new GameServer { Log = s => { if (Environment.GetEnvironmentVariable("SERVER_LOG") != null) Console.WriteLine(s); } };
-    GamePlayer m_Player;
-
-    public VillageTests() => PlayerLoop.Reset();
-
-    public void Dispose()
-    {
-        m_Player?.Quit();
-        m_Server.Stop();
-        PlayerLoop.Reset();
-    }
-
-    bool Run(Func<bool> until, double seconds = 20) => m_Player.Run(until, seconds);
-
-    /// <summary>A known race-1 PC with its hall and one idle worker, in the village.</summary>
-    Pc EnterVillage()
-    {
-        Account a = m_Server.World.GetOrCreateAccount("member:" + StoveSDK.TestMemberNo, out _);
-        a.Agreed = true;
-        a.LastRace = 1;
-        Pc pc = m_Server.World.CreatePc(a, 1, "Builder");
-        pc.Workers.Add(new Worker { Tid = 10000, No = 1, StructureNo = StructureArea.NoStructure, Default = true });
-        m_Player = GamePlayer.Start(null, m_Server);
-        Assert.True(Run(() => m_Player.InVillage, 60));
-        return pc;
-    }
+    const uint GoldMine = 61000;
 
     /// <summary>Places a new structure of <paramref name="tid"/> at (x, z) through BuildMgr and confirms it.</summary>
     Structure Build(Pc pc, uint tid, int x, int z)
@@ -64,5 +35,6 @@ public class VillageTests : IDisposable
         Assert.True(GameMgr.PcOwn.GetStructure(s.Id, out StructureBase built));
         Assert.True(built.IsBuilding());
         Assert.Equal(s.Id, pc.Workers[0].StructureNo);
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == pc.Money[0]));
     }
 }

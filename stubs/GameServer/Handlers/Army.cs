@@ -46,7 +46,7 @@ namespace GameServerStandIn
         }
 
         public static byte Level(Pc pc, UpgradeType type, uint tid) =>
-            s_Levels.GetOrCreateValue(pc).TryGetValue(((byte)type, tid), out byte lv) ? lv : (byte)(type == UpgradeType.Object ? 1 : 0);
+            s_Levels.GetOrCreateValue(pc).TryGetValue(((byte)type, tid), out byte lv) ? lv : (byte)(type == UpgradeType.UpgradeBuff ? 0 : 1);   // as the client's GetUpgradeLv
 
         public static void SendMoney(Client c, Pc pc) =>
             c.Send((ushort)SgTrGamePc.eSgTrGamePcMoneyNtf, w => { foreach (ulong m in pc.Money) w.Write(m); foreach (ulong m in pc.MoneyMax) w.Write(m); });

@@ -1,0 +1,97 @@
+// Job G7 (economy): time shop, free box, cash shop, coupon, attendance, achievements and daily quests, each from
+// its screen's callback to the server's reply; then a market purchase, which the unpaid billing stand-in refuses.
+using System.Linq;
+using GameServerStandIn;
+using UnityEngine;
+using Xunit;
+
+[Collection("Player")]
+public class EconomyTests : ScreenTestBase
+{
+    static GameObject Slot(int index, uint id = 0)
+    {
+        GameObject go = new GameObject("Slot");
+        UI_Data data = go.AddComponent<UI_Data>();
+        data.m_Int32 = index;
+        data.m_UInt32 = id;
+        return go;
+    }
+
+    [Fact]
+    public void TimeShopFreeBoxAndCashShop_BuyAndUpdateMoney()
+    {
+        Assert.True(EnterVillage());
+        Pc pc = ServerPc;
+        ulong gold = pc.Money[0];
+        uint cash = pc.Account.Cash;
+
+        TimeShopUI shop = Screen<TimeShopUI>("UITimeShop");
+        GameMgr.ProcGame.OpenTimeShop(ShopType.TimeShop);
+        Assert.True(Run(() => Field<ShopSlotInfo[]>(shop, "m_slotInfos") != null));
+        shop.Callback_ShopListBuyClick(Slot(0));                          // slot 0: 100 gold for 5 cash
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == gold + 100));
+        Assert.Equal(cash - 5, pc.Account.Cash);
+
+        shop.Callback_OpenFreeBox();
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == gold + 100 + Economy.FreeBoxGold));
+        Assert.Equal(1u, pc.FreeBoxOpened);
+
+        GameMgr.ProcGame.OpenCashshopUI(false);
+        Assert.True(Run(() => Screen<CashShopUI>("UICashShop").IsOpen()));
+        GameMgr.IAP.RequestItemInfo(GameMgr.IAP.CashCategoryList.FindIndex(c => c._TID == 2));
+        Assert.True(Run(() => GameMgr.IAP.CashItemList.Any(i => i._TID == 201)));
+        GameMgr.IAP.ReqPurchase(GameMgr.IAP.CashItemList.FindIndex(i => i._TID == 201), false);   // gold x1000 for 50 cash
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == gold + 1200));
+        Assert.Equal(cash - 55, GameMgr.PcOwn.PcCash);
+    }
+
+    [Fact]
+    public void CouponAttendanceAndQuests_GiveTheirRewards()
+    {
+        Assert.True(EnterVillage());
+        Pc pc = ServerPc;
+        lock (m_Server.World.Lock)
+        {
+            Economy.Of(m_Server.World).Coupons["WELCOME"] = 30;
+            pc.DailyQuests[7] = (false, 1);
+        }
+        ulong gold = pc.Money[0];
+
+        UILabel code = new GameObject("Code").AddComponent<UILabel>();
+        code.text = "WELCOME";
+        Screen<CouponUI>("UICoupon").Callback_ConfirmBtnClicked(code);
+        Assert.True(Run(() => GameMgr.PcOwn.m_MailInfoMap.Values.Any(m => m.m_MailInfo._GiftInfo._Value == 30)));
+
+        Screen<MainUI>("UIMain").Callback_ClickSevenAttendance();
+        Assert.True(Run(() => Screen<AttendanceUI>("UIAttendance").m_CurrDay == 1));
+        Screen<AttendanceUI>("UIAttendance").Callback_GetItem();
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == gold + Economy.AttendanceGold));
+
+        AchieveUI achieve = Screen<AchieveUI>("UIAchieve");
+        typeof(AchieveUI).GetField("m_bAchieveMode", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(achieve, false);
+        achieve.Callback_Recive(Slot(0, 7));                              // the daily quest tab
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == gold + Economy.AttendanceGold + 100));
+        Assert.True(pc.DailyQuests[7].complete);
+    }
+
+    [Fact]
+    public void MarketPurchase_RefusedAsUnpaid()
+    {
+        Assert.True(EnterVillage());
+        Pc pc = ServerPc;
+        uint cash = pc.Account.Cash;
+        GameMgr.ProcGame.OpenCashshopUI(false);
+        Assert.True(Run(() => GameMgr.IAP.CashItemList.Any(i => i._TID == 101)));
+        CashShopItem crystals = GameMgr.IAP.CashItemList.First(i => i._TID == 101);
+
+        GameMgr.IAP.ReqPurchase(GameMgr.IAP.CashItemList.IndexOf(crystals), true);      // the billing answers "not paid"
+        Run(() => false, 2);
+        Assert.Equal(cash, pc.Account.Cash);
+
+        // An order forwarded anyway (as the listener does for a paid one) is refused by the server: nothing was paid.
+        GameMgr.IAP.ReqPurchaseIAP("order-1", string.Format("{0}|0|{1}|{2}|1", crystals._TID, crystals._ID, GameMgr.IAP.MarketVersion));
+        Run(() => false, 2);
+        Assert.Equal(cash, pc.Account.Cash);
+        Assert.Equal(cash, GameMgr.PcOwn.PcCash);
+    }
+}

@@ -1,0 +1,50 @@
+// The Player in the village of a known PC, against the game server stand-in in-process (shared by the world tests).
+using System;
+using GameServerStandIn;
+using UnityEngine;
+using Xunit;
+
+public abstract class WorldFixture : IDisposable
+{
+    protected readonly GameServer m_Server = new GameServer { Log = s => { if (Environment.GetEnvironmentVariable("SERVER_LOG") != null) Console.WriteLine(s); } };
+    protected GamePlayer m_Player;
+
+    protected WorldFixture() => PlayerLoop.Reset();
+
+    public void Dispose()
+    {
+        m_Player?.Quit();
+        m_Server.Stop();
+        PlayerLoop.Reset();
+    }
+
+    protected bool Run(Func<bool> until, double seconds = 20) => m_Player.Run(until, seconds);
+
+    /// <summary>A PC of another account (a battle target) with its hall.</summary>
+    protected Pc OtherPc(string key, byte race, string name)
+    {
+        Account a = m_Server.World.GetOrCreateAccount(key, out _);
+        return m_Server.World.CreatePc(a, race, name);
+    }
+
+    /// <summary>The sign-in account's race-1 PC with its hall and one idle worker; <paramref name="setup"/> may add to it before login.</summary>
+    protected Pc EnterVillage(Action<Pc> setup = null)
+    {
+        Account a = m_Server.World.GetOrCreateAccount("member:" + StoveSDK.TestMemberNo, out _);
+        a.Agreed = true;
+        a.LastRace = 1;
+        Pc pc = m_Server.World.CreatePc(a, 1, "Builder");
+        pc.Workers.Add(new Worker { Tid = 10000, No = 1, StructureNo = StructureArea.NoStructure, Default = true });
+        setup?.Invoke(pc);
+        m_Player = GamePlayer.Start(null, m_Server);
+        Assert.True(Run(() => m_Player.InVillage, 60));
+        return pc;
+    }
+
+    protected static Structure Add(Pc pc, uint tid, byte lv, byte x, byte z)
+    {
+        Structure s = new Structure { Tid = tid, Lv = lv, Id = pc.NextStructureId++, X = x, Z = z };
+        pc.Structures.Add(s);
+        return s;
+    }
+}
