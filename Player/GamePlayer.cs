@@ -65,8 +65,8 @@ public class GamePlayer
     {
         // The scenes ProcMgr loads by proc name hold their screens under "UI Root"; no file provides them.
         UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder("Login", () => BuildLoginUI());
-        UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder("RaceCreate", () => Placeholder.Create("UI Root"));
-        UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder("Game", () => GameScreens.Build(Placeholder.Create("UI Root")));
+        UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder("RaceCreate", () => BuildScreens(s_RaceCreateScreens));
+        UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder("Game", () => { BuildMainCamera(); GameScreens.Build(Placeholder.Create("UI Root")); });
         UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder(FirstScene, () =>
         {
             BuildSetting setting = new GameObject("BuildSetting").AddComponent<BuildSetting>();
@@ -85,19 +85,32 @@ public class GamePlayer
         });
     }
 
-    static readonly Type[] s_RaceCreateScreens = { typeof(RaceCreateUI), typeof(RaceIntroUI) };
+    static readonly Type[] s_RaceCreateScreens = { typeof(RaceCreateUI), typeof(RaceIntroUI), typeof(SelectPcUI) };
 
     /// <summary>
-    /// A proc scene's "UI Root/Manager" with its screens: a placeholder object per screen script, active so that
-    /// its Awake registers it with UIMgr, as the scene's screens do on load.
+    /// The race scene's "UI Root/Manager" with its screens: a placeholder object per screen script, woken after it
+    /// is placed so that its Awake registers it with UIMgr, as the scene's screens do on load.
     /// </summary>
-    static void BuildScreens(Func<Type, bool> inScene)
+    static void BuildScreens(Type[] screens)
     {
         Transform manager = Placeholder.Create("UI Root").transform.Find("Manager");
-        Debug.Log("[player] screens of the scene");
-        foreach (Type t in typeof(GameMgr).Assembly.GetTypes())
-            if (typeof(WrapUIBase).IsAssignableFrom(t) && !t.IsAbstract && t != typeof(WrapUIBase) && inScene(t))
-                manager.Find(t.Name).gameObject.AddComponent(t);
+        foreach (Type t in screens)
+        {
+            GameObject go = Placeholder.Create(t.Name);
+            go.SetActive(false);
+            go.transform.SetParent(manager, false);
+            go.AddComponent(t);
+            go.SetActive(true);
+        }
+    }
+
+    /// <summary>The village scene's main camera (tagged MainCamera; ProcGame finds its "Front Camera" child).</summary>
+    static void BuildMainCamera()
+    {
+        GameObject camera = Placeholder.Create("Main Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+        camera.transform.Find("Front Camera").gameObject.AddComponent<Camera>();
     }
 
     static void BuildLoginUI()

@@ -27,6 +27,8 @@ public static class GameScreens
             Component screen = go.AddComponent(t);
             FillArrays(screen);
             go.SetActive(true);
+            // A closed screen is an inactive object (its Open activates it and fades it in; Close fades it out and deactivates it).
+            if (screen is WrapUIBase ui && !ui.IsOpen()) go.SetActive(false);
         }
     }
 

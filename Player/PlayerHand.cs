@@ -30,12 +30,14 @@ public class PlayerHand
     {
         Debug.Log($"[player] creating a PC: race {(RaceType)Race}, name {Name}");
         ui.SelectRaceType((RaceType)Race);
-        ui.CallbackClickCreateButton();
+        try { ui.CallbackClickCreateButton(); }          // opens the name box
+        catch (System.Exception e) { Debug.LogException(e); }
         GameObject typed = new GameObject("NameInput");
         UILabel label = typed.AddComponent<UILabel>();
         label.text = Name;
         ui.MsgBoxCallback_CreateNameOK(new Dictionary<MessageMgr.ParamType, object[]> { { MessageMgr.ParamType.Override, new object[] { label } } });
-        GameMgr.Message.CloseMessageBoxUI();
+        try { GameMgr.Message.CloseMessageBoxUI(); }
+        catch (System.Exception e) { Debug.LogException(e); }
         Object.Destroy(typed);
     }
 

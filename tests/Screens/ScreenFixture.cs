@@ -20,9 +20,13 @@ public abstract class ScreenTestBase : IDisposable
         PlayerLoop.Reset();
     }
 
-    /// <summary>Boots the Player and runs it until the village is entered.</summary>
+    /// <summary>Boots the Player with a known account (terms accepted, a PC of race 1) and runs it until the village is entered.</summary>
     protected bool EnterVillage()
     {
+        Account a = m_Server.World.GetOrCreateAccount("member:" + StoveSDK.TestMemberNo, out _);
+        a.Agreed = true;
+        a.LastRace = 1;
+        m_Server.World.CreatePc(a, 1, "Tester");
         m_Player = GamePlayer.Start(null, m_Server);
         return m_Player.Run(() => m_Player.InVillage, 60);
     }

@@ -21,6 +21,7 @@ public class SocialTests : ScreenTestBase
         Assert.True(Run(() => Field<Dictionary<uint, ChatData>>(chat, "m_WholeChatDataDic").Values.Any(d => d._Message == "hello village")));
 
         GuildUI guild = Screen<GuildUI>("UIGuild");
+        GameMgr.UI.Open("UIGuild");
         guild.transform.Find("ScreenArea/Contents/ContentArea/CreateGuild/BG/Container/GuildNameInput/Label").GetComponent<UILabel>().text = "Builders";
         guild.Callback_Create_ClickCreateGuild();
         Assert.True(Run(() => GameMgr.Guild.MyGuildInfoEx._GuildNo != 0));
@@ -53,6 +54,7 @@ public class SocialTests : ScreenTestBase
 
         chat.Callback_WholeChatChannelInputSubmit("1001");               // channels are 1..1000
         GuildUI guild = Screen<GuildUI>("UIGuild");
+        GameMgr.UI.Open("UIGuild");
         guild.transform.Find("ScreenArea/Contents/ContentArea/CreateGuild/BG/Container/GuildNameInput/Label").GetComponent<UILabel>().text = "ThirteenChars";
         guild.Callback_Create_ClickCreateGuild();                         // guild names are 1..12 characters
         Run(() => false, 2);
