@@ -1474,7 +1474,7 @@ public class StructureBase : ObjectBase
 	{
 		if (!m_bSendBuildComplete)
 		{
-			GameMgr.Network.SendStructureBuildEnd((byte)ObjectType.STRUCTURE, m_StructureInfo._ID, GameMgr.Money.IsUseCashID(m_Info._ID));
+			GameMgr.Network.SendStructureBuildEnd((byte)ServerType.Game, m_StructureInfo._ID, GameMgr.Money.IsUseCashID(m_Info._ID));
 			m_bSendBuildComplete = true;
 		}
 	}
@@ -1617,7 +1617,7 @@ public class StructureBase : ObjectBase
 				UnityEngine.Debug.LogFormat("Send Cash Complete, ID : {0}, TID : {1}, COUNT : {2}",	m_StructureInfo._ID, kJobInfo._Tid, nCnt);
 			}
 			
-			GameMgr.Network.SendStructureJobUpdate((byte)ObjectType.STRUCTURE, m_StructureInfo._ID, (byte)StructureJobType.CREATURE, (byte)JobType.Job_Finish_End, kJobInfo._Tid, nCnt, (byte)eCashFlag);
+			GameMgr.Network.SendStructureJobUpdate((byte)ServerType.Game, m_StructureInfo._ID, (byte)StructureJobType.CREATURE, (byte)JobType.Job_Finish_End, kJobInfo._Tid, nCnt, (byte)eCashFlag);
 		}
 	}
 
@@ -1649,7 +1649,7 @@ public class StructureBase : ObjectBase
 
 			m_bSendCreatureBuildComplete = true;
 
-			GameMgr.Network.SendStructureJobUpdate((byte)ObjectType.STRUCTURE, m_StructureInfo._ID, (byte)StructureJobType.UNIT_UPGRADE, (byte)JobType.Job_Finish_End, kJobInfo._Tid, kJobInfo._Cnt, (byte)eCashFlag);
+			GameMgr.Network.SendStructureJobUpdate((byte)ServerType.Game, m_StructureInfo._ID, (byte)StructureJobType.UNIT_UPGRADE, (byte)JobType.Job_Finish_End, kJobInfo._Tid, kJobInfo._Cnt, (byte)eCashFlag);
 		}
 		else
 		{
@@ -1701,7 +1701,7 @@ public class StructureBase : ObjectBase
 			m_bSendGlobalBuffUpgradeComplete = true;
 
 			// The level sent is the level being reached, not _Cnt.
-			GameMgr.Network.SendStructureJobUpdate((byte)ObjectType.STRUCTURE, m_StructureInfo._ID, (byte)StructureJobType.BUFF_UPGRADE, (byte)JobType.Job_Finish_End, nJobTID, (uint)nSendingLv, (byte)eCashFlag);
+			GameMgr.Network.SendStructureJobUpdate((byte)ServerType.Game, m_StructureInfo._ID, (byte)StructureJobType.BUFF_UPGRADE, (byte)JobType.Job_Finish_End, nJobTID, (uint)nSendingLv, (byte)eCashFlag);
 		}
 		else
 		{
@@ -1747,7 +1747,7 @@ public class StructureBase : ObjectBase
 			UpdateStatus(StructureStatus.Normal);
 			m_bSendCreatureBuildComplete = true;
 
-			GameMgr.Network.SendStructureJobUpdate((byte)ObjectType.STRUCTURE, m_StructureInfo._ID, (byte)StructureJobType.RACE_SKILL, (byte)JobType.Job_Finish_End, kJobInfo._Tid, kJobInfo._Cnt, (byte)eCashFlag);
+			GameMgr.Network.SendStructureJobUpdate((byte)ServerType.Game, m_StructureInfo._ID, (byte)StructureJobType.RACE_SKILL, (byte)JobType.Job_Finish_End, kJobInfo._Tid, kJobInfo._Cnt, (byte)eCashFlag);
 		}
 		else
 		{
@@ -1793,7 +1793,7 @@ public class StructureBase : ObjectBase
 
 			m_bSendCreatureBuildComplete = true;
 
-			GameMgr.Network.SendStructureJobUpdate((byte)ObjectType.STRUCTURE, m_StructureInfo._ID, (byte)StructureJobType.HERO_LVUP, (byte)JobType.Job_Finish_End, kJobInfo._Tid, kJobInfo._Cnt, (byte)eCashFlag);
+			GameMgr.Network.SendStructureJobUpdate((byte)ServerType.Game, m_StructureInfo._ID, (byte)StructureJobType.HERO_LVUP, (byte)JobType.Job_Finish_End, kJobInfo._Tid, kJobInfo._Cnt, (byte)eCashFlag);
 		}
 		else
 		{
@@ -1836,7 +1836,7 @@ public class StructureBase : ObjectBase
 			PlayObjectSound("Create");
 
 			m_bSendCreatureBuildComplete = true;
-			GameMgr.Network.SendStructureJobUpdate((byte)ObjectType.STRUCTURE, m_StructureInfo._ID, (byte)StructureJobType.ANCIENT_TOWER_BUILD, (byte)JobType.Job_Finish_End, kJobInfo._Tid, kJobInfo._Cnt, (byte)eCashFlag);
+			GameMgr.Network.SendStructureJobUpdate((byte)ServerType.Game, m_StructureInfo._ID, (byte)StructureJobType.ANCIENT_TOWER_BUILD, (byte)JobType.Job_Finish_End, kJobInfo._Tid, kJobInfo._Cnt, (byte)eCashFlag);
 
 			UpdateStatus(StructureStatus.Normal);
 		}
@@ -2914,13 +2914,13 @@ public class StructureBase : ObjectBase
     {
         // Marks the build end as handled so it is not sent after the cancel.
         m_bSendBuildComplete = true;
-        GameMgr.Network.SendStructureBuildCancel((byte)ObjectType.STRUCTURE, m_Info._ID);
+        GameMgr.Network.SendStructureBuildCancel((byte)ServerType.Game, m_Info._ID);
     }
 
     void MsgCB_ConfirmCancelJob(Dictionary<MessageMgr.ParamType, object[]> _param = null)
     {
         // Uses the job info stored when the dialog opened.
-        GameMgr.Network.SendStructureJobUpdate((byte)ObjectType.STRUCTURE, m_Info._ID, m_JobInfo.m_StructureJob._Type, (byte)JobType.Job_Finish_Cancel, m_JobInfo.m_StructureJob._Tid, m_JobInfo.m_StructureJob._Cnt, (byte)CashUseFlag.NONE);
+        GameMgr.Network.SendStructureJobUpdate((byte)ServerType.Game, m_Info._ID, m_JobInfo.m_StructureJob._Type, (byte)JobType.Job_Finish_Cancel, m_JobInfo.m_StructureJob._Tid, m_JobInfo.m_StructureJob._Cnt, (byte)CashUseFlag.NONE);
         UnSelect();
     }
 
@@ -2929,7 +2929,7 @@ public class StructureBase : ObjectBase
         if (null == GameMgr.PcOwn.m_AtkHeroInfo)
             return;
 
-        GameMgr.Network.SendHeroRevivalCancel((byte)ObjectType.STRUCTURE, GameMgr.PcOwn.m_AtkHeroInfo._TID);
+        GameMgr.Network.SendHeroRevivalCancel((byte)ServerType.Game, GameMgr.PcOwn.m_AtkHeroInfo._TID);
         UnSelect();
     }
 
@@ -2938,7 +2938,7 @@ public class StructureBase : ObjectBase
 		// The wait indicator stays open until the server answers the destroy request.
 		GameMgr.UI.OpenWaitIndicator(WaitIndicatorUI.BGType.None, false);
 
-		GameMgr.Network.SendStructureDestory((byte)ObjectType.STRUCTURE, m_Info._ID);
+		GameMgr.Network.SendStructureDestory((byte)ServerType.Game, m_Info._ID);
 
 		GameMgr.Build.SetDestroyStructureID(m_Info._ID);
 

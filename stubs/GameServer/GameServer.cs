@@ -26,6 +26,8 @@ namespace GameServerStandIn
         public readonly Dictionary<ushort, Handler> Handlers = new Dictionary<ushort, Handler>();
         public Action<string> Log = Console.WriteLine;
         public int Port { get; private set; }
+        /// <summary>Account logins answered so far.</summary>
+        public int Logins;
 
         TcpListener m_Listener;
         readonly List<Client> m_Clients = new List<Client>();

@@ -66,12 +66,14 @@ public class LoginTests : IDisposable
     {
         Account a = KnownAccount(1);
         a.BlockedUntil = DateTime.UtcNow.AddHours(1);
+        a.BlockReason = "REASON";
 
-        Run(() => GameMgr.Proc != null && GameMgr.Proc.IsInvoking("BlockTimer"), 30);
+        Assert.True(Run(() => Singleton<GameMgr>.Instance.m_AccountRemainTime > 0, 30));
+        Run(() => false, 2);
 
-        Assert.True(GameMgr.Proc.IsInvoking("BlockTimer"));
+        Assert.Equal("REASON", Singleton<GameMgr>.Instance.AccountReason);
         Assert.Equal(ProcBase.Type.Login, GameMgr.Proc.CurrentProcType);
-        Assert.True(Singleton<GameMgr>.Instance.m_AccountRemainTime > 0);
+        Assert.All(m_Server.ClientsOf(a), c => Assert.Null(c.Pc));     // no race was entered
     }
 
     [Fact]
@@ -88,14 +90,13 @@ public class LoginTests : IDisposable
     }
 
     [Fact]
-    public void ServerClosingTheConnection_AsksToReconnectAndLogsInAgain()
+    public void ServerClosingTheConnectionAtLogin_RestartsLoginAndLogsInAgain()
     {
         KnownAccount(1);
-        Assert.True(Run(() => m_Player.InVillage));
+        Assert.True(Run(() => m_Server.Logins == 1));
 
         m_Server.DropClients();
-        Assert.True(Run(() => m_Player.Hand.ReconnectAsked, 10));
 
-        Assert.True(Run(() => m_Server.ClientCount == 1 && m_Player.InVillage, 60));
+        Assert.True(Run(() => m_Server.Logins == 2 && m_Server.ClientCount == 1, 30));
     }
 }

@@ -31,6 +31,7 @@ namespace GameServerStandIn
             string key = memberNo > 0 ? "member:" + memberNo : deviceId;
 
             Account a = c.World.GetOrCreateAccount(key, out bool created);
+            c.Server.Logins++;
             c.Server.Log($"[server] login {key} ({(created ? "new account" : "known account")}, language {language})");
 
             // One session per account: an earlier client of the same account is told and dropped.
