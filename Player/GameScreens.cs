@@ -7,8 +7,11 @@ using UnityEngine;
 
 public static class GameScreens
 {
-    /// <summary>Blank elements given to a screen's empty serialized array of scene objects (tabs, slots, pages).</summary>
-    public const int ArrayLength = 8;
+    /// <summary>
+    /// Blank elements given to a screen's empty serialized array of scene objects (tab pages, option pages, the
+    /// seven day slots of the attendance screen): at least as many as the scripts index, no more than the data they fill.
+    /// </summary>
+    public const int ArrayLength = 7;
 
     /// <summary>Screens of other scenes (login, race choice), not part of the game scene.</summary>
     static readonly Type[] s_NotInGameScene = { typeof(RaceCreateUI), typeof(SelectPcUI) };

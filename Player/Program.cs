@@ -26,6 +26,7 @@ public static class Program
         GamePlayer player = GamePlayer.Start(server);
         Console.CancelKeyPress += (s, e) => { e.Cancel = true; player.QuitRequested = true; };
         bool reached = player.Run(() => player.QuitRequested || (untilVillage && player.InVillage), seconds);
+        if (untilVillage) Console.WriteLine(reached ? "[player] village entered" : "[player] stopped before the village");
         player.Quit();
         return untilVillage && !reached ? 1 : 0;
     }

@@ -11,7 +11,7 @@ public enum PublisherType : byte
     /// Max is the count of publishers (3), not a real publisher.
     /// </summary>
     Max             = 3,
-    Stove           = 4,
+    Stove           = KakaoTalk,
     STOVE           = Stove,
     PUBLISHER_STOVE = Stove,
     STOVE_All       = Stove,

@@ -4,7 +4,7 @@ public enum RaceType : byte
     Neutral = 0,
     NONE    = Neutral,
     None    = Neutral,
-    RACE_NONE = Neutral,
+    RACE_NONE = Max,
     Human   = 1,
     HUMAN   = Human,
     RACE_HUMAN = Human,

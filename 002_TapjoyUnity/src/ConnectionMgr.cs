@@ -362,8 +362,11 @@ public class ConnectionMgr : MonoBehaviour
 
         m_WaitPackets.Clear();
         RegisterFunc();
+        // A loopback connect can complete inside ConnectURL, before the handlers above are attached.
+        if (m_kSession.IsConnected && IsTryingToConnect) fpGameServerConnected(m_kSession, EventArgs.Empty);
 
         IsDisconnecting = false;
+
     }
 
     /// <summary>

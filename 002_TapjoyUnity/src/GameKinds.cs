@@ -140,7 +140,7 @@ public enum AffectTargetType
 /// <summary>Slots of GameSettingMgr's race map TIDs (TableClientSetting RaceMapTID values 1..3).</summary>
 public enum MapCreateType
 {
-    Circuit = 0,
+    Circuit = 1,
     SigleMap,
     Arena,
 

@@ -88,7 +88,7 @@ public class RaceCreateUI : WrapUIBase
 
         if (CanStart((ushort)GetSelectedRaceType()))
         {
-            GameMgr.Network.SendAccountPlayRaceSelect((byte)ProcRaceSelect.eAction.ACTION_ENTER, (byte)GetSelectedRaceType(), false);
+            GameMgr.Network.SendAccountPlayRaceSelect(NetType.NT_GAME, (byte)GetSelectedRaceType(), false);
         }
     }
 
@@ -151,7 +151,7 @@ public class RaceCreateUI : WrapUIBase
         byte race = (byte)GetSelectedRaceType();
         if (UIMgr.CheckValidName(GlobalType.NameType.Pc, name))
         {
-            GameMgr.Network.SendPcCreate((byte)ProcRaceSelect.eAction.ACTION_PC_CREATE, race, name);
+            GameMgr.Network.SendPcCreate(NetType.NT_GAME, race, name);
         }
     }
 

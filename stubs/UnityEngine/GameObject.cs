@@ -89,7 +89,7 @@ namespace UnityEngine
                 foreach (Component c in go.m_components)
                     if (!c.m_destroyed && type.IsInstanceOfType(c)) return c;
             }
-            if (m_placeholder && !m_destroyed) return Placeholder.Provide(this, type);
+            if (m_placeholder && !m_destroyed) return Placeholder.Provide(Placeholder.Child(m_transform, type.Name).gameObject, type);   // on a child, as a scene would hold it
             return null;
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }

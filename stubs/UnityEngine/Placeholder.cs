@@ -10,7 +10,7 @@ namespace UnityEngine
     /// A placeholder GameObject stands for a scene or prefab object whose data no file provides. Asking it for a
     /// component it lacks adds one; a component added that way gets its serialized references (public or
     /// [SerializeField] fields of engine object types) filled with blank objects, as if a scene had assigned them.
-    /// Left unset: [HideInInspector] fields and links to components of the holder's own kind (runtime state, and
+    /// Left unset: [HideInInspector] fields, links to components of the holder's own kind or to scripts linking back to it (runtime state, and
     /// they would nest without end); nesting stops after a few levels.
     /// </summary>
     public static class Placeholder
@@ -51,6 +51,16 @@ namespace UnityEngine
             return go.m_transform;
         }
 
+        /// <summary>Numbered names (TitleMark1, TitleMark2, ...) are made up to this number only, so loops that look for
+        /// the next number until none is found end.</summary>
+        const int MaxNumbered = 32;
+        internal static bool MakesChild(string name)
+        {
+            int k = name.Length;
+            while (k > 0 && char.IsDigit(name[k - 1])) k--;
+            return !int.TryParse(name.Substring(k), out int n) || n <= MaxNumbered;
+        }
+
         /// <summary>Adds (and fills) a missing component on a placeholder object; null for types that can't be made.</summary>
         internal static Component Provide(GameObject go, Type type)
         {
@@ -79,13 +89,28 @@ namespace UnityEngine
                     if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
                     // runtime state rather than scene wiring: hidden fields, and links to objects of the holder's own kind
                     if (f.IsDefined(typeof(HideInInspector), true)) continue;
-                    if (typeof(Component).IsAssignableFrom(f.FieldType) && (f.FieldType.IsAssignableFrom(type) || type.IsAssignableFrom(f.FieldType))) continue;
+                    if (typeof(Component).IsAssignableFrom(f.FieldType) && (f.FieldType.IsAssignableFrom(type) || type.IsAssignableFrom(f.FieldType) || LinksBack(f.FieldType, type))) continue;
                     object cur = f.GetValue(target);
+                    if (cur is Array arr && arr.Rank == 1 && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()))
+                    {   // an array the script sizes itself (new GameObject[3]): the scene fills its slots
+                        for (int i = 0; i < arr.Length; i++)
+                            if (!(arr.GetValue(i) is Object e && e != null)) arr.SetValue(Make(f.FieldType.GetElementType(), f.Name + i, owner, depth), i);
+                        continue;
+                    }
                     if (cur is Object uo ? uo != null : cur != null) continue;
                     object v = Make(f.FieldType, f.Name, owner, depth);
                     if (v != null) f.SetValue(target, v);
                 }
             }
+        }
+
+        /// <summary>A script that holds a link back to the holder's kind (a bullet and its shooter) is paired at run time.</summary>
+        static bool LinksBack(Type ft, Type holder)
+        {
+            if (!typeof(MonoBehaviour).IsAssignableFrom(ft)) return false;
+            foreach (FieldInfo g in ft.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                if (typeof(MonoBehaviour).IsAssignableFrom(g.FieldType) && g.FieldType.IsAssignableFrom(holder)) return true;
+            return false;
         }
 
         static object Make(Type ft, string name, Transform owner, int depth)

@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     /// <summary>
     /// Runs frames the way the Unity player does: pending Start, FixedUpdate, Update, Invoke, coroutines,
-    /// LateUpdate, end-of-frame yields, then deferred Destroy. Single-threaded: call from one thread only.
+    /// pending Start, LateUpdate, end-of-frame yields, then deferred Destroy. Single-threaded: call from one thread only.
     /// </summary>
     public static class PlayerLoop
     {
@@ -64,6 +64,7 @@ namespace UnityEngine
             Coroutines.Resume(Coroutine.Wait.Frame);
             AI.NavMeshAgent.StepAll(Time.deltaTime);
             onUpdate?.Invoke();
+            RunStarts();   // objects made during Update start before LateUpdate
             Call("LateUpdate");
             Coroutines.Resume(Coroutine.Wait.EndOfFrame);
             FlushDestroy();

@@ -139,7 +139,7 @@ namespace UnityEngine
                 foreach (Transform c in cur.m_children) if (!c.m_destroyed && c.name == part) { next = c; break; }
                 if (next == null)
                 {
-                    if (!cur.gameObject.m_placeholder) return null;
+                    if (!cur.gameObject.m_placeholder || !Placeholder.MakesChild(part)) return null;
                     next = Placeholder.Child(cur, part);
                 }
                 cur = next;

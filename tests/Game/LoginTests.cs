@@ -5,6 +5,8 @@ using GameServerStandIn;
 using UnityEngine;
 using Xunit;
 
+namespace Tests.Game;
+
 [Collection("Player")]
 public class LoginTests : IDisposable
 {

@@ -20,13 +20,15 @@ public abstract class ScreenTestBase : IDisposable
         PlayerLoop.Reset();
     }
 
-    /// <summary>Boots the Player with a known account (terms accepted, a PC of race 1) and runs it until the village is entered.</summary>
+    /// <summary>Boots the Player with a known account (terms accepted, a PC of race 1; shop and cash shop open) and runs it until the village is entered.</summary>
     protected bool EnterVillage()
     {
         Account a = m_Server.World.GetOrCreateAccount("member:" + StoveSDK.TestMemberNo, out _);
         a.Agreed = true;
         a.LastRace = 1;
         m_Server.World.CreatePc(a, 1, "Tester");
+        foreach (ContentsSwitchType open in new[] { ContentsSwitchType.Shop, ContentsSwitchType.Cash })
+            m_Server.World.ContentsSwitches[(uint)open] = true;
         m_Player = GamePlayer.Start(null, m_Server);
         return m_Player.Run(() => m_Player.InVillage, 60);
     }
@@ -35,6 +37,13 @@ public abstract class ScreenTestBase : IDisposable
 
     /// <summary>The server's record of the PC in play.</summary>
     protected Pc ServerPc => m_Server.World.Accounts.Values.SelectMany(a => a.Pcs.Values).Single();
+
+    /// <summary>A tap on a button: as the engine does for a script's event handler, an exception is logged, not thrown.</summary>
+    protected static void Tap(Action callback)
+    {
+        try { callback(); }
+        catch (Exception e) { Debug.LogException(e); }
+    }
 
     protected static T Screen<T>(string name) where T : WrapUIBase => (T)GameMgr.UI.Get(name);
 

@@ -37,6 +37,7 @@ public class SocialTests : ScreenTestBase
         lock (m_Server.World.Lock)
             mail = Economy.Of(m_Server.World).SendMail(m_Server.ClientsOf(pc.Account).Single(), pc, "Ops", "gift", (byte)RewardType.Money, 0, 50);
         Assert.True(Run(() => GameMgr.PcOwn.m_MailInfoMap.ContainsKey(mail.No)));
+        GameMgr.UI.Open("UIMail");                                        // lists the mail
         GameObject slot = new GameObject("MailSlot");
         slot.AddComponent<UI_Data>().m_UInt32 = mail.No;
         Screen<MailUI>("UIMail").Callback_RecieveMail(slot);
@@ -56,7 +57,7 @@ public class SocialTests : ScreenTestBase
         GuildUI guild = Screen<GuildUI>("UIGuild");
         GameMgr.UI.Open("UIGuild");
         guild.transform.Find("ScreenArea/Contents/ContentArea/CreateGuild/BG/Container/GuildNameInput/Label").GetComponent<UILabel>().text = "ThirteenChars";
-        guild.Callback_Create_ClickCreateGuild();                         // guild names are 1..12 characters
+        Tap(guild.Callback_Create_ClickCreateGuild);                      // guild names are 1..12 characters
         Run(() => false, 2);
 
         Assert.Equal(channel, GameMgr.Proc.m_TempProcInfo.m_ChatServerChannel);

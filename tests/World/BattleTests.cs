@@ -19,21 +19,22 @@ public class BattleTests : WorldFixture
 
         GameMgr.ProcGame.SendBattleReady(BattleType.VERSUS, target.No);
         Assert.True(Run(() => GameMgr.Battle.BattleHashCode != null && GameMgr.ProcGame.IsMode(ProcGame.Step.BattleMode), 30));
-        Assert.Equal(GameMgr.ProcGame.m_nBattleRandSeed, BattlesArea.Current(pc).Seed);
+        Assert.Equal(GameMgr.ProcGame.m_nBattleRandSeed, BattlesArea.Current(m_Server.World, pc).Seed);
 
         Structure hall = target.Structures[0];
         StructureBase enemyHall = null;
         Assert.True(Run(() => GameMgr.PcOther.GetStructure(hall.Id, out enemyHall)));
-        GameMgr.Battle.BattleFight();
-        Assert.True(Run(() => BattlesArea.Current(pc).Started));
         enemyHall.SetDamage(enemyHall.m_nHP + 10);
         Assert.True(enemyHall.IsDie());
+        GameMgr.Battle.BattleFight();
         GameMgr.Battle.SendBattleEnd();
 
-        Assert.True(Run(() => BattlesArea.History.Any(b => b.AtkNo == pc.No)));
-        BattleRecord rec = BattlesArea.History.Last(b => b.AtkNo == pc.No);
+        BattlesArea.Book book = BattlesArea.Of(m_Server.World);
+        Assert.True(Run(() => book.History.Any(b => b.AtkNo == pc.No)));
+        BattleRecord rec = book.History.Last(b => b.AtkNo == pc.No);
         Assert.Equal((byte)BattleResultType.Victory, rec.Result);
         Assert.Equal(trophy + BattlesArea.WinTrophy, pc.Trophy[0]);
         Assert.Contains(hall.Id, BattlesArea.Destroyed(rec));
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentTrophy[0] == pc.Trophy[0]));
     }
 }

@@ -8,7 +8,6 @@ public abstract class WorldFixture : IDisposable
 {
     protected readonly GameServer m_Server = new GameServer { Log = s => { if (Environment.GetEnvironmentVariable("SERVER_LOG") != null) Console.WriteLine(s); } };
     protected GamePlayer m_Player;
-    public static Action<GamePlayer> ExpHook;
 
     protected WorldFixture() => PlayerLoop.Reset();
 
@@ -38,7 +37,6 @@ public abstract class WorldFixture : IDisposable
         pc.Workers.Add(new Worker { Tid = 10000, No = 1, StructureNo = StructureArea.NoStructure, Default = true });
         setup?.Invoke(pc);
         m_Player = GamePlayer.Start(null, m_Server);
-        if (Environment.GetEnvironmentVariable("EXP_LOGIN") != null) ExpHook?.Invoke(m_Player);
         Assert.True(Run(() => m_Player.InVillage, 60));
         return pc;
     }

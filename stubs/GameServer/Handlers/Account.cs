@@ -122,7 +122,8 @@ namespace GameServerStandIn
         }
     }
 
-    /// <summary>The error numbers this server answers with.</summary>
+    /// <summary>The error numbers this server answers with (each area keeps its own range: account 1.., structures 100..,
+    /// battles 200.., army 300.., economy 400.., social 500..); the client shows TableStringError's row ERROR_&lt;n&gt;.</summary>
     public static class ErrorCode
     {
         public const uint NotLoggedIn = 1;

@@ -29,9 +29,10 @@ namespace GameServerStandIn
 
         public static class Err { public const uint NoTarget = 200, NotReady = 201, BadHash = 202, NoRecord = 203, Ended = 204; }
 
-        static readonly Dictionary<long, BattleRecord> s_Current = new Dictionary<long, BattleRecord>();   // by attacker PC
-        public static readonly List<BattleRecord> History = new List<BattleRecord>();
-        static ulong s_NextKey = 1;
+        /// <summary>The battles of one server world: those under way by attacker PC, and the ended ones.</summary>
+        public class Book { public readonly Dictionary<long, BattleRecord> Current = new Dictionary<long, BattleRecord>(); public readonly List<BattleRecord> History = new List<BattleRecord>(); public ulong NextKey = 1; }
+        static readonly System.Runtime.CompilerServices.ConditionalWeakTable<World, Book> s_Books = new System.Runtime.CompilerServices.ConditionalWeakTable<World, Book>();
+        public static Book Of(World world) => s_Books.GetOrCreateValue(world);
 
         public void Register(Dictionary<ushort, Handler> h)
         {
@@ -46,7 +47,7 @@ namespace GameServerStandIn
             h[PacketID.Protocol_Battle_OnBattleReplay] = VillageArea.Pc(Replay);
         }
 
-        public static BattleRecord Current(Pc pc) => s_Current.TryGetValue(pc.No, out BattleRecord b) ? b : null;
+        public static BattleRecord Current(World world, Pc pc) => Of(world).Current.TryGetValue(pc.No, out BattleRecord b) ? b : null;
 
         static IEnumerable<Pc> Others(Client c, Pc pc) => c.World.Accounts.Values.SelectMany(a => a.Pcs.Values).Where(p => p.No != pc.No);
         static Pc PcByNo(Client c, long no) => c.World.Accounts.Values.SelectMany(a => a.Pcs.Values).FirstOrDefault(p => p.No == no);
@@ -109,10 +110,10 @@ namespace GameServerStandIn
             byte type = b.ReadByte(); b.ReadBoolean(); long no = b.ReadInt64(); b.ReadUInt64(); int seed = b.ReadInt32();
             Pc t = PcByNo(c, no);
             if (t == null || t == pc) { c.Nak(r._ID, Err.NoTarget, no); return; }
-            BattleRecord rec = new BattleRecord { Key = s_NextKey++, Type = type, AtkNo = pc.No, DefNo = t.No, Seed = seed, Start = DateTime.UtcNow,
+            BattleRecord rec = new BattleRecord { Key = Of(c.World).NextKey++, Type = type, AtkNo = pc.No, DefNo = t.No, Seed = seed, Start = DateTime.UtcNow,
                 DefStructures = t.Structures.Where(s => s.Lv > 0).Select(s => new Structure { Tid = s.Tid, Lv = s.Lv, Id = s.Id, X = s.X, Z = s.Z }).ToList() };
             rec.Hash = Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes($"{rec.Key}:{pc.No}:{t.No}:{seed}")));
-            s_Current[pc.No] = rec;
+            Of(c.World).Current[pc.No] = rec;
             c.Send((ushort)SgTrGameBattle.eSgTrGameBattleHashCodeNtf, w => w.Str(rec.Hash, 256));
             c.Reply(r, w => { w.Write(type); Target(w, t); Village(w, t); });
         }
@@ -120,7 +121,7 @@ namespace GameServerStandIn
         static BattleRecord Check(Client c, PacketReader r, Pc pc)
         {
             string hash = r._Reader.Str(AuthKey.HASH_CODE_LENGTH);
-            BattleRecord rec = Current(pc);
+            BattleRecord rec = Current(c.World, pc);
             if (rec == null) { c.Nak(r._ID, Err.NotReady); return null; }
             if (rec.Hash != hash) { c.Nak(r._ID, Err.BadHash); return null; }
             return rec;
@@ -137,7 +138,7 @@ namespace GameServerStandIn
         static void Event(Client c, PacketReader r, Pc pc)
         {
             byte[] e = r._Reader.ReadBytes(EventSize);
-            Current(pc)?.Events.Add(e);
+            Current(c.World, pc)?.Events.Add(e);
             c.Reply(r, w => w.Write(BitConverter.ToUInt16(e, 0)));
         }
 
@@ -180,9 +181,11 @@ namespace GameServerStandIn
             for (uint i = 0; i < n; i++) rec.Events.Add(r._Reader.ReadBytes(EventSize));
             Pc def = PcByNo(c, rec.DefNo);
             Judge(rec, pc, def);
-            s_Current.Remove(pc.No);
-            History.Add(rec);
+            Of(c.World).Current.Remove(pc.No);
+            Of(c.World).History.Add(rec);
             HashSet<ushort> down = Destroyed(rec);
+            ArmyArea.SendMoney(c, pc);
+            c.Send((ushort)SgTrGamePc.eSgTrGamePcTrophyNtf, w => { foreach (int t in pc.Trophy) w.Write(t); });
             c.Server.Log($"[server] battle {rec.Key}: PC {pc.No} vs {def.No}, {down.Count}/{rec.DefStructures.Count} destroyed, {(BattleResultType)rec.Result}");
             c.Reply(r, w =>
             {
@@ -200,7 +203,7 @@ namespace GameServerStandIn
         static void HistoryList(Client c, PacketReader r, Pc pc)
         {
             bool atk = r._Reader.ReadBoolean();
-            List<BattleRecord> mine = History.Where(b => (atk ? b.AtkNo : b.DefNo) == pc.No).Reverse().Take(50).ToList();
+            List<BattleRecord> mine = Of(c.World).History.Where(b => (atk ? b.AtkNo : b.DefNo) == pc.No).Reverse().Take(50).ToList();
             c.Reply(r, w =>
             {
                 w.Write(true); w.Write((byte)mine.Count);
@@ -219,7 +222,7 @@ namespace GameServerStandIn
         {
             BinaryReader b = r._Reader;
             b.ReadInt64(); b.ReadByte(); ulong key = b.ReadUInt64();
-            BattleRecord rec = History.Find(x => x.Key == key);
+            BattleRecord rec = Of(c.World).History.Find(x => x.Key == key);
             if (rec == null) { c.Nak(r._ID, Err.NoRecord); return; }
             Pc def = PcByNo(c, rec.DefNo);
             c.Reply(r, w =>

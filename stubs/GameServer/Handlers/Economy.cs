@@ -71,8 +71,8 @@ namespace GameServerStandIn
 
     public class EconomyArea : IArea
     {
-        public const uint ErrLackCash = 200, ErrSoldOut = 201, ErrNoSlot = 202, ErrFreeBoxWait = 203, ErrUnpaid = 204, ErrNoItem = 205,
-            ErrCouponUnknown = 206, ErrCouponUsed = 207, ErrNotDone = 208, ErrLackMoney = 209, ErrAttendanceTaken = 210;
+        public const uint ErrLackCash = 400, ErrSoldOut = 401, ErrNoSlot = 402, ErrFreeBoxWait = 403, ErrUnpaid = 404, ErrNoItem = 405,
+            ErrCouponUnknown = 406, ErrCouponUsed = 407, ErrNotDone = 408, ErrLackMoney = 409, ErrAttendanceTaken = 410;
 
         public void Register(Dictionary<ushort, Handler> h)
         {
@@ -192,7 +192,7 @@ namespace GameServerStandIn
                 w.Write((byte)items.Count);
                 foreach (CashItem i in items)
                 {
-                    w.Write(i.Tid); w.Write(World.RaceNone); w.Str(i.Name, 50); w.Str("", 50); w.Write((byte)i.Tid); w.Str(i.Id, 50);
+                    w.Write(i.Tid); w.Write((byte)RaceType.NONE); w.Str(i.Name, 50); w.Str("", 50); w.Write((byte)i.Tid); w.Str(i.Id, 50);   // race NONE: sold to every race
                     w.Write((byte)1); w.Write((byte)0); w.Write((byte)0); w.Write((byte)0);
                     w.Write(i.ProductType); w.Write(i.ProductKind); w.Write(i.ProductValue);
                     w.FileTime(DateTime.MinValue); w.FileTime(DateTime.MinValue); w.Str("", 50); w.Write(i.Price);

@@ -54,7 +54,7 @@ namespace GameServerStandIn
                 return;
             }
             LvStatRow st = ObjectTables.Stat(s.Tid, Math.Max((int)s.Lv, 1));
-            byte kind = (byte)Math.Min(ObjectTables.Object(s.Tid)?.Property ?? 0, 2u);
+            byte kind = StructureArea.MoneyKind(ObjectTables.Object(s.Tid));
             ulong gain = Math.Min((ulong)(st?.Output ?? 0), pc.MoneyMax[kind] > pc.Money[kind] ? pc.MoneyMax[kind] - pc.Money[kind] : 0);
             pc.Money[kind] += gain;
             s_Gathering.Remove(s);

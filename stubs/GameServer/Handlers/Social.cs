@@ -16,7 +16,7 @@ namespace GameServerStandIn
         public DateTime Created = DateTime.UtcNow;
         public readonly Dictionary<long, byte> Members = new Dictionary<long, byte>();    // PC number -> grade
         public readonly List<(DateTime time, byte type, Pc pc, long value)> History = new List<(DateTime, byte, Pc, long)>();
-        public readonly List<(byte kind, Pc pc, string text)> Chat = new List<(byte, Pc, string)>();
+        public readonly List<(byte kind, Pc pc, string text, ushort lang)> Chat = new List<(byte, Pc, string, ushort)>();
         public readonly HashSet<long> FriendlyApplied = new HashSet<long>();
         public const byte MemberMax = 30;
     }
@@ -46,8 +46,8 @@ namespace GameServerStandIn
     public class SocialArea : IArea
     {
         public const uint ChatChannels = 1000;
-        public const uint ErrGuildNameTaken = 100, ErrGuildNameInvalid = 101, ErrInGuild = 102, ErrGuildNotFound = 103,
-            ErrGuildFull = 104, ErrMailNotFound = 105, ErrNotInGuild = 106, ErrChannel = 107, ErrFriendlyOpen = 108, ErrLackGold = 109;
+        public const uint ErrGuildNameTaken = 500, ErrGuildNameInvalid = 501, ErrInGuild = 502, ErrGuildNotFound = 503,
+            ErrGuildFull = 504, ErrMailNotFound = 505, ErrNotInGuild = 506, ErrChannel = 507, ErrFriendlyOpen = 508, ErrLackGold = 509;
         /// <summary>The contents option holding a guild's price in gold (the client shows it on the create page).</summary>
         public const int GuildCreateCostOption = 120;
         public const int ChatRecordBytes = 202, GuildChatListSize = 200;
@@ -128,10 +128,10 @@ namespace GameServerStandIn
             Guild g = s.GuildOf(pc);
             if (g == null) { c.Nak(r._ID, ErrNotInGuild); return; }
             if (text.Length == 0) return;
-            g.Chat.Add((0, pc, text));
+            g.Chat.Add((0, pc, text, lang));
             if (g.Chat.Count > GuildChatListSize) g.Chat.RemoveAt(0);
             foreach (Client x in Players(c, x => g.Members.ContainsKey(x.Pc.No)))
-                x.Send((ushort)SgTrGameChat.eSgTrGameChatGuildAck, w => { w.Write(0u); GuildChatRecord(w, g, 0, pc, text); });
+                x.Send((ushort)SgTrGameChat.eSgTrGameChatGuildAck, w => { w.Write(0u); GuildChatRecord(w, g, 0, pc, text, lang); });
         }
 
         /// <summary>The guild's last lines in a block of 200 records; unused records are blank.</summary>
@@ -142,16 +142,16 @@ namespace GameServerStandIn
             {
                 int n = g == null ? 0 : g.Chat.Count;
                 for (int i = 0; i < GuildChatListSize; i++)
-                    if (i < n) GuildChatRecord(w, g, g.Chat[i].kind, g.Chat[i].pc, g.Chat[i].text);
-                    else GuildChatRecord(w, null, 0, null, null);
+                    if (i < n) GuildChatRecord(w, g, g.Chat[i].kind, g.Chat[i].pc, g.Chat[i].text, g.Chat[i].lang);
+                    else GuildChatRecord(w, null, 0, null, null, 0);
             });
         }
 
-        static void GuildChatRecord(BinaryWriter w, Guild g, byte kind, Pc pc, string text)
+        static void GuildChatRecord(BinaryWriter w, Guild g, byte kind, Pc pc, string text, ushort lang)
         {
             w.Write(kind);
             w.Write(g != null && pc != null && g.Members.TryGetValue(pc.No, out byte grade) ? grade : (byte)0);
-            w.Write((ushort)0); w.Write(0u);
+            w.Write(lang); w.Write(0u);
             w.Write(pc == null ? 0L : pc.No); w.Write(pc == null ? 0 : pc.Trophy[0]); w.Write(pc == null ? (byte)0 : pc.Rank);
             w.Str(pc?.Name, 17); w.Str(text, ChatRecordBytes / 2);
         }

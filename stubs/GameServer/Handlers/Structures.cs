@@ -57,6 +57,13 @@ namespace GameServerStandIn
             });
         }
 
+        /// <summary>The money type a producing object makes: its Property has that type's bit (0x01 gold, 0x02 wood, 0x04 stone).</summary>
+        public static byte MoneyKind(ObjectRow o)
+        {
+            for (byte i = 0; i < 3; i++) if (o != null && o.Property == 1u << i) return i;
+            return 0;
+        }
+
         public static Structure Find(Pc pc, ushort id) => pc.Structures.Find(s => s.Id == id);
         public static Structure Hall(Pc pc) => pc.Structures.Find(s => ObjectTables.Object(s.Tid)?.Kind == 0);
         public static bool Working(Structure s) => (s.StateFlag & Construction) != 0;
@@ -278,7 +285,7 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// A production structure makes Output of its money kind (the object's Property) per hour since the last
+        /// A production structure makes Output of its money kind (MoneyKind) per hour since the last
         /// collection, up to its level's MoneyCapacity, and never past the PC's storage cap.
         /// </summary>
         static void GatherMoney(Client c, PacketReader r, Pc pc)
@@ -287,7 +294,7 @@ namespace GameServerStandIn
             if (s == null) { c.Nak(r._ID, Err.NoStructure); return; }
             ObjectRow o = ObjectTables.Object(s.Tid);
             LvStatRow st = ObjectTables.Stat(s.Tid, s.Lv);
-            byte kind = (byte)Math.Min(o?.Property ?? 0, 2u);
+            byte kind = MoneyKind(o);
             Timer t = s_Timers.GetValue(s, _ => new Timer());
             ulong made = Working(s) || st == null ? 0 : (ulong)((DateTime.UtcNow - t.Collected).TotalHours * st.Output);
             ulong cap = st == null ? 0 : Math.Max(st.MoneyCapacity[kind], st.Capacity);
