@@ -20,17 +20,17 @@ public abstract class ScreenTestBase : IDisposable
         PlayerLoop.Reset();
     }
 
-    /// <summary>Boots the Player with a known account (terms accepted, a PC of race 1; shop and cash shop open) and runs it until the village is entered.</summary>
+    /// <summary>Boots the Player with a known account (terms accepted, a PC of race 1; shop, cash shop and mail open) and runs it until the village is entered and its hall stands.</summary>
     protected bool EnterVillage()
     {
         Account a = m_Server.World.GetOrCreateAccount("member:" + StoveSDK.TestMemberNo, out _);
         a.Agreed = true;
         a.LastRace = 1;
         m_Server.World.CreatePc(a, 1, "Tester");
-        foreach (ContentsSwitchType open in new[] { ContentsSwitchType.Shop, ContentsSwitchType.Cash })
+        foreach (ContentsSwitchType open in new[] { ContentsSwitchType.Shop, ContentsSwitchType.Cash, ContentsSwitchType.Mail })
             m_Server.World.ContentsSwitches[(uint)open] = true;
         m_Player = GamePlayer.Start(null, m_Server);
-        return m_Player.Run(() => m_Player.InVillage, 60);
+        return m_Player.Run(() => m_Player.InVillage && GameMgr.PcOwn.GetStructureLevel(StructureKind.Hall) > 0, 60);
     }
 
     protected bool Run(Func<bool> until, double seconds = 10) => m_Player.Run(until, seconds);

@@ -37,4 +37,19 @@ public class VillageTests : WorldFixture
         Assert.Equal(s.Id, pc.Workers[0].StructureNo);
         Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == pc.Money[0]));
     }
+
+    [Fact]
+    public void AStructure_IsFinishedByTheClientWhenItsTimeIsUp_NotBefore()
+    {
+        Pc pc = EnterVillage();
+        Structure s = Build(pc, GoldMine, 4, 4);
+        uint buildTime = GameMgr.TableObjectLvStat.Get(GoldMine + 1).BuildTime;
+        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+
+        Assert.True(Run(() => s.Lv == 1, buildTime + 10));
+
+        Assert.InRange(clock.Elapsed.TotalSeconds, buildTime - StructureArea.FinishToleranceSec - 1, buildTime + 10);
+        Assert.True(Run(() => GameMgr.PcOwn.GetStructure(s.Id, out StructureBase b) && !b.IsBuilding()));
+        Assert.Equal(StructureArea.NoStructure, pc.Workers[0].StructureNo);
+    }
 }
