@@ -1720,7 +1720,6 @@ public class TutorialMgr : MonoBehaviour
         kCreTempPc._Race = kTable.Race;
         GameMgr.Pc.CreatePcOther(kCreTempPc, null, null);
 
-
         // 공중유닛일 경우에 모선을 만들어 줌
         if ((int)ObjectTable.ERace.Air != kTable.Race)
         {
@@ -1959,7 +1958,6 @@ public class TutorialMgr : MonoBehaviour
             case TutorialMgr.EventBattleModeStep.EndEventBattle:
                 {
                     GameMgr.Battle.StopBattle(true);
-
                     m_Tutorial.SetActive(false);
                     ReturnCurFocusUI();
 
