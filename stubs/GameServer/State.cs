@@ -60,6 +60,8 @@ namespace GameServerStandIn
         public byte LayoutIdx;
         public DateTime Created = DateTime.UtcNow;
         public ushort NextStructureId = 1;
+        /// <summary>Researched levels by upgrade group (UpgradeType: units, race skills, buffs): TID -> level.</summary>
+        public Dictionary<uint, byte>[] Upgrades = { new Dictionary<uint, byte>(), new Dictionary<uint, byte>(), new Dictionary<uint, byte>() };
     }
 
     /// <summary>

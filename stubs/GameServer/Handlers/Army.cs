@@ -13,8 +13,6 @@ namespace GameServerStandIn
         public const byte JobEnd = 0, JobCancel = 1;   // the client's StructureJobResult
         public static class Err { public const uint NoJob = 300, MaxLevel = 301, LimitLevel = 302, NoHero = 303, HeroOwned = 304, BadLevel = 305; }
 
-        /// <summary>Researched levels of a PC by upgrade type (UpgradeType: units, race skills, buffs) and TID.</summary>
-        static readonly ConditionalWeakTable<Pc, Dictionary<(byte, uint), byte>> s_Levels = new ConditionalWeakTable<Pc, Dictionary<(byte, uint), byte>>();
         class JobTimer { public DateTime End; public ulong[] Paid = new ulong[3]; }
         static readonly ConditionalWeakTable<Structure, JobTimer> s_Jobs = new ConditionalWeakTable<Structure, JobTimer>();
 
@@ -46,7 +44,7 @@ namespace GameServerStandIn
         }
 
         public static byte Level(Pc pc, UpgradeType type, uint tid) =>
-            s_Levels.GetOrCreateValue(pc).TryGetValue(((byte)type, tid), out byte lv) ? lv : (byte)(type == UpgradeType.UpgradeBuff ? 0 : 1);   // as the client's GetUpgradeLv
+            pc.Upgrades[(byte)type].TryGetValue(tid, out byte lv) ? lv : (byte)(type == UpgradeType.UpgradeBuff ? 0 : 1);   // as the client's GetUpgradeLv
 
         public static void SendMoney(Client c, Pc pc) =>
             c.Send((ushort)SgTrGamePc.eSgTrGamePcMoneyNtf, w => { foreach (ulong m in pc.Money) w.Write(m); foreach (ulong m in pc.MoneyMax) w.Write(m); });
@@ -71,11 +69,10 @@ namespace GameServerStandIn
                     return (UpgradeType.Object, st.ReqMoney.Select(m => m * cnt).ToArray(), st.BuildTime * cnt, 0);
                 }
                 case StructureJobType.UnitUpgrade:
-                case StructureJobType.HeroLvUp:
                 {
                     LvStatRow st = ObjectTables.Stat(tid, (int)cnt);
                     if (st == null) return null;
-                    return (UpgradeType.Object, st.ReqMoney, st.UpgradeTime, st.LimitLevel);
+                    return (UpgradeType.Object, st.UnitUpgradeMoney, st.UpgradeTime, st.LimitLevel);
                 }
                 case StructureJobType.RaceSkillUpgrade:
                 {
@@ -145,7 +142,7 @@ namespace GameServerStandIn
                     break;
                 default:
                     UpgradeType type = job == StructureJobType.RaceSkillUpgrade ? UpgradeType.RaceSkill : UpgradeType.Object;
-                    s_Levels.GetOrCreateValue(pc)[((byte)type, tid)] = (byte)cnt;
+                    pc.Upgrades[(byte)type][tid] = (byte)cnt;
                     c.Send((ushort)SgTrGamePc.eSgTrGamePcUpgradeNtf, w => { w.Write((byte)type); w.Write(tid); w.Write((byte)cnt); });
                     break;
             }

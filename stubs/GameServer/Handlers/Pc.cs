@@ -1,6 +1,7 @@
 // Stands in for the game server: PC requests (list, create, total info).
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace GameServerStandIn
 {
@@ -47,10 +48,11 @@ namespace GameServerStandIn
             c.Send((ushort)SgTrGamePc.eSgTrGamePcTotalInfoAck, w =>
             {
                 w.PcInfo(pc);
-                for (int group = 0; group < 3; group++)              // research groups: nothing researched
+                for (int group = 0; group < 3; group++)              // research groups: 30 slots each, count first
                 {
-                    w.Write((byte)0);
-                    for (int i = 0; i < 30; i++) { w.Write(0u); w.Write((byte)0); }
+                    var done = pc.Upgrades[group].Take(30).ToList();
+                    w.Write((byte)done.Count);
+                    for (int i = 0; i < 30; i++) { w.Write(i < done.Count ? done[i].Key : 0u); w.Write(i < done.Count ? done[i].Value : (byte)0); }
                 }
                 w.NoGuildEx();
                 w.Write((byte)0);                                    // guild grade

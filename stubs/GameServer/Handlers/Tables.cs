@@ -13,6 +13,7 @@ namespace GameServerStandIn
         public uint Tid; public int Hp, Atk, Def;
         public ulong[] ReqMoney = new ulong[3]; public uint ReqCash, BuildTime, UpgradeTime, Capacity, Output, ReqRune;
         public byte LimitLevel, ReqWorker; public ulong[] MoneyCapacity = new ulong[3]; public int Exp;
+        public ulong[] UnitUpgradeMoney = new ulong[3];
     }
 
     /// <summary>TableObject.csv and TableObjectLvStat.csv (header row, type row, two blank rows, then data; lists split by '|').</summary>
@@ -48,6 +49,7 @@ namespace GameServerStandIn
                     Output = U(c("Output")), Exp = I(c("Exp")), ReqWorker = B(c("ReqWorker")), ReqRune = U(c("ReqRune")) };
                 List(c("ReqMoney"), s.ReqMoney);
                 List(c("MoneyCapacity"), s.MoneyCapacity);
+                List(c("UnitUpgradeMoney"), s.UnitUpgradeMoney);
                 s_Stats[s.Tid] = s;
             }
         }
