@@ -177,7 +177,7 @@ public class RaceSkillUpgradeUI : WrapUIBase
 			return;
 
 		// 현재 스킬 테이블 레벨
-        byte bCurLv = GameMgr.PcOwn.GetUpgradeLv(UpgradeType.Creature, uTID);
+        byte bCurLv = GameMgr.PcOwn.GetUpgradeLv(UpgradeType.RaceSkill, uTID);
 
         TableSkillValueData tblCurValue = GameMgr.TableSkillValue.Get(uTID + bCurLv);
 		if(tblCurValue == null)
@@ -397,7 +397,7 @@ public class RaceSkillUpgradeUI : WrapUIBase
             {
                 return;
             }
-            bCurLv = GameMgr.PcOwn.GetUpgradeLv(UpgradeType.Creature, uTID);
+            bCurLv = GameMgr.PcOwn.GetUpgradeLv(UpgradeType.RaceSkill, uTID);
             parentSlot = m_InfoStatGrid.transform;
         }
 
@@ -804,7 +804,7 @@ public class RaceSkillUpgradeUI : WrapUIBase
             if(table == null)
                 continue;
 
-            byte bCurLv = GameMgr.PcOwn.GetUpgradeLv(UpgradeType.Creature, table.TID);
+            byte bCurLv = GameMgr.PcOwn.GetUpgradeLv(UpgradeType.RaceSkill, table.TID);
             TableSkillValueData tblNextValue = GameMgr.TableSkillValue.Get(table.TID + bCurLv + 1);
 
             GameObject item = Instantiate(m_SkillSlotItem) as GameObject;
@@ -1125,7 +1125,7 @@ public class RaceSkillUpgradeUI : WrapUIBase
 			return;
 
         m_SelectSkill._TID = ui_Data.m_UInt32;
-        m_SelectSkill._Lv = GameMgr.PcOwn.GetUpgradeLv(UpgradeType.Creature, ui_Data.m_UInt32);
+        m_SelectSkill._Lv = GameMgr.PcOwn.GetUpgradeLv(UpgradeType.RaceSkill, ui_Data.m_UInt32);
 
 
         m_ePreveState = UpgradeUIState.SkillList;
@@ -1168,7 +1168,7 @@ public class RaceSkillUpgradeUI : WrapUIBase
         {
             // The running job is for a possibly different skill. Its cost is looked up at that
             // skill's current level + 1, which is the level the job is producing.
-            int iLv = GameMgr.PcOwn.GetUpgradeLv(UpgradeType.Creature, jobInfo.m_StructureJob._Tid) + 1;
+            int iLv = GameMgr.PcOwn.GetUpgradeLv(UpgradeType.RaceSkill, jobInfo.m_StructureJob._Tid) + 1;
             TableSkillValueData tblSkillNextLv = GameMgr.TableSkillValue.Get((uint)((ulong)jobInfo.m_StructureJob._Tid + (uint)iLv));
             
 			GameMgr.Money.GetNeedCashAmountTime(jobInfo.m_StructureJob._RemainSec, tblSkillNextLv.UpgradeTime , out upReqMoney, out upReqTime);
@@ -1547,7 +1547,7 @@ public class RaceSkillUpgradeUI : WrapUIBase
         // Waits until the owned level for this skill differs from prevLv, which happens once the
         // instant-complete upgrade is reflected locally. If that change never arrives, this
         // coroutine keeps polling every frame until the object is disabled or destroyed.
-        while (prevLv == GameMgr.PcOwn.GetUpgradeLv(UpgradeType.Creature, skillTID))
+        while (prevLv == GameMgr.PcOwn.GetUpgradeLv(UpgradeType.RaceSkill, skillTID))
         {
             yield return null;
         }

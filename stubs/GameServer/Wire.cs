@@ -84,7 +84,7 @@ namespace GameServerStandIn
             w.Write((byte)0);                   // state
             w.Write(0u);                        // revival time
             for (int i = 0; i < 4; i++) w.Write(h == null ? (byte)0 : h.SkillLv[i]);
-            w.Write(h == null ? (ushort)0 : h.DefenceStructureNo);
+            w.Write(h == null || h.DefenceStructureNo == 0 ? (ushort)65535 : h.DefenceStructureNo);   // 65535: on no tower
         }
 
         /// <summary>ReadGuildInfoEx for "no guild".</summary>

@@ -1,5 +1,6 @@
 // Job G4 (army): unit and race skill research, heroes and hero requests, each from its screen's callbacks to the
 // server's state and back into the game's PcOwnMgr; then the rules they rest on (level limits, costs).
+using System.Reflection;
 using GameServerStandIn;
 using UnityEngine;
 using Xunit;
@@ -7,7 +8,8 @@ using Xunit;
 [Collection("Player")]
 public class ArmyTests : WorldFixture
 {
-    const uint Barrack = 63000, Soldier = 10100, RaceSkill = 900001;
+    const uint Barrack = 63000, Soldier = 10100, RaceSkill = 900001, RaceSkillHall = 66000;
+    const uint Hero = 12000, HeroHall = 65000, HeroCamp = 65100, HeroTower = 65200;
 
     static GameObject Slot(uint tid, bool enabled = true)
     {
@@ -17,6 +19,9 @@ public class ArmyTests : WorldFixture
         data.m_Bool = enabled;
         return go;
     }
+
+    static T Field<T>(object o, string name) =>
+        (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
 
     /// <summary>The structure's menu action, as its HUD button calls it; returns the screen it opens.</summary>
     static T Act<T>(Structure s, string screen) where T : WrapUIBase
@@ -53,6 +58,61 @@ public class ArmyTests : WorldFixture
         Assert.Equal(gold - GameMgr.TableObjectLvStat.Get(Soldier + 2).UnitUpgradeMoney[0], pc.Money[0]);
         Assert.True(pc.Account.Cash < 100);
         Assert.Equal(0, barrack.JobType);
+    }
+
+    [Fact]
+    public void RaceSkillUpgrade_FromItsScreen_RaisesTheSkillLevel()
+    {
+        Structure hall = null;
+        Pc pc = EnterVillage(p => { hall = Add(p, RaceSkillHall, 2, 4, 4); p.Account.Cash = 100; });
+        ulong gold = pc.Money[0];
+        RaceSkillUpgradeUI screen = Act<RaceSkillUpgradeUI>(hall, "UIRaceSkillUpgrade");
+
+        screen.Callback_SkillUpgradeClick(Slot(RaceSkill));
+        screen.MsgCB_UpgradeCashClickOK();
+
+        Assert.True(Run(() => GameMgr.PcOwn.GetUpgradeLv(UpgradeType.RaceSkill, RaceSkill) == 2));
+        Assert.Equal(2, pc.Upgrades[(byte)UpgradeType.RaceSkill][RaceSkill]);
+        Assert.Equal(gold - GameMgr.TableSkillValue.Get(RaceSkill + 2).ReqMoney, pc.Money[0]);
+        Assert.True(Run(() => Field<ObjectHeader>(screen, "m_SelectSkill")._Lv == 2));      // the screen moved on to the next level
+    }
+
+    [Fact]
+    public void Heroes_HiredLevelledAndPlaced_FromTheirScreens()
+    {
+        Structure hall = null, camp = null, tower = null;
+        Pc pc = EnterVillage(p =>
+        {
+            hall = Add(p, HeroHall, 2, 4, 4); camp = Add(p, HeroCamp, 1, 10, 4); tower = Add(p, HeroTower, 1, 4, 10);
+            p.Rune[0] = 50; p.Account.Cash = 100;
+        });
+        ulong gold = pc.Money[0];
+        Assert.True(Run(() => GameMgr.PcOwn.GetHeroInfo(Hero) != null));       // listed by the hero list, not hired (level 0)
+        Assert.Equal(0, GameMgr.PcOwn.GetHeroInfo(Hero)._Lv);
+
+        HeroListUI list = Act<HeroListUI>(hall, "UIHeroList");
+        list.Callback_HeroOpenClick(Slot(Hero));
+        Assert.True(Run(() => GameMgr.PcOwn.GetHeroInfo(Hero)._Lv == 1));
+        Assert.Equal(gold - GameMgr.TableObject.Get(Hero).OpenPriceValue, pc.Money[0]);
+
+        list.Callback_HeroLevelUpCashClickOK();                                  // the boost box's OK on the hired hero
+        Assert.True(Run(() => GameMgr.PcOwn.GetHeroInfo(Hero)._Lv == 2));
+        Assert.Equal(50 - GameMgr.TableObjectLvStat.Get(Hero + 2).ReqRune, pc.Rune[0]);
+        list.Callback_MainHeroOK();
+        Assert.True(Run(() => GameMgr.PcOwn.MainHeroTID == Hero));
+
+        HeroCampUI campScreen = Act<HeroCampUI>(camp, "UIHeroCamp");
+        campScreen.Callback_HeroListClick(Hero);
+        campScreen.Callback_HeroSelectClick();
+        Assert.True(Run(() => GameMgr.PcOwn.AttackHeroTID == Hero));
+        Assert.Equal(Hero, pc.AttackHeroTid);
+
+        HeroDefenceUI towerScreen = Act<HeroDefenceUI>(tower, "UIHeroDefence");
+        towerScreen.Callback_HeroListClick(Hero);
+        towerScreen.Callback_HeroSelectOK();                                     // the attack hero moves to the tower: confirmed
+        Assert.True(Run(() => GameMgr.PcOwn.GetHeroInfo(Hero)._DefenceStructureNo == tower.Id));
+        Assert.Equal(tower.Id, pc.Heroes[0].DefenceStructureNo);
+        Assert.Equal(0u, pc.AttackHeroTid);
     }
 
     [Fact]

@@ -13,7 +13,7 @@ namespace GameServerStandIn
         public const byte JobEnd = 0, JobCancel = 1;   // the client's StructureJobResult
         public static class Err { public const uint NoJob = 300, MaxLevel = 301, LimitLevel = 302, NoHero = 303, HeroOwned = 304, BadLevel = 305; }
 
-        class JobTimer { public DateTime End; public ulong[] Paid = new ulong[3]; }
+        class JobTimer { public DateTime End; public ulong[] Paid = new ulong[3]; public uint PaidRune; }
         static readonly ConditionalWeakTable<Structure, JobTimer> s_Jobs = new ConditionalWeakTable<Structure, JobTimer>();
 
         public void Register(Dictionary<ushort, Handler> h)
@@ -30,15 +30,21 @@ namespace GameServerStandIn
                 if (s == null) c.Nak(r._ID, StructureArea.Err.NoStructure); else SendStorage(c, s);
             });
             h[PacketID.Protocol_Hero_OnHeroBuy] = VillageArea.Pc(HeroBuy);
-            h[PacketID.Protocol_Hero_OnAttackSet] = VillageArea.Pc((c, r, pc) => SetHero(c, r, pc, tid => pc.AttackHeroTid = tid));
+            h[PacketID.Protocol_Hero_OnAttackSet] = VillageArea.Pc((c, r, pc) => SetHero(c, r, pc, tid =>
+            {
+                pc.AttackHeroTid = tid;
+                if (Owned(pc, tid) is Hero hero) hero.DefenceStructureNo = 0;      // an attack hero leaves its tower
+            }));
             h[PacketID.Protocol_Hero_OnMainSet] = VillageArea.Pc((c, r, pc) => SetHero(c, r, pc, tid => pc.MainHeroTid = tid));
             h[PacketID.Protocol_Hero_OnDefenceSet] = VillageArea.Pc((c, r, pc) =>
             {
                 ushort no = r._Reader.ReadUInt16(); uint tid = r._Reader.ReadUInt32();
-                Hero hero = pc.Heroes.Find(x => x.Tid == tid);
+                Hero hero = Owned(pc, tid);
                 if (tid != 0 && hero == null) { c.Nak(r._ID, Err.NoHero, tid); return; }
+                if (tid != 0 && StructureArea.Find(pc, no) == null) { c.Nak(r._ID, StructureArea.Err.NoStructure, no); return; }
                 foreach (Hero x in pc.Heroes.Where(x => x.DefenceStructureNo == no)) x.DefenceStructureNo = 0;
                 if (hero != null) hero.DefenceStructureNo = no;
+                if (tid != 0 && pc.AttackHeroTid == tid) pc.AttackHeroTid = 0;      // a defending hero no longer attacks
                 c.Reply(r, w => { w.Write(no); w.Write(tid); });
             });
         }
@@ -74,6 +80,12 @@ namespace GameServerStandIn
                     if (st == null) return null;
                     return (UpgradeType.Object, st.UnitUpgradeMoney, st.UpgradeTime, st.LimitLevel);
                 }
+                case StructureJobType.HeroLvUp:
+                {
+                    LvStatRow st = ObjectTables.Stat(tid, (int)cnt);
+                    if (st == null) return null;
+                    return (UpgradeType.Object, new ulong[3], st.UpgradeTime, st.LimitLevel);    // paid in fire runes (ReqRune)
+                }
                 case StructureJobType.RaceSkillUpgrade:
                 {
                     SkillValueRow sv = SkillTables.Value(tid, (int)cnt);
@@ -104,15 +116,18 @@ namespace GameServerStandIn
             if (price == null) { c.Nak(r._ID, StructureArea.Err.NoObject, tid); return; }
             var (type, cost, sec, limit) = price.Value;
             if (job != StructureJobType.UnitTrain && job != StructureJobType.HeroLvUp && cnt != Level(pc, type, tid) + 1) { c.Nak(r._ID, Err.BadLevel, tid); return; }
-            if (job == StructureJobType.HeroLvUp && cnt != (pc.Heroes.Find(x => x.Tid == tid)?.Lv ?? 0) + 1) { c.Nak(r._ID, Err.NoHero, tid); return; }
+            if (job == StructureJobType.HeroLvUp && (Owned(pc, tid) == null || cnt != Owned(pc, tid).Lv + 1)) { c.Nak(r._ID, Err.NoHero, tid); return; }
             if (limit > s.Lv) { c.Nak(r._ID, Err.LimitLevel, tid); return; }
+            uint rune = job == StructureJobType.HeroLvUp ? ObjectTables.Stat(tid, (int)cnt).ReqRune : 0;
+            if (pc.Rune[0] < rune) { c.Nak(r._ID, StructureArea.Err.NotEnoughMoney, tid); return; }
             bool instant = (cashFlag & (byte)CashUseFlag.FlagTime) != 0 || sec == 0;
             if (instant && !StructureArea.PayCash(pc, StructureArea.TimeCash(sec))) { c.Nak(r._ID, StructureArea.Err.NotEnoughCash, tid); return; }
             if (!StructureArea.Pay(pc, cost)) { c.Nak(r._ID, StructureArea.Err.NotEnoughMoney, tid); return; }
             SendMoney(c, pc);
+            if (rune > 0) { pc.Rune[0] -= rune; SendRune(c, pc); }
 
             s.JobType = (byte)job; s.JobTid = tid; s.JobCnt = cnt; s.JobRemainSec = instant ? 0 : sec;
-            s_Jobs.AddOrUpdate(s, new JobTimer { End = DateTime.UtcNow.AddSeconds(s.JobRemainSec), Paid = cost });
+            s_Jobs.AddOrUpdate(s, new JobTimer { End = DateTime.UtcNow.AddSeconds(s.JobRemainSec), Paid = cost, PaidRune = rune });
             SendJob(c, s);
             if (instant) Finish(c, r, pc, s, cashFlag);
         }
@@ -136,7 +151,7 @@ namespace GameServerStandIn
                     SendStorage(c, s);
                     break;
                 case StructureJobType.HeroLvUp:
-                    Hero hero = pc.Heroes.Find(x => x.Tid == tid);
+                    Hero hero = Owned(pc, tid);
                     if (hero != null) hero.Lv = (byte)cnt;
                     c.Send((ushort)SgTrGameHero.eSgTrGameHeroLevelUpAck, w => { w.HeroInfo(hero); w.Write(true); });
                     break;
@@ -159,6 +174,7 @@ namespace GameServerStandIn
         {
             ulong[] refund = s_Jobs.TryGetValue(s, out JobTimer t) ? t.Paid : new ulong[3];
             for (int i = 0; i < 3; i++) pc.Money[i] += refund[i];
+            if (t != null && t.PaidRune > 0) { pc.Rune[0] += t.PaidRune; SendRune(c, pc); }
             byte job = s.JobType; uint tid = s.JobTid, cnt = s.JobCnt;
             ClearJob(s);
             SendMoney(c, pc);
@@ -171,26 +187,57 @@ namespace GameServerStandIn
 
         static void ClearJob(Structure s) { s.JobType = 0; s.JobTid = 0; s.JobCnt = 0; s.JobRemainSec = 0; s_Jobs.Remove(s); }
 
-        /// <summary>A hero of the PC's race joins once; its price (the object's open price, in fire runes) is paid.</summary>
+        /// <summary>The heroes a PC may hire (objects of type 0, kind 2 of its race or of no race), the unhired ones at level 0 as the client lists them.</summary>
+        public static List<Hero> HeroList(Pc pc) =>
+            ObjectTables.Objects.Where(o => o.Type == 0 && o.Kind == 2 && (o.Race == pc.Race || o.Race == 0)).OrderBy(o => o.Tid)
+                .Select(o => Owned(pc, o.Tid) ?? new Hero { Tid = o.Tid, Lv = 0 }).ToList();
+
+        static Hero Owned(Pc pc, uint tid) => pc.Heroes.Find(x => x.Tid == tid && x.Lv > 0);
+
+        /// <summary>A hero joins once, when the hall has its open level; its open price is paid in gold, or in fire runes for a hero of no race.</summary>
         static void HeroBuy(Client c, PacketReader r, Pc pc)
         {
             uint tid = r._Reader.ReadUInt32(); r._Reader.ReadBoolean();
             ObjectRow o = ObjectTables.Object(tid);
-            if (o == null || o.Race != pc.Race || o.Type != 0 || o.Kind != 2) { c.Nak(r._ID, Err.NoHero, tid); return; }
-            if (pc.Heroes.Any(x => x.Tid == tid)) { c.Nak(r._ID, Err.HeroOwned, tid); return; }
-            if (pc.Rune[0] < o.OpenPrice) { c.Nak(r._ID, StructureArea.Err.NotEnoughMoney, tid); return; }
-            pc.Rune[0] -= (uint)o.OpenPrice;
+            if (o == null || (o.Race != pc.Race && o.Race != 0) || o.Type != 0 || o.Kind != 2) { c.Nak(r._ID, Err.NoHero, tid); return; }
+            if (Owned(pc, tid) != null) { c.Nak(r._ID, Err.HeroOwned, tid); return; }
+            if (HallLevel(pc) < OpenLv(tid)) { c.Nak(r._ID, Err.LimitLevel, tid); return; }
+            if (o.Race == 0)
+            {
+                if (pc.Rune[0] < o.OpenPrice) { c.Nak(r._ID, StructureArea.Err.NotEnoughMoney, tid); return; }
+                pc.Rune[0] -= (uint)o.OpenPrice;
+                SendRune(c, pc);
+            }
+            else
+            {
+                if (!StructureArea.Pay(pc, new[] { o.OpenPrice, 0ul, 0ul })) { c.Nak(r._ID, StructureArea.Err.NotEnoughMoney, tid); return; }
+                SendMoney(c, pc);
+            }
+            pc.Heroes.RemoveAll(x => x.Tid == tid);
             Hero hero = new Hero { Tid = tid, Lv = 1 };
             pc.Heroes.Add(hero);
-            c.Send((ushort)SgTrGamePc.eSgTrGamePcRuneAck, w => { foreach (uint x in pc.Rune) w.Write(x); });
             c.Send((ushort)SgTrGameHero.eSgTrGameHeroUpdateNtf, w => w.HeroInfo(hero));
             c.Reply(r, w => w.Write(tid));
         }
 
+        static void SendRune(Client c, Pc pc) => c.Send((ushort)SgTrGamePc.eSgTrGamePcRuneAck, w => { foreach (uint x in pc.Rune) w.Write(x); });
+
+        static Dictionary<uint, byte> s_OpenLv;
+        /// <summary>The hall level an object opens at (TableObject.csv OpenLv).</summary>
+        static byte OpenLv(uint tid)
+        {
+            if (s_OpenLv == null)
+                s_OpenLv = ObjectTables.Rows("TableObject.csv").ToDictionary(c => uint.Parse(c("TID")), c => byte.TryParse(c("OpenLv"), out byte v) ? v : (byte)0);
+            return s_OpenLv.TryGetValue(tid, out byte lv) ? lv : (byte)0;
+        }
+
+        static byte HallLevel(Pc pc) =>
+            pc.Structures.Where(x => ObjectTables.Object(x.Tid) is ObjectRow o && o.Type == 1 && o.Kind == 0).Select(x => x.Lv).DefaultIfEmpty((byte)0).Max();
+
         static void SetHero(Client c, PacketReader r, Pc pc, Action<uint> set)
         {
             uint tid = r._Reader.ReadUInt32();
-            if (tid != 0 && !pc.Heroes.Any(x => x.Tid == tid)) { c.Nak(r._ID, Err.NoHero, tid); return; }
+            if (tid != 0 && Owned(pc, tid) == null) { c.Nak(r._ID, Err.NoHero, tid); return; }
             set(tid);
             c.Reply(r, w => w.Write(tid));
         }

@@ -31,7 +31,7 @@ namespace GameServerStandIn
                 byte type = r._Reader.ReadByte();
                 c.Reply(r, w => { w.Write(type); w.Write(VillageArea.Remain(pc.FreeBoxNext)); w.Write(FreeBoxCash); w.Write(pc.FreeBoxOpened); });
             });
-            h[PacketID.Protocol_Hero_OnHeroList] = VillageArea.Pc((c, r, pc) => c.Reply(r, w => { w.Write((byte)pc.Heroes.Count); foreach (Hero x in pc.Heroes) w.HeroInfo(x); }));
+            h[PacketID.Protocol_Hero_OnHeroList] = VillageArea.Pc((c, r, pc) => c.Reply(r, w => { var all = ArmyArea.HeroList(pc); w.Write((byte)all.Count); foreach (Hero x in all) w.HeroInfo(x); }));
             h[PacketID.Protocol_HeroRequest_OnHeroRequestList] = VillageArea.Pc((c, r, pc) => c.Reply(r, w => w.Write((byte)0)));
         }
 
