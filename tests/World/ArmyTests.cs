@@ -129,4 +129,21 @@ public class ArmyTests : WorldFixture
         Assert.Equal(2, ArmyArea.Level(pc, UpgradeType.Object, Soldier));
         Assert.Equal(gold, pc.Money[0]);
     }
+
+    [Fact]
+    public void HeroHireAndLevelUp_WithoutTheirPrice_AreRefused()
+    {
+        Structure hall = null;
+        Pc pc = EnterVillage(p => { hall = Add(p, HeroHall, 3, 4, 4); p.Money[0] = 100; });
+
+        GameMgr.Network.SendHeroBuy(NetType.NT_GAME, Hero, false);            // 500 gold asked, 100 held
+        Assert.False(Run(() => GameMgr.PcOwn.GetHeroInfo(Hero)?._Lv == 1, 3));
+        Assert.DoesNotContain(pc.Heroes, h => h.Lv > 0);
+        Assert.Equal(100ul, pc.Money[0]);
+
+        lock (m_Server.World.Lock) pc.Heroes.Add(new Hero { Tid = Hero, Lv = 1 });
+        GameMgr.Network.SendStructureJobUpdate(NetType.NT_GAME, hall.Id, (byte)StructureJobType.HeroLvUp, (byte)StructureJobState.Start,
+            Hero, 2, (byte)CashUseFlag.FlagTime);                              // level 2 costs fire runes: none held
+        Assert.False(Run(() => pc.Heroes[0].Lv == 2 || hall.JobType != 0, 3));
+    }
 }
