@@ -13,6 +13,12 @@ public static class GameScreens
     /// </summary>
     public const int ArrayLength = 7;
 
+    /// <summary>Arrays the scene holds at another length than <see cref="ArrayLength"/>: the hero request's reward slots (two normal, one great).</summary>
+    static readonly System.Collections.Generic.Dictionary<(Type, string), int> s_Lengths = new System.Collections.Generic.Dictionary<(Type, string), int>
+    {
+        [(typeof(HeroRequestUI), "m_ItemList")] = Global.g_uHeroRequestNormalRewardCnt + 1,
+    };
+
     /// <summary>Screens of other scenes (login, race choice), not part of the game scene.</summary>
     static readonly Type[] s_NotInGameScene = { typeof(RaceCreateUI), typeof(SelectPcUI) };
 
@@ -50,7 +56,7 @@ public static class GameScreens
                 if (items == null || items.Length == 0)
                 {
                     if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
-                    items = Array.CreateInstance(e, ArrayLength);
+                    items = Array.CreateInstance(e, s_Lengths.TryGetValue((t, f.Name), out int length) ? length : ArrayLength);
                     f.SetValue(c, items);
                 }
                 for (int i = 0; i < items.Length; i++)

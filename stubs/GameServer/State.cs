@@ -25,6 +25,9 @@ namespace GameServerStandIn
         public uint Tid; public byte Lv = 1; public uint Piece; public byte[] SkillLv = new byte[4]; public ushort DefenceStructureNo;
     }
 
+    /// <summary>A hero request (TableHeroRequest row) offered to a PC: state 0 offered, 1 running until End; its result is fixed at the start.</summary>
+    public class HeroQuest { public uint Tid, HeroTid; public byte State, Result; public DateTime End; }
+
     public class Structure
     {
         public uint Tid; public byte Lv = 1; public ushort Id; public byte StateFlag; public byte X, Z;
@@ -62,6 +65,7 @@ namespace GameServerStandIn
         public ushort NextStructureId = 1;
         /// <summary>Researched levels by upgrade group (UpgradeType: units, race skills, buffs): TID -> level.</summary>
         public Dictionary<uint, byte>[] Upgrades = { new Dictionary<uint, byte>(), new Dictionary<uint, byte>(), new Dictionary<uint, byte>() };
+        public List<HeroQuest> HeroQuests = new List<HeroQuest>();
     }
 
     /// <summary>

@@ -9,7 +9,7 @@ using Xunit;
 public class ArmyTests : WorldFixture
 {
     const uint Barrack = 63000, Soldier = 10100, RaceSkill = 900001, RaceSkillHall = 66000;
-    const uint Hero = 12000, HeroHall = 65000, HeroCamp = 65100, HeroTower = 65200;
+    const uint Hero = 12000, HeroHall = 65000, HeroCamp = 65100, HeroTower = 65200, Request = 1;
 
     static GameObject Slot(uint tid, bool enabled = true)
     {
@@ -113,6 +113,34 @@ public class ArmyTests : WorldFixture
         Assert.True(Run(() => GameMgr.PcOwn.GetHeroInfo(Hero)._DefenceStructureNo == tower.Id));
         Assert.Equal(tower.Id, pc.Heroes[0].DefenceStructureNo);
         Assert.Equal(0u, pc.AttackHeroTid);
+    }
+
+    [Fact]
+    public void HeroRequest_StartedFromItsScreen_PaysItsRewardWhenDone()
+    {
+        foreach (int option in new[] { ServerContents.HERO_SKILL_UPGRADE, 345, (int)ContentsSwitchType.HeroRequest }) m_Server.World.ContentsOptions[option] = 1;
+        m_Server.World.ContentsSwitches[(uint)ContentsSwitchType.HeroRequest] = true;
+        Pc pc = EnterVillage(p => p.Heroes.Add(new Hero { Tid = Hero, Lv = 3 }));     // above the recommended level 2: a great success
+        Assert.True(Run(() => GameMgr.PcOwn.GetHereRequestInfo(Request) != null));    // offered with the village
+        HeroRequestUI screen = (HeroRequestUI)GameMgr.UI.Get("UIHeroRequest");
+        ulong[] money = (ulong[])pc.Money.Clone();
+
+        GameMgr.Network.SendHeroRequestEx(ServerType.GLOBAL_MIDDLE, Request);          // as the occupation map's request mark asks
+        Assert.True(Run(() => screen.IsOpen()));
+        screen.Callback_HeroListClick(Hero);
+        screen.Callback_Start();
+        Assert.True(Run(() => GameMgr.PcOwn.GetHereRequestInfo(Request)._State == (byte)HeroRequestState.Processing));
+        ulong cost = GameMgr.TableHeroRequest.Get(Request).CostGold;
+        Assert.Equal(money[0] - cost, pc.Money[0]);
+
+        lock (m_Server.World.Lock) pc.HeroQuests[0].End = System.DateTime.UtcNow;    // its time is up
+        GameMgr.Network.SendHeroRequestEx(ServerType.GLOBAL_MIDDLE, Request);
+        Assert.True(Run(() => screen.IsOpen() && Field<HeroRequest>(screen, "m_RequestInfo")._State == (byte)HeroRequestState.Result));
+        screen.Callback_Type();                                                        // reveal the rewards and take them
+
+        Assert.True(Run(() => GameMgr.PcOwn.GetHereRequestInfo(Request) == null));
+        Assert.Equal(new[] { money[0] + cost, money[1] + cost, money[2] + cost }, pc.Money);
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[2] == pc.Money[2]));
     }
 
     [Fact]

@@ -11,7 +11,7 @@ namespace GameServerStandIn
     public class ArmyArea : IArea
     {
         public const byte JobEnd = 0, JobCancel = 1;   // the client's StructureJobResult
-        public static class Err { public const uint NoJob = 300, MaxLevel = 301, LimitLevel = 302, NoHero = 303, HeroOwned = 304, BadLevel = 305; }
+        public static class Err { public const uint NoJob = 300, MaxLevel = 301, LimitLevel = 302, NoHero = 303, HeroOwned = 304, BadLevel = 305, NoRequest = 306, HeroBusy = 307, RequestLimit = 308; }
 
         class JobTimer { public DateTime End; public ulong[] Paid = new ulong[3]; public uint PaidRune; }
         static readonly ConditionalWeakTable<Structure, JobTimer> s_Jobs = new ConditionalWeakTable<Structure, JobTimer>();
@@ -47,6 +47,95 @@ namespace GameServerStandIn
                 if (tid != 0 && pc.AttackHeroTid == tid) pc.AttackHeroTid = 0;      // a defending hero no longer attacks
                 c.Reply(r, w => { w.Write(no); w.Write(tid); });
             });
+            h[PacketID.Protocol_HeroRequest_OnHeroRequestEx] = VillageArea.Pc((c, r, pc) =>
+            {
+                HeroQuest q = Quest(pc, r._Reader.ReadUInt32());
+                if (q == null) { c.Nak(r._ID, Err.NoRequest); return; }
+                HeroRequestRow row = HeroRequestRow.Get(q.Tid);
+                c.Reply(r, w =>
+                {
+                    WriteQuest(w, q);
+                    foreach (var (kind, value) in new[] { (0, row.CostGold * 2), (1, row.CostGold) })      // normal rewards: gold, wood
+                    { w.Write(false); w.Write((byte)ResourceType.Money); w.Write((byte)kind); w.Write(value); }
+                    w.Write(false); w.Write((byte)ResourceType.Money); w.Write((byte)2); w.Write(row.CostGold);   // great success: stone too
+                });
+            });
+            h[PacketID.Protocol_HeroRequest_OnHeroRequestStart] = VillageArea.Pc(HeroRequestStart);
+            h[PacketID.Protocol_HeroRequest_OnHeroRequestCancel] = VillageArea.Pc((c, r, pc) =>
+            {
+                uint tid = r._Reader.ReadUInt32();
+                HeroQuest q = Quest(pc, tid);
+                if (q == null || QuestState(q) != (byte)HeroRequestState.Processing) { c.Nak(r._ID, Err.NoRequest, tid); return; }
+                q.State = 0; q.HeroTid = 0; q.Result = 0;                       // the hero comes back; the gold stays spent
+                c.Reply(r, w => w.Write(tid));
+            });
+            h[PacketID.Protocol_HeroRequest_OnHeroRequestRewardReceive] = VillageArea.Pc((c, r, pc) =>
+            {
+                uint tid = r._Reader.ReadUInt32();
+                HeroQuest q = Quest(pc, tid);
+                if (q == null || QuestState(q) != (byte)HeroRequestState.Result) { c.Nak(r._ID, Err.NoRequest, tid); return; }
+                ulong cost = HeroRequestRow.Get(tid).CostGold;
+                ulong[] reward = new ulong[3];
+                if (q.Result != (byte)HeroRequestResult.Failed) { reward[0] = cost * 2; reward[1] = cost; }
+                if (q.Result == (byte)HeroRequestResult.GreatSuccess) reward[2] = cost;
+                for (int i = 0; i < 3; i++) pc.Money[i] = Math.Min(pc.MoneyMax[i], pc.Money[i] + reward[i]);
+                pc.HeroQuests.Remove(q);
+                SendMoney(c, pc);
+                c.Reply(r, w => w.Write(tid));
+            });
+        }
+
+        // ---- hero requests: offered from TableHeroRequest by the hall level, one hero each, a limited number running at once ----
+
+        /// <summary>The PC's requests; a row its hall has reached is offered (again, once its reward was taken).</summary>
+        static List<HeroQuest> Quests(Pc pc)
+        {
+            byte hall = HallLevel(pc);
+            foreach (HeroRequestRow row in HeroRequestRow.All.Where(x => x.AppearHallLv <= hall))
+                if (!pc.HeroQuests.Any(q => q.Tid == row.Tid)) pc.HeroQuests.Add(new HeroQuest { Tid = row.Tid });
+            return pc.HeroQuests;
+        }
+
+        static HeroQuest Quest(Pc pc, uint tid) => Quests(pc).Find(q => q.Tid == tid);
+
+        /// <summary>A running request whose time is up has its result.</summary>
+        static byte QuestState(HeroQuest q) =>
+            q.State == (byte)HeroRequestState.Processing && q.End <= DateTime.UtcNow ? (byte)HeroRequestState.Result : q.State;
+
+        static void WriteQuest(BinaryWriter w, HeroQuest q)
+        {
+            byte state = QuestState(q);
+            w.Write(q.Tid); w.Write(0u);                                   // no occupation holds it
+            w.Write(state); w.Write(state == (byte)HeroRequestState.Processing ? VillageArea.Remain(q.End) : 0u);
+            w.Write(q.HeroTid); w.Write(state == (byte)HeroRequestState.Result ? q.Result : (byte)0);
+        }
+
+        public static void HeroRequestList(Client c, PacketReader r, Pc pc)
+        {
+            List<HeroQuest> all = Quests(pc);
+            c.Reply(r, w => { w.Write((byte)all.Count); foreach (HeroQuest q in all) WriteQuest(w, q); });
+        }
+
+        /// <summary>
+        /// A free hero (hired, not the attack hero, on no tower, on no other request) goes for the row's cost in gold, while fewer
+        /// requests run than the hall level allows (TablePcHallLv). Its level against the recommended one fixes the result:
+        /// below fails, equal succeeds, above succeeds greatly.
+        /// </summary>
+        static void HeroRequestStart(Client c, PacketReader r, Pc pc)
+        {
+            uint tid = r._Reader.ReadUInt32(), heroTid = r._Reader.ReadUInt32();
+            HeroQuest q = Quest(pc, tid);
+            if (q == null || q.State != 0) { c.Nak(r._ID, Err.NoRequest, tid); return; }
+            Hero hero = Owned(pc, heroTid);
+            if (hero == null) { c.Nak(r._ID, Err.NoHero, heroTid); return; }
+            if (pc.AttackHeroTid == heroTid || hero.DefenceStructureNo != 0 || pc.HeroQuests.Any(x => x.State != 0 && x.HeroTid == heroTid)) { c.Nak(r._ID, Err.HeroBusy, heroTid); return; }
+            if (pc.HeroQuests.Count(x => x.State != 0) >= HeroRequestRow.RunningMax(HallLevel(pc))) { c.Nak(r._ID, Err.RequestLimit, tid); return; }
+            HeroRequestRow row = HeroRequestRow.Get(tid);
+            if (!StructureArea.Pay(pc, new[] { row.CostGold, 0ul, 0ul })) { c.Nak(r._ID, StructureArea.Err.NotEnoughMoney, tid); return; }
+            SendMoney(c, pc);
+            q.State = (byte)HeroRequestState.Processing; q.HeroTid = heroTid; q.End = DateTime.UtcNow.AddSeconds(row.RunTimeSec);
+            q.Result = (byte)(hero.Lv < row.RecommendHeroLv ? HeroRequestResult.Failed : hero.Lv == row.RecommendHeroLv ? HeroRequestResult.Success : HeroRequestResult.GreatSuccess);
+            c.Reply(r, w => WriteQuest(w, q));
         }
 
         public static byte Level(Pc pc, UpgradeType type, uint tid) =>
@@ -263,6 +352,28 @@ namespace GameServerStandIn
                 }
             }
             return s_Values.TryGetValue(tid + (uint)lv, out SkillValueRow s) ? s : null;
+        }
+    }
+
+    /// <summary>TableHeroRequest.csv, and the running limit by hall level from TablePcHallLv.csv.</summary>
+    public class HeroRequestRow
+    {
+        public uint Tid; public byte AppearHallLv, RecommendHeroLv; public uint RunTimeSec; public ulong CostGold;
+        static List<HeroRequestRow> s_All;
+        static Dictionary<byte, byte> s_Max;
+
+        public static List<HeroRequestRow> All => s_All ?? (s_All = ObjectTables.Rows("TableHeroRequest.csv").Select(c => new HeroRequestRow
+        {
+            Tid = uint.Parse(c("TID")), AppearHallLv = byte.Parse(c("AppearHallLv")), RecommendHeroLv = byte.Parse(c("RecommendHeroLv")),
+            RunTimeSec = uint.Parse(c("RunTimeSec")), CostGold = ulong.Parse(c("CostGold")),
+        }).ToList());
+
+        public static HeroRequestRow Get(uint tid) => All.Find(x => x.Tid == tid);
+
+        public static byte RunningMax(byte hallLv)
+        {
+            if (s_Max == null) s_Max = ObjectTables.Rows("TablePcHallLv.csv").ToDictionary(c => byte.Parse(c("TID")), c => byte.Parse(c("HeroRequestCntMax")));
+            return s_Max.TryGetValue(hallLv, out byte n) ? n : (byte)0;
         }
     }
 }

@@ -32,7 +32,7 @@ namespace GameServerStandIn
                 c.Reply(r, w => { w.Write(type); w.Write(VillageArea.Remain(pc.FreeBoxNext)); w.Write(FreeBoxCash); w.Write(pc.FreeBoxOpened); });
             });
             h[PacketID.Protocol_Hero_OnHeroList] = VillageArea.Pc((c, r, pc) => c.Reply(r, w => { var all = ArmyArea.HeroList(pc); w.Write((byte)all.Count); foreach (Hero x in all) w.HeroInfo(x); }));
-            h[PacketID.Protocol_HeroRequest_OnHeroRequestList] = VillageArea.Pc((c, r, pc) => c.Reply(r, w => w.Write((byte)0)));
+            h[PacketID.Protocol_HeroRequest_OnHeroRequestList] = VillageArea.Pc(ArmyArea.HeroRequestList);
         }
 
         static void MailList(Client c, PacketReader r, Pc pc)
