@@ -68,7 +68,7 @@ public enum JobType
 {
     Job_Finish_End = 1,
     Job_Finish_Cancel = 2,
-    ArrangeStructure = 3,
+    ArrangeStructure = (int)StructureJobType.ChildStructureBuild,   // the lab's job: an ancient tower made
     Expedition = 4,
     GlobalBuff = 5,
 }

@@ -116,7 +116,8 @@ public enum BitFlag { NotBuy = 0x01 }
 
 // Objects and structures (TableObject Type and Kind).
 public enum CommonKind { Hero = (int)ObjectType.Creature }
-public enum ObjectKind { AncientTowerLab = (int)StructureKind.AncientTowerLab, SkillTower = (int)StructureKind.RaceSkill, Defenser = (int)CreatureKind.Hero }
+/// <summary>Object kinds the screens filter by; AncientTowerLab: what the lab makes, the ancient towers.</summary>
+public enum ObjectKind { AncientTowerLab = (int)StructureKind.AncientTower, SkillTower = (int)StructureKind.RaceSkill, Defenser = (int)CreatureKind.Hero }
 public enum AOEObjectKind { PC_HEADQUARTERS = (int)StructureKind.Hall, PC_OGRE_FORTRESS = 200 }
 public static class ObjectTable { public enum ERace { Air = 2 } }
 public static class DistributedData

@@ -34,6 +34,7 @@ namespace GameServerStandIn
         public uint BuildRemainSec, ElapsedSec;
         public byte JobType; public uint JobTid, JobCnt, JobRemainSec;
         public uint StorageTid, StorageCnt;
+        public uint ParentTid; public ushort ParentId;   // an ancient tower: the lab that made it
     }
 
     public class LayoutSlot { public uint Tid; public ushort No; public byte X, Z, Lv; }

@@ -68,8 +68,8 @@ namespace GameServerStandIn
             w.Write(s.BuildRemainSec);
             w.Write(s.ElapsedSec);
             w.Write(0u);            // deleted remain
-            w.Write(0u);            // parent tid
-            w.Write((ushort)0);     // parent id
+            w.Write(s.ParentTid);   // parent tid
+            w.Write(s.ParentId);    // parent id
             w.Write(s.JobType); w.Write(s.JobTid); w.Write(s.JobCnt); w.Write(s.JobRemainSec);
             w.Write(s.StorageTid); w.Write(s.StorageCnt);
         }

@@ -9,6 +9,7 @@ using Xunit;
 public class ArmyTests : WorldFixture
 {
     const uint Barrack = 63000, Soldier = 10100, RaceSkill = 900001, RaceSkillHall = 66000;
+    const uint Lab = 67000, Tower = 68000;
     const uint Hero = 12000, HeroHall = 65000, HeroCamp = 65100, HeroTower = 65200, Request = 1;
 
     static GameObject Slot(uint tid, bool enabled = true)
@@ -141,6 +142,25 @@ public class ArmyTests : WorldFixture
         Assert.True(Run(() => GameMgr.PcOwn.GetHereRequestInfo(Request) == null));
         Assert.Equal(new[] { money[0] + cost, money[1] + cost, money[2] + cost }, pc.Money);
         Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[2] == pc.Money[2]));
+    }
+
+    [Fact]
+    public void AncientTowerLab_MakesATowerFromAncientItems()
+    {
+        m_Server.World.ContentsOptions[ServerContents.ANCIENT_TOWER_LAB] = 1;
+        Structure lab = null;
+        Pc pc = EnterVillage(p => { lab = Add(p, Lab, 1, 4, 4); p.AncientItem[0] = 5; });
+        AncientTowerLabUI screen = Act<AncientTowerLabUI>(lab, "UIAncientTowerLab");
+        Assert.True(screen.IsOpen());
+
+        TableObjectLvStatData level1 = GameMgr.TableObjectLvStat.Get(Tower + 1);
+        screen.Callback_ClickedDetailSlot(level1);                                   // the tower's level-1 row in the lab's list
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentAncientItem[0] == 5 - level1.ReqAncientItem[0]));
+
+        Structure tower = null;                                                       // the client finishes the job when its time is up
+        Assert.True(Run(() => (tower = pc.Structures.Find(x => x.Tid == Tower)) != null, level1.BuildTime + 10));
+        Assert.Equal((ArmyArea.InvisibleFlag, lab.Tid, lab.Id), (tower.StateFlag, tower.ParentTid, tower.ParentId));
+        Assert.Equal(0, lab.JobType);
     }
 
     [Fact]

@@ -13,7 +13,7 @@ namespace GameServerStandIn
         public const byte JobEnd = 0, JobCancel = 1;   // the client's StructureJobResult
         public static class Err { public const uint NoJob = 300, MaxLevel = 301, LimitLevel = 302, NoHero = 303, HeroOwned = 304, BadLevel = 305, NoRequest = 306, HeroBusy = 307, RequestLimit = 308; }
 
-        class JobTimer { public DateTime End; public ulong[] Paid = new ulong[3]; public uint PaidRune; }
+        class JobTimer { public DateTime End; public ulong[] Paid = new ulong[3]; public uint PaidRune; public uint[] PaidAncient = new uint[5]; }
         static readonly ConditionalWeakTable<Structure, JobTimer> s_Jobs = new ConditionalWeakTable<Structure, JobTimer>();
 
         public void Register(Dictionary<ushort, Handler> h)
@@ -175,6 +175,12 @@ namespace GameServerStandIn
                     if (st == null) return null;
                     return (UpgradeType.Object, new ulong[3], st.UpgradeTime, st.LimitLevel);    // paid in fire runes (ReqRune)
                 }
+                case StructureJobType.ChildStructureBuild:
+                {
+                    LvStatRow st = ObjectTables.Stat(tid, (int)cnt);
+                    if (st == null || ObjectTables.Object(tid)?.Kind != (byte)StructureKind.AncientTower) return null;
+                    return (UpgradeType.Object, new ulong[3], st.BuildTime, st.LimitLevel);     // paid in ancient items (ReqAncientItem)
+                }
                 case StructureJobType.RaceSkillUpgrade:
                 {
                     SkillValueRow sv = SkillTables.Value(tid, (int)cnt);
@@ -204,19 +210,23 @@ namespace GameServerStandIn
             var price = Price(pc, job, tid, cnt);
             if (price == null) { c.Nak(r._ID, StructureArea.Err.NoObject, tid); return; }
             var (type, cost, sec, limit) = price.Value;
-            if (job != StructureJobType.UnitTrain && job != StructureJobType.HeroLvUp && cnt != Level(pc, type, tid) + 1) { c.Nak(r._ID, Err.BadLevel, tid); return; }
+            if (job != StructureJobType.UnitTrain && job != StructureJobType.HeroLvUp && job != StructureJobType.ChildStructureBuild && cnt != Level(pc, type, tid) + 1) { c.Nak(r._ID, Err.BadLevel, tid); return; }
             if (job == StructureJobType.HeroLvUp && (Owned(pc, tid) == null || cnt != Owned(pc, tid).Lv + 1)) { c.Nak(r._ID, Err.NoHero, tid); return; }
             if (limit > s.Lv) { c.Nak(r._ID, Err.LimitLevel, tid); return; }
             uint rune = job == StructureJobType.HeroLvUp ? ObjectTables.Stat(tid, (int)cnt).ReqRune : 0;
             if (pc.Rune[0] < rune) { c.Nak(r._ID, StructureArea.Err.NotEnoughMoney, tid); return; }
+            uint[] items = job == StructureJobType.ChildStructureBuild ? AncientItemCost(tid + cnt) : new uint[5];
+            if (Enumerable.Range(0, 5).Any(i => pc.AncientItem[i] < items[i])) { c.Nak(r._ID, StructureArea.Err.NotEnoughMoney, tid); return; }
+            if (job == StructureJobType.ChildStructureBuild && pc.Structures.Any(x => x.ParentId == s.Id && x.StateFlag == InvisibleFlag)) { c.Nak(r._ID, StructureArea.Err.Busy, s.Id); return; }
             bool instant = (cashFlag & (byte)CashUseFlag.FlagTime) != 0 || sec == 0;
             if (instant && !StructureArea.PayCash(pc, StructureArea.TimeCash(sec))) { c.Nak(r._ID, StructureArea.Err.NotEnoughCash, tid); return; }
             if (!StructureArea.Pay(pc, cost)) { c.Nak(r._ID, StructureArea.Err.NotEnoughMoney, tid); return; }
             SendMoney(c, pc);
             if (rune > 0) { pc.Rune[0] -= rune; SendRune(c, pc); }
+            if (items.Any(x => x > 0)) { for (int i = 0; i < 5; i++) pc.AncientItem[i] -= items[i]; SendAncientItems(c, pc); }
 
             s.JobType = (byte)job; s.JobTid = tid; s.JobCnt = cnt; s.JobRemainSec = instant ? 0 : sec;
-            s_Jobs.AddOrUpdate(s, new JobTimer { End = DateTime.UtcNow.AddSeconds(s.JobRemainSec), Paid = cost, PaidRune = rune });
+            s_Jobs.AddOrUpdate(s, new JobTimer { End = DateTime.UtcNow.AddSeconds(s.JobRemainSec), Paid = cost, PaidRune = rune, PaidAncient = items });
             SendJob(c, s);
             if (instant) Finish(c, r, pc, s, cashFlag);
         }
@@ -244,6 +254,10 @@ namespace GameServerStandIn
                     if (hero != null) hero.Lv = (byte)cnt;
                     c.Send((ushort)SgTrGameHero.eSgTrGameHeroLevelUpAck, w => { w.HeroInfo(hero); w.Write(true); });
                     break;
+                case StructureJobType.ChildStructureBuild:
+                    // Made, not yet placed: an invisible tower under its lab (the client's total info lists it for the lab to place).
+                    pc.Structures.Add(new Structure { Tid = tid, Lv = (byte)cnt, Id = pc.NextStructureId++, StateFlag = InvisibleFlag, ParentTid = s.Tid, ParentId = s.Id });
+                    break;
                 default:
                     UpgradeType type = job == StructureJobType.RaceSkillUpgrade ? UpgradeType.RaceSkill : UpgradeType.Object;
                     pc.Upgrades[(byte)type][tid] = (byte)cnt;
@@ -264,6 +278,7 @@ namespace GameServerStandIn
             ulong[] refund = s_Jobs.TryGetValue(s, out JobTimer t) ? t.Paid : new ulong[3];
             for (int i = 0; i < 3; i++) pc.Money[i] += refund[i];
             if (t != null && t.PaidRune > 0) { pc.Rune[0] += t.PaidRune; SendRune(c, pc); }
+            if (t != null && t.PaidAncient.Any(x => x > 0)) { for (int i = 0; i < 5; i++) pc.AncientItem[i] += t.PaidAncient[i]; SendAncientItems(c, pc); }
             byte job = s.JobType; uint tid = s.JobTid, cnt = s.JobCnt;
             ClearJob(s);
             SendMoney(c, pc);
@@ -307,6 +322,20 @@ namespace GameServerStandIn
             pc.Heroes.Add(hero);
             c.Send((ushort)SgTrGameHero.eSgTrGameHeroUpdateNtf, w => w.HeroInfo(hero));
             c.Reply(r, w => w.Write(tid));
+        }
+
+        public const byte InvisibleFlag = 16;   // the client's StateFlag of a structure kept out of sight
+
+        static void SendAncientItems(Client c, Pc pc) => c.Send((ushort)SgTrGamePc.eSgTrGamePcAncientItemNtf, w => { foreach (uint x in pc.AncientItem) w.Write(x); });
+
+        static Dictionary<uint, uint[]> s_AncientCost;
+        /// <summary>The ancient items a level row asks (TableObjectLvStat.csv ReqAncientItem, five kinds).</summary>
+        static uint[] AncientItemCost(uint statTid)
+        {
+            if (s_AncientCost == null)
+                s_AncientCost = ObjectTables.Rows("TableObjectLvStat.csv").ToDictionary(c => uint.Parse(c("TID")),
+                    c => { uint[] v = new uint[5]; string[] p = c("ReqAncientItem").Split('|'); for (int i = 0; i < 5 && i < p.Length; i++) uint.TryParse(p[i], out v[i]); return v; });
+            return s_AncientCost.TryGetValue(statTid, out uint[] cost) ? cost : new uint[5];
         }
 
         static void SendRune(Client c, Pc pc) => c.Send((ushort)SgTrGamePc.eSgTrGamePcRuneAck, w => { foreach (uint x in pc.Rune) w.Write(x); });
