@@ -33,13 +33,21 @@ public class ArmyTests : WorldFixture
     }
 
     [Fact]
-    public void ResearchedLevels_ComeWithTheTotalInfo()
+    public void ResearchAndMadeTowers_ComeWithTheTotalInfo()
     {
-        EnterVillage(p => { p.Upgrades[(byte)UpgradeType.Object][Soldier] = 3; p.Upgrades[(byte)UpgradeType.RaceSkill][RaceSkill] = 2; });
+        Structure lab = null, tower = null;
+        EnterVillage(p =>
+        {
+            p.Upgrades[(byte)UpgradeType.Object][Soldier] = 3; p.Upgrades[(byte)UpgradeType.RaceSkill][RaceSkill] = 2;
+            lab = Add(p, Lab, 1, 4, 4);
+            tower = Add(p, Tower, 1, 0, 0); tower.StateFlag = ArmyArea.InvisibleFlag; tower.ParentTid = Lab; tower.ParentId = lab.Id;
+        });
 
         Assert.Equal(3, GameMgr.PcOwn.GetUpgradeLv(UpgradeType.Object, Soldier));
         Assert.Equal(2, GameMgr.PcOwn.GetUpgradeLv(UpgradeType.RaceSkill, RaceSkill));
         Assert.Equal(1, GameMgr.PcOwn.GetUpgradeLv(UpgradeType.Object, Soldier + 100));
+        GameMgr.PcOwn.GetCanArrangeAncientTowerID(lab.Id, Lab, out ushort id, out uint tid);   // the lab offers its made tower for placing
+        Assert.Equal((tower.Id, Tower), (id, tid));
     }
 
     [Fact]
