@@ -85,7 +85,8 @@ public class GamePlayer
         });
     }
 
-    static readonly Type[] s_RaceCreateScreens = { typeof(RaceCreateUI), typeof(RaceIntroUI), typeof(SelectPcUI) };
+    // (SelectPcUI is no screen of it: nothing registers or opens it, and its Awake reads m_Transform, which only Init sets.)
+    static readonly Type[] s_RaceCreateScreens = { typeof(RaceCreateUI), typeof(RaceIntroUI) };
 
     /// <summary>
     /// The race scene's "UI Root/Manager" with its screens: a placeholder object per screen script, woken after it

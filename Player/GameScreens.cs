@@ -27,11 +27,15 @@ public static class GameScreens
             GameObject go = Placeholder.Create(t.Name);
             go.SetActive(false);                     // wired first, woken after, as a scene load does
             go.transform.SetParent(game, false);
-            Component screen = go.AddComponent(t);
+            WrapUIBase screen = (WrapUIBase)go.AddComponent(t);
             FillArrays(screen);
+            // Woken with the script switched off (Awake registers it, OnEnable waits): a closed screen's OnEnable work
+            // (the main screen's money rollers read the PC, which exists only once the village proc has loaded) runs when it opens.
+            screen.enabled = false;
             go.SetActive(true);
             // A closed screen is an inactive object (its Open activates it and fades it in; Close fades it out and deactivates it).
-            if (screen is WrapUIBase ui && !ui.IsOpen()) go.SetActive(false);
+            if (!screen.IsOpen()) go.SetActive(false);
+            screen.enabled = true;
         }
     }
 
@@ -45,7 +49,8 @@ public static class GameScreens
             foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
                 Type e = f.FieldType.IsArray && f.FieldType.GetArrayRank() == 1 ? f.FieldType.GetElementType() : null;
-                if (e == null || !typeof(UnityEngine.Object).IsAssignableFrom(e) || e.IsAbstract || f.IsDefined(typeof(HideInInspector), true)) continue;
+                // scene objects only: arrays of assets (textures) are filled from bundles at run time
+                if (e == null || e != typeof(GameObject) && !typeof(Component).IsAssignableFrom(e) || e.IsAbstract || f.IsDefined(typeof(HideInInspector), true)) continue;
                 Array items = f.GetValue(c) as Array;
                 if (items == null || items.Length == 0)
                 {
