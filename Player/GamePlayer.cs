@@ -1,6 +1,7 @@
 // The host's part: the Unity player's work for this game - the first scene (BuildSetting and GameMgr), the frame
 // loop in real time, and the player's hand for the screens that wait for a tap (terms, race and name).
 using System;
+using System.IO;
 using Stopwatch = System.Diagnostics.Stopwatch;
 using System.Threading;
 using GameServerStandIn;
@@ -17,6 +18,7 @@ public class GamePlayer
     public GameServer Server { get; private set; }
     public PlayerHand Hand { get; } = new PlayerHand();
     public bool QuitRequested;
+    string m_CacheDir;
 
     public bool InVillage =>
         GameMgr.Proc != null && GameMgr.Proc.CurrentProcType == ProcBase.Type.Game && GameMgr.Loading != null && GameMgr.Loading.IsDone();
@@ -44,6 +46,12 @@ public class GamePlayer
             p.Port = int.Parse(colon < 0 ? serverSetting : serverSetting.Substring(colon + 1));
         }
         Debug.Log($"[player] game server {p.Host}:{p.Port}");
+        // The device's cache folder is this start's own (removed at Quit): no start reads the files an earlier one
+        // left there (IAP restore, options, pushes).
+        p.m_CacheDir = Path.Combine(Path.GetTempPath(), "TapjoyUnityPlayer", Guid.NewGuid().ToString("N"));
+        Application.temporaryCachePath = p.m_CacheDir;
+        // A new process's sign-in SDK: no answer an earlier start left waiting reaches this start's login.
+        StoveSDK.ResetLocalState();
         p.LoadFirstScene();
         return p;
     }
@@ -52,6 +60,7 @@ public class GamePlayer
     void LoadFirstScene()
     {
         RegisterScenes();
+        UnityNotificationManager.Install();             // the device's side of local notifications
         UnityEngine.SceneManagement.SceneManager.LoadScene(FirstScene);
         PlayerLoop.RunFrame(0f);
     }
@@ -144,5 +153,6 @@ public class GamePlayer
     {
         PlayerLoop.Quit();
         Server?.Stop();
+        try { Directory.Delete(m_CacheDir, true); } catch (IOException) { }
     }
 }

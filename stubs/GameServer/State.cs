@@ -13,6 +13,7 @@ namespace GameServerStandIn
         public bool Agreed;                // terms accepted once
         public byte LastRace = World.RaceNone;
         public uint Cash;
+        public byte Auth;                  // the account's permission level sent at login (the client keeps pushes from 1 on)
         public DateTime BlockedUntil;      // refused login until then: the client shows the block box
         public bool Blocked => BlockedUntil > DateTime.UtcNow;
         public string BlockReason = string.Empty;

@@ -181,7 +181,13 @@ namespace UnityEngine
         public AndroidJavaObject(string className, params object[] args) { m_className = className; }
         static Exception NoJvm() { return new NotSupportedException("AndroidJavaObject is only supported on Android (no Java VM in this player)"); }
         public T Call<T>(string methodName, params object[] args) { throw NoJvm(); }
-        public void CallStatic(string methodName, params object[] args) { throw NoJvm(); }
+        public void CallStatic(string methodName, params object[] args)
+        {
+            if (!JavaStandIns.TryGetValue(m_className, out Func<string, object[], object> call)) throw NoJvm();
+            call(methodName, args);
+        }
+        /// <summary>Host part: the Java classes of plug-ins that a stand-in answers (class name -> static call).</summary>
+        public static readonly Dictionary<string, Func<string, object[], object>> JavaStandIns = new Dictionary<string, Func<string, object[], object>>();
         public T GetStatic<T>(string fieldName) { throw NoJvm(); }
         public void Dispose() { }
     }

@@ -194,20 +194,23 @@ namespace UnityEngine
             foreach (GameObject g in go.m_transform.SelfAndDescendants().ToArray())
                 foreach (Component c in g.m_components.ToArray())
                     if (c is MonoBehaviour mb && !c.m_destroyed) Sleep(mb);
-            foreach (GameObject g in go.m_transform.SelfAndDescendants().Reverse().ToArray())
+            // the objects are freed once every OnDestroy of the subtree has run: a script's OnDestroy still reaches its siblings
+            GameObject[] subtree = go.m_transform.SelfAndDescendants().Reverse().ToArray();
+            foreach (GameObject g in subtree)
             {
                 if (g.m_destroyed) continue;
                 foreach (Component c in g.m_components.ToArray())
                 {
-                    if (c.m_destroyed) continue;
-                    if (c is MonoBehaviour mb)
-                    {
-                        if (mb.m_awoken) Message(mb, "OnDestroy");
-                        Coroutines.StopAll(mb);
-                        Invoker.Cancel(mb, null);
-                    }
-                    c.m_destroyed = true;
+                    if (c.m_destroyed || !(c is MonoBehaviour mb)) continue;
+                    if (mb.m_awoken) Message(mb, "OnDestroy");
+                    Coroutines.StopAll(mb);
+                    Invoker.Cancel(mb, null);
                 }
+            }
+            foreach (GameObject g in subtree)
+            {
+                if (g.m_destroyed) continue;
+                foreach (Component c in g.m_components) c.m_destroyed = true;
                 g.m_destroyed = true;
                 g.m_activeInHierarchy = false;
                 PlayerLoop.Unregister(g);

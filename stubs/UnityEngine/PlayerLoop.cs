@@ -120,12 +120,15 @@ namespace UnityEngine
                 if (!go.m_dontDestroy) go.DestroyNow();
         }
 
-        /// <summary>Sends OnApplicationQuit to every script (Application.Quit / host exit).</summary>
+        /// <summary>Sends OnApplicationQuit to every script, then destroys every object (OnDisable, OnDestroy), the scene's before the kept ones, as the player does on exit (Application.Quit / host exit).</summary>
         public static void Quit()
         {
             foreach (GameObject go in AllGameObjects())
                 foreach (Component c in go.m_components.ToArray())
                     if (c is MonoBehaviour mb && !mb.m_destroyed) Lifecycle.Message(mb, "OnApplicationQuit");
+            // the scene's objects first, those kept across scenes (the managers) last
+            foreach (GameObject go in RootObjects().OrderBy(g => g.m_dontDestroy)) if (!go.m_destroyed) go.DestroyNow();
+            FlushDestroy();
         }
 
         /// <summary>Sends OnApplicationPause(paused) and OnApplicationFocus(!paused) to every active script (the app goes to / comes from the background).</summary>

@@ -1,5 +1,7 @@
-// Job G8 (session care, the screens' part): an operator's notice shown, options changed on their screen, saved
-// when the game goes to the background and read back.
+// Job G8 (session care, the screens' part): an operator's notice, options saved and read back, the delay notice of a
+// slow server, local pushes handed to the device, and the tutorial's steps shown as dialogs, stored and read back.
+using System;
+using System.Reflection;
 using GameServerStandIn;
 using UnityEngine;
 using Xunit;
@@ -7,6 +9,8 @@ using Xunit;
 [Collection("Player")]
 public class SessionTests : ScreenTestBase
 {
+    const uint GoldMine = 61000;
+
     [Fact]
     public void NoticeShownAndOptionsSavedAndReadBack()
     {
@@ -23,5 +27,73 @@ public class SessionTests : ScreenTestBase
         GameOptionJson saved = new GameOptionJson();
         saved.Load();
         Assert.Equal(!bgm, saved.m_Option.m_BGM);
+    }
+
+    [Fact]
+    public void SlowServerReply_ShowsTheDelayNoticeUntilTheReplyComes()
+    {
+        Assert.True(EnterVillage());
+        typeof(GameSettingMgr).GetField("m_CachedTimeWaitMessage", BindingFlags.Instance | BindingFlags.NonPublic)
+            .SetValue(GameMgr.GameSetting, 1f);                         // the notice after 1 s (the table says 5)
+        WaitIndicatorUI wait = Screen<WaitIndicatorUI>("UIWaitIndicator");
+
+        lock (m_Server.World.Lock)                                      // the server is busy: the request waits
+        {
+            GameMgr.Network.SendPcBuffList(ServerType.MAX);
+            Assert.True(Run(() => wait.IsOpen(), 5));
+            Assert.Equal("MSG_BOX_CONTENTS_NETWORK_DELAY", Field<UILabel>(Field<NoticeMessageUI>(GameMgr.Message, "m_NoticeMessage"), "m_Text").text);
+        }
+
+        Assert.True(Run(() => !wait.IsOpen()));                          // the reply closes it
+    }
+
+    [Fact]
+    public void BuildPush_GoesToTheDeviceInTheBackground_NotWhenPushIsOff()
+    {
+        m_Server.World.GetOrCreateAccount("member:" + StoveSDK.TestMemberNo, out _).Auth = 1;     // pushes are kept for this account
+        Assert.True(EnterVillage());
+        GameMgr.Build.SetLastBuiltPos(4, 4);
+        GameMgr.Build.BuildReadyStructure(GoldMine);
+        Assert.True(Run(() => GameMgr.Build.m_BuildingStructure != null));
+        GameMgr.Build.CheckBuildStructure();
+        Assert.True(Run(() => GameMgr.Notification.HaveReservedInfo(NotificationMgr.PushType.Normal, (int)NotificationMgr.PushNormalKind.BuildStructure)));
+
+        PlayerLoop.Pause(true);
+        double buildTime = GameMgr.TableObjectLvStat.Get(GoldMine + 1).BuildTime;
+        Assert.Contains(UnityNotificationManager.Pending.Values, n => Math.Abs((n.At - DateTime.Now).TotalSeconds - buildTime) < 5);
+        PlayerLoop.Pause(false);                                        // back in the game: the device forgets them
+        Assert.Empty(UnityNotificationManager.Pending);
+
+        UI_Data off = new GameObject("PushOff").AddComponent<UI_Data>();
+        off.m_Int32 = (int)PushType.Off;
+        Screen<OptionUI>("UIOption").Callback_PushClicked(off);
+        PlayerLoop.Pause(true);
+        Assert.Empty(UnityNotificationManager.Pending);
+        Assert.True(GameMgr.Notification.HaveReservedInfo(NotificationMgr.PushType.Normal, (int)NotificationMgr.PushNormalKind.BuildStructure));
+    }
+
+    [Fact]
+    public void TutorialSteps_ShownAsDialogs_StoredByTheServer_ReadBackAtTheNextLogin()
+    {
+        Account a = m_Server.World.GetOrCreateAccount("member:" + StoveSDK.TestMemberNo, out _);
+        a.Agreed = true;
+        a.LastRace = 3;                                                 // the race the tutorial rows are for
+        Pc pc = m_Server.World.CreatePc(a, 3, "Novice");
+        m_Player = GamePlayer.Start(null, m_Server);
+        DialogUI dialog = null;
+        Func<string> line = () => Field<UILabel>(dialog, "m_CommentLabel").text;
+
+        Assert.True(Run(() => m_Player.InVillage && (dialog = Screen<DialogUI>("UIDialog")) != null && dialog.IsOpen(), 60));
+        Assert.Equal("TUTORIAL_DIALOG_1", line());
+        Tap(dialog.Callback_Skip);                                      // step 1 read: done, step 2 opens its dialog
+        Assert.True(Run(() => pc.Tutorials.Contains(1) && dialog.IsOpen() && line() == "TUTORIAL_DIALOG_2"));
+        Tap(dialog.Callback_Skip);
+        Assert.True(Run(() => pc.Tutorials.Contains(2) && !GameMgr.Tutorial.IsPlayTutorial()));
+
+        Singleton<GameMgr>.Instance.RestartGame();                      // as the disconnect box's restart button
+        Assert.True(Run(() => m_Server.Logins == 2 && m_Player.InVillage && GameMgr.Tutorial.m_bReceiveTutorialList, 60));
+        Run(() => false, 1);
+        Assert.False(GameMgr.Tutorial.IsPlayTutorial());
+        Assert.True(GameMgr.Tutorial.m_TutorialMap.ContainsKey(1) && GameMgr.Tutorial.m_TutorialMap.ContainsKey(2));
     }
 }

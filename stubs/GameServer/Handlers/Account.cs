@@ -52,7 +52,7 @@ namespace GameServerStandIn
             uint result = a.Blocked ? ResultBlocked : deleteRemain > 0 ? ResultReadyForDelete : ResultSuccess;
             c.Send((ushort)SgTrGameAccount.eSgTrGameAccountLoginAck, w =>
             {
-                w.Write((byte)0); w.Write((byte)0); w.Write((byte)0);   // auth, sex, age
+                w.Write(a.Auth); w.Write((byte)0); w.Write((byte)0);    // auth, sex, age
                 for (int i = 0; i < 5; i++) w.Str("", 100);             // linked SNS ids: none
                 w.Write(publisher);
                 w.Write(a.Cash);
