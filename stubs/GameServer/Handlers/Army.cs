@@ -1,5 +1,5 @@
-// Stands in for the game server: structure jobs (training, unit and race skill research, hero level ups) and heroes
-// (buy, attack, main and defence hero), with costs, times and level limits from the client's tables.
+// Stands in for the game server: structure jobs (training, unit and race skill research, hero level ups, ancient towers made
+// in the lab), heroes (hire, attack, main and defence hero) and hero requests, with costs, times and limits from the client's tables.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,6 +11,7 @@ namespace GameServerStandIn
     public class ArmyArea : IArea
     {
         public const byte JobEnd = 0, JobCancel = 1;   // the client's StructureJobResult
+        public const byte InvisibleFlag = 16;          // the client's StateFlag of a structure kept out of sight (a made, unplaced tower)
         public static class Err { public const uint NoJob = 300, MaxLevel = 301, LimitLevel = 302, NoHero = 303, HeroOwned = 304, BadLevel = 305, NoRequest = 306, HeroBusy = 307, RequestLimit = 308; }
 
         class JobTimer { public DateTime End; public ulong[] Paid = new ulong[3]; public uint PaidRune; public uint[] PaidAncient = new uint[5]; }
@@ -55,9 +56,8 @@ namespace GameServerStandIn
                 c.Reply(r, w =>
                 {
                     WriteQuest(w, q);
-                    foreach (var (kind, value) in new[] { (0, row.CostGold * 2), (1, row.CostGold) })      // normal rewards: gold, wood
-                    { w.Write(false); w.Write((byte)ResourceType.Money); w.Write((byte)kind); w.Write(value); }
-                    w.Write(false); w.Write((byte)ResourceType.Money); w.Write((byte)2); w.Write(row.CostGold);   // great success: stone too
+                    ulong[] reward = Reward(row);                                 // money kinds: the normal rewards, then the great one
+                    for (int kind = 0; kind < 3; kind++) { w.Write(false); w.Write((byte)ResourceType.Money); w.Write((byte)kind); w.Write(reward[kind]); }
                 });
             });
             h[PacketID.Protocol_HeroRequest_OnHeroRequestStart] = VillageArea.Pc(HeroRequestStart);
@@ -74,10 +74,9 @@ namespace GameServerStandIn
                 uint tid = r._Reader.ReadUInt32();
                 HeroQuest q = Quest(pc, tid);
                 if (q == null || QuestState(q) != (byte)HeroRequestState.Result) { c.Nak(r._ID, Err.NoRequest, tid); return; }
-                ulong cost = HeroRequestRow.Get(tid).CostGold;
-                ulong[] reward = new ulong[3];
-                if (q.Result != (byte)HeroRequestResult.Failed) { reward[0] = cost * 2; reward[1] = cost; }
-                if (q.Result == (byte)HeroRequestResult.GreatSuccess) reward[2] = cost;
+                ulong[] reward = Reward(HeroRequestRow.Get(tid));
+                if (q.Result == (byte)HeroRequestResult.Failed) reward[0] = reward[1] = 0;
+                if (q.Result != (byte)HeroRequestResult.GreatSuccess) reward[2] = 0;
                 for (int i = 0; i < 3; i++) pc.Money[i] = Math.Min(pc.MoneyMax[i], pc.Money[i] + reward[i]);
                 pc.HeroQuests.Remove(q);
                 SendMoney(c, pc);
@@ -95,6 +94,9 @@ namespace GameServerStandIn
                 if (!pc.HeroQuests.Any(q => q.Tid == row.Tid)) pc.HeroQuests.Add(new HeroQuest { Tid = row.Tid });
             return pc.HeroQuests;
         }
+
+        /// <summary>What a request gives: twice its cost in gold and its cost in wood on success; its cost in stone besides on a great success.</summary>
+        static ulong[] Reward(HeroRequestRow row) => new[] { row.CostGold * 2, row.CostGold, row.CostGold };
 
         static HeroQuest Quest(Pc pc, uint tid) => Quests(pc).Find(q => q.Tid == tid);
 
@@ -323,8 +325,6 @@ namespace GameServerStandIn
             c.Send((ushort)SgTrGameHero.eSgTrGameHeroUpdateNtf, w => w.HeroInfo(hero));
             c.Reply(r, w => w.Write(tid));
         }
-
-        public const byte InvisibleFlag = 16;   // the client's StateFlag of a structure kept out of sight
 
         static void SendAncientItems(Client c, Pc pc) => c.Send((ushort)SgTrGamePc.eSgTrGamePcAncientItemNtf, w => { foreach (uint x in pc.AncientItem) w.Write(x); });
 
