@@ -101,7 +101,7 @@ public class ArmyTests : WorldFixture
 
         HeroListUI list = Act<HeroListUI>(hall, "UIHeroList");
         list.Callback_HeroOpenClick(Slot(Hero));
-        Assert.True(Run(() => GameMgr.PcOwn.GetHeroInfo(Hero)._Lv == 1));
+        Assert.True(Run(() => Field<HeroInfo>(list, "m_HeroInfo")._Lv == 1));          // the buy's reply hands the screen the hired hero
         Assert.Equal(gold - GameMgr.TableObject.Get(Hero).OpenPriceValue, pc.Money[0]);
 
         list.Callback_HeroLevelUpCashClickOK();                                  // the boost box's OK on the hired hero
