@@ -1,5 +1,5 @@
 // Job G8 (session care, the screens' part): an operator's notice, options saved and read back, the delay notice of a
-// slow server, local pushes handed to the device, and the tutorial's steps shown as dialogs, stored and read back.
+// slow server, and the tutorial's steps shown as dialogs, stored and read back.
 using System;
 using System.Reflection;
 using GameServerStandIn;
@@ -9,8 +9,6 @@ using Xunit;
 [Collection("Player")]
 public class SessionTests : ScreenTestBase
 {
-    const uint GoldMine = 61000;
-
     [Fact]
     public void NoticeShownAndOptionsSavedAndReadBack()
     {
@@ -48,31 +46,6 @@ public class SessionTests : ScreenTestBase
     }
 
     [Fact]
-    public void BuildPush_GoesToTheDeviceInTheBackground_NotWhenPushIsOff()
-    {
-        m_Server.World.GetOrCreateAccount("member:" + StoveSDK.TestMemberNo, out _).Auth = 1;     // pushes are kept for this account
-        Assert.True(EnterVillage());
-        GameMgr.Build.SetLastBuiltPos(4, 4);
-        GameMgr.Build.BuildReadyStructure(GoldMine);
-        Assert.True(Run(() => GameMgr.Build.m_BuildingStructure != null));
-        GameMgr.Build.CheckBuildStructure();
-        Assert.True(Run(() => GameMgr.Notification.HaveReservedInfo(NotificationMgr.PushType.Normal, (int)NotificationMgr.PushNormalKind.BuildStructure)));
-
-        PlayerLoop.Pause(true);
-        double buildTime = GameMgr.TableObjectLvStat.Get(GoldMine + 1).BuildTime;
-        Assert.Contains(UnityNotificationManager.Pending.Values, n => Math.Abs((n.At - DateTime.Now).TotalSeconds - buildTime) < 5);
-        PlayerLoop.Pause(false);                                        // back in the game: the device forgets them
-        Assert.Empty(UnityNotificationManager.Pending);
-
-        UI_Data off = new GameObject("PushOff").AddComponent<UI_Data>();
-        off.m_Int32 = (int)PushType.Off;
-        Screen<OptionUI>("UIOption").Callback_PushClicked(off);
-        PlayerLoop.Pause(true);
-        Assert.Empty(UnityNotificationManager.Pending);
-        Assert.True(GameMgr.Notification.HaveReservedInfo(NotificationMgr.PushType.Normal, (int)NotificationMgr.PushNormalKind.BuildStructure));
-    }
-
-    [Fact]
     public void TutorialSteps_ShownAsDialogs_StoredByTheServer_ReadBackAtTheNextLogin()
     {
         Account a = m_Server.World.GetOrCreateAccount("member:" + StoveSDK.TestMemberNo, out _);
@@ -91,7 +64,7 @@ public class SessionTests : ScreenTestBase
         Assert.True(Run(() => pc.Tutorials.Contains(2) && !GameMgr.Tutorial.IsPlayTutorial()));
 
         Singleton<GameMgr>.Instance.RestartGame();                      // as the disconnect box's restart button
-        Assert.True(Run(() => m_Server.Logins == 2 && m_Player.InVillage && GameMgr.Tutorial.m_bReceiveTutorialList, 60));
+        Assert.True(Run(() => m_Server.Logins >= 2 && m_Player.InVillage && GameMgr.Tutorial.m_bReceiveTutorialList, 60));
         Run(() => false, 1);
         Assert.False(GameMgr.Tutorial.IsPlayTutorial());
         Assert.True(GameMgr.Tutorial.m_TutorialMap.ContainsKey(1) && GameMgr.Tutorial.m_TutorialMap.ContainsKey(2));

@@ -234,6 +234,12 @@ public static class StoveSDK
 /// <summary>Receiver object of the SDK's answers: passes them to the registered listeners on its Update.</summary>
 public class StoveSDKListener : MonoBehaviour
 {
+    // the SDK's receiver lives as long as the app, across scene loads
+    void Awake()
+    {
+        DontDestroyOnLoad(gameObject);
+    }
+
     void Update()
     {
         StoveSDK.Deliver();
