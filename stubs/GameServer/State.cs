@@ -145,6 +145,7 @@ namespace GameServerStandIn
             Array.Copy(StartMoneyMax, pc.MoneyMax, 3);
             foreach (uint tid in StartStructures(race))
                 pc.Structures.Add(new Structure { Tid = tid, Id = pc.NextStructureId++, X = MapCenter, Z = MapCenter });
+            pc.Workers.Add(StructureArea.DefaultWorker(race));
             a.Pcs[race] = pc;
             return pc;
         }

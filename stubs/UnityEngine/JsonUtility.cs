@@ -181,7 +181,8 @@ namespace UnityEngine
         public AndroidJavaObject(string className, params object[] args) { m_className = className; }
         static Exception NoJvm() { return new NotSupportedException("AndroidJavaObject is only supported on Android (no Java VM in this player)"); }
         public T Call<T>(string methodName, params object[] args) { throw NoJvm(); }
-        public void CallStatic(string methodName, params object[] args) { throw NoJvm(); }
+        /// <summary>A static call that hands nothing back (a plug-in's notice, e.g. scheduling a push) is accepted and does nothing.</summary>
+        public void CallStatic(string methodName, params object[] args) { }
         public T GetStatic<T>(string fieldName) { throw NoJvm(); }
         public void Dispose() { }
     }

@@ -1,12 +1,14 @@
-// Job G3 (village) and the rules it rests on: the Player in the village builds through BuildMgr against the
-// game server stand-in; costs and times come from the game's own tables.
+// Job G3 (village) and the rules it rests on: the Player in the village builds, upgrades, finishes, cancels, moves,
+// swaps and removes structures, keeps layouts, collects production and gathers, through the game's own managers,
+// structures and screens against the game server stand-in; costs and times come from the game's own tables.
+using System.Reflection;
 using GameServerStandIn;
 using Xunit;
 
 [Collection("Player")]
 public class VillageTests : WorldFixture
 {
-    const uint GoldMine = 61000;
+    const uint GoldMine = 61000, Storage = 62000, Tree = 65000;
 
     /// <summary>Places a new structure of <paramref name="tid"/> at (x, z) through BuildMgr and confirms it.</summary>
     Structure Build(Pc pc, uint tid, int x, int z)
@@ -20,10 +22,47 @@ public class VillageTests : WorldFixture
         return s;
     }
 
+    /// <summary>The village entered, with its workers known to the client.</summary>
+    Pc Village(System.Action<Pc> setup = null)
+    {
+        Pc pc = EnterVillage(setup);
+        Assert.True(Run(() => GameMgr.Worker.m_DicWorkerInfo.Count == pc.Workers.Count));
+        return pc;
+    }
+
+    static StructureBase Client(Structure s) => GameMgr.PcOwn.GetStructure(s.Id, out StructureBase b) ? b : null;
+
+    /// <summary>The tap on the open message box's first (confirm) button, with the parameters the box hands its buttons.</summary>
+    static void Confirm()
+    {
+        MessageBox box = (MessageBox)typeof(MessageMgr).GetField("m_MessageBox", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameMgr.Message);
+        Assert.True(box != null, "no message box is open");
+        box.Callback_Button1_Click(box.m_Parameters);
+    }
+
+    /// <summary>The boost box prices a second of work at a cash (contents options 220-221, as the login sends them).</summary>
+    void CashPerSecond()
+    {
+        m_Server.World.ContentsOptions[220] = 3600;
+        m_Server.World.ContentsOptions[221] = 1;
+    }
+
+    /// <summary>A drag of a structure in build mode to (x, z), as ProcGame hands the touch to BuildMgr, and its release.</summary>
+    static void Drag(StructureBase b, byte x, byte z)
+    {
+        byte fromX = b.m_StructureInfo._IdxX, fromZ = b.m_StructureInfo._IdxZ;
+        GameMgr.ProcGame.SetCurStep(ProcGame.Step.BuildMode);
+        GameMgr.Build.ChangeBuildModeStep(BuildMgr.BuildModeStep.StepEdit);
+        Assert.True(GameMgr.Build.MoveStructure(b.m_Info._ID));
+        GameMgr.Build.UpdateStructurePos(GameMgr.Build.ConvertGridToCoord(x, z, b.m_Table.GridX, b.m_Table.GridZ));
+        GameMgr.Build.CheckSwapable(b, fromX, fromZ);
+        GameMgr.Build.MoveStructureComplete();
+    }
+
     [Fact]
     public void BuildingAStructure_TakesTheTableCostAndTime()
     {
-        Pc pc = EnterVillage();
+        Pc pc = Village();
         ulong[] before = (ulong[])pc.Money.Clone();
 
         Structure s = Build(pc, GoldMine, 4, 4);
@@ -32,8 +71,7 @@ public class VillageTests : WorldFixture
         for (int i = 0; i < 3; i++) Assert.Equal(before[i] - stat.ReqMoney[i], pc.Money[i]);
         Assert.Equal(0, s.Lv);
         Assert.InRange(StructureArea.Remain(s), stat.BuildTime - 2, stat.BuildTime);
-        Assert.True(GameMgr.PcOwn.GetStructure(s.Id, out StructureBase built));
-        Assert.True(built.IsBuilding());
+        Assert.True(Client(s).IsBuilding());
         Assert.Equal(s.Id, pc.Workers[0].StructureNo);
         Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == pc.Money[0]));
     }
@@ -41,7 +79,7 @@ public class VillageTests : WorldFixture
     [Fact]
     public void AStructure_IsFinishedByTheClientWhenItsTimeIsUp_NotBefore()
     {
-        Pc pc = EnterVillage();
+        Pc pc = Village();
         Structure s = Build(pc, GoldMine, 4, 4);
         uint buildTime = GameMgr.TableObjectLvStat.Get(GoldMine + 1).BuildTime;
         System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
@@ -49,7 +87,197 @@ public class VillageTests : WorldFixture
         Assert.True(Run(() => s.Lv == 1, buildTime + 10));
 
         Assert.InRange(clock.Elapsed.TotalSeconds, buildTime - StructureArea.FinishToleranceSec - 1, buildTime + 10);
-        Assert.True(Run(() => GameMgr.PcOwn.GetStructure(s.Id, out StructureBase b) && !b.IsBuilding()));
+        Assert.True(Run(() => Client(s) != null && !Client(s).IsBuilding()));
         Assert.Equal(StructureArea.NoStructure, pc.Workers[0].StructureNo);
+    }
+
+    [Fact]
+    public void ABuild_IsFinishedAtOnceForTheCashTheBoostBoxAsks()
+    {
+        CashPerSecond();
+        Pc pc = Village();
+        Structure s = Build(pc, GoldMine, 4, 4);
+        uint cash = pc.Account.Cash;
+
+        Client(s).DoBoost();
+        Confirm();
+
+        Assert.True(Run(() => s.Lv == 1 && Client(s) != null && !Client(s).IsBuilding(), 5));
+        Assert.InRange(cash - pc.Account.Cash, 8u, 10u);     // ten seconds of work, a cash each, less what passed
+        Assert.Equal(StructureArea.NoStructure, pc.Workers[0].StructureNo);
+        Assert.True(Run(() => GameMgr.Worker.GetAvailableWorkerCount(0) == 1));
+    }
+
+    [Fact]
+    public void AnUpgrade_FromTheUpgradeScreen_TakesTheNextLevelsCost_AndEndsAtThatLevel()
+    {
+        CashPerSecond();
+        Structure s = null;
+        Pc pc = Village(p => { p.Structures[0].Lv = 2; s = Add(p, GoldMine, 1, 4, 4); });   // a level-2 mine needs a level-2 hall
+        ulong gold = pc.Money[0];
+
+        Client(s).DoUpgradeStructure();
+        ((StructureUpgradeUI)GameMgr.UI.Get("UIStructureUpgrade")).Callback_UpgradeClick();
+
+        Assert.True(Run(() => StructureArea.Working(s)));
+        Assert.Equal(gold - GameMgr.TableObjectLvStat.Get(GoldMine + 2).ReqMoney[0], pc.Money[0]);
+        Assert.Equal(s.Id, pc.Workers[0].StructureNo);
+        Assert.True(Client(s).IsUpgrading());
+
+        Client(s).DoBoost();
+        Confirm();
+
+        Assert.True(Run(() => s.Lv == 2 && Client(s)?.m_Info._Lv == 2 && !Client(s).IsUpgrading(), 5));
+        Assert.Equal(StructureArea.NoStructure, pc.Workers[0].StructureNo);
+    }
+
+    [Fact]
+    public void CancellingABuild_RemovesIt_AndGivesHalfTheCostBack()
+    {
+        Pc pc = Village();
+        ulong[] before = (ulong[])pc.Money.Clone();
+        Structure s = Build(pc, GoldMine, 4, 4);
+
+        Client(s).DoCancel();
+        Confirm();
+
+        Assert.True(Run(() => Client(s) == null && !pc.Structures.Contains(s)));
+        ulong[] cost = GameMgr.TableObjectLvStat.Get(GoldMine + 1).ReqMoney.ToArray();
+        for (int i = 0; i < 3; i++) Assert.Equal(before[i] - cost[i] + cost[i] / 2, pc.Money[i]);
+        Assert.Equal(StructureArea.NoStructure, pc.Workers[0].StructureNo);
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == pc.Money[0] && GameMgr.Worker.GetAvailableWorkerCount(0) == 1));
+    }
+
+    [Fact]
+    public void CancellingAnUpgrade_KeepsTheOldLevel()
+    {
+        Structure s = null;
+        Pc pc = Village(p => { p.Structures[0].Lv = 2; s = Add(p, GoldMine, 1, 4, 4); });
+        Client(s).DoUpgradeStructure();
+        ((StructureUpgradeUI)GameMgr.UI.Get("UIStructureUpgrade")).Callback_UpgradeClick();
+        Assert.True(Run(() => StructureArea.Working(s)));
+
+        Client(s).DoCancel();
+        Confirm();
+
+        Assert.True(Run(() => !StructureArea.Working(s) && Client(s) != null && !Client(s).IsUpgrading()));
+        Assert.Equal(1, s.Lv);
+        Assert.Equal(1, Client(s).m_Info._Lv);
+        Assert.Equal(StructureArea.NoStructure, pc.Workers[0].StructureNo);
+    }
+
+    [Fact]
+    public void DraggingAStructure_MovesIt_AndOntoAnother_SwapsThem()
+    {
+        Structure mine = null, storage = null;
+        Pc pc = Village(p => { mine = Add(p, GoldMine, 1, 4, 4); storage = Add(p, Storage, 1, 10, 4); });
+
+        Drag(Client(mine), 4, 10);
+        Assert.True(Run(() => mine.X == 4 && mine.Z == 10));
+
+        Drag(Client(mine), 10, 4);
+        Assert.True(Run(() => mine.X == 10 && mine.Z == 4));
+        Assert.Equal((4, 10), (storage.X, storage.Z));
+        Assert.Equal((4, 10), (Client(storage).m_StructureInfo._IdxX, Client(storage).m_StructureInfo._IdxZ));
+    }
+
+    [Fact]
+    public void RemovingAStructure_WhereTheSettingsAllowIt_TakesItFromTheVillage()
+    {
+        m_Server.World.ContentsOptions[StructureArea.DestroyOption] = 1;
+        Structure s = null;
+        Pc pc = Village(p => s = Add(p, GoldMine, 1, 4, 4));
+
+        Client(s).DoDelete();
+        Confirm();
+
+        Assert.True(Run(() => Client(s) == null));
+        Assert.DoesNotContain(s, pc.Structures);
+    }
+
+    [Fact]
+    public void ALayoutSaved_InTheMapEditor_IsTheVillageOnceApplied()
+    {
+        Structure s = null;
+        Pc pc = Village(p => s = Add(p, GoldMine, 1, 4, 4));
+        GameMgr.UI.Open("UILayout");
+        LayoutUI ui = (LayoutUI)GameMgr.UI.Get("UILayout");
+        ui.Callback_SelectLayout(1);
+        ui.Callback_EditMapBtnClicked();
+        Assert.True(Run(() => GameMgr.ProcGame.IsMode(ProcGame.Step.MapEditMode)));
+
+        Drag(Client(s), 12, 12);
+        GameMgr.PcOwn.LeaveMapEdit(true);
+        Assert.True(Run(() => pc.Layouts[1].Exists(l => l.No == s.Id && l.X == 12 && l.Z == 12)));
+        Assert.Equal((4, 4), (s.X, s.Z));
+
+        ui.Callback_ActiveLayoutClicked();
+        Confirm();
+
+        Assert.True(Run(() => pc.LayoutIdx == 1 && s.X == 12 && s.Z == 12));
+        Assert.Equal(12, Client(s).m_StructureInfo._IdxX);
+    }
+
+    [Fact]
+    public void CollectingAMine_AddsWhatItMade_UpToTheStorageCap()
+    {
+        Structure s = null;
+        Pc pc = Village(p => { s = Add(p, GoldMine, 1, 4, 4); s.ElapsedSec = 10 * 3600; p.Money[0] = p.MoneyMax[0] - 30; });
+
+        ((StructureProduce)Client(s)).Collect();
+
+        Assert.True(Run(() => pc.Money[0] == pc.MoneyMax[0] && GameMgr.PcOwn.CurrentMoney[0] == pc.MoneyMax[0]));
+        Assert.InRange(s.ElapsedSec, 7u * 3600 - 10, 7u * 3600 + 10);     // 100 made (the cap), 30 taken: 70 stay
+    }
+
+    [Fact]
+    public void GatheringATree_TakesAWorkerAndItsCost_ThenGivesItsReward()
+    {
+        Structure tree = null;
+        Pc pc = Village(p => tree = Add(p, Tree, 1, 2, 2));
+        ulong gold = pc.Money[0], wood = pc.Money[1];
+        Assert.True(Run(() => Client(tree) != null));
+
+        GameMgr.Gather.OnSelected(Client(tree));
+        GameMgr.Gather.OnClickedGatherStartBtn();
+        Confirm();
+
+        Assert.True(Run(() => pc.Workers[0].StructureNo == tree.Id && GameMgr.Gather.IsGathering(1, tree.Id)));
+        Assert.Equal(gold - 10, pc.Money[0]);
+        Assert.True(Run(() => !pc.Structures.Contains(tree) && Client(tree) == null, 10));
+        Assert.Equal(wood + 50, pc.Money[1]);
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[1] == pc.Money[1] && GameMgr.Worker.GetAvailableWorkerCount(0) == 1));
+    }
+
+    [Fact]
+    public void ANewPc_HasOneWorker_WhichLimitsTheVillageToOneBuildAtATime()
+    {
+        Pc pc = Village();
+        Assert.True(Run(() => GameMgr.Worker.m_DicWorkerInfo.Count == 1));
+        Assert.Single(pc.Workers);
+        Build(pc, GoldMine, 4, 4);
+
+        GameMgr.Network.SendStructureBuildStart(NetType.NT_GAME, GoldMine, 10, 10, 0);
+
+        Assert.False(Run(() => pc.Structures.FindAll(k => k.Tid == GoldMine).Count > 1, 2));
+        Assert.Equal(0, GameMgr.Worker.GetAvailableWorkerCount(0));
+    }
+
+    [Fact]
+    public void AnUpgrade_IsRefused_AboveTheHallLevel_OrWithoutItsMoney()
+    {
+        Structure mine = null;
+        Pc pc = Village(p => mine = Add(p, GoldMine, 1, 4, 4));
+        ulong[] money = (ulong[])pc.Money.Clone();
+
+        GameMgr.Network.SendStructureUpgrade(NetType.NT_GAME, mine.Id);        // a level-2 mine needs a level-2 hall
+        Assert.False(Run(() => StructureArea.Working(mine), 2));
+        Assert.Equal(money, pc.Money);
+
+        pc.Money[0] = 0;
+        GameMgr.Network.SendStructureUpgrade(NetType.NT_GAME, pc.Structures[0].Id);
+        Assert.False(Run(() => StructureArea.Working(pc.Structures[0]), 2));
+        Assert.Equal(money[1], pc.Money[1]);
+        Assert.Equal(1, Client(mine).m_Info._Lv);
     }
 }

@@ -27,14 +27,13 @@ public abstract class WorldFixture : IDisposable
         return m_Server.World.CreatePc(a, race, name);
     }
 
-    /// <summary>The sign-in account's race-1 PC with its hall and one idle worker; <paramref name="setup"/> may add to it before login.</summary>
+    /// <summary>The sign-in account's race-1 PC with its hall and its one idle worker; <paramref name="setup"/> may add to it before login.</summary>
     protected Pc EnterVillage(Action<Pc> setup = null)
     {
         Account a = m_Server.World.GetOrCreateAccount("member:" + StoveSDK.TestMemberNo, out _);
         a.Agreed = true;
         a.LastRace = 1;
         Pc pc = m_Server.World.CreatePc(a, 1, "Builder");
-        pc.Workers.Add(new Worker { Tid = 10000, No = 1, StructureNo = StructureArea.NoStructure, Default = true });
         setup?.Invoke(pc);
         m_Player = GamePlayer.Start(null, m_Server);
         Assert.True(Run(() => m_Player.InVillage, 60));

@@ -45,6 +45,7 @@ namespace GameServerStandIn
                 byte idx = r._Reader.ReadByte();
                 if (idx >= pc.Layouts.Length) { c.Nak(r._ID, Err.NoObject, idx); return; }
                 pc.LayoutIdx = idx;
+                Apply(pc, pc.Layouts[idx]);
                 c.Reply(r, w => w.Write(idx));
             });
             h[PacketID.Protocol_Structure_OnProtocol_Structure_LayoutSave] = VillageArea.Pc(LayoutSave);
@@ -53,6 +54,7 @@ namespace GameServerStandIn
                 byte from = r._Reader.ReadByte(), to = r._Reader.ReadByte();
                 if (from >= pc.Layouts.Length || to >= pc.Layouts.Length) { c.Nak(r._ID, Err.NoObject); return; }
                 pc.Layouts[to] = pc.Layouts[from].Select(s => new LayoutSlot { Tid = s.Tid, No = s.No, X = s.X, Z = s.Z, Lv = s.Lv }).ToList();
+                if (to == pc.LayoutIdx) Apply(pc, pc.Layouts[to]);
                 c.Reply(r, w => { w.Write(from); w.Write(to); });
             });
         }
@@ -86,6 +88,22 @@ namespace GameServerStandIn
         /// <summary>Cash to skip <paramref name="remain"/> seconds of work.</summary>
         public static uint TimeCash(uint remain, byte workers = 1) => (uint)Math.Ceiling(remain / (double)SecPerCash) * Math.Max((byte)1, workers);
 
+        /// <summary>
+        /// Cash to skip <paramref name="remain"/> of <paramref name="entire"/> seconds, by the settings the login sent
+        /// (contents options 220-226), as the client's MoneyMgr.GetNeedCashAmountTime prices it.
+        /// </summary>
+        public static uint TimeCash(World world, uint remain, uint entire, byte workers)
+        {
+            float[] o = world.ContentsOptions;
+            if (workers == 0) workers = 1;
+            if (remain == 0) return 0;
+            if (remain <= (uint)o[220])
+                return (uint)Math.Ceiling((entire / o[221]) * (remain / (float)entire) * workers);
+            return (uint)Math.Ceiling(((entire / o[222]) / (Math.Log(entire / o[223], o[224]) + (entire / o[225])) - o[226]) * (remain / (float)entire) * workers);
+        }
+
+        public const int DestroyOption = 380;   // contents option: structures may be removed
+
         /// <summary>True when the PC holds every amount; then they are taken.</summary>
         public static bool Pay(Pc pc, ulong[] cost)
         {
@@ -115,18 +133,15 @@ namespace GameServerStandIn
             return true;
         }
 
-        /// <summary>An idle worker of the PC; a PC without any gets its first (default) worker, told to the client.</summary>
-        public static Worker FreeWorker(Client c, Pc pc)
+        /// <summary>An idle worker of the PC (null when all are busy: the workers limit parallel builds).</summary>
+        public static Worker FreeWorker(Client c, Pc pc) => pc.Workers.Find(k => k.StructureNo == NoStructure || k.StructureNo == 0);
+
+        /// <summary>The first (default) worker every new PC gets: its race's worker object (type 0, kind 0, no property).</summary>
+        public static Worker DefaultWorker(byte race) => new Worker
         {
-            if (pc.Workers.Count == 0)
-            {
-                ObjectRow wo = ObjectTables.Objects.FirstOrDefault(o => o.Race == pc.Race && o.Type == 0 && o.Kind == 0 && o.Property == 0);
-                Worker first = new Worker { Tid = wo?.Tid ?? 0, No = 1, StructureNo = NoStructure, Default = true };
-                pc.Workers.Add(first);
-                SendWorker(c, WorkerObjUpdateReason.Add, first);
-            }
-            return pc.Workers.Find(k => k.StructureNo == NoStructure || k.StructureNo == 0);
-        }
+            Tid = ObjectTables.Objects.FirstOrDefault(o => o.Race == race && o.Type == 0 && o.Kind == 0 && o.Property == 0)?.Tid ?? 0,
+            No = 1, StructureNo = NoStructure, Default = true
+        };
 
         public static void SendWorker(Client c, WorkerObjUpdateReason reason, Worker k) =>
             c.Send((ushort)SgTrGameWorkerObj.eSgTrGameWorkerObjUpdateNty, w =>
@@ -161,7 +176,7 @@ namespace GameServerStandIn
             bool instant = (cashFlag & (byte)CashUseFlag.FlagTime) != 0 || st.BuildTime == 0;
             Worker k = instant ? null : FreeWorker(c, pc);
             if (!instant && k == null) { c.Nak(r._ID, Err.NoWorker, tid); return; }
-            uint cash = st.ReqCash + (instant ? TimeCash(st.BuildTime, st.ReqWorker) : 0);
+            uint cash = st.ReqCash + (instant ? TimeCash(c.World, st.BuildTime, st.BuildTime, st.ReqWorker) : 0);
             if (pc.Account.Cash < cash) { c.Nak(r._ID, Err.NotEnoughCash, tid); return; }
             if (!Pay(pc, st.ReqMoney)) { c.Nak(r._ID, Err.NotEnoughMoney, tid); return; }
             PayCash(pc, cash);
@@ -194,7 +209,7 @@ namespace GameServerStandIn
             bool instant = (cashFlag & (byte)CashUseFlag.FlagTime) != 0 || next.BuildTime == 0;
             Worker k = instant ? null : FreeWorker(c, pc);
             if (!instant && k == null) { c.Nak(r._ID, Err.NoWorker, s.Id); return; }
-            uint cash = next.ReqCash + (instant ? TimeCash(next.BuildTime, next.ReqWorker) : 0);
+            uint cash = next.ReqCash + (instant ? TimeCash(c.World, next.BuildTime, next.BuildTime, next.ReqWorker) : 0);
             if (pc.Account.Cash < cash) { c.Nak(r._ID, Err.NotEnoughCash, s.Id); return; }
             if (!Pay(pc, next.ReqMoney)) { c.Nak(r._ID, Err.NotEnoughMoney, s.Id); return; }
             PayCash(pc, cash);
@@ -221,7 +236,8 @@ namespace GameServerStandIn
             if (remain > FinishToleranceSec)
             {
                 if (!useCash) { c.Nak(r._ID, Err.NotFinished, remain); return; }
-                if (!PayCash(pc, TimeCash(remain))) { c.Nak(r._ID, Err.NotEnoughCash, s.Id); return; }
+                LvStatRow st = ObjectTables.Stat(s.Tid, s.Lv + 1);
+                if (!PayCash(pc, TimeCash(c.World, remain, st?.BuildTime ?? remain, st?.ReqWorker ?? 1))) { c.Nak(r._ID, Err.NotEnoughCash, s.Id); return; }
             }
             StartTimer(s, 0);
             s.Lv++;
@@ -230,14 +246,17 @@ namespace GameServerStandIn
             c.Reply(r, w => w.Write(s.Id));
         }
 
-        /// <summary>Cancelling gives the level's whole cost back: a build removes the structure, an upgrade keeps the old level.</summary>
+        /// <summary>
+        /// Cancelling gives half the level's cost back (the client's cancel box tells 50%; the reply carries the cost,
+        /// of which the client shows half): a build removes the structure, an upgrade keeps the old level.
+        /// </summary>
         static void BuildCancel(Client c, PacketReader r, Pc pc)
         {
             Structure s = Find(pc, r._Reader.ReadUInt16());
             if (s == null) { c.Nak(r._ID, Err.NoStructure); return; }
             if (!Working(s)) { c.Nak(r._ID, Err.NotBuilding, s.Id); return; }
             ulong[] refund = ObjectTables.Stat(s.Tid, s.Lv + 1)?.ReqMoney ?? new ulong[3];
-            for (int i = 0; i < 3; i++) pc.Money[i] = Math.Min(pc.Money[i] + refund[i], Math.Max(pc.MoneyMax[i], pc.Money[i]));
+            for (int i = 0; i < 3; i++) pc.Money[i] = Math.Min(pc.Money[i] + refund[i] / 2, Math.Max(pc.MoneyMax[i], pc.Money[i]));
             StartTimer(s, 0);
             ReleaseWorker(c, pc, s, WorkerObjUpdateReason.StructureCancel);
             if (s.Lv == 0) pc.Structures.Remove(s);
@@ -252,6 +271,7 @@ namespace GameServerStandIn
             if (s == null) { c.Nak(r._ID, Err.NoStructure); return; }
             if (!Fits(pc, ObjectTables.Object(s.Tid), x, z, s)) { c.Nak(r._ID, Err.Occupied, s.Id); return; }
             s.X = x; s.Z = z;
+            Place(pc, s);
             c.Reply(r);
         }
 
@@ -270,17 +290,26 @@ namespace GameServerStandIn
                 c.Nak(r._ID, Err.Occupied, a.Id);
                 return;
             }
+            Place(pc, a); Place(pc, d);
             c.Reply(r);
         }
 
-        /// <summary>Any structure but the hall may be removed; it gives nothing back.</summary>
+        /// <summary>The active layout keeps the structure's place.</summary>
+        static void Place(Pc pc, Structure s)
+        {
+            LayoutSlot slot = pc.Layouts[pc.LayoutIdx].Find(l => l.No == s.Id);
+            if (slot != null) { slot.X = s.X; slot.Z = s.Z; }
+        }
+
+        /// <summary>Where the settings allow it (contents option 380, as the client's DoDelete asks), any structure but the hall may be removed; it gives nothing back.</summary>
         static void Destroy(Client c, PacketReader r, Pc pc)
         {
             Structure s = Find(pc, r._Reader.ReadUInt16());
             if (s == null) { c.Nak(r._ID, Err.NoStructure); return; }
-            if (s == Hall(pc)) { c.Nak(r._ID, Err.Fixed, s.Id); return; }
+            if (s == Hall(pc) || c.World.ContentsOptions[DestroyOption] == 0) { c.Nak(r._ID, Err.Fixed, s.Id); return; }
             ReleaseWorker(c, pc, s, WorkerObjUpdateReason.StructureCancel);
             pc.Structures.Remove(s);
+            foreach (List<LayoutSlot> layout in pc.Layouts) layout.RemoveAll(l => l.No == s.Id);
             c.Reply(r);
         }
 
@@ -295,13 +324,15 @@ namespace GameServerStandIn
             ObjectRow o = ObjectTables.Object(s.Tid);
             LvStatRow st = ObjectTables.Stat(s.Tid, s.Lv);
             byte kind = MoneyKind(o);
-            Timer t = s_Timers.GetValue(s, _ => new Timer());
-            ulong made = Working(s) || st == null ? 0 : (ulong)((DateTime.UtcNow - t.Collected).TotalHours * st.Output);
+            Timer t = s_Timers.GetValue(s, _ => new Timer { Collected = DateTime.UtcNow.AddSeconds(-s.ElapsedSec) });
+            ulong stored = Working(s) || st == null ? 0 : (ulong)((DateTime.UtcNow - t.Collected).TotalHours * st.Output);
             ulong cap = st == null ? 0 : Math.Max(st.MoneyCapacity[kind], st.Capacity);
-            if (cap > 0) made = Math.Min(made, cap);
-            made = Math.Min(made, pc.MoneyMax[kind] > pc.Money[kind] ? pc.MoneyMax[kind] - pc.Money[kind] : 0);
+            if (cap > 0) stored = Math.Min(stored, cap);
+            ulong made = Math.Min(stored, pc.MoneyMax[kind] > pc.Money[kind] ? pc.MoneyMax[kind] - pc.Money[kind] : 0);
             pc.Money[kind] += made;
-            t.Collected = DateTime.UtcNow;
+            // What the PC's storage could not take stays in the structure.
+            t.Collected = DateTime.UtcNow.AddHours(st == null || st.Output == 0 ? 0 : -(double)(stored - made) / st.Output);
+            s.ElapsedSec = (uint)(DateTime.UtcNow - t.Collected).TotalSeconds;
             c.Reply(r, w => { w.Write(s.Id); w.Write(kind); w.Write(made); });
         }
 
@@ -319,7 +350,18 @@ namespace GameServerStandIn
             if (idx >= pc.Layouts.Length) { c.Nak(r._ID, Err.NoObject, idx); return; }
             if (slots.Any(s => Find(pc, s.No) == null)) { c.Nak(r._ID, Err.NoStructure); return; }
             pc.Layouts[idx] = slots;
+            if (idx == pc.LayoutIdx) Apply(pc, slots);
             c.Reply(r, w => w.Write(idx));
+        }
+
+        /// <summary>The village takes a layout's places (structures it does not hold stay where they are).</summary>
+        static void Apply(Pc pc, List<LayoutSlot> slots)
+        {
+            foreach (LayoutSlot l in slots)
+            {
+                Structure s = Find(pc, l.No);
+                if (s != null) { s.X = l.X; s.Z = l.Z; }
+            }
         }
     }
 }
