@@ -51,7 +51,7 @@ public class VillageTests : WorldFixture
     static void Drag(StructureBase b, byte x, byte z)
     {
         byte fromX = b.m_StructureInfo._IdxX, fromZ = b.m_StructureInfo._IdxZ;
-        GameMgr.ProcGame.SetCurStep(ProcGame.Step.BuildMode);
+        if (!GameMgr.ProcGame.IsMode(ProcGame.Step.MapEditMode)) GameMgr.ProcGame.SetCurStep(ProcGame.Step.BuildMode);
         GameMgr.Build.ChangeBuildModeStep(BuildMgr.BuildModeStep.StepEdit);
         Assert.True(GameMgr.Build.MoveStructure(b.m_Info._ID));
         GameMgr.Build.UpdateStructurePos(GameMgr.Build.ConvertGridToCoord(x, z, b.m_Table.GridX, b.m_Table.GridZ));
@@ -196,26 +196,34 @@ public class VillageTests : WorldFixture
     }
 
     [Fact]
-    public void ALayoutSaved_InTheMapEditor_IsTheVillageOnceApplied()
+    public void ALayout_CopiedAndEditedInTheMapEditor_IsTheVillageOnceApplied()
     {
         Structure s = null;
         Pc pc = Village(p => s = Add(p, GoldMine, 1, 4, 4));
-        GameMgr.UI.Open("UILayout");
+        GameMgr.PcOwn.GetHallStructure().DoAction();          // the hall's layout button
         LayoutUI ui = (LayoutUI)GameMgr.UI.Get("UILayout");
+        ui.Callback_SelectLayout(0);
+        ui.Callback_CopyMapClicked();
+        ui.Callback_SelectLayout(1);
+        Confirm();
+        Assert.True(Run(() => pc.Layouts[1].Exists(l => l.No == s.Id && l.X == 4 && l.Z == 4)));
+
         ui.Callback_SelectLayout(1);
         ui.Callback_EditMapBtnClicked();
-        Assert.True(Run(() => GameMgr.ProcGame.IsMode(ProcGame.Step.MapEditMode)));
-
+        Assert.True(Run(() => GameMgr.UI.Get("UIMapEdit").IsOpen() && !GameMgr.Loading.IsClosed()));   // the loading door closed and opened
         Drag(Client(s), 12, 12);
-        GameMgr.PcOwn.LeaveMapEdit(true);
+        GameMgr.PcOwn.LeaveMapEdit(true);                     // the editor's save button
+        Assert.True(Run(() => !GameMgr.UI.Get("UIMapEdit").IsOpen() && !GameMgr.Loading.IsClosed()));
         Assert.True(Run(() => pc.Layouts[1].Exists(l => l.No == s.Id && l.X == 12 && l.Z == 12)));
         Assert.Equal((4, 4), (s.X, s.Z));
 
+        ui.Callback_SelectLayout(1);
         ui.Callback_ActiveLayoutClicked();
         Confirm();
 
         Assert.True(Run(() => pc.LayoutIdx == 1 && s.X == 12 && s.Z == 12));
         Assert.Equal(12, Client(s).m_StructureInfo._IdxX);
+        Assert.Contains(pc.Layouts[0], l => l.No == s.Id && l.X == 4);     // the old layout keeps the old places
     }
 
     [Fact]

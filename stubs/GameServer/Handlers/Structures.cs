@@ -44,6 +44,7 @@ namespace GameServerStandIn
             {
                 byte idx = r._Reader.ReadByte();
                 if (idx >= pc.Layouts.Length) { c.Nak(r._ID, Err.NoObject, idx); return; }
+                pc.Layouts[pc.LayoutIdx] = Layout(pc, pc.LayoutIdx);
                 pc.LayoutIdx = idx;
                 Apply(pc, pc.Layouts[idx]);
                 c.Reply(r, w => w.Write(idx));
@@ -53,7 +54,7 @@ namespace GameServerStandIn
             {
                 byte from = r._Reader.ReadByte(), to = r._Reader.ReadByte();
                 if (from >= pc.Layouts.Length || to >= pc.Layouts.Length) { c.Nak(r._ID, Err.NoObject); return; }
-                pc.Layouts[to] = pc.Layouts[from].Select(s => new LayoutSlot { Tid = s.Tid, No = s.No, X = s.X, Z = s.Z, Lv = s.Lv }).ToList();
+                pc.Layouts[to] = Layout(pc, from).Select(s => new LayoutSlot { Tid = s.Tid, No = s.No, X = s.X, Z = s.Z, Lv = s.Lv }).ToList();
                 if (to == pc.LayoutIdx) Apply(pc, pc.Layouts[to]);
                 c.Reply(r, w => { w.Write(from); w.Write(to); });
             });
@@ -353,6 +354,10 @@ namespace GameServerStandIn
             if (idx == pc.LayoutIdx) Apply(pc, slots);
             c.Reply(r, w => w.Write(idx));
         }
+
+        /// <summary>A layout's places; the active one is the village as it stands.</summary>
+        static List<LayoutSlot> Layout(Pc pc, byte idx) => idx != pc.LayoutIdx ? pc.Layouts[idx]
+            : pc.Structures.Select(s => new LayoutSlot { Tid = s.Tid, No = s.Id, X = s.X, Z = s.Z, Lv = s.Lv }).ToList();
 
         /// <summary>The village takes a layout's places (structures it does not hold stay where they are).</summary>
         static void Apply(Pc pc, List<LayoutSlot> slots)
