@@ -8,7 +8,7 @@ using UnityEngine;
 
 public abstract class ScreenTestBase : IDisposable
 {
-    protected readonly GameServer m_Server = new GameServer { Log = s => { } };
+    protected readonly GameServer m_Server = new GameServer { Log = s => { if (System.Environment.GetEnvironmentVariable("SRVLOG") != null) System.Console.WriteLine(s); } };
     protected GamePlayer m_Player;
 
     protected ScreenTestBase() => PlayerLoop.Reset();
@@ -20,13 +20,13 @@ public abstract class ScreenTestBase : IDisposable
         PlayerLoop.Reset();
     }
 
-    /// <summary>Boots the Player with a known account (terms accepted, a PC of race 1; shop, cash shop and mail open) and runs it until the village is entered and its hall stands.</summary>
-    protected bool EnterVillage()
+    /// <summary>Boots the Player with a known account (terms accepted, a PC of race 1 after <paramref name="setup"/>; shop, cash shop and mail open) and runs it until the village is entered and its hall stands.</summary>
+    protected bool EnterVillage(Action<Pc> setup = null)
     {
         Account a = m_Server.World.GetOrCreateAccount("member:" + StoveSDK.TestMemberNo, out _);
         a.Agreed = true;
         a.LastRace = 1;
-        m_Server.World.CreatePc(a, 1, "Tester");
+        setup?.Invoke(m_Server.World.CreatePc(a, 1, "Tester"));
         foreach (ContentsSwitchType open in new[] { ContentsSwitchType.Shop, ContentsSwitchType.Cash, ContentsSwitchType.Mail })
             m_Server.World.ContentsSwitches[(uint)open] = true;
         m_Player = GamePlayer.Start(null, m_Server);

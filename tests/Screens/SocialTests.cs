@@ -1,5 +1,6 @@
-// Job G6 (social): chat in the whole and guild channels, a guild created, mail received; then the checks the
-// screens make on what the player enters.
+// Job G6 (social): chat in the whole and guild channels, a guild created, mail received; another player's guild
+// searched and joined with its members, history and buff, a friendly battle offered and taken back; then the checks
+// the screens make on what the player enters.
 using System.Collections.Generic;
 using System.Linq;
 using GameServerStandIn;
@@ -44,6 +45,55 @@ public class SocialTests : ScreenTestBase
         Assert.True(Run(() => !GameMgr.PcOwn.m_MailInfoMap.ContainsKey(mail.No)));
         Assert.Empty(pc.Mails);
         Assert.Equal(gold + 50, pc.Money[0]);
+    }
+
+    [Fact]
+    public void AnotherGuild_SearchedJoinedWithMembersHistoryBuffAndFriendlyBattle()
+    {
+        foreach (ContentsSwitchType open in new[] { ContentsSwitchType.GuildBuff, ContentsSwitchType.FriendlyBattle, ContentsSwitchType.FriendlyBattleRequest })
+            m_Server.World.ContentsSwitches[(uint)open] = true;
+        Assert.True(EnterVillage(p => p.Structures.Add(new Structure { Tid = 65000, Id = p.NextStructureId++, X = 10, Z = 10 })));   // a guild castle
+        Pc pc = ServerPc;
+        Guild hunters;
+        lock (m_Server.World.Lock)
+        {
+            Pc founder = m_Server.World.CreatePc(m_Server.World.GetOrCreateAccount("other", out _), 1, "Founder");
+            founder.MainHeroTid = pc.MainHeroTid = 12000;                  // the race's hero, shown on the member list
+            hunters = Social.Of(m_Server.World).Create(founder, "Hunters");
+            hunters.JoinType = (byte)GuildJoinType.Auto;
+            hunters.History.Add((System.DateTime.UtcNow, (byte)GuildHistoryType.Create, founder, 0));
+        }
+
+        GuildUI guild = Screen<GuildUI>("UIGuild");
+        GameMgr.UI.Open("UIGuild");
+        guild.Callback_Search_ClickSearchBtn("hunt");
+        Assert.True(Run(() => GameMgr.Guild.SearchedGuilds?.Count == 1));
+        guild.Callback_Search_ClickVisitGuild(hunters.No);                 // the visit page lists its members
+        Assert.True(Run(() => GameMgr.Guild.ShowingGuildMembers?.Single()._Name == "Founder"));
+        guild.Callback_Visit_ClickSignIn();
+        MessageBox box = GameMgr.Message.GetMessgeBox().GetComponent<MessageBox>();
+        box.Callback_Button1_Click(box.m_Parameters);                     // "join" on the box it asks with
+        Assert.True(Run(() => GameMgr.Guild.MyGuildInfoEx._GuildNo == hunters.No));
+        Assert.True(hunters.Members.ContainsKey(pc.No));
+
+        GameMgr.UI.Open("UIGuild");
+        guild.Callback_ChangeMainTab((int)GuildUI.Page.History);
+        Assert.True(Run(() => GameMgr.Guild.Histories?.Count == 2));      // created, joined
+
+        guild.Callback_Buff_ClickUseBtn((int)GuildbuffType.Offence);
+        Assert.True(Run(() => GameMgr.Guild.IsHavingBuff));
+        Assert.Equal((byte)GuildbuffType.Offence, GameMgr.Guild.TblBuff.Type);
+        Assert.Equal(GameMgr.Guild.TblBuff.TID, Social.Of(m_Server.World).Buffs[pc.No].tid);
+        Assert.Equal(3600u, GameMgr.Guild.BuffLength);                      // the castle's level 1 output
+
+        FriendlyBattlePopupUI friendly = Screen<FriendlyBattlePopupUI>("UIFriendlyBattlePopup");
+        friendly.Open(FriendlyBattlePopupUI.State.BattleRequest);
+        friendly.Callback_ClickBattleStart();
+        Assert.True(Run(() => GameMgr.Guild.HaveBattleFriendly));         // the offer came back as a guild chat line
+        Assert.Contains(pc.No, hunters.FriendlyApplied);
+        friendly.Callback_ClickCancleBattle();
+        Assert.True(Run(() => !GameMgr.Guild.HaveBattleFriendly));
+        Assert.Empty(hunters.FriendlyApplied);
     }
 
     [Fact]

@@ -29,6 +29,8 @@ namespace GameServerStandIn
 
         public readonly List<Guild> Guilds = new List<Guild>();
         public readonly ConditionalWeakTable<Client, object> Channels = new ConditionalWeakTable<Client, object>();
+        /// <summary>PC number -> the guild buff it bought (TableGuildBuff TID) and when it ends.</summary>
+        public readonly Dictionary<long, (uint tid, DateTime end)> Buffs = new Dictionary<long, (uint, DateTime)>();
         uint m_NextGuildNo = 1;
 
         public Guild GuildOf(Pc pc) => pc == null ? null : Guilds.FirstOrDefault(g => g.Members.ContainsKey(pc.No));
@@ -47,7 +49,9 @@ namespace GameServerStandIn
     {
         public const uint ChatChannels = 1000;
         public const uint ErrGuildNameTaken = 500, ErrGuildNameInvalid = 501, ErrInGuild = 502, ErrGuildNotFound = 503,
-            ErrGuildFull = 504, ErrMailNotFound = 505, ErrNotInGuild = 506, ErrChannel = 507, ErrFriendlyOpen = 508, ErrLackGold = 509;
+            ErrGuildFull = 504, ErrMailNotFound = 505, ErrNotInGuild = 506, ErrChannel = 507, ErrFriendlyOpen = 508, ErrLackGold = 509,
+            ErrNoBuff = 510, ErrNoCastle = 511;
+        public const byte GuildCastleKind = (byte)StructureKind.Guild;
         /// <summary>The contents option holding a guild's price in gold (the client shows it on the create page).</summary>
         public const int GuildCreateCostOption = 120;
         public const int ChatRecordBytes = 202, GuildChatListSize = 200;
@@ -71,9 +75,11 @@ namespace GameServerStandIn
             h[PacketID.Protocol_Guild_OnProtocol_Guild_Notice_Edit_Cancel] = VillageArea.Pc((c, r, pc) => InGuild(c, r, pc, g => c.Reply(r)));
             h[PacketID.Protocol_Guild_OnProtocol_Guild_Notice_Set] = VillageArea.Pc(GuildNoticeSet);
             h[PacketID.Protocol_Guild_OnProtocol_GuildBattleFriendlyApply] = VillageArea.Pc(FriendlyApply);
+            h[PacketID.Protocol_Structure_OnProtocol_Structure_GuildBuff_Buy] = VillageArea.Pc(GuildBuffBuy);
             h[PacketID.Protocol_Guild_OnProtocol_GuildBattleFriendlyCancel] = VillageArea.Pc((c, r, pc) => InGuild(c, r, pc, g =>
             {
                 g.FriendlyApplied.Remove(pc.No);
+                g.Chat.RemoveAll(l => l.kind == (byte)ChatGuildKind.BattleFriendly && l.pc == pc);
                 foreach (Client x in Players(c, x => g.Members.ContainsKey(x.Pc.No))) x.Send((ushort)SgTrGameGuild.eSgTrGameGuildBattleFriendlyCancelAck, w => w.Write(pc.No));
             }));
         }
@@ -269,8 +275,39 @@ namespace GameServerStandIn
             InGuild(c, r, pc, g =>
             {
                 if (!g.FriendlyApplied.Add(pc.No)) { c.Nak(r._ID, ErrFriendlyOpen); return; }
+                g.Chat.Add(((byte)ChatGuildKind.BattleFriendly, pc, text, 0));    // the offer stays in the guild chat for the members to take
                 foreach (Client x in Players(c, x => g.Members.ContainsKey(x.Pc.No)))
+                {
                     x.Send((ushort)SgTrGameGuild.eSgTrGameGuildBattleFriendlyApplyAck, w => { w.Write(pc.No); w.Str(pc.Name, 101); });
+                    x.Send((ushort)SgTrGameChat.eSgTrGameChatGuildAck, w => { w.Write(0u); GuildChatRecord(w, g, (byte)ChatGuildKind.BattleFriendly, pc, text, 0); });
+                }
+            });
+        }
+
+        /// <summary>The PC's guild castle and the level stat of its level (null: none built).</summary>
+        public static (Structure castle, LvStatRow stat) Castle(Pc pc)
+        {
+            Structure castle = pc.Structures.Find(x => ObjectTables.Object(x.Tid)?.Kind == GuildCastleKind && x.BuildRemainSec == 0);
+            return (castle, castle == null ? null : ObjectTables.Stat(castle.Tid, castle.Lv));
+        }
+
+        /// <summary>
+        /// A guild member with a guild castle buys the buff of a type: the buff table's row of that type for the guild's
+        /// level, lasting as long as the castle's level gives (its output).
+        /// </summary>
+        static void GuildBuffBuy(Client c, PacketReader r, Pc pc)
+        {
+            byte type = r._Reader.ReadByte();
+            InGuild(c, r, pc, g =>
+            {
+                LvStatRow castle = Castle(pc).stat;
+                if (castle == null) { c.Nak(r._ID, ErrNoCastle); return; }
+                uint tid = ObjectTables.Rows("TableGuildBuff.csv")
+                    .Where(row => row("Type") == type.ToString() && byte.TryParse(row("GuildLvMin"), out byte min) && byte.TryParse(row("GuildLvMax"), out byte max) && g.Lv >= min && g.Lv <= max)
+                    .Select(row => uint.Parse(row("TID"))).FirstOrDefault();
+                if (tid == 0) { c.Nak(r._ID, ErrNoBuff); return; }
+                Social.Of(c.World).Buffs[pc.No] = (tid, DateTime.UtcNow.AddSeconds(castle.Output));
+                c.Send((ushort)SgTrGameStructure.eSgTrGameStructureGuildBuffInfoAck, w => { w.Write(tid); w.Write(castle.Output); w.Write(true); });
             });
         }
 
