@@ -52,7 +52,13 @@ public class SocialTests : ScreenTestBase
     {
         foreach (ContentsSwitchType open in new[] { ContentsSwitchType.GuildBuff, ContentsSwitchType.FriendlyBattle, ContentsSwitchType.FriendlyBattleRequest })
             m_Server.World.ContentsSwitches[(uint)open] = true;
-        Assert.True(EnterVillage(p => p.Structures.Add(new Structure { Tid = 65000, Id = p.NextStructureId++, X = 10, Z = 10 })));   // a guild castle
+        m_Server.World.ContentsOptions[122] = 3600;                       // an army request stays open an hour
+        Structure camp = null;
+        Assert.True(EnterVillage(p =>
+        {
+            p.Structures.Add(new Structure { Tid = 65000, Id = p.NextStructureId++, X = 10, Z = 10 });                   // a guild castle
+            p.Structures.Add(camp = new Structure { Tid = 63100, Id = p.NextStructureId++, X = 30, Z = 30, StorageTid = 10100, StorageCnt = 5 });   // soldiers
+        }));
         Pc pc = ServerPc;
         Guild hunters;
         lock (m_Server.World.Lock)
@@ -62,6 +68,8 @@ public class SocialTests : ScreenTestBase
             hunters = Social.Of(m_Server.World).Create(founder, "Hunters");
             hunters.JoinType = (byte)GuildJoinType.Auto;
             hunters.History.Add((System.DateTime.UtcNow, (byte)GuildHistoryType.Create, founder, 0));
+            hunters.UnitRequests[founder.No] = new UnitRequest { Max = 10, Text = "send soldiers" };
+            hunters.Chat.Add(((byte)ChatGuildKind.UnitReq, founder, "", 0));
         }
 
         GuildUI guild = Screen<GuildUI>("UIGuild");
@@ -75,6 +83,21 @@ public class SocialTests : ScreenTestBase
         box.Callback_Button1_Click(box.m_Parameters);                     // "join" on the box it asks with
         Assert.True(Run(() => GameMgr.Guild.MyGuildInfoEx._GuildNo == hunters.No));
         Assert.True(hunters.Members.ContainsKey(pc.No));
+
+        ChatUI chat = Screen<ChatUI>("UIChat");                            // the founder's army request, from the guild chat list
+        Assert.True(Run(() => Field<Dictionary<long, ChatGuildItem>>(chat, "m_UnitReqChatItemList").ContainsKey(hunters.Members.Keys.First())));
+        chat.Callback_GuildChatSupportDlgBtnClicked(Field<Dictionary<long, ChatGuildItem>>(chat, "m_UnitReqChatItemList")[hunters.Members.Keys.First()]);
+        Assert.True(Run(() => Field<GameObject>(chat, "m_SupportDialogObject").activeSelf));
+        chat.Callback_GuildChatSupportDlgPossessionUnitClicked(new GameObject(camp.Id.ToString()));
+        Assert.True(Run(() => hunters.UnitRequests.Values.First().Curr == 1));   // one soldier, cost 1
+        Assert.Equal(4u, camp.StorageCnt);
+
+        GuildRequestArmyUI army = Screen<GuildRequestArmyUI>("UIGuildRequestArmy");
+        army.Callback_ClickReqBtn();
+        box = GameMgr.Message.GetMessgeBox().GetComponent<MessageBox>();
+        box.Callback_Button1_Click(box.m_Parameters);                     // sent with the text typed in the box
+        Assert.True(Run(() => Field<Dictionary<long, ChatGuildItem>>(chat, "m_UnitReqChatItemList").ContainsKey(pc.No)));
+        Assert.Equal(10, hunters.UnitRequests[pc.No].Max);                 // the castle's level 1 capacity
 
         GameMgr.UI.Open("UIGuild");
         guild.Callback_ChangeMainTab((int)GuildUI.Page.History);

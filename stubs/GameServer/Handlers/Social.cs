@@ -18,7 +18,17 @@ namespace GameServerStandIn
         public readonly List<(DateTime time, byte type, Pc pc, long value)> History = new List<(DateTime, byte, Pc, long)>();
         public readonly List<(byte kind, Pc pc, string text, ushort lang)> Chat = new List<(byte, Pc, string, ushort)>();
         public readonly HashSet<long> FriendlyApplied = new HashSet<long>();
+        /// <summary>Open army requests by the requesting PC's number.</summary>
+        public readonly Dictionary<long, UnitRequest> UnitRequests = new Dictionary<long, UnitRequest>();
         public const byte MemberMax = 30;
+    }
+
+    /// <summary>A member's call for units: the castle's room (unit cost), what was given and by whom (at most 15 donors).</summary>
+    public class UnitRequest
+    {
+        public byte Max, Curr; public string Text = "";
+        public readonly List<long> Donors = new List<long>();
+        public const int DonorMax = 15, DonationsPerDonor = 5;
     }
 
     /// <summary>The social side of the world: guilds, who belongs where, chat channels.</summary>
@@ -31,6 +41,8 @@ namespace GameServerStandIn
         public readonly ConditionalWeakTable<Client, object> Channels = new ConditionalWeakTable<Client, object>();
         /// <summary>PC number -> the guild buff it bought (TableGuildBuff TID) and when it ends.</summary>
         public readonly Dictionary<long, (uint tid, DateTime end)> Buffs = new Dictionary<long, (uint, DateTime)>();
+        /// <summary>PC number -> the units in its guild castle, given by other members (unit TID, level, count).</summary>
+        public readonly Dictionary<long, List<(uint tid, byte lv, int cnt)>> CastleUnits = new Dictionary<long, List<(uint, byte, int)>>();
         uint m_NextGuildNo = 1;
 
         public Guild GuildOf(Pc pc) => pc == null ? null : Guilds.FirstOrDefault(g => g.Members.ContainsKey(pc.No));
@@ -50,7 +62,7 @@ namespace GameServerStandIn
         public const uint ChatChannels = 1000;
         public const uint ErrGuildNameTaken = 500, ErrGuildNameInvalid = 501, ErrInGuild = 502, ErrGuildNotFound = 503,
             ErrGuildFull = 504, ErrMailNotFound = 505, ErrNotInGuild = 506, ErrChannel = 507, ErrFriendlyOpen = 508, ErrLackGold = 509,
-            ErrNoBuff = 510, ErrNoCastle = 511;
+            ErrNoBuff = 510, ErrNoCastle = 511, ErrNoRequest = 512, ErrNoUnits = 513, ErrCastleFull = 514;
         public const byte GuildCastleKind = (byte)StructureKind.Guild;
         /// <summary>The contents option holding a guild's price in gold (the client shows it on the create page).</summary>
         public const int GuildCreateCostOption = 120;
@@ -76,6 +88,8 @@ namespace GameServerStandIn
             h[PacketID.Protocol_Guild_OnProtocol_Guild_Notice_Set] = VillageArea.Pc(GuildNoticeSet);
             h[PacketID.Protocol_Guild_OnProtocol_GuildBattleFriendlyApply] = VillageArea.Pc(FriendlyApply);
             h[PacketID.Protocol_Structure_OnProtocol_Structure_GuildBuff_Buy] = VillageArea.Pc(GuildBuffBuy);
+            h[PacketID.Protocol_Structure_OnProtocol_Structure_GuildUnitRequest] = VillageArea.Pc(UnitRequestPost);
+            h[PacketID.Protocol_Structure_OnProtocol_Structure_GuildUnitDonate] = VillageArea.Pc(UnitDonate);
             h[PacketID.Protocol_Guild_OnProtocol_GuildBattleFriendlyCancel] = VillageArea.Pc((c, r, pc) => InGuild(c, r, pc, g =>
             {
                 g.FriendlyApplied.Remove(pc.No);
@@ -153,14 +167,80 @@ namespace GameServerStandIn
             });
         }
 
+        /// <summary>One guild chat record; an army request carries its room, what was given and the donors in the text's place.</summary>
         static void GuildChatRecord(BinaryWriter w, Guild g, byte kind, Pc pc, string text, ushort lang)
         {
             w.Write(kind);
             w.Write(g != null && pc != null && g.Members.TryGetValue(pc.No, out byte grade) ? grade : (byte)0);
             w.Write(lang); w.Write(0u);
             w.Write(pc == null ? 0L : pc.No); w.Write(pc == null ? 0 : pc.Trophy[0]); w.Write(pc == null ? (byte)0 : pc.Rank);
-            w.Str(pc?.Name, 17); w.Str(text, ChatRecordBytes / 2);
+            w.Str(pc?.Name, 17);
+            if (kind == (byte)ChatGuildKind.UnitReq && g.UnitRequests.TryGetValue(pc.No, out UnitRequest q))
+            {
+                w.Write(q.Max); w.Write(q.Curr);
+                for (int i = 0; i < UnitRequest.DonorMax; i++) w.Write(i < q.Donors.Count ? q.Donors[i] : 0L);
+                w.Str(q.Text, 35); w.Write(new byte[10]);
+            }
+            else w.Str(text, ChatRecordBytes / 2);
         }
+
+        static void SendGuildChat(Client c, Guild g, byte kind, Pc pc, string text)
+        {
+            foreach (Client x in Players(c, x => g.Members.ContainsKey(x.Pc.No)))
+                x.Send((ushort)SgTrGameChat.eSgTrGameChatGuildAck, w => { w.Write(0u); GuildChatRecord(w, g, kind, pc, text, 0); });
+        }
+
+        // ---- army requests -------------------------------------------------------------------------------------
+
+        /// <summary>A member with a guild castle asks the guild for units, up to the castle's capacity (unit cost); the request shows in the guild chat.</summary>
+        static void UnitRequestPost(Client c, PacketReader r, Pc pc)
+        {
+            string text = r._Reader.Str(Define.GUILD_UNIT_REQUEST_MSG_MAX);
+            InGuild(c, r, pc, g =>
+            {
+                LvStatRow castle = Castle(pc).stat;
+                if (castle == null) { c.Nak(r._ID, ErrNoCastle); return; }
+                int held = Social.Of(c.World).CastleUnits.TryGetValue(pc.No, out var units) ? units.Sum(u => UnitCost(u.tid) * u.cnt) : 0;
+                g.UnitRequests[pc.No] = new UnitRequest { Max = (byte)Math.Min(byte.MaxValue, castle.Capacity), Curr = (byte)Math.Min(byte.MaxValue, held), Text = text };
+                g.Chat.RemoveAll(l => l.kind == (byte)ChatGuildKind.UnitReq && l.pc == pc);
+                g.Chat.Add(((byte)ChatGuildKind.UnitReq, pc, text, 0));
+                c.Send((ushort)SgTrGameStructure.eSgTrGameStructureGuildUnitRequestNtf);
+                SendGuildChat(c, g, (byte)ChatGuildKind.UnitReq, pc, text);
+            });
+        }
+
+        /// <summary>
+        /// Units given from one of the donor's camps to a guild mate's open request: they leave the camp, fill the
+        /// request by their cost, and go into the requester's castle.
+        /// </summary>
+        static void UnitDonate(Client c, PacketReader r, Pc pc)
+        {
+            long target = r._Reader.ReadInt64(); ushort campNo = r._Reader.ReadUInt16(); uint tid = r._Reader.ReadUInt32();
+            byte lv = r._Reader.ReadByte(); int cnt = r._Reader.ReadInt32();
+            InGuild(c, r, pc, g =>
+            {
+                if (!g.Members.ContainsKey(target) || !g.UnitRequests.TryGetValue(target, out UnitRequest q)) { c.Nak(r._ID, ErrNoRequest); return; }
+                Structure camp = pc.Structures.Find(x => x.Id == campNo);
+                if (cnt <= 0 || camp == null || camp.StorageTid != tid || camp.StorageCnt < cnt) { c.Nak(r._ID, ErrNoUnits); return; }
+                int cost = UnitCost(tid) * cnt;
+                if (q.Curr + cost > q.Max || q.Donors.Count(d => d == pc.No) >= UnitRequest.DonationsPerDonor || q.Donors.Count >= UnitRequest.DonorMax) { c.Nak(r._ID, ErrCastleFull); return; }
+                camp.StorageCnt -= (uint)cnt;
+                if (camp.StorageCnt == 0) camp.StorageTid = 0;
+                q.Curr += (byte)cost;
+                q.Donors.Add(pc.No);
+                Social s = Social.Of(c.World);
+                if (!s.CastleUnits.TryGetValue(target, out var units)) s.CastleUnits[target] = units = new List<(uint, byte, int)>();
+                int i = units.FindIndex(u => u.tid == tid && u.lv == lv);
+                if (i < 0) units.Add((tid, lv, cnt)); else units[i] = (tid, lv, units[i].cnt + cnt);
+                c.Send((ushort)SgTrGameStructure.eSgTrGameStructureGuildUnitDonateNtf);
+                Pc requester = c.World.Accounts.Values.SelectMany(a => a.Pcs.Values).First(p => p.No == target);
+                SendGuildChat(c, g, (byte)ChatGuildKind.UnitReq, requester, q.Text);
+            });
+        }
+
+        /// <summary>A unit's room in a castle: the Cost column of the object table.</summary>
+        static int UnitCost(uint tid) =>
+            ObjectTables.Rows("TableObject.csv").Where(row => row("TID") == tid.ToString()).Select(row => int.TryParse(row("Cost"), out int v) ? v : 1).FirstOrDefault();
 
         // ---- mail ----------------------------------------------------------------------------------------------
 
