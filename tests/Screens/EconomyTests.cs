@@ -1,4 +1,4 @@
-// Job G7 (economy): time shop, free box, cash shop, coupon, attendance, achievements and daily quests, each from
+// Job G7 (economy): time shop (money and rune goods), free box (a random box draw), cash shop, coupon, attendance, achievements and daily quests, each from
 // its screen's callback to the server's reply; then a market purchase, which the unpaid billing stand-in refuses.
 using System.Linq;
 using GameServerStandIn;
@@ -28,20 +28,25 @@ public class EconomyTests : ScreenTestBase
         TimeShopUI shop = Screen<TimeShopUI>("UITimeShop");
         GameMgr.ProcGame.OpenTimeShop(ShopType.TimeShop);
         Assert.True(Run(() => Field<ShopSlotInfo[]>(shop, "m_slotInfos") != null));
-        shop.Callback_ShopListBuyClick(Slot(0));                          // slot 0: 100 gold for 5 cash
+        shop.Callback_ShopListBuyClick(Slot(0));                          // the shop row's slot 1: 100 gold for 5 cash
         Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == gold + 100));
         Assert.Equal(cash - 5, pc.Account.Cash);
+        shop.Callback_ShopListBuyClick(Slot(3));                          // slot 4: 10 fire runes for 200 gold
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentRune[0] == 10));
+        Assert.Equal(gold - 100, pc.Money[0]);
 
-        shop.Callback_OpenFreeBox();
-        Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == gold + 100 + Economy.FreeBoxGold));
-        Assert.Equal(1u, pc.FreeBoxOpened);
+        ulong goldAndWood = pc.Money[0] + pc.Money[1];
+        shop.Callback_OpenFreeBox();                                      // a draw from the row's random box: 100 gold or 100 wood
+        Assert.True(Run(() => pc.FreeBoxOpened == 1 && GameMgr.PcOwn.CurrentMoney[0] + GameMgr.PcOwn.CurrentMoney[1] == goldAndWood + 100));
+        Assert.Equal(goldAndWood + 100, pc.Money[0] + pc.Money[1]);
+        gold = pc.Money[0];
 
         GameMgr.ProcGame.OpenCashshopUI(false);
         Assert.True(Run(() => Screen<CashShopUI>("UICashShop").IsOpen()));
         GameMgr.IAP.RequestItemInfo(GameMgr.IAP.CashCategoryList.FindIndex(c => c._TID == 2));
         Assert.True(Run(() => GameMgr.IAP.CashItemList.Any(i => i._TID == 201)));
         GameMgr.IAP.ReqPurchase(GameMgr.IAP.CashItemList.FindIndex(i => i._TID == 201), false);   // gold x1000 for 50 cash
-        Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == gold + 1200));
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == gold + 1000));
         Assert.Equal(cash - 55, GameMgr.PcOwn.PcCash);
     }
 

@@ -1,5 +1,6 @@
-// Stands in for the game server: economy requests (time shop and its free box, cash shop with the unpaid
-// billing, coupons, the seven-day attendance, achievements and daily quests with their rewards).
+// Stands in for the game server: economy requests (time shop and its free box from the shop, random box and reward
+// tables, cash shop with the unpaid billing, coupons, the seven-day attendance, events, achievements and daily quests
+// with their rewards).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -8,6 +9,16 @@ using System.Runtime.CompilerServices;
 
 namespace GameServerStandIn
 {
+    /// <summary>A TableShop row: the time shop of a race at a hall level.</summary>
+    public class ShopRow
+    {
+        public uint Tid; public List<uint> Slots = new List<uint>(); public uint RefreshSec, RefreshPrice, FreeBoxTid, FreeBoxCooldownSec, FreeBoxMax;
+        public byte RefreshPayType, RefreshPayKind;
+    }
+
+    /// <summary>A TableReward row: cash, money (gold, wood, stone), runes, battle stone, exp and medals.</summary>
+    public class RewardRow { public uint Tid, Cash, BattleStone; public ulong[] Money = new ulong[3]; public uint[] Rune = new uint[5]; public int Exp, Medal; }
+
     public class ShopSlot { public uint Tid; public byte ProductType, PayType; public uint ProductKind, ProductValue, PayKind, PayValue, Bought, BuyMax = 1; }
 
     /// <summary>A cash shop item: market items are paid through the publisher's billing, the others with cash (gems).</summary>
@@ -19,8 +30,15 @@ namespace GameServerStandIn
         static readonly ConditionalWeakTable<World, Economy> s_Of = new ConditionalWeakTable<World, Economy>();
         public static Economy Of(World w) => s_Of.GetValue(w, _ => new Economy());
 
-        public const uint ShopRefreshSec = 3600, ShopRefreshCash = 10, ShopSlots = 3;
-        public const uint FreeBoxCooldownSec = 3600, FreeBoxMax = 5, FreeBoxGold = 100;
+        /// <summary>What each slot of the shop table sells (the slot TIDs of TableShop's ShopSlot lists).</summary>
+        public static readonly Dictionary<uint, ShopSlot> ShopGoods = new Dictionary<uint, ShopSlot>
+        {
+            [1] = new ShopSlot { ProductType = (byte)RewardType.Money, ProductKind = (uint)MoneyType.Gold, ProductValue = 100, PayType = (byte)ShopPriceType.Cash, PayValue = 5 },
+            [2] = new ShopSlot { ProductType = (byte)RewardType.Money, ProductKind = (uint)MoneyType.Wood, ProductValue = 200, PayType = (byte)ShopPriceType.Cash, PayValue = 10 },
+            [3] = new ShopSlot { ProductType = (byte)RewardType.Money, ProductKind = (uint)MoneyType.Stone, ProductValue = 300, PayType = (byte)ShopPriceType.Cash, PayValue = 15 },
+            [4] = new ShopSlot { ProductType = (byte)RewardType.Rune, ProductKind = 0, ProductValue = 10, PayType = (byte)ShopPriceType.Gold, PayKind = (uint)MoneyType.Gold, PayValue = 200 },
+        };
+        readonly Random m_Random = new Random();
 
         public readonly Dictionary<long, (DateTime refreshAt, List<ShopSlot> slots)> Shops = new Dictionary<long, (DateTime, List<ShopSlot>)>();
         /// <summary>Category TID -> (order, type: 0 crystals from the market, 1 items bought with crystals, name).</summary>
@@ -43,19 +61,60 @@ namespace GameServerStandIn
         public readonly Dictionary<long, DateTime> AttendanceTaken = new Dictionary<long, DateTime>();
         uint m_NextMailNo = 1;
 
-        /// <summary>A new stock every refresh: slot i sells 100 * i of money kind i - 1 for 5 * i cash.</summary>
+        /// <summary>A new stock every refresh time of the PC's shop row: its slots' goods, each once.</summary>
         public List<ShopSlot> Stock(Pc pc, bool renew = false)
         {
             if (renew || !Shops.TryGetValue(pc.No, out var shop) || shop.refreshAt <= DateTime.UtcNow)
             {
+                ShopRow row = ShopOf(pc);
                 var slots = new List<ShopSlot>();
-                for (uint i = 1; i <= ShopSlots; i++)
-                    slots.Add(new ShopSlot { Tid = i, ProductType = (byte)RewardType.Money, ProductKind = (i - 1) % 3, ProductValue = 100 * i, PayType = (byte)RewardType.Cash, PayValue = 5 * i });
-                shop = (DateTime.UtcNow.AddSeconds(ShopRefreshSec), slots);
+                foreach (uint tid in row?.Slots ?? new List<uint>())
+                    if (ShopGoods.TryGetValue(tid, out ShopSlot g))
+                        slots.Add(new ShopSlot { Tid = tid, ProductType = g.ProductType, ProductKind = g.ProductKind, ProductValue = g.ProductValue, PayType = g.PayType, PayKind = g.PayKind, PayValue = g.PayValue });
+                shop = (DateTime.UtcNow.AddSeconds(row?.RefreshSec ?? 3600), slots);
                 Shops[pc.No] = shop;
             }
             return shop.slots;
         }
+
+        /// <summary>The first TableShop row of the PC's race and hall level, as the client's time shop picks it.</summary>
+        public static ShopRow ShopOf(Pc pc)
+        {
+            Structure hall = pc.Structures.Find(x => ObjectTables.Object(x.Tid) is ObjectRow o && o.Type == 1 && o.Kind == (byte)StructureKind.Hall);
+            string lv = (hall?.Lv ?? 1).ToString(), race = pc.Race.ToString();
+            return ObjectTables.Rows("TableShop.csv").Where(c => c("Race") == race && c("HallLv") == lv).Select(c => new ShopRow
+            {
+                Tid = U(c("TID")), Slots = c("ShopSlot").Split('|').Where(x => x.Length > 0).Select(uint.Parse).ToList(), RefreshSec = U(c("RefreshTime")),
+                RefreshPayType = (byte)U(c("RefreshPriceType")), RefreshPayKind = (byte)U(c("RefreshPriceKind")), RefreshPrice = U(c("RefreshPriceValue")),
+                FreeBoxTid = U(c("FreeBoxTid")), FreeBoxCooldownSec = U(c("FreeBoxCooltimeForPickedUp")), FreeBoxMax = U(c("FreeBoxOpenedMaxCount")),
+            }).FirstOrDefault();
+        }
+
+        /// <summary>Draws one reward of a TableRandomBox row by the rates of its rewards; null when the box is unknown or empty.</summary>
+        public RewardRow Draw(uint box)
+        {
+            Func<string, string> c = ObjectTables.Rows("TableRandomBox.csv").FirstOrDefault(x => x("TID") == box.ToString());
+            if (c == null) return null;
+            var rewards = Enumerable.Range(1, 10).Select(i => (tid: U(c($"Reward_{i:00}")), rate: U(c($"Rate_{i:00}")))).Where(x => x.tid != 0 && x.rate != 0).ToList();
+            if (rewards.Count == 0) return null;
+            long roll = m_Random.NextInt64(rewards.Sum(x => (long)x.rate));
+            foreach (var x in rewards)
+            {
+                if (roll < x.rate) return Reward(x.tid);
+                roll -= x.rate;
+            }
+            return null;
+        }
+
+        public static RewardRow Reward(uint tid) => ObjectTables.Rows("TableReward.csv").Where(c => c("TID") == tid.ToString()).Select(c => new RewardRow
+        {
+            Tid = tid, Cash = U(c("Cash")), Money = new[] { UL(c("Gold")), UL(c("Wood")), UL(c("Stone")) },
+            Rune = new[] { U(c("FireRune")), U(c("WaterRune")), U(c("WindRune")), U(c("EarthRune")), U(c("LightRune")) },
+            BattleStone = U(c("BattleStone")), Exp = (int)U(c("Exp")), Medal = (int)U(c("Medal")),
+        }).FirstOrDefault();
+
+        static uint U(string s) => uint.TryParse(s, out uint v) ? v : 0;
+        static ulong UL(string s) => ulong.TryParse(s, out ulong v) ? v : 0;
 
         public Mail SendMail(Client c, Pc pc, string sender, string text, byte giftType, uint giftKind, uint giftValue)
         {
@@ -108,10 +167,10 @@ namespace GameServerStandIn
         static void ShopRefresh(Client c, PacketReader r, Pc pc)
         {
             byte type = r._Reader.ReadByte();
-            if (pc.Account.Cash < Economy.ShopRefreshCash) { c.Nak(r._ID, ErrLackCash); return; }
-            pc.Account.Cash -= Economy.ShopRefreshCash;
+            ShopRow row = Economy.ShopOf(pc);
+            if (row == null || !Pay(pc, row.RefreshPayType, row.RefreshPayKind, row.RefreshPrice)) { c.Nak(r._ID, ErrLackCash); return; }
             List<ShopSlot> stock = Economy.Of(c.World).Stock(pc, renew: true);
-            SendCash(c, pc);
+            SendCash(c, pc); SendMoney(c, pc);
             c.Reply(r, w => { w.Write(type); w.Write(ShopRemain(c, pc)); Slots(w, stock); });
         }
 
@@ -125,32 +184,40 @@ namespace GameServerStandIn
             {
                 s.Bought++;
                 Grant(pc, s.ProductType, s.ProductKind, s.ProductValue);
-                SendCash(c, pc); SendMoney(c, pc);
+                SendCash(c, pc); SendMoney(c, pc); SendRune(c, pc);
             }
             c.Reply(r, w => { w.Write(state); w.Write(type); w.Write(pos); Slot(w, s ?? new ShopSlot()); });
         }
 
+        /// <summary>The shop row's free box: a few openings with a wait between them, each a draw from its random box.</summary>
         static void FreeBoxOpen(Client c, PacketReader r, Pc pc)
         {
             byte type = r._Reader.ReadByte();
-            if (pc.FreeBoxOpened >= Economy.FreeBoxMax || pc.FreeBoxNext > DateTime.UtcNow) { c.Nak(r._ID, ErrFreeBoxWait); return; }
+            ShopRow row = Economy.ShopOf(pc);
+            if (row == null || pc.FreeBoxOpened >= row.FreeBoxMax || pc.FreeBoxNext > DateTime.UtcNow) { c.Nak(r._ID, ErrFreeBoxWait); return; }
+            RewardRow reward = Economy.Of(c.World).Draw(row.FreeBoxTid);
+            if (reward == null) { c.Nak(r._ID, ErrNoItem); return; }
             pc.FreeBoxOpened++;
-            pc.FreeBoxNext = DateTime.UtcNow.AddSeconds(Economy.FreeBoxCooldownSec);
-            ulong before = pc.Money[0];
-            Grant(pc, (byte)RewardType.Money, (uint)MoneyType.Gold, Economy.FreeBoxGold);
-            ulong over = before + Economy.FreeBoxGold - pc.Money[0];     // what the storage could not hold
-            SendMoney(c, pc);
+            pc.FreeBoxNext = DateTime.UtcNow.AddSeconds(row.FreeBoxCooldownSec);
+            ulong[] over = Grant(pc, reward);
+            SendCash(c, pc); SendMoney(c, pc); SendRune(c, pc);
+            c.Server.Log($"[server] free box {row.FreeBoxTid} gave reward {reward.Tid}");
             c.Reply(r, w =>
             {
-                w.Write((uint)type); w.Write((byte)0);
+                w.Write(row.Tid); w.Write((byte)0);
                 FreeBox(w, pc);
                 w.Write((byte)0);                                           // reward box type
-                w.Write(0u); w.Write((ulong)Economy.FreeBoxGold); w.Write(0ul); w.Write(0ul);
-                for (int i = 0; i < 5; i++) w.Write(0u);
-                w.Write(0u); w.Write(0); w.Write(0); w.Write(0u); w.Write(0u);
-                for (int i = 0; i < 5; i++) w.Write(0u);
-                w.Write(over); w.Write(0ul); w.Write(0ul);
+                RewardInfo(w, reward);
+                foreach (ulong o in over) w.Write(o);                       // what the storages could not hold
             });
+        }
+
+        /// <summary>ReadRewardInfo: cash, money, runes, battle stone, exp, medal, hero piece and count, ancient items.</summary>
+        public static void RewardInfo(BinaryWriter w, RewardRow x)
+        {
+            w.Write(x.Cash); foreach (ulong m in x.Money) w.Write(m); foreach (uint u in x.Rune) w.Write(u);
+            w.Write(x.BattleStone); w.Write(x.Exp); w.Write(x.Medal); w.Write(0u); w.Write(0u);
+            for (int i = 0; i < 5; i++) w.Write(0u);
         }
 
         static uint ShopRemain(Client c, Pc pc) => VillageArea.Remain(Economy.Of(c.World).Shops[pc.No].refreshAt);
@@ -294,12 +361,32 @@ namespace GameServerStandIn
             return false;
         }
 
-        /// <summary>Money fills up to the storage's cap; cash has none.</summary>
+        /// <summary>Money fills up to the storage's cap; cash and runes have none.</summary>
         public static void Grant(Pc pc, byte type, uint kind, uint value)
         {
             if (type == (byte)RewardType.Cash) pc.Account.Cash += value;
             else if (type == (byte)RewardType.Money && kind < 3) pc.Money[kind] = Math.Min(pc.MoneyMax[kind], pc.Money[kind] + value);
+            else if (type == (byte)RewardType.Rune && kind < 5) pc.Rune[kind] += value;
         }
+
+        /// <summary>A reward row given whole; returns the money the storages could not hold.</summary>
+        public static ulong[] Grant(Pc pc, RewardRow x)
+        {
+            ulong[] over = new ulong[3];
+            pc.Account.Cash += x.Cash;
+            for (int i = 0; i < 3; i++)
+            {
+                ulong room = pc.MoneyMax[i] - Math.Min(pc.MoneyMax[i], pc.Money[i]);
+                over[i] = x.Money[i] > room ? x.Money[i] - room : 0;
+                pc.Money[i] += x.Money[i] - over[i];
+            }
+            for (int i = 0; i < 5; i++) pc.Rune[i] += x.Rune[i];
+            pc.BattleStone[0] += x.BattleStone;
+            return over;
+        }
+
+        public static void SendRune(Client c, Pc pc) =>
+            c.Send((ushort)SgTrGamePc.eSgTrGamePcRuneAck, w => { foreach (uint u in pc.Rune) w.Write(u); });
 
         public static void SendCash(Client c, Pc pc) =>
             c.Send((ushort)SgTrGameCash.eSgTrGameCashUpdateNtf, w => { w.Write(pc.Account.Cash); w.Write(pc.Account.Cash); });
