@@ -58,7 +58,8 @@ public class EconomyTests : ScreenTestBase
         lock (m_Server.World.Lock)
         {
             Economy.Of(m_Server.World).Coupons["WELCOME"] = 30;
-            pc.DailyQuests[7] = (false, 1);
+            pc.DailyQuests[9101] = (false, 1);                            // TableAchieve: a daily quest needing 1, and an achievement's
+            pc.Achieves[9001] = (0, 1);                                    // first step needing 1; both give reward 96100 (10 cash, 100 gold)
         }
         ulong gold = pc.Money[0];
 
@@ -73,10 +74,16 @@ public class EconomyTests : ScreenTestBase
         Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == gold + Economy.AttendanceGold));
 
         AchieveUI achieve = Screen<AchieveUI>("UIAchieve");
-        typeof(AchieveUI).GetField("m_bAchieveMode", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(achieve, false);
-        achieve.Callback_Recive(Slot(0, 7));                              // the daily quest tab
+        var mode = typeof(AchieveUI).GetField("m_bAchieveMode", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+        mode.SetValue(achieve, false);
+        achieve.Callback_Recive(Slot(0, 9101));                           // the daily quest tab
         Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == gold + Economy.AttendanceGold + 100));
-        Assert.True(pc.DailyQuests[7].complete);
+        Assert.True(pc.DailyQuests[9101].complete);
+        uint cash = pc.Account.Cash;
+        mode.SetValue(achieve, true);
+        achieve.Callback_Recive(Slot(0, 9001));                           // the achievement tab
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == gold + Economy.AttendanceGold + 200 && GameMgr.PcOwn.PcCash == cash + 10));
+        Assert.Equal(1, pc.Achieves[9001].step);
     }
 
     [Fact]

@@ -330,26 +330,39 @@ namespace GameServerStandIn
             c.Reply(r);
         }
 
-        /// <summary>An achievement with progress made moves one step up; its reward (10 cash a step) is paid.</summary>
+        /// <summary>A TableAchieve row: the progress each step needs and the TableReward row each step gives.</summary>
+        static (List<ulong> need, List<uint> reward) AchieveRow(uint tid, QuestType type) => ObjectTables.Rows("TableAchieve.csv")
+            .Where(c => c("TID") == tid.ToString() && c("QuestType") == ((int)type).ToString())
+            .Select(c => (c("RequireProgress").Split('|').Where(x => x.Length > 0).Select(ulong.Parse).ToList(), c("Reward").Split('|').Where(x => x.Length > 0).Select(uint.Parse).ToList()))
+            .FirstOrDefault();
+
+        /// <summary>An achievement whose progress reached its step's need moves one step up and gives that step's reward.</summary>
         static void AchieveComplete(Client c, PacketReader r, Pc pc)
         {
             uint tid = r._Reader.ReadUInt32();
-            if (!pc.Achieves.TryGetValue(tid, out var a) || a.progress == 0) { c.Nak(r._ID, ErrNotDone); return; }
+            var row = AchieveRow(tid, QuestType.Achieve);
+            if (row.need == null || !pc.Achieves.TryGetValue(tid, out var a) || a.step >= row.need.Count || a.step >= row.reward.Count || a.progress < row.need[a.step]) { c.Nak(r._ID, ErrNotDone); return; }
             pc.Achieves[tid] = ((byte)(a.step + 1), a.progress);
-            pc.Account.Cash += 10;
-            SendCash(c, pc);
+            PayReward(c, pc, row.reward[a.step]);
             c.Reply(r, w => w.Write(tid));
         }
 
-        /// <summary>A daily quest with progress is completed once a day; its reward is 100 gold.</summary>
+        /// <summary>A daily quest whose progress reached its need is completed once a day for its reward.</summary>
         static void DailyQuestComplete(Client c, PacketReader r, Pc pc)
         {
             uint tid = r._Reader.ReadUInt32();
-            if (!pc.DailyQuests.TryGetValue(tid, out var q) || q.complete || q.progress == 0) { c.Nak(r._ID, ErrNotDone); return; }
+            var row = AchieveRow(tid, QuestType.Daily);
+            if (row.need == null || row.need.Count == 0 || row.reward.Count == 0 || !pc.DailyQuests.TryGetValue(tid, out var q) || q.complete || q.progress < row.need[0]) { c.Nak(r._ID, ErrNotDone); return; }
             pc.DailyQuests[tid] = (true, q.progress);
-            Grant(pc, (byte)RewardType.Money, (uint)MoneyType.Gold, 100);
-            SendMoney(c, pc);
+            PayReward(c, pc, row.reward[0]);
             c.Reply(r, w => w.Write(tid));
+        }
+
+        static void PayReward(Client c, Pc pc, uint reward)
+        {
+            RewardRow x = Economy.Reward(reward);
+            if (x != null) Grant(pc, x);
+            SendCash(c, pc); SendMoney(c, pc); SendRune(c, pc);
         }
 
         // ---- money ---------------------------------------------------------------------------------------------
