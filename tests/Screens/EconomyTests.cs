@@ -1,5 +1,6 @@
-// Job G7 (economy): time shop (money and rune goods), free box (a random box draw), cash shop, coupon, attendance, achievements and daily quests, each from
-// its screen's callback to the server's reply; then a market purchase, which the unpaid billing stand-in refuses.
+// Job G7 (economy): time shop (money and rune goods), free box (a random box draw), cash shop, coupon, attendance,
+// achievements and daily quests, each from its screen's callback to the server's reply; an operator's event as the
+// client prices with it; then a market purchase, which the unpaid billing stand-in refuses.
 using System.Linq;
 using GameServerStandIn;
 using UnityEngine;
@@ -84,6 +85,26 @@ public class EconomyTests : ScreenTestBase
         achieve.Callback_Recive(Slot(0, 9001));                           // the achievement tab
         Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == gold + Economy.AttendanceGold + 200 && GameMgr.PcOwn.PcCash == cash + 10));
         Assert.Equal(1, pc.Achieves[9001].step);
+    }
+
+    [Fact]
+    public void FreeTimeEvent_MakesShortFinishesFree()
+    {
+        m_Server.World.ContentsOptions[220] = 3600;                       // finishing price: 1 cash a minute up to an hour
+        m_Server.World.ContentsOptions[221] = 60;
+        Assert.True(EnterVillage());
+        GameMgr.Money.GetNeedCashAmountTime(200, 600, out uint cash, out uint price);
+        Assert.True(price > 0);
+
+        lock (m_Server.World.Lock) Assert.Equal(1, Economy.SetEvent(m_Server, 5, GameEventType.FreeTime, 300));   // 5 minutes free
+        Assert.True(Run(() => GameMgr.Event.GetEventInfos(GameEventType.FreeTime, out _)));
+        GameMgr.Money.GetNeedCashAmountTime(200, 600, out cash, out price);
+        Assert.Equal(0u, price);
+        GameMgr.Money.GetNeedCashAmountTime(400, 600, out cash, out price);
+        Assert.Equal(cash, price);                                        // longer than the event's time: full price
+
+        lock (m_Server.World.Lock) Economy.SetEvent(m_Server, 5, GameEventType.FreeTime, 300, run: false);
+        Assert.True(Run(() => !GameMgr.Event.GetEventInfos(GameEventType.FreeTime, out _)));
     }
 
     [Fact]

@@ -39,6 +39,28 @@ namespace GameServerStandIn
             [4] = new ShopSlot { ProductType = (byte)RewardType.Rune, ProductKind = 0, ProductValue = 10, PayType = (byte)ShopPriceType.Gold, PayKind = (uint)MoneyType.Gold, PayValue = 200 },
         };
         readonly Random m_Random = new Random();
+        /// <summary>Events the operator has running, by TID: type (GameEventType), kind and value (for FreeTime: seconds finished free).</summary>
+        public readonly Dictionary<uint, (byte type, byte kind, uint value)> Events = new Dictionary<uint, (byte, byte, uint)>();
+        public const int LoginEventSlots = 10;
+
+        /// <summary>The operator starts an event (or ends it): every client in play hears of it at once; returns how many did.</summary>
+        public static int SetEvent(GameServer server, uint tid, GameEventType type, uint value, bool run = true)
+        {
+            Economy e = Of(server.World);
+            if (run) e.Events[tid] = ((byte)type, 0, value); else e.Events.Remove(tid);
+            var clients = server.World.Accounts.Values.SelectMany(a => server.ClientsOf(a)).Where(c => c.Pc != null).ToList();
+            foreach (Client c in clients)
+                c.Send((ushort)SgTrGameEvent.eSgTrGameEventInfoNtf, w => { w.Write(run); EconomyArea.EventInfo(w, tid, run, ((byte)type, 0, value)); });
+            return clients.Count;
+        }
+
+        /// <summary>The running events in the fixed slots the PC total info carries (for its writer).</summary>
+        public void LoginEvents(BinaryWriter w)
+        {
+            var list = Events.Take(LoginEventSlots).ToList();
+            for (int i = 0; i < LoginEventSlots; i++)
+                if (i < list.Count) EconomyArea.EventInfo(w, list[i].Key, true, list[i].Value); else EconomyArea.EventInfo(w, 0, false, (0, 0, 0));
+        }
 
         public readonly Dictionary<long, (DateTime refreshAt, List<ShopSlot> slots)> Shops = new Dictionary<long, (DateTime, List<ShopSlot>)>();
         /// <summary>Category TID -> (order, type: 0 crystals from the market, 1 items bought with crystals, name).</summary>
@@ -210,6 +232,12 @@ namespace GameServerStandIn
                 RewardInfo(w, reward);
                 foreach (ulong o in over) w.Write(o);                       // what the storages could not hold
             });
+        }
+
+        /// <summary>ReadEventInfo.</summary>
+        public static void EventInfo(BinaryWriter w, uint tid, bool use, (byte type, byte kind, uint value) e)
+        {
+            w.Write(tid); w.Write(use); w.Write(e.type); w.Write(e.kind); w.Write(e.value);
         }
 
         /// <summary>ReadRewardInfo: cash, money, runes, battle stone, exp, medal, hero piece and count, ancient items.</summary>
