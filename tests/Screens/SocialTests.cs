@@ -131,6 +131,9 @@ public class SocialTests : ScreenTestBase
         GameMgr.UI.Open("UIGuild");
         guild.transform.Find("ScreenArea/Contents/ContentArea/CreateGuild/BG/Container/GuildNameInput/Label").GetComponent<UILabel>().text = "ThirteenChars";
         Tap(guild.Callback_Create_ClickCreateGuild);                      // guild names are 1..12 characters
+        guild.transform.Find("ScreenArea/Contents/ContentArea/CreateGuild/BG/Container/GuildNameInput/Label").GetComponent<UILabel>().text = "AdminClub";
+        GameMgr.Message.CloseMessageBoxUI();
+        Tap(guild.Callback_Create_ClickCreateGuild);                      // TableStringBan: "admin" in no name
         Run(() => false, 2);
 
         Assert.Equal(channel, GameMgr.Proc.m_TempProcInfo.m_ChatServerChannel);
@@ -138,5 +141,9 @@ public class SocialTests : ScreenTestBase
 
         chat.Callback_WholeChatChannelInputSubmit("7");
         Assert.True(Run(() => GameMgr.Proc.m_TempProcInfo.m_ChatServerChannel == 6));
+
+        Field<UIInput>(chat, "m_ChatInput").value = "hello Admin";          // and is masked in chat lines
+        chat.Callback_WholeChatEnterBtnClicked();
+        Assert.True(Run(() => Field<Dictionary<uint, ChatData>>(chat, "m_WholeChatDataDic").Values.Any(d => d._Message == "hello *****")));
     }
 }
