@@ -114,6 +114,8 @@ public class SocialTests : ScreenTestBase
         friendly.Callback_ClickBattleStart();
         Assert.True(Run(() => GameMgr.Guild.HaveBattleFriendly));         // the offer came back as a guild chat line
         Assert.Contains(pc.No, hunters.FriendlyApplied);
+        chat.Callback_GuildFriendlyBattleBtnClicked();                    // the open offer's own view: the village a mate would attack
+        Assert.True(Run(() => Field<BattleFriendlyChatInfo>(friendly, "m_BattleInfo")?._StructureCnt == pc.Structures.Count));
         friendly.Callback_ClickCancleBattle();
         Assert.True(Run(() => !GameMgr.Guild.HaveBattleFriendly));
         Assert.Empty(hunters.FriendlyApplied);

@@ -88,6 +88,7 @@ namespace GameServerStandIn
             h[PacketID.Protocol_Guild_OnProtocol_Guild_Notice_Set] = VillageArea.Pc(GuildNoticeSet);
             h[PacketID.Protocol_Guild_OnProtocol_GuildBattleFriendlyApply] = VillageArea.Pc(FriendlyApply);
             h[PacketID.Protocol_Structure_OnProtocol_Structure_GuildBuff_Buy] = VillageArea.Pc(GuildBuffBuy);
+            h[PacketID.Protocol_Guild_OnProtocol_GuildBattleFriendlySharingChatInfo] = VillageArea.Pc(FriendlyInfo);
             h[PacketID.Protocol_Structure_OnProtocol_Structure_GuildUnitRequest] = VillageArea.Pc(UnitRequestPost);
             h[PacketID.Protocol_Structure_OnProtocol_Structure_GuildUnitDonate] = VillageArea.Pc(UnitDonate);
             h[PacketID.Protocol_Guild_OnProtocol_GuildBattleFriendlyCancel] = VillageArea.Pc((c, r, pc) => InGuild(c, r, pc, g =>
@@ -388,6 +389,35 @@ namespace GameServerStandIn
                 if (tid == 0) { c.Nak(r._ID, ErrNoBuff); return; }
                 Social.Of(c.World).Buffs[pc.No] = (tid, DateTime.UtcNow.AddSeconds(castle.Output));
                 c.Send((ushort)SgTrGameStructure.eSgTrGameStructureGuildBuffInfoAck, w => { w.Write(tid); w.Write(castle.Output); w.Write(true); });
+            });
+        }
+
+        /// <summary>
+        /// What a guild mate sees of an open friendly battle offer: the offering PC's race, guild buff, defence heroes
+        /// and village (no global or personal buffs, no past friendly battles kept).
+        /// </summary>
+        static void FriendlyInfo(Client c, PacketReader r, Pc pc)
+        {
+            long target = r._Reader.ReadInt64();
+            InGuild(c, r, pc, g =>
+            {
+                Pc t = c.World.Accounts.Values.SelectMany(a => a.Pcs.Values).FirstOrDefault(p => p.No == target);
+                if (t == null || !g.Members.ContainsKey(target) || !g.FriendlyApplied.Contains(target)) { c.Nak(r._ID, ErrFriendlyOpen); return; }
+                Social s = Social.Of(c.World);
+                uint buff = s.Buffs.TryGetValue(target, out var b) && b.end > DateTime.UtcNow ? b.tid : 0u;
+                List<Hero> defenders = t.Heroes.Where(h => h.DefenceStructureNo != 0).Take(3).ToList();
+                c.Send((ushort)SgTrGameGuild.eSgTrGameGuildBattleFriendlyChatInfoAck, w =>
+                {
+                    w.Write(t.Race);
+                    w.Write(buff);
+                    w.Write((byte)0); for (int i = 0; i < 30; i++) { w.Write(0u); w.Write((byte)0); }                    // global buffs
+                    w.Write((byte)0); for (int i = 0; i < 30; i++) { w.Write(new byte[13]); w.Write(0f); w.Write(0); w.Write(0u); }  // personal buffs
+                    w.Write((byte)defenders.Count);
+                    for (int i = 0; i < 3; i++) w.HeroInfo(i < defenders.Count ? defenders[i] : null);
+                    for (int i = 0; i < 10; i++) { w.Write(0ul); w.Str("", 17); w.Write((byte)0); }                   // past friendly battles
+                    w.Write((ushort)t.Structures.Count);
+                    foreach (Structure x in t.Structures) w.StructureInfo(x, t.No);
+                });
             });
         }
 
