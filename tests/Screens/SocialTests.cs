@@ -1,6 +1,6 @@
 // Job G6 (social): chat in the whole and guild channels, a guild created, mail received; another player's guild
-// searched and joined with its members, history and buff, a friendly battle offered and taken back; then the checks
-// the screens make on what the player enters.
+// searched and joined with its members, army given and asked for, history, buff, a friendly battle offered, viewed and
+// taken back; then the checks the screens make on what the player enters (lengths, banned words).
 using System.Collections.Generic;
 using System.Linq;
 using GameServerStandIn;
@@ -61,9 +61,10 @@ public class SocialTests : ScreenTestBase
         }));
         Pc pc = ServerPc;
         Guild hunters;
+        Pc founder;
         lock (m_Server.World.Lock)
         {
-            Pc founder = m_Server.World.CreatePc(m_Server.World.GetOrCreateAccount("other", out _), 1, "Founder");
+            founder = m_Server.World.CreatePc(m_Server.World.GetOrCreateAccount("other", out _), 1, "Founder");
             founder.MainHeroTid = pc.MainHeroTid = 12000;                  // the race's hero, shown on the member list
             hunters = Social.Of(m_Server.World).Create(founder, "Hunters");
             hunters.JoinType = (byte)GuildJoinType.Auto;
@@ -85,11 +86,11 @@ public class SocialTests : ScreenTestBase
         Assert.True(hunters.Members.ContainsKey(pc.No));
 
         ChatUI chat = Screen<ChatUI>("UIChat");                            // the founder's army request, from the guild chat list
-        Assert.True(Run(() => Field<Dictionary<long, ChatGuildItem>>(chat, "m_UnitReqChatItemList").ContainsKey(hunters.Members.Keys.First())));
-        chat.Callback_GuildChatSupportDlgBtnClicked(Field<Dictionary<long, ChatGuildItem>>(chat, "m_UnitReqChatItemList")[hunters.Members.Keys.First()]);
+        Assert.True(Run(() => Field<Dictionary<long, ChatGuildItem>>(chat, "m_UnitReqChatItemList").ContainsKey(founder.No)));
+        chat.Callback_GuildChatSupportDlgBtnClicked(Field<Dictionary<long, ChatGuildItem>>(chat, "m_UnitReqChatItemList")[founder.No]);
         Assert.True(Run(() => Field<GameObject>(chat, "m_SupportDialogObject").activeSelf));
         chat.Callback_GuildChatSupportDlgPossessionUnitClicked(new GameObject(camp.Id.ToString()));
-        Assert.True(Run(() => hunters.UnitRequests.Values.First().Curr == 1));   // one soldier, cost 1
+        Assert.True(Run(() => hunters.UnitRequests[founder.No].Curr == 1));   // one soldier, cost 1
         Assert.Equal(4u, camp.StorageCnt);
 
         GuildRequestArmyUI army = Screen<GuildRequestArmyUI>("UIGuildRequestArmy");
@@ -136,6 +137,8 @@ public class SocialTests : ScreenTestBase
         guild.transform.Find("ScreenArea/Contents/ContentArea/CreateGuild/BG/Container/GuildNameInput/Label").GetComponent<UILabel>().text = "AdminClub";
         GameMgr.Message.CloseMessageBoxUI();
         Tap(guild.Callback_Create_ClickCreateGuild);                      // TableStringBan: "admin" in no name
+        Assert.Equal(UIMgr.GetString("MSG_MAIL_CHANGENAME_STRINGBAN", "admin"),
+            Field<MessageBox.Param>(GameMgr.Message.GetMessgeBox().GetComponent<MessageBox>(), "m_MBParam").Message);
         Run(() => false, 2);
 
         Assert.Equal(channel, GameMgr.Proc.m_TempProcInfo.m_ChatServerChannel);
