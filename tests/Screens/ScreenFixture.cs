@@ -8,7 +8,7 @@ using UnityEngine;
 
 public abstract class ScreenTestBase : IDisposable
 {
-    protected readonly GameServer m_Server = new GameServer { Log = s => { if (System.Environment.GetEnvironmentVariable("SRVLOG") != null) System.Console.WriteLine(s); } };
+    protected readonly GameServer m_Server = new GameServer { Log = s => { } };
     protected GamePlayer m_Player;
 
     protected ScreenTestBase() => PlayerLoop.Reset();
