@@ -1,5 +1,6 @@
-// Job G7 (economy): time shop, free box, cash shop, coupon, attendance, achievements and daily quests, each from
-// its screen's callback to the server's reply; then a market purchase, which the unpaid billing stand-in refuses.
+// Job G7 (economy): time shop (money and rune goods), free box (a random box draw), cash shop, coupon, attendance,
+// achievements and daily quests, each from its screen's callback to the server's reply; an operator's event as the
+// client prices with it; then a market purchase, which the unpaid billing stand-in refuses.
 using System.Linq;
 using GameServerStandIn;
 using UnityEngine;
@@ -28,20 +29,25 @@ public class EconomyTests : ScreenTestBase
         TimeShopUI shop = Screen<TimeShopUI>("UITimeShop");
         GameMgr.ProcGame.OpenTimeShop(ShopType.TimeShop);
         Assert.True(Run(() => Field<ShopSlotInfo[]>(shop, "m_slotInfos") != null));
-        shop.Callback_ShopListBuyClick(Slot(0));                          // slot 0: 100 gold for 5 cash
+        shop.Callback_ShopListBuyClick(Slot(0));                          // the shop row's slot 1: 100 gold for 5 cash
         Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == gold + 100));
         Assert.Equal(cash - 5, pc.Account.Cash);
+        shop.Callback_ShopListBuyClick(Slot(3));                          // slot 4: 10 fire runes for 200 gold
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentRune[0] == 10));
+        Assert.Equal(gold - 100, pc.Money[0]);
 
-        shop.Callback_OpenFreeBox();
-        Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == gold + 100 + Economy.FreeBoxGold));
-        Assert.Equal(1u, pc.FreeBoxOpened);
+        ulong goldAndWood = pc.Money[0] + pc.Money[1];
+        shop.Callback_OpenFreeBox();                                      // a draw from the row's random box: 100 gold or 100 wood
+        Assert.True(Run(() => pc.FreeBoxOpened == 1 && GameMgr.PcOwn.CurrentMoney[0] + GameMgr.PcOwn.CurrentMoney[1] == goldAndWood + 100));
+        Assert.Equal(goldAndWood + 100, pc.Money[0] + pc.Money[1]);
+        gold = pc.Money[0];
 
         GameMgr.ProcGame.OpenCashshopUI(false);
         Assert.True(Run(() => Screen<CashShopUI>("UICashShop").IsOpen()));
         GameMgr.IAP.RequestItemInfo(GameMgr.IAP.CashCategoryList.FindIndex(c => c._TID == 2));
         Assert.True(Run(() => GameMgr.IAP.CashItemList.Any(i => i._TID == 201)));
         GameMgr.IAP.ReqPurchase(GameMgr.IAP.CashItemList.FindIndex(i => i._TID == 201), false);   // gold x1000 for 50 cash
-        Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == gold + 1200));
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == gold + 1000));
         Assert.Equal(cash - 55, GameMgr.PcOwn.PcCash);
     }
 
@@ -53,7 +59,8 @@ public class EconomyTests : ScreenTestBase
         lock (m_Server.World.Lock)
         {
             Economy.Of(m_Server.World).Coupons["WELCOME"] = 30;
-            pc.DailyQuests[7] = (false, 1);
+            pc.DailyQuests[9101] = (false, 1);                            // TableAchieve: a daily quest needing 1, and an achievement's
+            pc.Achieves[9001] = (0, 1);                                    // first step needing 1; both give reward 96100 (10 cash, 100 gold)
         }
         ulong gold = pc.Money[0];
 
@@ -68,10 +75,36 @@ public class EconomyTests : ScreenTestBase
         Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == gold + Economy.AttendanceGold));
 
         AchieveUI achieve = Screen<AchieveUI>("UIAchieve");
-        typeof(AchieveUI).GetField("m_bAchieveMode", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(achieve, false);
-        achieve.Callback_Recive(Slot(0, 7));                              // the daily quest tab
+        var mode = typeof(AchieveUI).GetField("m_bAchieveMode", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+        mode.SetValue(achieve, false);
+        achieve.Callback_Recive(Slot(0, 9101));                           // the daily quest tab
         Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == gold + Economy.AttendanceGold + 100));
-        Assert.True(pc.DailyQuests[7].complete);
+        Assert.True(pc.DailyQuests[9101].complete);
+        uint cash = pc.Account.Cash;
+        mode.SetValue(achieve, true);
+        achieve.Callback_Recive(Slot(0, 9001));                           // the achievement tab
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == gold + Economy.AttendanceGold + 200 && GameMgr.PcOwn.PcCash == cash + 10));
+        Assert.Equal(1, pc.Achieves[9001].step);
+    }
+
+    [Fact]
+    public void FreeTimeEvent_MakesShortFinishesFree()
+    {
+        m_Server.World.ContentsOptions[220] = 3600;                       // finishing price: 1 cash a minute up to an hour
+        m_Server.World.ContentsOptions[221] = 60;
+        Assert.True(EnterVillage());
+        GameMgr.Money.GetNeedCashAmountTime(200, 600, out uint cash, out uint price);
+        Assert.True(price > 0);
+
+        lock (m_Server.World.Lock) Assert.Equal(1, Economy.SetEvent(m_Server, 5, GameEventType.FreeTime, 300));   // 5 minutes free
+        Assert.True(Run(() => GameMgr.Event.GetEventInfos(GameEventType.FreeTime, out _)));
+        GameMgr.Money.GetNeedCashAmountTime(200, 600, out cash, out price);
+        Assert.Equal(0u, price);
+        GameMgr.Money.GetNeedCashAmountTime(400, 600, out cash, out price);
+        Assert.Equal(cash, price);                                        // longer than the event's time: full price
+
+        lock (m_Server.World.Lock) Economy.SetEvent(m_Server, 5, GameEventType.FreeTime, 300, run: false);
+        Assert.True(Run(() => !GameMgr.Event.GetEventInfos(GameEventType.FreeTime, out _)));
     }
 
     [Fact]

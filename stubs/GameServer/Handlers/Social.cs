@@ -18,7 +18,17 @@ namespace GameServerStandIn
         public readonly List<(DateTime time, byte type, Pc pc, long value)> History = new List<(DateTime, byte, Pc, long)>();
         public readonly List<(byte kind, Pc pc, string text, ushort lang)> Chat = new List<(byte, Pc, string, ushort)>();
         public readonly HashSet<long> FriendlyApplied = new HashSet<long>();
+        /// <summary>Open army requests by the requesting PC's number.</summary>
+        public readonly Dictionary<long, UnitRequest> UnitRequests = new Dictionary<long, UnitRequest>();
         public const byte MemberMax = 30;
+    }
+
+    /// <summary>A member's call for units: the castle's room (unit cost), what was given and by whom (at most 15 donors).</summary>
+    public class UnitRequest
+    {
+        public byte Max, Curr; public string Text = "";
+        public readonly List<long> Donors = new List<long>();
+        public const int DonorMax = 15, DonationsPerDonor = 5;
     }
 
     /// <summary>The social side of the world: guilds, who belongs where, chat channels.</summary>
@@ -29,6 +39,10 @@ namespace GameServerStandIn
 
         public readonly List<Guild> Guilds = new List<Guild>();
         public readonly ConditionalWeakTable<Client, object> Channels = new ConditionalWeakTable<Client, object>();
+        /// <summary>PC number -> the guild buff it bought (TableGuildBuff TID) and when it ends.</summary>
+        public readonly Dictionary<long, (uint tid, DateTime end)> Buffs = new Dictionary<long, (uint, DateTime)>();
+        /// <summary>PC number -> the units in its guild castle, given by other members (unit TID, level, count).</summary>
+        public readonly Dictionary<long, List<(uint tid, byte lv, int cnt)>> CastleUnits = new Dictionary<long, List<(uint, byte, int)>>();
         uint m_NextGuildNo = 1;
 
         public Guild GuildOf(Pc pc) => pc == null ? null : Guilds.FirstOrDefault(g => g.Members.ContainsKey(pc.No));
@@ -47,7 +61,9 @@ namespace GameServerStandIn
     {
         public const uint ChatChannels = 1000;
         public const uint ErrGuildNameTaken = 500, ErrGuildNameInvalid = 501, ErrInGuild = 502, ErrGuildNotFound = 503,
-            ErrGuildFull = 504, ErrMailNotFound = 505, ErrNotInGuild = 506, ErrChannel = 507, ErrFriendlyOpen = 508, ErrLackGold = 509;
+            ErrGuildFull = 504, ErrMailNotFound = 505, ErrNotInGuild = 506, ErrChannel = 507, ErrFriendlyOpen = 508, ErrLackGold = 509,
+            ErrNoBuff = 510, ErrNoCastle = 511, ErrNoRequest = 512, ErrNoUnits = 513, ErrCastleFull = 514;
+        public const byte GuildCastleKind = (byte)StructureKind.Guild;
         /// <summary>The contents option holding a guild's price in gold (the client shows it on the create page).</summary>
         public const int GuildCreateCostOption = 120;
         public const int ChatRecordBytes = 202, GuildChatListSize = 200;
@@ -71,9 +87,14 @@ namespace GameServerStandIn
             h[PacketID.Protocol_Guild_OnProtocol_Guild_Notice_Edit_Cancel] = VillageArea.Pc((c, r, pc) => InGuild(c, r, pc, g => c.Reply(r)));
             h[PacketID.Protocol_Guild_OnProtocol_Guild_Notice_Set] = VillageArea.Pc(GuildNoticeSet);
             h[PacketID.Protocol_Guild_OnProtocol_GuildBattleFriendlyApply] = VillageArea.Pc(FriendlyApply);
+            h[PacketID.Protocol_Structure_OnProtocol_Structure_GuildBuff_Buy] = VillageArea.Pc(GuildBuffBuy);
+            h[PacketID.Protocol_Guild_OnProtocol_GuildBattleFriendlySharingChatInfo] = VillageArea.Pc(FriendlyInfo);
+            h[PacketID.Protocol_Structure_OnProtocol_Structure_GuildUnitRequest] = VillageArea.Pc(UnitRequestPost);
+            h[PacketID.Protocol_Structure_OnProtocol_Structure_GuildUnitDonate] = VillageArea.Pc(UnitDonate);
             h[PacketID.Protocol_Guild_OnProtocol_GuildBattleFriendlyCancel] = VillageArea.Pc((c, r, pc) => InGuild(c, r, pc, g =>
             {
                 g.FriendlyApplied.Remove(pc.No);
+                g.Chat.RemoveAll(l => l.kind == (byte)ChatGuildKind.BattleFriendly && l.pc == pc);
                 foreach (Client x in Players(c, x => g.Members.ContainsKey(x.Pc.No))) x.Send((ushort)SgTrGameGuild.eSgTrGameGuildBattleFriendlyCancelAck, w => w.Write(pc.No));
             }));
         }
@@ -147,14 +168,80 @@ namespace GameServerStandIn
             });
         }
 
+        /// <summary>One guild chat record; an army request carries its room, what was given and the donors in the text's place.</summary>
         static void GuildChatRecord(BinaryWriter w, Guild g, byte kind, Pc pc, string text, ushort lang)
         {
             w.Write(kind);
             w.Write(g != null && pc != null && g.Members.TryGetValue(pc.No, out byte grade) ? grade : (byte)0);
             w.Write(lang); w.Write(0u);
             w.Write(pc == null ? 0L : pc.No); w.Write(pc == null ? 0 : pc.Trophy[0]); w.Write(pc == null ? (byte)0 : pc.Rank);
-            w.Str(pc?.Name, 17); w.Str(text, ChatRecordBytes / 2);
+            w.Str(pc?.Name, 17);
+            if (kind == (byte)ChatGuildKind.UnitReq && g.UnitRequests.TryGetValue(pc.No, out UnitRequest q))
+            {
+                w.Write(q.Max); w.Write(q.Curr);
+                for (int i = 0; i < UnitRequest.DonorMax; i++) w.Write(i < q.Donors.Count ? q.Donors[i] : 0L);
+                w.Str(q.Text, 35); w.Write(new byte[10]);
+            }
+            else w.Str(text, ChatRecordBytes / 2);
         }
+
+        static void SendGuildChat(Client c, Guild g, byte kind, Pc pc, string text)
+        {
+            foreach (Client x in Players(c, x => g.Members.ContainsKey(x.Pc.No)))
+                x.Send((ushort)SgTrGameChat.eSgTrGameChatGuildAck, w => { w.Write(0u); GuildChatRecord(w, g, kind, pc, text, 0); });
+        }
+
+        // ---- army requests -------------------------------------------------------------------------------------
+
+        /// <summary>A member with a guild castle asks the guild for units, up to the castle's capacity (unit cost); the request shows in the guild chat.</summary>
+        static void UnitRequestPost(Client c, PacketReader r, Pc pc)
+        {
+            string text = r._Reader.Str(Define.GUILD_UNIT_REQUEST_MSG_MAX);
+            InGuild(c, r, pc, g =>
+            {
+                LvStatRow castle = Castle(pc).stat;
+                if (castle == null) { c.Nak(r._ID, ErrNoCastle); return; }
+                int held = Social.Of(c.World).CastleUnits.TryGetValue(pc.No, out var units) ? units.Sum(u => UnitCost(u.tid) * u.cnt) : 0;
+                g.UnitRequests[pc.No] = new UnitRequest { Max = (byte)Math.Min(byte.MaxValue, castle.Capacity), Curr = (byte)Math.Min(byte.MaxValue, held), Text = text };
+                g.Chat.RemoveAll(l => l.kind == (byte)ChatGuildKind.UnitReq && l.pc == pc);
+                g.Chat.Add(((byte)ChatGuildKind.UnitReq, pc, text, 0));
+                c.Send((ushort)SgTrGameStructure.eSgTrGameStructureGuildUnitRequestNtf);
+                SendGuildChat(c, g, (byte)ChatGuildKind.UnitReq, pc, text);
+            });
+        }
+
+        /// <summary>
+        /// Units given from one of the donor's camps to a guild mate's open request: they leave the camp, fill the
+        /// request by their cost, and go into the requester's castle.
+        /// </summary>
+        static void UnitDonate(Client c, PacketReader r, Pc pc)
+        {
+            long target = r._Reader.ReadInt64(); ushort campNo = r._Reader.ReadUInt16(); uint tid = r._Reader.ReadUInt32();
+            byte lv = r._Reader.ReadByte(); int cnt = r._Reader.ReadInt32();
+            InGuild(c, r, pc, g =>
+            {
+                if (!g.Members.ContainsKey(target) || !g.UnitRequests.TryGetValue(target, out UnitRequest q)) { c.Nak(r._ID, ErrNoRequest); return; }
+                Structure camp = pc.Structures.Find(x => x.Id == campNo);
+                if (cnt <= 0 || camp == null || camp.StorageTid != tid || camp.StorageCnt < cnt) { c.Nak(r._ID, ErrNoUnits); return; }
+                int cost = UnitCost(tid) * cnt;
+                if (q.Curr + cost > q.Max || q.Donors.Count(d => d == pc.No) >= UnitRequest.DonationsPerDonor || q.Donors.Count >= UnitRequest.DonorMax) { c.Nak(r._ID, ErrCastleFull); return; }
+                camp.StorageCnt -= (uint)cnt;
+                if (camp.StorageCnt == 0) camp.StorageTid = 0;
+                q.Curr += (byte)cost;
+                q.Donors.Add(pc.No);
+                Social s = Social.Of(c.World);
+                if (!s.CastleUnits.TryGetValue(target, out var units)) s.CastleUnits[target] = units = new List<(uint, byte, int)>();
+                int i = units.FindIndex(u => u.tid == tid && u.lv == lv);
+                if (i < 0) units.Add((tid, lv, cnt)); else units[i] = (tid, lv, units[i].cnt + cnt);
+                c.Send((ushort)SgTrGameStructure.eSgTrGameStructureGuildUnitDonateNtf);
+                Pc requester = c.World.Accounts.Values.SelectMany(a => a.Pcs.Values).First(p => p.No == target);
+                SendGuildChat(c, g, (byte)ChatGuildKind.UnitReq, requester, q.Text);
+            });
+        }
+
+        /// <summary>A unit's room in a castle: the Cost column of the object table.</summary>
+        static int UnitCost(uint tid) =>
+            ObjectTables.Rows("TableObject.csv").Where(row => row("TID") == tid.ToString()).Select(row => int.TryParse(row("Cost"), out int v) ? v : 1).FirstOrDefault();
 
         // ---- mail ----------------------------------------------------------------------------------------------
 
@@ -269,8 +356,68 @@ namespace GameServerStandIn
             InGuild(c, r, pc, g =>
             {
                 if (!g.FriendlyApplied.Add(pc.No)) { c.Nak(r._ID, ErrFriendlyOpen); return; }
+                g.Chat.Add(((byte)ChatGuildKind.BattleFriendly, pc, text, 0));    // the offer stays in the guild chat for the members to take
                 foreach (Client x in Players(c, x => g.Members.ContainsKey(x.Pc.No)))
+                {
                     x.Send((ushort)SgTrGameGuild.eSgTrGameGuildBattleFriendlyApplyAck, w => { w.Write(pc.No); w.Str(pc.Name, 101); });
+                    x.Send((ushort)SgTrGameChat.eSgTrGameChatGuildAck, w => { w.Write(0u); GuildChatRecord(w, g, (byte)ChatGuildKind.BattleFriendly, pc, text, 0); });
+                }
+            });
+        }
+
+        /// <summary>The PC's guild castle and the level stat of its level (null: none built).</summary>
+        public static (Structure castle, LvStatRow stat) Castle(Pc pc)
+        {
+            Structure castle = pc.Structures.Find(x => ObjectTables.Object(x.Tid)?.Kind == GuildCastleKind && x.BuildRemainSec == 0);
+            return (castle, castle == null ? null : ObjectTables.Stat(castle.Tid, castle.Lv));
+        }
+
+        /// <summary>
+        /// A guild member with a guild castle buys the buff of a type: the buff table's row of that type for the guild's
+        /// level, lasting as long as the castle's level gives (its output).
+        /// </summary>
+        static void GuildBuffBuy(Client c, PacketReader r, Pc pc)
+        {
+            byte type = r._Reader.ReadByte();
+            InGuild(c, r, pc, g =>
+            {
+                LvStatRow castle = Castle(pc).stat;
+                if (castle == null) { c.Nak(r._ID, ErrNoCastle); return; }
+                uint tid = ObjectTables.Rows("TableGuildBuff.csv")
+                    .Where(row => row("Type") == type.ToString() && byte.TryParse(row("GuildLvMin"), out byte min) && byte.TryParse(row("GuildLvMax"), out byte max) && g.Lv >= min && g.Lv <= max)
+                    .Select(row => uint.Parse(row("TID"))).FirstOrDefault();
+                if (tid == 0) { c.Nak(r._ID, ErrNoBuff); return; }
+                Social.Of(c.World).Buffs[pc.No] = (tid, DateTime.UtcNow.AddSeconds(castle.Output));
+                c.Send((ushort)SgTrGameStructure.eSgTrGameStructureGuildBuffInfoAck, w => { w.Write(tid); w.Write(castle.Output); w.Write(true); });
+            });
+        }
+
+        /// <summary>
+        /// What a guild mate sees of an open friendly battle offer: the offering PC's race, guild buff, defence heroes
+        /// and village (no global or personal buffs, no past friendly battles kept).
+        /// </summary>
+        static void FriendlyInfo(Client c, PacketReader r, Pc pc)
+        {
+            long target = r._Reader.ReadInt64();
+            InGuild(c, r, pc, g =>
+            {
+                Pc t = c.World.Accounts.Values.SelectMany(a => a.Pcs.Values).FirstOrDefault(p => p.No == target);
+                if (t == null || !g.Members.ContainsKey(target) || !g.FriendlyApplied.Contains(target)) { c.Nak(r._ID, ErrFriendlyOpen); return; }
+                Social s = Social.Of(c.World);
+                uint buff = s.Buffs.TryGetValue(target, out var b) && b.end > DateTime.UtcNow ? b.tid : 0u;
+                List<Hero> defenders = t.Heroes.Where(h => h.DefenceStructureNo != 0).Take(3).ToList();
+                c.Send((ushort)SgTrGameGuild.eSgTrGameGuildBattleFriendlyChatInfoAck, w =>
+                {
+                    w.Write(t.Race);
+                    w.Write(buff);
+                    w.Write((byte)0); for (int i = 0; i < 30; i++) { w.Write(0u); w.Write((byte)0); }                    // global buffs
+                    w.Write((byte)0); for (int i = 0; i < 30; i++) { w.Write(new byte[13]); w.Write(0f); w.Write(0); w.Write(0u); }  // personal buffs
+                    w.Write((byte)defenders.Count);
+                    for (int i = 0; i < 3; i++) w.HeroInfo(i < defenders.Count ? defenders[i] : null);
+                    for (int i = 0; i < 10; i++) { w.Write(0ul); w.Str("", 17); w.Write((byte)0); }                   // past friendly battles
+                    w.Write((ushort)t.Structures.Count);
+                    foreach (Structure x in t.Structures) w.StructureInfo(x, t.No);
+                });
             });
         }
 
