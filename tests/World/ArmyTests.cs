@@ -1,5 +1,5 @@
-// Job G4 (army): unit and race skill research, heroes and hero requests, each from its screen's callbacks to the
-// server's state and back into the game's PcOwnMgr; then the rules they rest on (level limits, costs).
+// Job G4 (army): unit and race skill research, heroes, hero requests and the ancient tower lab, each from its screen's
+// callbacks to the server's state and back into the game's PcOwnMgr; then the rules they rest on (level limits, costs).
 using System.Reflection;
 using GameServerStandIn;
 using UnityEngine;
@@ -12,12 +12,13 @@ public class ArmyTests : WorldFixture
     const uint Lab = 67000, Tower = 68000;
     const uint Hero = 12000, HeroHall = 65000, HeroCamp = 65100, HeroTower = 65200, Request = 1;
 
-    static GameObject Slot(uint tid, bool enabled = true)
+    /// <summary>A list slot of a screen: its object TID, enabled.</summary>
+    static GameObject Slot(uint tid)
     {
         GameObject go = new GameObject("Slot");
         UI_Data data = go.AddComponent<UI_Data>();
         data.m_UInt32 = tid;
-        data.m_Bool = enabled;
+        data.m_Bool = true;
         return go;
     }
 
