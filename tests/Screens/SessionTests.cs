@@ -1,5 +1,6 @@
 // Job G8 (session care, the screens' part): an operator's notice, options saved and read back, the delay notice of a
-// slow server, and the tutorial's steps shown as dialogs, stored and read back.
+// slow server, a build's local push handed to the device in the background, and the tutorial's steps shown as dialogs,
+// stored by the server and read back at the next login.
 using System;
 using System.Reflection;
 using GameServerStandIn;
@@ -9,6 +10,19 @@ using Xunit;
 [Collection("Player")]
 public class SessionTests : ScreenTestBase
 {
+    const uint Barrack = 63000;                 // a structure built over time (a mine's build sets no push)
+
+    /// <summary>The sign-in account's PC of <paramref name="race"/> (terms accepted), the Player started (it logs in once frames run).</summary>
+    Pc Login(byte race, string name)
+    {
+        Account a = m_Server.World.GetOrCreateAccount("member:" + StoveSDK.TestMemberNo, out _);
+        a.Agreed = true;
+        a.LastRace = race;
+        Pc pc = m_Server.World.CreatePc(a, race, name);
+        m_Player = GamePlayer.Start(null, m_Server);
+        return pc;
+    }
+
     [Fact]
     public void NoticeShownAndOptionsSavedAndReadBack()
     {
@@ -46,13 +60,36 @@ public class SessionTests : ScreenTestBase
     }
 
     [Fact]
+    public void BuildPush_GoesToTheDeviceInTheBackground_NotWhenPushIsOff()
+    {
+        Pc pc = Login(1, "Builder");
+        pc.Account.Auth = 1;                                            // pushes are kept for this account
+        pc.Workers.Add(new Worker { Tid = 10000, No = 1, StructureNo = StructureArea.NoStructure, Default = true });
+        Assert.True(Run(() => m_Player.InVillage, 60));
+        GameMgr.Build.SetLastBuiltPos(4, 4);
+        GameMgr.Build.BuildReadyStructure(Barrack);
+        Assert.True(Run(() => GameMgr.Build.m_BuildingStructure != null));
+        GameMgr.Build.CheckBuildStructure();
+        Assert.True(Run(() => GameMgr.Notification.HaveReservedInfo(NotificationMgr.PushType.Normal, (int)NotificationMgr.PushNormalKind.BuildStructure)));
+
+        PlayerLoop.Pause(true);
+        double buildTime = GameMgr.TableObjectLvStat.Get(Barrack + 1).BuildTime;
+        Assert.Contains(UnityNotificationManager.Pending.Values, n => Math.Abs((n.At - DateTime.Now).TotalSeconds - buildTime) < 5);
+        PlayerLoop.Pause(false);                                        // back in the game: the device forgets them
+        Assert.Empty(UnityNotificationManager.Pending);
+
+        UI_Data off = new GameObject("PushOff").AddComponent<UI_Data>();
+        off.m_Int32 = (int)PushType.Off;
+        Screen<OptionUI>("UIOption").Callback_PushClicked(off);
+        PlayerLoop.Pause(true);
+        Assert.Empty(UnityNotificationManager.Pending);
+        Assert.True(GameMgr.Notification.HaveReservedInfo(NotificationMgr.PushType.Normal, (int)NotificationMgr.PushNormalKind.BuildStructure));
+    }
+
+    [Fact]
     public void TutorialSteps_ShownAsDialogs_StoredByTheServer_ReadBackAtTheNextLogin()
     {
-        Account a = m_Server.World.GetOrCreateAccount("member:" + StoveSDK.TestMemberNo, out _);
-        a.Agreed = true;
-        a.LastRace = 3;                                                 // the race the tutorial rows are for
-        Pc pc = m_Server.World.CreatePc(a, 3, "Novice");
-        m_Player = GamePlayer.Start(null, m_Server);
+        Pc pc = Login(3, "Novice");                                     // the race the tutorial rows are for
         DialogUI dialog = null;
         Func<string> line = () => Field<UILabel>(dialog, "m_CommentLabel").text;
 
