@@ -174,7 +174,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>No Java VM here: constructing works, any call throws as the engine does off Android.</summary>
+    /// <summary>No Java VM here: constructing works; a static call reaches the stand-in of its Java class (JavaStandIns), any other call throws as the engine does off Android.</summary>
     public class AndroidJavaObject : IDisposable
     {
         protected readonly string m_className;

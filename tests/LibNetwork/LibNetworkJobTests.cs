@@ -13,9 +13,11 @@ namespace Tests.LibNetwork
     {
         const int Id = 2;
 
+        // Loopback work takes milliseconds; the bound is wide for a machine busy with the Player's tests (a connect
+        // once took over 5 s there).
         internal static void WaitFor(Func<bool> done, Action step = null)
         {
-            var until = DateTime.UtcNow.AddSeconds(5);
+            var until = DateTime.UtcNow.AddSeconds(15);
             while (!done())
             {
                 Assert.True(DateTime.UtcNow < until, "timed out");
