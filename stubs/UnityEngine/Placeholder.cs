@@ -109,7 +109,7 @@ namespace UnityEngine
         {
             if (!typeof(MonoBehaviour).IsAssignableFrom(ft)) return false;
             foreach (FieldInfo g in ft.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                if (typeof(MonoBehaviour).IsAssignableFrom(g.FieldType) && g.FieldType.IsAssignableFrom(holder)) return true;
+                if ((g.IsPublic || g.IsDefined(typeof(SerializeField), true)) && typeof(MonoBehaviour).IsAssignableFrom(g.FieldType) && g.FieldType.IsAssignableFrom(holder)) return true;
             return false;
         }
 
