@@ -45,6 +45,7 @@ namespace GameServerStandIn
             h[PacketID.Protocol_Battle_OnBattleEnd] = VillageArea.Pc(End);
             h[PacketID.Protocol_Battle_OnBattleHistoryList] = VillageArea.Pc(HistoryList);
             h[PacketID.Protocol_Battle_OnBattleReplay] = VillageArea.Pc(Replay);
+            h[PacketID.Protocol_Battle_OnBattleHistory] = VillageArea.Pc(History);
         }
 
         public static BattleRecord Current(World world, Pc pc) => Of(world).Current.TryGetValue(pc.No, out BattleRecord b) ? b : null;
@@ -214,6 +215,28 @@ namespace GameServerStandIn
                     w.Write(o?.No ?? -1); w.Str(o?.Name, 17); w.Write(o?.Race ?? 0); w.Write(o?.Lv ?? 0);
                     w.Write(o?.Trophy[0] ?? 0); w.Write(o?.Rank ?? 0); w.Write(o?.MainHeroTid ?? 0u);
                 }
+            });
+        }
+
+        /// <summary>One ended battle in full (both sides, trophies, loot, what fell), as the library screen shows it with its replay.</summary>
+        static void History(Client c, PacketReader r, Pc pc)
+        {
+            r._Reader.ReadInt64(); ulong key = r._Reader.ReadUInt64();
+            BattleRecord rec = Of(c.World).History.Find(x => x.Key == key);
+            if (rec == null) { c.Nak(r._ID, Err.NoRecord); return; }
+            HashSet<ushort> down = Destroyed(rec);
+            c.Reply(r, w =>
+            {
+                w.Write(rec.Type); w.Write(pc.No); w.Write(rec.Key);
+                Target(w, PcByNo(c, rec.AtkNo)); Target(w, PcByNo(c, rec.DefNo), rec.Result);
+                w.Write(rec.AtkTrophy); w.Write(rec.DefTrophy);
+                Reward(w, rec.Loot);
+                w.Write(rec.RunSec); w.Write(rec.RunSec);
+                w.Write((byte)0); w.Write(true); w.Write(false);          // no revenge yet; the replay is kept; not reported
+                for (int i = 0; i < 2; i++) { w.Write((byte)0); w.Write(0u); }
+                List<Structure> fell = rec.DefStructures.Where(s => down.Contains(s.Id)).ToList();
+                w.Write((byte)fell.Count);
+                foreach (Structure s in fell) { w.Write(s.Tid); w.Write(s.Lv); w.Write(s.Id); w.Write((ushort)1); w.Write((ushort)1); }
             });
         }
 
