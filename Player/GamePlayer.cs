@@ -67,6 +67,10 @@ public class GamePlayer
         UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder("Login", () => BuildLoginUI());
         UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder("RaceCreate", () => BuildScreens(s_RaceCreateScreens));
         UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder("Game", () => { BuildMainCamera(); GameScreens.Build(Placeholder.Create("UI Root")); });
+        // The maps' terrain scenes (TableMap's TerrainSceneName): one placeholder root each, under which the terrain finds its markers.
+        foreach (string line in System.IO.File.ReadLines(System.IO.Path.Combine(Application.dataPath, "Tables", "TableMap.csv")))
+            if (line.Split(',') is string[] c && c.Length > 3 && uint.TryParse(c[0], out _) && c[3].Length > 0)
+                UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder(c[3], BuildTerrain);
         UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder(FirstScene, () =>
         {
             BuildSetting setting = new GameObject("BuildSetting").AddComponent<BuildSetting>();
@@ -111,6 +115,28 @@ public class GamePlayer
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
         camera.transform.Find("Front Camera").gameObject.AddComponent<Camera>();
+    }
+
+    /// <summary>
+    /// A map's terrain scene: its one root holds the skill area and the drop areas (boxes on the village's left, right and
+    /// front, where the attacker lands its units), and the scene's grid quad has its material.
+    /// </summary>
+    static void BuildTerrain()
+    {
+        GameObject root = new GameObject("Terrain");
+        new GameObject("SkillArea").transform.SetParent(root.transform, false);
+        GameObject drop = new GameObject("DropArea");
+        drop.transform.SetParent(root.transform, false);
+        foreach ((string side, Vector3 at) in new[] { ("Left", new Vector3(-10f, 0f, 0f)), ("Right", new Vector3(10f, 0f, 0f)), ("Front", new Vector3(0f, 0f, -10f)) })
+        {
+            GameObject area = new GameObject(side);
+            area.transform.SetParent(drop.transform, false);
+            area.transform.localPosition = at;
+            area.AddComponent<BoxCollider>().size = new Vector3(8f, 8f, 1f);
+        }
+        GameObject grid = GameObject.Find("TerrainGrid");
+        MeshRenderer quad = grid == null ? null : grid.GetComponent<MeshRenderer>();
+        if (quad != null && quad.sharedMaterial == null) quad.sharedMaterial = new Material(Shader.Find("Unlit/Texture"));
     }
 
     static void BuildLoginUI()

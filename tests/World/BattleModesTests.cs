@@ -7,6 +7,8 @@ using Xunit;
 [Collection("Player")]
 public class BattleModesTests : WorldFixture
 {
+    const uint HeroCamp = 65000, Cannon = 64000;
+
     [Fact]
     public void RankingScreen_ListsLeagueAndPcsByTrophies()
     {
@@ -21,5 +23,24 @@ public class BattleModesTests : WorldFixture
         Assert.True(Run(() => GameMgr.PcOwn.m_RankingPcInfos.Count == 3));
         Assert.Equal(new[] { top.No, pc.No, low.No }, GameMgr.PcOwn.m_RankingPcInfos.Select(i => i._PcNo));
         Assert.Equal(900, GameMgr.PcOwn.m_RankingPcInfos[0]._Trophy);
+    }
+
+    [Fact]
+    public void DefenceRound_WaveAttacksTheVillage_HallStandsAndATryIsUsed()
+    {
+        Pc pc = EnterVillage(p => Add(p, HeroCamp, 1, 10, 10));
+        ulong gold = pc.Money[0];
+        Assert.True(Run(() => GameMgr.PcOwn.BattleDefenceInfo != null));      // the defence event told at login
+        GameMgr.Network.SendBattleDefenceInfo((byte)ServerType.Game);        // as the alarm creature asks when tapped
+        Assert.True(Run(() => GameMgr.UI.Get("UIBattleDefence").IsOpen()));
+
+        ((BattleDefenceUI)GameMgr.UI.Get("UIBattleDefence")).Callback_StartDefence();
+        Assert.True(Run(() => GameMgr.Battle.m_DefenceCreatureIDList.Count > 0, 30));   // the wave of the table lands
+        BattlesArea.Book book = BattlesArea.Of(m_Server.World);
+        Assert.True(Run(() => book.History.Any(b => b.Type == (byte)BattleType.Defence), 30));
+        Assert.Equal((byte)BattleResultType.Victory, book.History.Single().Result);
+        Assert.Equal(1, BattleModesArea.DefenceOf(pc).TriesUsed);
+        Assert.Equal(gold + 300, pc.Money[0]);                               // the round's reward row
+        Assert.True(Run(() => GameMgr.PcOwn.BattleDefenceInfo._TryCnt == 1));
     }
 }

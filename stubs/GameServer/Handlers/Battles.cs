@@ -17,9 +17,10 @@ namespace GameServerStandIn
         public List<byte[]> Events = new List<byte[]>();          // the client's 29-byte event records
         public List<Structure> DefStructures = new List<Structure>();
         public ulong[] Loot = new ulong[3]; public int AtkTrophy, DefTrophy;
+        public uint TargetTid; public Pc TableTarget;                // a table battle's target (defence round, occupation area, raid stage)
     }
 
-    public class BattlesArea : IArea
+    public partial class BattlesArea : IArea
     {
         public const int EventSize = 29;
         public const int WinTrophy = 30, LoseTrophy = 10;
@@ -51,15 +52,16 @@ namespace GameServerStandIn
         public static BattleRecord Current(World world, Pc pc) => Of(world).Current.TryGetValue(pc.No, out BattleRecord b) ? b : null;
 
         static IEnumerable<Pc> Others(Client c, Pc pc) => c.World.Accounts.Values.SelectMany(a => a.Pcs.Values).Where(p => p.No != pc.No);
+        static Pc Defender(Client c, BattleRecord rec) => rec.TableTarget ?? PcByNo(c, rec.DefNo);
         static Pc PcByNo(Client c, long no) => c.World.Accounts.Values.SelectMany(a => a.Pcs.Values).FirstOrDefault(p => p.No == no);
 
         /// <summary>ReadBattleTarget, with the defender's race village as the map (a map of 0 aborts on the client).</summary>
-        static void Target(BinaryWriter w, Pc t, byte result = 0)
+        static void Target(BinaryWriter w, Pc t, byte result = 0, uint map = 0)
         {
             MemoryStream ms = new MemoryStream();
             using (BinaryWriter tw = new BinaryWriter(ms, Encoding.Unicode, true)) BattleArea.Target(tw, t);
             byte[] b = ms.ToArray();
-            BitConverter.GetBytes(t == null ? 0u : (uint)t.Race).CopyTo(b, 8 + 34);
+            BitConverter.GetBytes(t == null ? 0u : map != 0 ? map : (uint)t.Race).CopyTo(b, 8 + 34);
             b[b.Length - 25] = result;                                   // last result, before the three reward amounts
             w.Write(b);
         }
@@ -109,14 +111,21 @@ namespace GameServerStandIn
         {
             BinaryReader b = r._Reader;
             byte type = b.ReadByte(); b.ReadBoolean(); long no = b.ReadInt64(); b.ReadUInt64(); int seed = b.ReadInt32();
+            if (TableBattle(type)) { TableReady(c, r, pc, type, no, seed); return; }
             Pc t = PcByNo(c, no);
             if (t == null || t == pc) { c.Nak(r._ID, Err.NoTarget, no); return; }
             BattleRecord rec = new BattleRecord { Key = Of(c.World).NextKey++, Type = type, AtkNo = pc.No, DefNo = t.No, Seed = seed, Start = DateTime.UtcNow,
                 DefStructures = t.Structures.Where(s => s.Lv > 0).Select(s => new Structure { Tid = s.Tid, Lv = s.Lv, Id = s.Id, X = s.X, Z = s.Z }).ToList() };
-            rec.Hash = Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes($"{rec.Key}:{pc.No}:{t.No}:{seed}")));
-            Of(c.World).Current[pc.No] = rec;
-            c.Send((ushort)SgTrGameBattle.eSgTrGameBattleHashCodeNtf, w => w.Str(rec.Hash, 256));
+            Begin(c, rec);
             c.Reply(r, w => { w.Write(type); Target(w, t); Village(w, t); });
+        }
+
+        /// <summary>Keeps the battle under way for its attacker and hands the client the hash its later requests carry.</summary>
+        static void Begin(Client c, BattleRecord rec)
+        {
+            rec.Hash = Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes($"{rec.Key}:{rec.AtkNo}:{rec.DefNo}:{rec.TargetTid}:{rec.Seed}")));
+            Of(c.World).Current[rec.AtkNo] = rec;
+            c.Send((ushort)SgTrGameBattle.eSgTrGameBattleHashCodeNtf, w => w.Str(rec.Hash, 256));
         }
 
         static BattleRecord Check(Client c, PacketReader r, Pc pc)
@@ -180,8 +189,8 @@ namespace GameServerStandIn
             if (rec.Ended) { c.Nak(r._ID, Err.Ended); return; }
             uint n = r._Reader.ReadUInt32();
             for (uint i = 0; i < n; i++) rec.Events.Add(r._Reader.ReadBytes(EventSize));
-            Pc def = PcByNo(c, rec.DefNo);
-            Judge(rec, pc, def);
+            Pc def = Defender(c, rec);
+            if (rec.TableTarget != null) JudgeTable(c, rec, pc); else Judge(rec, pc, def);
             Of(c.World).Current.Remove(pc.No);
             Of(c.World).History.Add(rec);
             HashSet<ushort> down = Destroyed(rec);
@@ -191,7 +200,7 @@ namespace GameServerStandIn
             c.Reply(r, w =>
             {
                 w.Write(rec.Type);
-                w.Write(rec.Key); Target(w, def, rec.Result);
+                w.Write(rec.Key); Target(w, def, rec.Result, MapOf(rec));
                 w.Write(rec.AtkTrophy); w.Write(rec.DefTrophy);
                 Reward(w, rec.Loot);
                 w.Write(rec.RunSec); w.Write(rec.RunSec); w.Write((byte)0); w.Write(0u);
@@ -210,7 +219,7 @@ namespace GameServerStandIn
                 w.Write(true); w.Write((byte)mine.Count);
                 foreach (BattleRecord b in mine)
                 {
-                    Pc o = PcByNo(c, atk ? b.DefNo : b.AtkNo);
+                    Pc o = atk ? Defender(c, b) : PcByNo(c, b.AtkNo);
                     w.Write(b.Key); w.FileTime(b.Start); w.Write(b.Type); w.Write(b.Result);
                     w.Write(o?.No ?? -1); w.Str(o?.Name, 17); w.Write(o?.Race ?? 0); w.Write(o?.Lv ?? 0);
                     w.Write(o?.Trophy[0] ?? 0); w.Write(o?.Rank ?? 0); w.Write(o?.MainHeroTid ?? 0u);
@@ -228,7 +237,7 @@ namespace GameServerStandIn
             c.Reply(r, w =>
             {
                 w.Write(rec.Type); w.Write(pc.No); w.Write(rec.Key);
-                Target(w, PcByNo(c, rec.AtkNo)); Target(w, PcByNo(c, rec.DefNo), rec.Result);
+                Target(w, PcByNo(c, rec.AtkNo)); Target(w, Defender(c, rec), rec.Result, MapOf(rec));
                 w.Write(rec.AtkTrophy); w.Write(rec.DefTrophy);
                 Reward(w, rec.Loot);
                 w.Write(rec.RunSec); w.Write(rec.RunSec);
@@ -247,10 +256,10 @@ namespace GameServerStandIn
             b.ReadInt64(); b.ReadByte(); ulong key = b.ReadUInt64();
             BattleRecord rec = Of(c.World).History.Find(x => x.Key == key);
             if (rec == null) { c.Nak(r._ID, Err.NoRecord); return; }
-            Pc def = PcByNo(c, rec.DefNo);
+            Pc def = Defender(c, rec);
             c.Reply(r, w =>
             {
-                w.Write(rec.Key); w.Write(rec.Type); w.Write(rec.AtkNo); Target(w, def, rec.Result);
+                w.Write(rec.Key); w.Write(rec.Type); w.Write(rec.AtkNo); Target(w, def, rec.Result, MapOf(rec));
                 w.Write(rec.Seed); w.Write(rec.RunSec); EmptyBuff(w);
                 w.Write((byte)0); for (int i = 0; i < 8; i++) { w.Write(0u); w.Write((byte)0); w.Write(0); }
                 w.Write((uint)Math.Min(rec.Events.Count, 512));
