@@ -26,16 +26,18 @@ public class BattleModesTests : WorldFixture
     }
 
     [Fact]
-    public void DefenceRound_WaveAttacksTheVillage_HallStandsAndATryIsUsed()
+    public void DefenceRound_WaveLandsAndTheCannonFires_HallStandsAndATryIsUsed()
     {
-        Pc pc = EnterVillage(p => Add(p, HeroCamp, 1, 10, 10));
+        Pc pc = EnterVillage(p => { Add(p, HeroCamp, 1, 30, 30); Add(p, Cannon, 1, 17, 20); });
         ulong gold = pc.Money[0];
         Assert.True(Run(() => GameMgr.PcOwn.BattleDefenceInfo != null));      // the defence event told at login
         GameMgr.Network.SendBattleDefenceInfo((byte)ServerType.Game);        // as the alarm creature asks when tapped
         Assert.True(Run(() => GameMgr.UI.Get("UIBattleDefence").IsOpen()));
 
         ((BattleDefenceUI)GameMgr.UI.Get("UIBattleDefence")).Callback_StartDefence();
-        Assert.True(Run(() => GameMgr.Battle.m_DefenceCreatureIDList.Count > 0, 30));   // the wave of the table lands
+        CreatureBase hit = null;                                             // the wave of the table lands; the cannon damages it
+        Assert.True(Run(() => (hit = GameMgr.Battle.m_DefenceCreatureIDList.Select(id => GameMgr.PcOwn.GetCreature(id, out CreatureBase cb) ? cb : null)
+            .FirstOrDefault(cb => cb != null && cb.m_Table.Kind == 1 && cb.m_nHP < cb.m_StatPoint.GetMaxHP())) != null, 30));
         BattlesArea.Book book = BattlesArea.Of(m_Server.World);
         Assert.True(Run(() => book.History.Any(b => b.Type == (byte)BattleType.Defence), 30));
         Assert.Equal((byte)BattleResultType.Victory, book.History.Single().Result);
