@@ -11,15 +11,20 @@ public class BattleTests : WorldFixture
     const uint Camp = 63100, HeroCamp = 65000, Soldier = 10100;
     const int BattleTimeOption = 84;             // the contents option holding a fight's time limit in seconds
 
-    /// <summary>The Player readies a versus battle against <paramref name="target"/>; once the fight is on, the enemy hall takes fatal damage and the player leaves the field.</summary>
-    BattleRecord WinAgainst(Pc target, Pc pc)
+    /// <summary>
+    /// The Player scouts the target (a PC or an occupation area), attacks from the scout screen, fells the enemy hall
+    /// once the fight is on and leaves the field; returns the server's record of the battle.
+    /// </summary>
+    BattleRecord Win(BattleType type, long target, ushort hallId, Pc pc)
     {
-        GameMgr.ProcGame.SendBattleReady(BattleType.VERSUS, target.No);
-        Assert.True(Run(() => GameMgr.Battle.m_eState == BattleMgr.BattleState.Fight, 30));
+        GameMgr.ProcGame.SendBattleScouting(type, target);
+        StructureBase enemyHall = null;
+        Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Scout && GameMgr.PcOther.GetStructure(hallId, out enemyHall), 30));
+        Assert.True(Run(() => !GameMgr.Loading.IsClosed()));                     // the doors open on the scouted village
+        GameMgr.ProcGame.m_BattleUI.Callback_Scout_Attack();
+        Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Normal && GameMgr.Battle.m_eState == BattleMgr.BattleState.Fight, 30));
         Assert.Equal(GameMgr.ProcGame.m_nBattleRandSeed, BattlesArea.Current(m_Server.World, pc).Seed);
 
-        StructureBase enemyHall = null;
-        Assert.True(GameMgr.PcOther.GetStructure(target.Structures[0].Id, out enemyHall));
         enemyHall.SetDamage(enemyHall.m_nHP + 10);
         Assert.True(enemyHall.IsDie());
         GameMgr.ProcGame.m_BattleUI.Callback_BattleBackAction();
@@ -29,6 +34,8 @@ public class BattleTests : WorldFixture
         return book.History.Last(b => b.AtkNo == pc.No);
     }
 
+    BattleRecord WinAgainst(Pc target, Pc pc) => Win(BattleType.VERSUS, target.No, target.Structures[0].Id, pc);
+
     /// <summary>A village with a hero camp and a camp of soldiers; fights last up to a minute.</summary>
     Pc EnterWithArmy()
     {
@@ -37,17 +44,38 @@ public class BattleTests : WorldFixture
     }
 
     [Fact]
-    public void VersusBattle_HallDestroyed_IsAVictoryKeptForReplay()
+    public void VersusBattle_ScoutedThenHallDestroyed_MovesTrophiesAndLootBetweenBothSides()
     {
         Pc target = OtherPc("member:target", 2, "Target");
+        target.Trophy[0] = 100; target.Money[0] = 2000;
         Pc pc = EnterWithArmy();
         int trophy = pc.Trophy[0];
+        ulong gold = pc.Money[0];
 
         BattleRecord rec = WinAgainst(target, pc);
         Assert.Equal((byte)BattleResultType.Victory, rec.Result);
-        Assert.Equal(trophy + BattlesArea.WinTrophy, pc.Trophy[0]);
         Assert.Contains(target.Structures[0].Id, BattlesArea.Destroyed(rec));
-        Assert.True(Run(() => GameMgr.PcOwn.CurrentTrophy[0] == pc.Trophy[0]));
+        Assert.Equal(trophy + BattlesArea.WinTrophy, pc.Trophy[0]);
+        Assert.Equal(100 - BattlesArea.WinTrophy, target.Trophy[0]);
+        Assert.Equal(200ul, rec.Loot[0]);                                     // a tenth of their gold, all structures down
+        Assert.Equal(gold + 200, pc.Money[0]);
+        Assert.Equal(1800ul, target.Money[0]);
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentTrophy[0] == pc.Trophy[0] && GameMgr.PcOwn.CurrentMoney[0] == pc.Money[0]));
+    }
+
+    [Fact]
+    public void OccupationArea_ScoutedAndWon_IsOccupiedAndPaysItsReward()
+    {
+        const uint Area = 1;
+        Pc pc = EnterWithArmy();
+        ulong gold = pc.Money[0];
+        Assert.True(Run(() => GameMgr.PcOwn.m_BattleOccupationInfoDic.TryGetValue(Area, out var a) && a._State == (byte)BattleOccupationState.Open));
+
+        BattleRecord rec = Win(BattleType.Occupation, Area, 1, pc);
+        Assert.Equal((byte)BattleResultType.Victory, rec.Result);
+        Assert.Equal(BattleOccupationState.Occupation, BattleModesArea.OccupiedBy(pc)[Area]);
+        Assert.Equal(gold + 500, pc.Money[0]);                                // the area's reward row
+        Assert.True(Run(() => GameMgr.PcOwn.m_BattleOccupationInfoDic[Area]._State == (byte)BattleOccupationState.Occupation));
     }
 
     [Fact]

@@ -1,4 +1,4 @@
-// Stands in for the game server: the battle lists asked for on entering the village (targets, search info, occupation).
+// Stands in for the game server: the battle lists asked for on entering the village (targets, search info).
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -13,7 +13,6 @@ namespace GameServerStandIn
         {
             h[PacketID.Protocol_Battle_OnBattleTargetList] = VillageArea.Pc(TargetList);
             h[PacketID.Protocol_Battle_OnBattleSearchInfo] = VillageArea.Pc((c, r, pc) => c.Reply(r, w => { w.Write(0u); w.Write(SearchCashPrice); w.Write(0u); w.Write(0u); }));
-            h[PacketID.Protocol_Battle_OnBattleOccupationInfoAll] = VillageArea.Pc((c, r, pc) => c.Reply(r, w => { w.Write((byte)0); w.Write((ushort)0); }));
         }
 
         /// <summary>Seven slots: other players' PCs of the same server, empty slots with target number 0.</summary>

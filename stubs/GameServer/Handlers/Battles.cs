@@ -102,9 +102,10 @@ namespace GameServerStandIn
         static void Scout(Client c, PacketReader r, Pc pc)
         {
             r._Reader.ReadByte();
-            Pc t = PcByNo(c, r._Reader.ReadInt64());
+            long no = r._Reader.ReadInt64();
+            Pc t = Field(c, no, out uint map) ?? PcByNo(c, no);
             if (t == null || t == pc) { c.Nak(r._ID, Err.NoTarget); return; }
-            c.Reply(r, w => { Target(w, t); Village(w, t); });
+            c.Reply(r, w => { Target(w, t, 0, map); Village(w, t); });
         }
 
         static void Ready(Client c, PacketReader r, Pc pc)
