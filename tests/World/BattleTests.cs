@@ -22,6 +22,7 @@ public class BattleTests : WorldFixture
         Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Scout && GameMgr.PcOther.GetStructure(hallId, out enemyHall), 30));
         Assert.True(Run(() => !GameMgr.Loading.IsClosed()));                     // the doors open on the scouted village
         GameMgr.ProcGame.m_BattleUI.Callback_Scout_Attack();
+        if (type == BattleType.GuildRaid) GameMgr.ProcGame.m_BattleUI.MsgCB_AttackClickOK();   // the confirmation box's OK
         Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Normal && GameMgr.Battle.m_eState == BattleMgr.BattleState.Fight, 30));
         Assert.Equal(GameMgr.ProcGame.m_nBattleRandSeed, BattlesArea.Current(m_Server.World, pc).Seed);
 
@@ -37,10 +38,10 @@ public class BattleTests : WorldFixture
     BattleRecord WinAgainst(Pc target, Pc pc) => Win(BattleType.VERSUS, target.No, target.Structures[0].Id, pc);
 
     /// <summary>A village with a hero camp and a camp of soldiers; fights last up to a minute.</summary>
-    Pc EnterWithArmy()
+    Pc EnterWithArmy(System.Action<Pc> setup = null)
     {
         m_Server.World.ContentsOptions[BattleTimeOption] = 60;
-        return EnterVillage(p => { Add(p, HeroCamp, 1, 10, 10); Structure camp = Add(p, Camp, 1, 4, 4); camp.StorageTid = Soldier; camp.StorageCnt = 5; });
+        return EnterVillage(p => { Add(p, HeroCamp, 1, 10, 10); Structure camp = Add(p, Camp, 1, 4, 4); camp.StorageTid = Soldier; camp.StorageCnt = 5; setup?.Invoke(p); });
     }
 
     [Fact]
@@ -99,5 +100,27 @@ public class BattleTests : WorldFixture
         Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Replay && GameMgr.PcOther.GetStructure(target.Structures[0].Id, out hall), 30));
         Assert.False(hall.IsDie());
         Assert.True(Run(() => hall.IsDie(), 30));                              // the recorded destruction plays back
+    }
+
+    [Fact]
+    public void GuildRaidBase_ScoutedAndDestroyed_ScoresForTheGuild()
+    {
+        const uint Camp1 = 11;
+        m_Server.World.ContentsSwitches[(uint)ContentsSwitchType.GuildLaid] = true;
+        Guild guild = null;
+        Pc pc = EnterWithArmy(p => { guild = Social.Of(m_Server.World).Create(p, "Raiders"); GuildBattles.Of(m_Server.World).StartRaid(guild.No, 1); });
+        ulong gold = pc.Money[0];
+
+        GameMgr.UI.Open("UIBattleGuildRaid");                                // asks for the raid's field
+        Assert.True(Run(() => GameMgr.Guild.GuildRaidFieldInfo != null && GameMgr.Guild.GuildRaidFieldInfo._Participation));
+        Assert.Equal(Camp1, GameMgr.Guild.GuildRaidFieldInfo._Base[0]._Tid);
+
+        BattleRecord rec = Win(BattleType.GuildRaid, Camp1, 1, pc);
+        Assert.Equal((byte)BattleResultType.Victory, rec.Result);
+        GuildRaid raid = GuildBattles.Of(m_Server.World).Raids[guild.No];
+        Assert.Equal(GuildRaidBaseState.Destroyed, raid.Bases[0].State);
+        Assert.Equal(BattlesArea.RaidPointsPerStructure, GuildBattles.Of(m_Server.World).RaidScore(guild.No));
+        Assert.Equal(1, raid.Attacks[pc.No]);                                 // one of its attacks used
+        Assert.Equal(gold + 500, pc.Money[0]);                                // the raid's reward row
     }
 }

@@ -17,6 +17,32 @@ namespace GameServerStandIn
         public readonly Dictionary<uint, int> War = new Dictionary<uint, int>(), Raid = new Dictionary<uint, int>();
         public int WarPoints(uint guild) => War.TryGetValue(guild, out int v) ? v : 0;
         public int RaidScore(uint guild) => Raid.TryGetValue(guild, out int v) ? v : 0;
+
+        /// <summary>The raids under way by guild number.</summary>
+        public readonly Dictionary<uint, GuildRaid> Raids = new Dictionary<uint, GuildRaid>();
+        ulong m_NextRaidKey = 1;
+
+        /// <summary>Starts raid <paramref name="tid"/> of TableGuildRaid for the guild: its bases (TableGuildRaidBase) stand, each member has its attacks.</summary>
+        public GuildRaid StartRaid(uint guild, uint tid)
+        {
+            var row = ObjectTables.Rows("TableGuildRaid.csv").FirstOrDefault(c => c("TID") == tid.ToString());
+            if (row == null) return null;
+            GuildRaid raid = new GuildRaid { Key = m_NextRaidKey++, Tid = tid, End = DateTime.UtcNow.AddSeconds(uint.Parse(row("RunTimeSec"))) };
+            foreach (var b in ObjectTables.Rows("TableGuildRaidBase.csv").Where(c => c("RaidTid") == tid.ToString()).OrderBy(c => int.Parse(c("Slot"))).Take(6))
+                raid.Bases.Add(new GuildRaid.Base { Tid = uint.Parse(b("TID")), Map = uint.Parse(b("MapTid")), Level = byte.Parse(b("Difficulty")) });
+            Raids[guild] = raid;
+            return raid;
+        }
+    }
+
+    public class GuildRaid
+    {
+        public const byte AttacksPerMember = 3;
+        public class Base { public uint Tid, Map; public byte Level; public GuildRaidBaseState State; public string Attacker = ""; }
+        public ulong Key; public uint Tid; public DateTime End;
+        public readonly List<Base> Bases = new List<Base>();
+        public readonly Dictionary<long, int> Attacks = new Dictionary<long, int>(), Points = new Dictionary<long, int>();
+        public bool Open => DateTime.UtcNow < End && Bases.Any(b => b.State != GuildRaidBaseState.Destroyed);
     }
 
     /// <summary>A PC's defence event: the intrusion event, the round it stands at, the tries used today.</summary>
@@ -40,6 +66,9 @@ namespace GameServerStandIn
 
         public void Register(Dictionary<ushort, Handler> h)
         {
+            h[PacketID.Protocol_GuildRaid_OnGuildRaidState] = VillageArea.Pc((c, r, pc) => c.Send((ushort)SgTrGameGuildRaid.eSgTrGameGuildRaidStateNtf, w => RaidState(w, RaidOf(c, pc))));
+            h[PacketID.Protocol_GuildRaid_OnGuildRaidField] = VillageArea.Pc(RaidField);
+            h[PacketID.Protocol_GuildRaid_OnGuildRaidStart] = VillageArea.Pc(RaidStart);
             h[PacketID.Protocol_Battle_OnBattleDefenceEvent] = VillageArea.Pc((c, r, pc) => c.Reply(r, w => DefenceEvent(w, pc)));
             h[PacketID.Protocol_Battle_OnBattleDefenceInfo] = VillageArea.Pc((c, r, pc) => c.Reply(r, w => w.Write(DefenceOf(pc).RoundTid)));
             h[PacketID.Protocol_Battle_OnBattleOccupationInfoAll] = VillageArea.Pc((c, r, pc) => c.Reply(r, w =>
@@ -66,6 +95,55 @@ namespace GameServerStandIn
         public static void Occupation(System.IO.BinaryWriter w, uint tid, BattleOccupationState state)
         {
             w.Write(tid); w.Write((byte)state); w.Write(0u); w.Write(0u); w.Write(0u); w.Write((byte)0); w.Write((byte)0); w.Write(0ul);
+        }
+
+        /// <summary>The raid under way of the PC's guild, if any.</summary>
+        public static GuildRaid RaidOf(Client c, Pc pc)
+        {
+            Guild g = Social.Of(c.World).GuildOf(pc);
+            return g != null && GuildBattles.Of(c.World).Raids.TryGetValue(g.No, out GuildRaid raid) ? raid : null;
+        }
+
+        static void RaidState(System.IO.BinaryWriter w, GuildRaid raid)
+        {
+            w.Write(0u); w.Write((byte)(raid != null && raid.Open ? GuildRaidState.Open : GuildRaidState.Close));
+            w.Write(raid == null ? 0u : VillageArea.Remain(raid.End));
+        }
+
+        /// <summary>The guild master opens a raid of the table for the guild; every member online hears of it.</summary>
+        static void RaidStart(Client c, PacketReader r, Pc pc)
+        {
+            uint tid = r._Reader.ReadUInt32();
+            Guild g = Social.Of(c.World).GuildOf(pc);
+            if (g == null || g.Members[pc.No] != (byte)GuildMemberGrade.Master) { c.Nak(r._ID, SocialArea.ErrNotInGuild); return; }
+            GuildRaid raid = GuildBattles.Of(c.World).StartRaid(g.No, tid);
+            if (raid == null) { c.Nak(r._ID, BattlesArea.Err.NoTarget, tid); return; }
+            foreach (Pc m in c.World.Accounts.Values.SelectMany(a => a.Pcs.Values).Where(m => g.Members.ContainsKey(m.No)))
+                foreach (Client x in c.Server.ClientsOf(m.Account).Where(x => x.Pc == m))
+                    x.Send((ushort)SgTrGameGuildRaid.eSgTrGameGuildRaidStateNtf, w => RaidState(w, raid));
+        }
+
+        /// <summary>ReadGuildRaidField: the raid, the attacks left, the PC's points, its part in the raid, the six base slots.</summary>
+        static void RaidField(Client c, PacketReader r, Pc pc)
+        {
+            GuildRaid raid = RaidOf(c, pc);
+            c.Reply(r, w =>
+            {
+                int used = raid != null && raid.Attacks.TryGetValue(pc.No, out int n) ? n : 0;
+                w.Write(raid?.Key ?? 0ul); w.Write(raid?.Tid ?? 0u);
+                w.Write((byte)(raid == null ? 0 : GuildRaid.AttacksPerMember - used));
+                w.Write((byte)(raid == null ? 0 : raid.Bases.Count(b => b.State != GuildRaidBaseState.Destroyed)));
+                w.Write(raid == null ? 0u : VillageArea.Remain(raid.End));
+                w.Write(raid != null && raid.Points.TryGetValue(pc.No, out int p) ? p : 0);
+                w.Write(raid != null && raid.Open);
+                for (int i = 0; i < 6; i++)
+                {
+                    GuildRaid.Base b = raid != null && i < raid.Bases.Count ? raid.Bases[i] : null;
+                    w.Write(b?.Tid ?? 0u); w.Write((byte)(b?.State ?? 0)); w.Str(b?.Attacker, 17);
+                    w.Write((ushort)(b == null || b.State == GuildRaidBaseState.Destroyed ? 0 : 1));
+                    w.Str("", 100); w.Str("", 17); w.FileTime(DateTime.MinValue);
+                }
+            });
         }
 
         /// <summary>ReadBattleIntrusionEvent: the event, the round number, no area, the time left today, the tries used.</summary>
@@ -101,23 +179,43 @@ namespace GameServerStandIn
 
     public partial class BattlesArea
     {
-        static bool TableBattle(byte type) => type == (byte)BattleType.Defence || type == (byte)BattleType.Occupation;
+        public const int RaidPointsPerStructure = 100;
+
+        /// <summary>A raid attack over: the base falls with its hall, or stands again; the attacker and its guild score per structure destroyed.</summary>
+        static void RaidEnded(Client c, BattleRecord rec, Pc pc, int destroyed)
+        {
+            GuildRaid raid = BattleModesArea.RaidOf(c, pc);
+            GuildRaid.Base b = raid?.Bases.Find(x => x.Tid == rec.TargetTid);
+            if (b == null) return;
+            b.State = rec.Result == (byte)BattleResultType.Victory ? GuildRaidBaseState.Destroyed : GuildRaidBaseState.Normal;
+            b.Attacker = pc.Name;
+            int points = destroyed * RaidPointsPerStructure;
+            raid.Points[pc.No] = (raid.Points.TryGetValue(pc.No, out int p) ? p : 0) + points;
+            uint guild = Social.Of(c.World).GuildOf(pc).No;
+            GuildBattles.Of(c.World).Raid[guild] = GuildBattles.Of(c.World).RaidScore(guild) + points;
+        }
+
+        static bool TableBattle(byte type) => type == (byte)BattleType.Defence || type == (byte)BattleType.Occupation || type == (byte)BattleType.GuildRaid;
 
         /// <summary>The map of a battle's field; 0 takes the defender's race village.</summary>
-        static uint MapOf(BattleRecord rec) => rec.Type == (byte)BattleType.Occupation ? BattleModesArea.OccupationRows().FirstOrDefault(a => a.tid == rec.TargetTid).map : 0;
+        static uint MapOf(BattleRecord rec) => rec.Type == (byte)BattleType.Occupation ? BattleModesArea.OccupationRows().FirstOrDefault(a => a.tid == rec.TargetTid).map
+            : rec.Type == (byte)BattleType.GuildRaid ? (uint)rec.TableTarget.Race : 0;
 
         /// <summary>
-        /// The field of an occupation area (scouted or attacked by its table number): a village of the area's race with
-        /// its hall at the area's stage level, on the area's map. Null when <paramref name="tid"/> names no area.
+        /// The field of an occupation area or of a base of the guild's raid (scouted or attacked by its table number): a
+        /// village of the map's race with its hall at the area's stage level or the base's difficulty, on the table's map.
+        /// Null when <paramref name="tid"/> names neither.
         /// </summary>
-        static Pc Field(Client c, long tid, out uint map)
+        static Pc Field(Client c, Pc pc, long tid, out uint map)
         {
             var area = BattleModesArea.OccupationRows().FirstOrDefault(a => a.tid == tid);
-            map = area.map;
-            if (area.tid == 0) return null;
-            Pc field = new Pc { No = tid, Name = "", Race = area.race, Lv = area.level };
-            foreach (uint hall in c.World.StartStructures(area.race))
-                field.Structures.Add(new Structure { Tid = hall, Lv = Math.Max((byte)1, area.level), Id = field.NextStructureId++, X = World.MapCenter, Z = World.MapCenter });
+            GuildRaid.Base raidBase = area.tid == 0 ? BattleModesArea.RaidOf(c, pc)?.Bases.Find(b => b.Tid == tid) : null;
+            map = area.tid != 0 ? area.map : raidBase?.Map ?? 0;
+            if (area.tid == 0 && raidBase == null) return null;
+            byte race = area.tid != 0 ? area.race : (byte)raidBase.Map, level = area.tid != 0 ? area.level : raidBase.Level;
+            Pc field = new Pc { No = tid, Name = "", Race = race, Lv = level };
+            foreach (uint hall in c.World.StartStructures(race))
+                field.Structures.Add(new Structure { Tid = hall, Lv = Math.Max((byte)1, level), Id = field.NextStructureId++, X = World.MapCenter, Z = World.MapCenter });
             return field;
         }
 
@@ -131,8 +229,16 @@ namespace GameServerStandIn
             uint map = 0;
             if (type == (byte)BattleType.Defence)
                 field = BattleModesArea.DefenceOpen(pc, (uint)tid) ? new Pc { No = tid, Name = pc.Name, Race = pc.Race, Lv = pc.Lv, Structures = pc.Structures } : null;
+            else if (type == (byte)BattleType.Occupation)
+                field = (field = Field(c, pc, tid, out map)) != null && BattleModesArea.OccupationState(pc, (uint)tid, BattleModesArea.OccupationRows().First(a => a.tid == tid).hallLv) == BattleOccupationState.Open ? field : null;
             else
-                field = (field = Field(c, tid, out map)) != null && BattleModesArea.OccupationState(pc, (uint)tid, BattleModesArea.OccupationRows().First(a => a.tid == tid).hallLv) == BattleOccupationState.Open ? field : null;
+            {
+                GuildRaid raid = BattleModesArea.RaidOf(c, pc);
+                bool open = raid != null && raid.Open && (raid.Attacks.TryGetValue(pc.No, out int used) ? used : 0) < GuildRaid.AttacksPerMember
+                    && raid.Bases.Any(b => b.Tid == tid && b.State != GuildRaidBaseState.Destroyed);
+                field = open ? Field(c, pc, tid, out map) : null;
+                if (field != null) { raid.Attacks[pc.No] = (raid.Attacks.TryGetValue(pc.No, out used) ? used : 0) + 1; raid.Bases.Find(b => b.Tid == tid).State = GuildRaidBaseState.UnderAttack; }
+            }
             if (field == null) { c.Nak(r._ID, Err.NoTarget, tid); return; }
             BattleRecord rec = new BattleRecord { Key = Of(c.World).NextKey++, Type = type, AtkNo = pc.No, TargetTid = (uint)tid, TableTarget = field, Seed = seed, Start = DateTime.UtcNow,
                 DefStructures = field.Structures.Where(s => s.Lv > 0).Select(s => new Structure { Tid = s.Tid, Lv = s.Lv, Id = s.Id, X = s.X, Z = s.Z }).ToList() };
@@ -157,6 +263,8 @@ namespace GameServerStandIn
             {
                 string reward = defence
                     ? ObjectTables.Rows("TableBattleDefence.csv").Where(x => x("TID") == rec.TargetTid.ToString()).Select(x => x("Reward")).FirstOrDefault()
+                    : rec.Type == (byte)BattleType.GuildRaid
+                    ? ObjectTables.Rows("TableGuildRaid.csv").Where(x => x("TID") == BattleModesArea.RaidOf(c, pc)?.Tid.ToString()).Select(x => x("RewardTID")).FirstOrDefault()
                     : BattleModesArea.OccupationRows().FirstOrDefault(a => a.tid == rec.TargetTid).reward;
                 Func<string, string> row = ObjectTables.Rows("TableReward.csv").FirstOrDefault(x => x("TID") == reward);
                 string[] money = { "Gold", "Wood", "Stone" };
@@ -168,6 +276,7 @@ namespace GameServerStandIn
                 }
             }
             if (defence) BattleModesArea.DefenceEnded(c, pc, won);
+            else if (rec.Type == (byte)BattleType.GuildRaid) RaidEnded(c, rec, pc, down.Count);
             else if (won)
             {
                 BattleModesArea.OccupiedBy(pc)[rec.TargetTid] = BattleOccupationState.Occupation;
