@@ -22,7 +22,7 @@ public class BattleTests : WorldFixture
         Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Scout && GameMgr.PcOther.GetStructure(hallId, out enemyHall), 30));
         Assert.True(Run(() => !GameMgr.Loading.IsClosed()));                     // the doors open on the scouted village
         GameMgr.ProcGame.m_BattleUI.Callback_Scout_Attack();
-        if (type == BattleType.GuildRaid) GameMgr.ProcGame.m_BattleUI.MsgCB_AttackClickOK();   // the confirmation box's OK
+        if (type == BattleType.GuildRaid || type == BattleType.GuildWar) GameMgr.ProcGame.m_BattleUI.MsgCB_AttackClickOK();   // the confirmation box's OK
         Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Normal && GameMgr.Battle.m_eState == BattleMgr.BattleState.Fight, 30));
         Assert.Equal(GameMgr.ProcGame.m_nBattleRandSeed, BattlesArea.Current(m_Server.World, pc).Seed);
 
@@ -122,5 +122,31 @@ public class BattleTests : WorldFixture
         Assert.Equal(BattlesArea.RaidPointsPerStructure, GuildBattles.Of(m_Server.World).RaidScore(guild.No));
         Assert.Equal(1, raid.Attacks[pc.No]);                                 // one of its attacks used
         Assert.Equal(gold + 500, pc.Money[0]);                                // the raid's reward row
+    }
+
+    [Fact]
+    public void GuildWarAttack_OnAnEnemyMember_ScoresWarPointsWithoutTrophies()
+    {
+        Pc foe = OtherPc("member:foe", 2, "Foe");
+        Guild theirs = Social.Of(m_Server.World).Create(foe, "Theirs");
+        Pc pc = EnterWithArmy();
+        int trophy = pc.Trophy[0];
+        GuildUI guildUI = (GuildUI)GameMgr.UI.Get("UIGuild");                 // the player founds a guild
+        GameMgr.UI.Open("UIGuild");
+        guildUI.transform.Find("ScreenArea/Contents/ContentArea/CreateGuild/BG/Container/GuildNameInput/Label").GetComponent<UILabel>().text = "Ours";
+        guildUI.Callback_Create_ClickCreateGuild();
+        Assert.True(Run(() => GameMgr.Guild.IsGuildMember()));
+        Guild ours = Social.Of(m_Server.World).GuildOf(pc);
+        lock (m_Server.World.Lock) BattleModesArea.MatchWar(m_Server, ours.No, theirs.No);
+        Assert.True(Run(() => GameMgr.Guild.GuildWarState == GuildWarStateType.Battle));
+        GameMgr.Network.SendGuildWarFieldInfo((int)ServerType.Game, GameMgr.Guild.GuildWarKey);   // as the main screen's war button asks
+        Assert.True(Run(() => GameMgr.Guild.GetGuildWarMember(foe.No) != null && GameMgr.Guild.GetGuildWarMember(pc.No)?._AttackRemainCnt == GuildWar.AttacksPerMember));
+
+        BattleRecord rec = Win(BattleType.GuildWar, foe.No, foe.Structures[0].Id, pc);
+        Assert.Equal((byte)BattleResultType.Victory, rec.Result);
+        Assert.Equal(BattlesArea.WarPointsPerRate, GuildBattles.Of(m_Server.World).WarPoints(ours.No));
+        Assert.Equal(1, GuildBattles.Of(m_Server.World).Wars[ours.No].Attacks[pc.No]);
+        Assert.Equal(trophy, pc.Trophy[0]);
+        Assert.Equal(0, foe.Trophy[0]);
     }
 }

@@ -18,6 +18,18 @@ namespace GameServerStandIn
         public int WarPoints(uint guild) => War.TryGetValue(guild, out int v) ? v : 0;
         public int RaidScore(uint guild) => Raid.TryGetValue(guild, out int v) ? v : 0;
 
+        /// <summary>The wars under way, one per guild taking part.</summary>
+        public readonly Dictionary<uint, GuildWar> Wars = new Dictionary<uint, GuildWar>();
+        public const uint WarSec = 3600;
+
+        /// <summary>Matches two guilds: their war is in its battle stage at once.</summary>
+        public GuildWar StartWar(uint a, uint b)
+        {
+            GuildWar war = new GuildWar { Key = m_NextRaidKey++, Guilds = new[] { a, b }, End = DateTime.UtcNow.AddSeconds(WarSec) };
+            Wars[a] = Wars[b] = war;
+            return war;
+        }
+
         /// <summary>The raids under way by guild number.</summary>
         public readonly Dictionary<uint, GuildRaid> Raids = new Dictionary<uint, GuildRaid>();
         ulong m_NextRaidKey = 1;
@@ -33,6 +45,17 @@ namespace GameServerStandIn
             Raids[guild] = raid;
             return raid;
         }
+    }
+
+    /// <summary>A guild war between two guilds: every member of each side attacks members of the other a few times; destruction scores points.</summary>
+    public class GuildWar
+    {
+        public const byte AttacksPerMember = 2;
+        public ulong Key; public uint[] Guilds = new uint[2]; public DateTime End;
+        public readonly Dictionary<long, int> Attacks = new Dictionary<long, int>();
+        public readonly Dictionary<long, float> DestroyRate = new Dictionary<long, float>();     // best rate each defender suffered
+        public bool InBattle => DateTime.UtcNow < End;
+        public uint Enemy(uint guild) => Guilds[0] == guild ? Guilds[1] : Guilds[0];
     }
 
     public class GuildRaid
@@ -66,6 +89,8 @@ namespace GameServerStandIn
 
         public void Register(Dictionary<ushort, Handler> h)
         {
+            h[PacketID.Protocol_GuildWar_OnGuildWarState] = VillageArea.Pc((c, r, pc) => WarState(c, pc));
+            h[PacketID.Protocol_GuildWar_OnGuildWarFieldInfo] = VillageArea.Pc(WarField);
             h[PacketID.Protocol_GuildRaid_OnGuildRaidState] = VillageArea.Pc((c, r, pc) => c.Send((ushort)SgTrGameGuildRaid.eSgTrGameGuildRaidStateNtf, w => RaidState(w, RaidOf(c, pc))));
             h[PacketID.Protocol_GuildRaid_OnGuildRaidField] = VillageArea.Pc(RaidField);
             h[PacketID.Protocol_GuildRaid_OnGuildRaidStart] = VillageArea.Pc(RaidStart);
@@ -95,6 +120,59 @@ namespace GameServerStandIn
         public static void Occupation(System.IO.BinaryWriter w, uint tid, BattleOccupationState state)
         {
             w.Write(tid); w.Write((byte)state); w.Write(0u); w.Write(0u); w.Write(0u); w.Write((byte)0); w.Write((byte)0); w.Write(0ul);
+        }
+
+        /// <summary>The war of the PC's guild, if any.</summary>
+        public static GuildWar WarOf(Client c, Pc pc)
+        {
+            Guild g = Social.Of(c.World).GuildOf(pc);
+            return g != null && GuildBattles.Of(c.World).Wars.TryGetValue(g.No, out GuildWar war) ? war : null;
+        }
+
+        /// <summary>Matches two guilds for a war (in its battle stage at once) and tells their members online.</summary>
+        public static GuildWar MatchWar(GameServer server, uint a, uint b)
+        {
+            GuildWar war = GuildBattles.Of(server.World).StartWar(a, b);
+            foreach (Guild g in Social.Of(server.World).Guilds.Where(g => g.No == a || g.No == b))
+                foreach (Pc m in server.World.Accounts.Values.SelectMany(x => x.Pcs.Values).Where(m => g.Members.ContainsKey(m.No)))
+                    foreach (Client x in server.ClientsOf(m.Account).Where(x => x.Pc == m))
+                        WarState(x, m);
+            return war;
+        }
+
+        static void WarState(Client c, Pc pc) => c.Send((ushort)SgTrGameGuildWar.eSgTrGameGuildWarStateNtf, w =>
+        {
+            GuildWar war = WarOf(c, pc);
+            w.Write((byte)(war == null ? GuildWarStateType.None : war.InBattle ? GuildWarStateType.Battle : GuildWarStateType.End));
+            w.Write(war == null ? 0u : VillageArea.Remain(war.End)); w.Write(war?.Key ?? 0ul); w.Write((byte)0);
+        });
+
+        /// <summary>GuildWarFieldInfo: the war, the enemy guild, then fifty member slots of each side (an empty slot is PC number -1).</summary>
+        static void WarField(Client c, PacketReader r, Pc pc)
+        {
+            GuildWar war = WarOf(c, pc);
+            Social social = Social.Of(c.World);
+            Guild ours = social.GuildOf(pc), enemy = war == null ? null : social.Guilds.Find(g => g.No == war.Enemy(ours.No));
+            c.Reply(r, w =>
+            {
+                w.Write(war?.Key ?? 0ul); SocialArea.GuildInfo(w, enemy);
+                w.Write((byte)(ours?.Members.Count ?? 0));
+                foreach (Guild g in new[] { ours, enemy })
+                {
+                    List<Pc> members = g == null ? new List<Pc>() : c.World.Accounts.Values.SelectMany(a => a.Pcs.Values).Where(m => g.Members.ContainsKey(m.No)).Take(50).ToList();
+                    for (int i = 0; i < 50; i++)
+                    {
+                        Pc m = i < members.Count ? members[i] : null;
+                        int used = m != null && war != null && war.Attacks.TryGetValue(m.No, out int n) ? n : 0;
+                        w.Write(m?.No ?? -1L); w.Write(m?.Race ?? 0); w.Write(m?.Lv ?? 0);
+                        w.Write(m == null ? (byte)0 : m.Structures.Where(s => ObjectTables.Object(s.Tid)?.Type == 1 && ObjectTables.Object(s.Tid)?.Kind == 0).Select(s => s.Lv).DefaultIfEmpty((byte)0).Max());
+                        w.Write((byte)(m == null ? 0 : GuildWar.AttacksPerMember - used));
+                        w.Write(-1L); w.FileTime(DateTime.MinValue);
+                        w.Write(m != null && war != null && war.DestroyRate.TryGetValue(m.No, out float rate) ? rate : 0f);
+                        w.Str(m?.Name, 17); w.Write(false);
+                    }
+                }
+            });
         }
 
         /// <summary>The raid under way of the PC's guild, if any.</summary>
@@ -180,6 +258,37 @@ namespace GameServerStandIn
     public partial class BattlesArea
     {
         public const int RaidPointsPerStructure = 100;
+        public const int WarPointsPerRate = 100;
+
+        /// <summary>
+        /// A guild war attack on a member of the enemy guild: allowed while the war is in battle and the attacker has
+        /// attacks left. No trophies or loot move; the attacker's guild scores the share destroyed, if it beats the
+        /// best attack on that defender so far.
+        /// </summary>
+        static bool WarAttackOpen(Client c, Pc pc, Pc target)
+        {
+            GuildWar war = BattleModesArea.WarOf(c, pc);
+            Guild ours = Social.Of(c.World).GuildOf(pc), theirs = Social.Of(c.World).GuildOf(target);
+            return war != null && war.InBattle && theirs != null && war.Enemy(ours.No) == theirs.No
+                && (war.Attacks.TryGetValue(pc.No, out int used) ? used : 0) < GuildWar.AttacksPerMember;
+        }
+
+        static void JudgeWar(Client c, BattleRecord rec, Pc pc)
+        {
+            HashSet<ushort> down = Destroyed(rec);
+            float rate = rec.DefStructures.Count == 0 ? 0f : down.Count / (float)rec.DefStructures.Count;
+            bool hall = rec.DefStructures.Any(s => down.Contains(s.Id) && ObjectTables.Object(s.Tid)?.Kind == 0);
+            rec.Result = (byte)(hall || rate >= WinDestroyRate ? BattleResultType.Victory : BattleResultType.Defeat);
+            rec.Ended = true;
+            rec.RunSec = (uint)Math.Max(0, (DateTime.UtcNow - rec.Start).TotalSeconds);
+            GuildWar war = BattleModesArea.WarOf(c, pc);
+            war.Attacks[pc.No] = (war.Attacks.TryGetValue(pc.No, out int used) ? used : 0) + 1;
+            float best = war.DestroyRate.TryGetValue(rec.DefNo, out float b) ? b : 0f;
+            if (rate <= best) return;
+            war.DestroyRate[rec.DefNo] = rate;
+            uint guild = Social.Of(c.World).GuildOf(pc).No;
+            GuildBattles.Of(c.World).War[guild] = GuildBattles.Of(c.World).WarPoints(guild) + (int)Math.Round((rate - best) * WarPointsPerRate);
+        }
 
         /// <summary>A raid attack over: the base falls with its hall, or stands again; the attacker and its guild score per structure destroyed.</summary>
         static void RaidEnded(Client c, BattleRecord rec, Pc pc, int destroyed)

@@ -114,7 +114,7 @@ namespace GameServerStandIn
             byte type = b.ReadByte(); b.ReadBoolean(); long no = b.ReadInt64(); b.ReadUInt64(); int seed = b.ReadInt32();
             if (TableBattle(type)) { TableReady(c, r, pc, type, no, seed); return; }
             Pc t = PcByNo(c, no);
-            if (t == null || t == pc) { c.Nak(r._ID, Err.NoTarget, no); return; }
+            if (t == null || t == pc || (type == (byte)BattleType.GuildWar && !WarAttackOpen(c, pc, t))) { c.Nak(r._ID, Err.NoTarget, no); return; }
             BattleRecord rec = new BattleRecord { Key = Of(c.World).NextKey++, Type = type, AtkNo = pc.No, DefNo = t.No, Seed = seed, Start = DateTime.UtcNow,
                 DefStructures = t.Structures.Where(s => s.Lv > 0).Select(s => new Structure { Tid = s.Tid, Lv = s.Lv, Id = s.Id, X = s.X, Z = s.Z }).ToList() };
             Begin(c, rec);
@@ -191,7 +191,7 @@ namespace GameServerStandIn
             uint n = r._Reader.ReadUInt32();
             for (uint i = 0; i < n; i++) rec.Events.Add(r._Reader.ReadBytes(EventSize));
             Pc def = Defender(c, rec);
-            if (rec.TableTarget != null) JudgeTable(c, rec, pc); else Judge(rec, pc, def);
+            if (rec.TableTarget != null) JudgeTable(c, rec, pc); else if (rec.Type == (byte)BattleType.GuildWar) JudgeWar(c, rec, pc); else Judge(rec, pc, def);
             Of(c.World).Current.Remove(pc.No);
             Of(c.World).History.Add(rec);
             HashSet<ushort> down = Destroyed(rec);
