@@ -129,6 +129,7 @@ public class BattleTests : WorldFixture
     {
         Pc foe = OtherPc("member:foe", 2, "Foe");
         Guild theirs = Social.Of(m_Server.World).Create(foe, "Theirs");
+        m_Server.World.ContentsOptions[(int)GameOption.Options.CONSTELLATION_UI_ENABLE] = (int)GameOption.ContentsOption.On;   // the guild war ranking tab
         Pc pc = EnterWithArmy();
         int trophy = pc.Trophy[0];
         GuildUI guildUI = (GuildUI)GameMgr.UI.Get("UIGuild");                 // the player founds a guild
@@ -148,5 +149,10 @@ public class BattleTests : WorldFixture
         Assert.Equal(1, GuildBattles.Of(m_Server.World).Wars[ours.No].Attacks[pc.No]);
         Assert.Equal(trophy, pc.Trophy[0]);
         Assert.Equal(0, foe.Trophy[0]);
+
+        GameMgr.UI.Open("UIBattleRanking");                                   // the guild war ranking lists the points
+        ((BattleRankingUI)GameMgr.UI.Get("UIBattleRanking")).Callback_TabChange((ushort)BattleRankingUI.RankingType.GuildWarRanking);
+        Assert.True(Run(() => GameMgr.PcOwn.m_RankingGuildInfos[(int)RankingGuildType.GuildWar]?.FirstOrDefault()?._Guild._GuildNo == ours.No));
+        Assert.Equal(BattlesArea.WarPointsPerRate, GameMgr.PcOwn.m_RankingGuildInfos[(int)RankingGuildType.GuildWar][0]._Value);
     }
 }
