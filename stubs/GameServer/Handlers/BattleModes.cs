@@ -25,21 +25,21 @@ namespace GameServerStandIn
         /// <summary>Matches two guilds: their war is in its battle stage at once.</summary>
         public GuildWar StartWar(uint a, uint b)
         {
-            GuildWar war = new GuildWar { Key = m_NextRaidKey++, Guilds = new[] { a, b }, End = DateTime.UtcNow.AddSeconds(WarSec) };
+            GuildWar war = new GuildWar { Key = m_NextKey++, Guilds = new[] { a, b }, End = DateTime.UtcNow.AddSeconds(WarSec) };
             Wars[a] = Wars[b] = war;
             return war;
         }
 
         /// <summary>The raids under way by guild number.</summary>
         public readonly Dictionary<uint, GuildRaid> Raids = new Dictionary<uint, GuildRaid>();
-        ulong m_NextRaidKey = 1;
+        ulong m_NextKey = 1;
 
         /// <summary>Starts raid <paramref name="tid"/> of TableGuildRaid for the guild: its bases (TableGuildRaidBase) stand, each member has its attacks.</summary>
         public GuildRaid StartRaid(uint guild, uint tid)
         {
             var row = ObjectTables.Rows("TableGuildRaid.csv").FirstOrDefault(c => c("TID") == tid.ToString());
             if (row == null) return null;
-            GuildRaid raid = new GuildRaid { Key = m_NextRaidKey++, Tid = tid, End = DateTime.UtcNow.AddSeconds(uint.Parse(row("RunTimeSec"))) };
+            GuildRaid raid = new GuildRaid { Key = m_NextKey++, Tid = tid, End = DateTime.UtcNow.AddSeconds(uint.Parse(row("RunTimeSec"))) };
             foreach (var b in ObjectTables.Rows("TableGuildRaidBase.csv").Where(c => c("RaidTid") == tid.ToString()).OrderBy(c => int.Parse(c("Slot"))).Take(6))
                 raid.Bases.Add(new GuildRaid.Base { Tid = uint.Parse(b("TID")), Map = uint.Parse(b("MapTid")), Level = byte.Parse(b("Difficulty")) });
             Raids[guild] = raid;
@@ -68,7 +68,7 @@ namespace GameServerStandIn
         public bool Open => DateTime.UtcNow < End && Bases.Any(b => b.State != GuildRaidBaseState.Destroyed);
     }
 
-    /// <summary>A PC's defence event: the intrusion event, the round it stands at, the tries used today.</summary>
+    /// <summary>A PC's defence event: the intrusion event, the round it stands at, the tries used.</summary>
     public class Defence { public uint EventTid = BattleModesArea.DefenceEventTid; public uint RoundTid; public byte TriesUsed; }
 
     public class BattleModesArea : IArea

@@ -103,7 +103,7 @@ namespace GameServerStandIn
         {
             r._Reader.ReadByte();
             long no = r._Reader.ReadInt64();
-            Pc t = Field(c, pc, no, out uint map) ?? PcByNo(c, no);
+            Pc t = Field(c, pc, no, out uint map) ?? PcByNo(c, no);   // table numbers of areas and raid bases lie below the PC numbers
             if (t == null || t == pc) { c.Nak(r._ID, Err.NoTarget); return; }
             c.Reply(r, w => { Target(w, t, 0, map); Village(w, t); });
         }
