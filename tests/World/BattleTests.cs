@@ -49,7 +49,7 @@ public class BattleTests : WorldFixture
     {
         Pc target = OtherPc("member:target", 2, "Target");
         target.Trophy[0] = 100; target.Money[0] = 2000;
-        Pc pc = EnterWithArmy();
+        Pc pc = EnterWithArmy(p => p.Trophy[0] = 390);
         int trophy = pc.Trophy[0];
         ulong gold = pc.Money[0];
 
@@ -62,6 +62,8 @@ public class BattleTests : WorldFixture
         Assert.Equal(gold + 200, pc.Money[0]);
         Assert.Equal(1800ul, target.Money[0]);
         Assert.True(Run(() => GameMgr.PcOwn.CurrentTrophy[0] == pc.Trophy[0] && GameMgr.PcOwn.CurrentMoney[0] == pc.Money[0]));
+        Assert.Equal(1, pc.Rank);                                            // 420 trophies reach the next grade of the rank table
+        Assert.True(Run(() => GameMgr.PcOwn.Rank == 1));
     }
 
     [Fact]

@@ -179,9 +179,14 @@ namespace GameServerStandIn
             rec.AtkTrophy = win ? WinTrophy : -Math.Min(LoseTrophy, atk.Trophy[0]);
             rec.DefTrophy = win ? -Math.Min(WinTrophy, def.Trophy[0]) : LoseTrophy;
             atk.Trophy[0] += rec.AtkTrophy; def.Trophy[0] += rec.DefTrophy;
+            atk.Rank = RankOf(atk.Trophy[0]); def.Rank = RankOf(def.Trophy[0]);
             rec.Ended = true;
             rec.RunSec = (uint)Math.Max(0, (DateTime.UtcNow - rec.Start).TotalSeconds);
         }
+
+        /// <summary>The rank grade of TableRank whose trophy range holds <paramref name="trophy"/> (the highest grade reached).</summary>
+        public static byte RankOf(int trophy) => ObjectTables.Rows("TableRank.csv")
+            .Where(x => int.TryParse(x("TrophyMin"), out int min) && min <= trophy).Select(x => byte.Parse(x("TID"))).DefaultIfEmpty((byte)0).Max();
 
         static void End(Client c, PacketReader r, Pc pc)
         {
@@ -191,7 +196,9 @@ namespace GameServerStandIn
             uint n = r._Reader.ReadUInt32();
             for (uint i = 0; i < n; i++) rec.Events.Add(r._Reader.ReadBytes(EventSize));
             Pc def = Defender(c, rec);
+            byte rank = pc.Rank;
             if (rec.TableTarget != null) JudgeTable(c, rec, pc); else if (rec.Type == (byte)BattleType.GuildWar) JudgeWar(c, rec, pc); else Judge(rec, pc, def);
+            if (rank != pc.Rank) c.Send((ushort)SgTrGamePc.eSgTrGamePcRankNtf, w => { w.Write(rank); w.Write(pc.Rank); });
             Of(c.World).Current.Remove(pc.No);
             Of(c.World).History.Add(rec);
             HashSet<ushort> down = Destroyed(rec);
