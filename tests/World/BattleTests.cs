@@ -8,33 +8,153 @@ using Xunit;
 [Collection("Player")]
 public class BattleTests : WorldFixture
 {
-    const uint Camp = 63100, Soldier = 10100;
+    const uint Camp = 63100, HeroCamp = 65100, Soldier = 10100;
+    const int BattleTimeOption = 84;             // the contents option holding a fight's time limit in seconds
 
-    [Fact]
-    public void VersusBattle_HallDestroyed_IsAVictoryKeptForReplay()
+    /// <summary>
+    /// The Player scouts the target (a PC or an occupation area), attacks from the scout screen, fells the enemy hall
+    /// once the fight is on and leaves the field; returns the server's record of the battle.
+    /// </summary>
+    BattleRecord Win(BattleType type, long target, ushort hallId, Pc pc)
     {
-        Pc target = OtherPc("member:target", 2, "Target");
-        Pc pc = EnterVillage(p => { Structure camp = Add(p, Camp, 1, 4, 4); camp.StorageTid = Soldier; camp.StorageCnt = 5; });
-        int trophy = pc.Trophy[0];
-
-        GameMgr.ProcGame.SendBattleReady(BattleType.VERSUS, target.No);
-        Assert.True(Run(() => GameMgr.Battle.BattleHashCode != null && GameMgr.ProcGame.IsMode(ProcGame.Step.BattleMode), 30));
+        GameMgr.ProcGame.SendBattleScouting(type, target);
+        StructureBase enemyHall = null;
+        Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Scout && GameMgr.PcOther.GetStructure(hallId, out enemyHall), 30));
+        Assert.True(Run(() => !GameMgr.Loading.IsClosed()));                     // the doors open on the scouted village
+        GameMgr.ProcGame.m_BattleUI.Callback_Scout_Attack();
+        if (type == BattleType.GuildRaid || type == BattleType.GuildWar) GameMgr.ProcGame.m_BattleUI.MsgCB_AttackClickOK();   // the confirmation box's OK
+        Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Normal && GameMgr.Battle.m_eState == BattleMgr.BattleState.Fight, 30));
         Assert.Equal(GameMgr.ProcGame.m_nBattleRandSeed, BattlesArea.Current(m_Server.World, pc).Seed);
 
-        Structure hall = target.Structures[0];
-        StructureBase enemyHall = null;
-        Assert.True(Run(() => GameMgr.PcOther.GetStructure(hall.Id, out enemyHall)));
         enemyHall.SetDamage(enemyHall.m_nHP + 10);
         Assert.True(enemyHall.IsDie());
-        GameMgr.Battle.BattleFight();
-        GameMgr.Battle.SendBattleEnd();
+        GameMgr.ProcGame.m_BattleUI.Callback_BattleBackAction();
 
         BattlesArea.Book book = BattlesArea.Of(m_Server.World);
         Assert.True(Run(() => book.History.Any(b => b.AtkNo == pc.No)));
-        BattleRecord rec = book.History.Last(b => b.AtkNo == pc.No);
+        return book.History.Last(b => b.AtkNo == pc.No);
+    }
+
+    BattleRecord WinAgainst(Pc target, Pc pc) => Win(BattleType.VERSUS, target.No, target.Structures[0].Id, pc);
+
+    /// <summary>A village with a hero camp and a camp of soldiers; fights last up to a minute.</summary>
+    Pc EnterWithArmy(System.Action<Pc> setup = null)
+    {
+        m_Server.World.ContentsOptions[BattleTimeOption] = 60;
+        return EnterVillage(p => { Add(p, HeroCamp, 1, 10, 10); Structure camp = Add(p, Camp, 1, 4, 4); camp.StorageTid = Soldier; camp.StorageCnt = 5; setup?.Invoke(p); });
+    }
+
+    [Fact]
+    public void VersusBattle_ScoutedThenHallDestroyed_MovesTrophiesAndLootBetweenBothSides()
+    {
+        Pc target = OtherPc("member:target", 2, "Target");
+        target.Trophy[0] = 100; target.Money[0] = 2000;
+        Pc pc = EnterWithArmy(p => p.Trophy[0] = 390);
+        int trophy = pc.Trophy[0];
+        ulong gold = pc.Money[0];
+
+        BattleRecord rec = WinAgainst(target, pc);
         Assert.Equal((byte)BattleResultType.Victory, rec.Result);
+        Assert.Contains(target.Structures[0].Id, BattlesArea.Destroyed(rec));
         Assert.Equal(trophy + BattlesArea.WinTrophy, pc.Trophy[0]);
-        Assert.Contains(hall.Id, BattlesArea.Destroyed(rec));
-        Assert.True(Run(() => GameMgr.PcOwn.CurrentTrophy[0] == pc.Trophy[0]));
+        Assert.Equal(100 - BattlesArea.WinTrophy, target.Trophy[0]);
+        Assert.Equal(200ul, rec.Loot[0]);                                     // a tenth of their gold, all structures down
+        Assert.Equal(gold + 200, pc.Money[0]);
+        Assert.Equal(1800ul, target.Money[0]);
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentTrophy[0] == pc.Trophy[0] && GameMgr.PcOwn.CurrentMoney[0] == pc.Money[0]));
+        Assert.Equal(1, pc.Rank);                                            // 420 trophies reach the next grade of the rank table
+        Assert.True(Run(() => GameMgr.PcOwn.Rank == 1));
+    }
+
+    [Fact]
+    public void OccupationArea_ScoutedAndWon_IsOccupiedAndPaysItsReward()
+    {
+        const uint Area = 1;
+        Pc pc = EnterWithArmy();
+        ulong gold = pc.Money[0];
+        Assert.True(Run(() => GameMgr.PcOwn.m_BattleOccupationInfoDic.TryGetValue(Area, out var a) && a._State == (byte)BattleOccupationState.Open));
+
+        BattleRecord rec = Win(BattleType.Occupation, Area, 1, pc);
+        Assert.Equal((byte)BattleResultType.Victory, rec.Result);
+        Assert.Equal(BattleOccupationState.Occupation, BattleModesArea.OccupiedBy(pc)[Area]);
+        Assert.Equal(gold + 500, pc.Money[0]);                                // the area's reward row
+        Assert.True(Run(() => GameMgr.PcOwn.m_BattleOccupationInfoDic[Area]._State == (byte)BattleOccupationState.Occupation));
+    }
+
+    [Fact]
+    public void EndedBattle_ListedInHistory_ReplaysFromTheLibrary()
+    {
+        Pc target = OtherPc("member:target", 2, "Target");
+        Pc pc = EnterWithArmy();
+        BattleRecord rec = WinAgainst(target, pc);
+        Assert.True(Run(() => GameMgr.UI.Get("UIBattleResult").IsOpen()));
+        ((BattleResultUI)GameMgr.UI.Get("UIBattleResult")).Callback_ReturnClick();
+        Assert.True(Run(() => GameMgr.ProcGame.IsMode(ProcGame.Step.NormalMode)));
+
+        GameMgr.UI.Open("UIBattleHistory");                                   // the attack tab asks for the list
+        Assert.True(Run(() => GameMgr.PcOwn.m_BattleHistoryInfoAtk.TryGetValue(BattleType.VERSUS, out var l) && l.Any(h => h._InfoKey == rec.Key)));
+        ((BattleHistoryUI)GameMgr.UI.Get("UIBattleHistory")).Callback_BattleInquiry(rec.Key);
+        Assert.True(Run(() => GameMgr.UI.Get("UIBattleLibrary").IsOpen()));
+        Assert.Equal(target.No, GameMgr.PcOwn.m_Defender._TargetNo);
+
+        ((BattleLibraryUI)GameMgr.UI.Get("UIBattleLibrary")).Callback_ClickReplay();
+        StructureBase hall = null;
+        Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Replay && GameMgr.PcOther.GetStructure(target.Structures[0].Id, out hall), 30));
+        Assert.False(hall.IsDie());
+        Assert.True(Run(() => hall.IsDie(), 30));                              // the recorded destruction plays back
+    }
+
+    [Fact]
+    public void GuildRaidBase_ScoutedAndDestroyed_ScoresForTheGuild()
+    {
+        const uint Camp1 = 11;
+        m_Server.World.ContentsSwitches[(uint)ContentsSwitchType.GuildLaid] = true;
+        Guild guild = null;
+        Pc pc = EnterWithArmy(p => { guild = Social.Of(m_Server.World).Create(p, "Raiders"); GuildBattles.Of(m_Server.World).StartRaid(guild.No, 1); });
+        ulong gold = pc.Money[0];
+
+        GameMgr.UI.Open("UIBattleGuildRaid");                                // asks for the raid's field
+        Assert.True(Run(() => GameMgr.Guild.GuildRaidFieldInfo != null && GameMgr.Guild.GuildRaidFieldInfo._Participation));
+        Assert.Equal(Camp1, GameMgr.Guild.GuildRaidFieldInfo._Base[0]._Tid);
+
+        BattleRecord rec = Win(BattleType.GuildRaid, Camp1, 1, pc);
+        Assert.Equal((byte)BattleResultType.Victory, rec.Result);
+        GuildRaid raid = GuildBattles.Of(m_Server.World).Raids[guild.No];
+        Assert.Equal(GuildRaidBaseState.Destroyed, raid.Bases[0].State);
+        Assert.Equal(BattlesArea.RaidPointsPerStructure, GuildBattles.Of(m_Server.World).RaidScore(guild.No));
+        Assert.Equal(1, raid.Attacks[pc.No]);                                 // one of its attacks used
+        Assert.Equal(gold + 500, pc.Money[0]);                                // the raid's reward row
+    }
+
+    [Fact]
+    public void GuildWarAttack_OnAnEnemyMember_ScoresWarPointsWithoutTrophies()
+    {
+        Pc foe = OtherPc("member:foe", 2, "Foe");
+        Guild theirs = Social.Of(m_Server.World).Create(foe, "Theirs");
+        m_Server.World.ContentsOptions[(int)GameOption.Options.CONSTELLATION_UI_ENABLE] = (int)GameOption.ContentsOption.On;   // the guild war ranking tab
+        Pc pc = EnterWithArmy();
+        int trophy = pc.Trophy[0];
+        GuildUI guildUI = (GuildUI)GameMgr.UI.Get("UIGuild");                 // the player founds a guild
+        GameMgr.UI.Open("UIGuild");
+        guildUI.transform.Find("ScreenArea/Contents/ContentArea/CreateGuild/BG/Container/GuildNameInput/Label").GetComponent<UILabel>().text = "Ours";
+        guildUI.Callback_Create_ClickCreateGuild();
+        Assert.True(Run(() => GameMgr.Guild.IsGuildMember()));
+        Guild ours = Social.Of(m_Server.World).GuildOf(pc);
+        lock (m_Server.World.Lock) BattleModesArea.MatchWar(m_Server, ours.No, theirs.No);
+        Assert.True(Run(() => GameMgr.Guild.GuildWarState == GuildWarStateType.Battle));
+        GameMgr.Network.SendGuildWarFieldInfo((int)ServerType.Game, GameMgr.Guild.GuildWarKey);   // as the main screen's war button asks
+        Assert.True(Run(() => GameMgr.Guild.GetGuildWarMember(foe.No) != null && GameMgr.Guild.GetGuildWarMember(pc.No)?._AttackRemainCnt == GuildWar.AttacksPerMember));
+
+        BattleRecord rec = Win(BattleType.GuildWar, foe.No, foe.Structures[0].Id, pc);
+        Assert.Equal((byte)BattleResultType.Victory, rec.Result);
+        Assert.Equal(BattlesArea.WarPointsPerRate, GuildBattles.Of(m_Server.World).WarPoints(ours.No));
+        Assert.Equal(1, GuildBattles.Of(m_Server.World).Wars[ours.No].Attacks[pc.No]);
+        Assert.Equal(trophy, pc.Trophy[0]);
+        Assert.Equal(0, foe.Trophy[0]);
+
+        GameMgr.UI.Open("UIBattleRanking");                                   // the guild war ranking lists the points
+        ((BattleRankingUI)GameMgr.UI.Get("UIBattleRanking")).Callback_TabChange((ushort)BattleRankingUI.RankingType.GuildWarRanking);
+        Assert.True(Run(() => GameMgr.PcOwn.m_RankingGuildInfos[(int)RankingGuildType.GuildWar]?.FirstOrDefault()?._Guild._GuildNo == ours.No));
+        Assert.Equal(BattlesArea.WarPointsPerRate, GameMgr.PcOwn.m_RankingGuildInfos[(int)RankingGuildType.GuildWar][0]._Value);
     }
 }

@@ -1,0 +1,396 @@
+// Stands in for the game server: the battle modes beside versus, fought against a target of the data tables rather
+// than another PC (defence of the own village against waves; occupation of an area; a guild raid stage), and the
+// points guilds earn in guild wars and raids.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.CompilerServices;
+
+namespace GameServerStandIn
+{
+    /// <summary>The guilds' war points and raid scores of one world.</summary>
+    public class GuildBattles
+    {
+        static readonly ConditionalWeakTable<World, GuildBattles> s_Of = new ConditionalWeakTable<World, GuildBattles>();
+        public static GuildBattles Of(World w) => s_Of.GetValue(w, _ => new GuildBattles());
+
+        public readonly Dictionary<uint, int> War = new Dictionary<uint, int>(), Raid = new Dictionary<uint, int>();
+        public int WarPoints(uint guild) => War.TryGetValue(guild, out int v) ? v : 0;
+        public int RaidScore(uint guild) => Raid.TryGetValue(guild, out int v) ? v : 0;
+
+        /// <summary>The wars under way, one per guild taking part.</summary>
+        public readonly Dictionary<uint, GuildWar> Wars = new Dictionary<uint, GuildWar>();
+        public const uint WarSec = 3600;
+
+        /// <summary>Matches two guilds: their war is in its battle stage at once.</summary>
+        public GuildWar StartWar(uint a, uint b)
+        {
+            GuildWar war = new GuildWar { Key = m_NextKey++, Guilds = new[] { a, b }, End = DateTime.UtcNow.AddSeconds(WarSec) };
+            Wars[a] = Wars[b] = war;
+            return war;
+        }
+
+        /// <summary>The raids under way by guild number.</summary>
+        public readonly Dictionary<uint, GuildRaid> Raids = new Dictionary<uint, GuildRaid>();
+        ulong m_NextKey = 1;
+
+        /// <summary>Starts raid <paramref name="tid"/> of TableGuildRaid for the guild: its bases (TableGuildRaidBase) stand, each member has its attacks.</summary>
+        public GuildRaid StartRaid(uint guild, uint tid)
+        {
+            var row = ObjectTables.Rows("TableGuildRaid.csv").FirstOrDefault(c => c("TID") == tid.ToString());
+            if (row == null) return null;
+            GuildRaid raid = new GuildRaid { Key = m_NextKey++, Tid = tid, End = DateTime.UtcNow.AddSeconds(uint.Parse(row("RunTimeSec"))) };
+            foreach (var b in ObjectTables.Rows("TableGuildRaidBase.csv").Where(c => c("RaidTid") == tid.ToString()).OrderBy(c => int.Parse(c("Slot"))).Take(6))
+                raid.Bases.Add(new GuildRaid.Base { Tid = uint.Parse(b("TID")), Map = uint.Parse(b("MapTid")), Level = byte.Parse(b("Difficulty")) });
+            Raids[guild] = raid;
+            return raid;
+        }
+    }
+
+    /// <summary>A guild war between two guilds: every member of each side attacks members of the other a few times; destruction scores points.</summary>
+    public class GuildWar
+    {
+        public const byte AttacksPerMember = 2;
+        public ulong Key; public uint[] Guilds = new uint[2]; public DateTime End;
+        public readonly Dictionary<long, int> Attacks = new Dictionary<long, int>();
+        public readonly Dictionary<long, float> DestroyRate = new Dictionary<long, float>();     // best rate each defender suffered
+        public bool InBattle => DateTime.UtcNow < End;
+        public uint Enemy(uint guild) => Guilds[0] == guild ? Guilds[1] : Guilds[0];
+    }
+
+    public class GuildRaid
+    {
+        public const byte AttacksPerMember = 3;
+        public class Base { public uint Tid, Map; public byte Level; public GuildRaidBaseState State; public string Attacker = ""; }
+        public ulong Key; public uint Tid; public DateTime End;
+        public readonly List<Base> Bases = new List<Base>();
+        public readonly Dictionary<long, int> Attacks = new Dictionary<long, int>(), Points = new Dictionary<long, int>();
+        public bool Open => DateTime.UtcNow < End && Bases.Any(b => b.State != GuildRaidBaseState.Destroyed);
+    }
+
+    /// <summary>A PC's defence event: the intrusion event, the round it stands at, the tries used.</summary>
+    public class Defence { public uint EventTid = BattleModesArea.DefenceEventTid; public uint RoundTid; public byte TriesUsed; }
+
+    public class BattleModesArea : IArea
+    {
+        public const uint DefenceEventTid = 1;
+
+        static readonly ConditionalWeakTable<Pc, Defence> s_Defences = new ConditionalWeakTable<Pc, Defence>();
+
+        /// <summary>The PC's defence event, at the first round of the defence table until it wins one.</summary>
+        public static Defence DefenceOf(Pc pc) => s_Defences.GetValue(pc, _ => new Defence { RoundTid = DefenceRounds().FirstOrDefault().tid });
+
+        /// <summary>TableBattleDefence rows (tid, round, waves) in round order.</summary>
+        public static List<(uint tid, int round, int waves)> DefenceRounds() => ObjectTables.Rows("TableBattleDefence.csv")
+            .Select(c => (uint.Parse(c("TID")), int.Parse(c("Round")), int.Parse(c("MaxWave")))).OrderBy(x => x.Item2).ToList();
+
+        static int TryLimit(uint eventTid) => ObjectTables.Rows("TableBattleIntrusionEvent.csv").Where(c => c("TID") == eventTid.ToString())
+            .Select(c => int.TryParse(c("TryLimitCnt"), out int v) ? v : 0).FirstOrDefault();
+
+        public void Register(Dictionary<ushort, Handler> h)
+        {
+            h[PacketID.Protocol_GuildWar_OnGuildWarState] = VillageArea.Pc((c, r, pc) => WarState(c, pc));
+            h[PacketID.Protocol_GuildWar_OnGuildWarFieldInfo] = VillageArea.Pc(WarField);
+            h[PacketID.Protocol_GuildRaid_OnGuildRaidState] = VillageArea.Pc((c, r, pc) => c.Send((ushort)SgTrGameGuildRaid.eSgTrGameGuildRaidStateNtf, w => RaidState(w, RaidOf(c, pc))));
+            h[PacketID.Protocol_GuildRaid_OnGuildRaidField] = VillageArea.Pc(RaidField);
+            h[PacketID.Protocol_GuildRaid_OnGuildRaidStart] = VillageArea.Pc(RaidStart);
+            h[PacketID.Protocol_Battle_OnBattleDefenceEvent] = VillageArea.Pc((c, r, pc) => c.Reply(r, w => DefenceEvent(w, pc)));
+            h[PacketID.Protocol_Battle_OnBattleDefenceInfo] = VillageArea.Pc((c, r, pc) => c.Reply(r, w => w.Write(DefenceOf(pc).RoundTid)));
+            h[PacketID.Protocol_Battle_OnBattleOccupationInfoAll] = VillageArea.Pc((c, r, pc) => c.Reply(r, w =>
+            {
+                List<(uint tid, BattleOccupationState state)> areas = OccupationRows().Select(a => (a.tid, OccupationState(pc, a.tid, a.hallLv))).ToList();
+                w.Write((byte)0); w.Write((ushort)areas.Count);
+                foreach ((uint tid, BattleOccupationState state) in areas) Occupation(w, tid, state);
+            }));
+        }
+
+        static readonly ConditionalWeakTable<Pc, Dictionary<uint, BattleOccupationState>> s_Occupied = new ConditionalWeakTable<Pc, Dictionary<uint, BattleOccupationState>>();
+        public static Dictionary<uint, BattleOccupationState> OccupiedBy(Pc pc) => s_Occupied.GetValue(pc, _ => new Dictionary<uint, BattleOccupationState>());
+
+        /// <summary>TableBattleOccupation rows: the area, its race, stage level, map and reward, and the hall level that opens it.</summary>
+        public static List<(uint tid, byte race, byte level, uint map, string reward, byte hallLv)> OccupationRows() => ObjectTables.Rows("TableBattleOccupation.csv")
+            .Select(c => (uint.Parse(c("TID")), byte.Parse(c("Race")), byte.Parse(c("StageLevel")), uint.Parse(c("MapTID")), c("Reward"), byte.TryParse(c("OpenHallLv"), out byte h) ? h : (byte)0)).ToList();
+
+        /// <summary>An area is closed below its hall level, open to attack above it, occupied once won.</summary>
+        public static BattleOccupationState OccupationState(Pc pc, uint tid, byte hallLv) =>
+            OccupiedBy(pc).TryGetValue(tid, out BattleOccupationState s) ? s
+            : pc.Structures.Any(x => ObjectTables.Object(x.Tid)?.Type == 1 && ObjectTables.Object(x.Tid)?.Kind == 0 && x.Lv >= hallLv) ? BattleOccupationState.Open : BattleOccupationState.Close;
+
+        /// <summary>ReadBattleOccupationInfo: the area and its state; no invasion, nothing collected.</summary>
+        public static void Occupation(System.IO.BinaryWriter w, uint tid, BattleOccupationState state)
+        {
+            w.Write(tid); w.Write((byte)state); w.Write(0u); w.Write(0u); w.Write(0u); w.Write((byte)0); w.Write((byte)0); w.Write(0ul);
+        }
+
+        /// <summary>The war of the PC's guild, if any.</summary>
+        public static GuildWar WarOf(Client c, Pc pc)
+        {
+            Guild g = Social.Of(c.World).GuildOf(pc);
+            return g != null && GuildBattles.Of(c.World).Wars.TryGetValue(g.No, out GuildWar war) ? war : null;
+        }
+
+        /// <summary>Matches two guilds for a war (in its battle stage at once) and tells their members online.</summary>
+        public static GuildWar MatchWar(GameServer server, uint a, uint b)
+        {
+            GuildWar war = GuildBattles.Of(server.World).StartWar(a, b);
+            foreach (Guild g in Social.Of(server.World).Guilds.Where(g => g.No == a || g.No == b))
+                foreach (Pc m in server.World.Accounts.Values.SelectMany(x => x.Pcs.Values).Where(m => g.Members.ContainsKey(m.No)))
+                    foreach (Client x in server.ClientsOf(m.Account).Where(x => x.Pc == m))
+                        WarState(x, m);
+            return war;
+        }
+
+        static void WarState(Client c, Pc pc) => c.Send((ushort)SgTrGameGuildWar.eSgTrGameGuildWarStateNtf, w =>
+        {
+            GuildWar war = WarOf(c, pc);
+            w.Write((byte)(war == null ? GuildWarStateType.None : war.InBattle ? GuildWarStateType.Battle : GuildWarStateType.End));
+            w.Write(war == null ? 0u : VillageArea.Remain(war.End)); w.Write(war?.Key ?? 0ul); w.Write((byte)0);
+        });
+
+        /// <summary>GuildWarFieldInfo: the war, the enemy guild, then fifty member slots of each side (an empty slot is PC number -1).</summary>
+        static void WarField(Client c, PacketReader r, Pc pc)
+        {
+            GuildWar war = WarOf(c, pc);
+            Social social = Social.Of(c.World);
+            Guild ours = social.GuildOf(pc), enemy = war == null ? null : social.Guilds.Find(g => g.No == war.Enemy(ours.No));
+            c.Reply(r, w =>
+            {
+                w.Write(war?.Key ?? 0ul); SocialArea.GuildInfo(w, enemy);
+                w.Write((byte)(ours?.Members.Count ?? 0));
+                foreach (Guild g in new[] { ours, enemy })
+                {
+                    List<Pc> members = g == null ? new List<Pc>() : c.World.Accounts.Values.SelectMany(a => a.Pcs.Values).Where(m => g.Members.ContainsKey(m.No)).Take(50).ToList();
+                    for (int i = 0; i < 50; i++)
+                    {
+                        Pc m = i < members.Count ? members[i] : null;
+                        int used = m != null && war != null && war.Attacks.TryGetValue(m.No, out int n) ? n : 0;
+                        w.Write(m?.No ?? -1L); w.Write(m?.Race ?? 0); w.Write(m?.Lv ?? 0);
+                        w.Write(m == null ? (byte)0 : m.Structures.Where(s => ObjectTables.Object(s.Tid)?.Type == 1 && ObjectTables.Object(s.Tid)?.Kind == 0).Select(s => s.Lv).DefaultIfEmpty((byte)0).Max());
+                        w.Write((byte)(m == null ? 0 : GuildWar.AttacksPerMember - used));
+                        w.Write(-1L); w.FileTime(DateTime.MinValue);
+                        w.Write(m != null && war != null && war.DestroyRate.TryGetValue(m.No, out float rate) ? rate : 0f);
+                        w.Str(m?.Name, 17); w.Write(false);
+                    }
+                }
+            });
+        }
+
+        /// <summary>The raid under way of the PC's guild, if any.</summary>
+        public static GuildRaid RaidOf(Client c, Pc pc)
+        {
+            Guild g = Social.Of(c.World).GuildOf(pc);
+            return g != null && GuildBattles.Of(c.World).Raids.TryGetValue(g.No, out GuildRaid raid) ? raid : null;
+        }
+
+        static void RaidState(System.IO.BinaryWriter w, GuildRaid raid)
+        {
+            w.Write(0u); w.Write((byte)(raid != null && raid.Open ? GuildRaidState.Open : GuildRaidState.Close));
+            w.Write(raid == null ? 0u : VillageArea.Remain(raid.End));
+        }
+
+        /// <summary>The guild master opens a raid of the table for the guild; every member online hears of it.</summary>
+        static void RaidStart(Client c, PacketReader r, Pc pc)
+        {
+            uint tid = r._Reader.ReadUInt32();
+            Guild g = Social.Of(c.World).GuildOf(pc);
+            if (g == null || g.Members[pc.No] != (byte)GuildMemberGrade.Master) { c.Nak(r._ID, SocialArea.ErrNotInGuild); return; }
+            GuildRaid raid = GuildBattles.Of(c.World).StartRaid(g.No, tid);
+            if (raid == null) { c.Nak(r._ID, BattlesArea.Err.NoTarget, tid); return; }
+            foreach (Pc m in c.World.Accounts.Values.SelectMany(a => a.Pcs.Values).Where(m => g.Members.ContainsKey(m.No)))
+                foreach (Client x in c.Server.ClientsOf(m.Account).Where(x => x.Pc == m))
+                    x.Send((ushort)SgTrGameGuildRaid.eSgTrGameGuildRaidStateNtf, w => RaidState(w, raid));
+        }
+
+        /// <summary>ReadGuildRaidField: the raid, the attacks left, the PC's points, its part in the raid, the six base slots.</summary>
+        static void RaidField(Client c, PacketReader r, Pc pc)
+        {
+            GuildRaid raid = RaidOf(c, pc);
+            c.Reply(r, w =>
+            {
+                int used = raid != null && raid.Attacks.TryGetValue(pc.No, out int n) ? n : 0;
+                w.Write(raid?.Key ?? 0ul); w.Write(raid?.Tid ?? 0u);
+                w.Write((byte)(raid == null ? 0 : GuildRaid.AttacksPerMember - used));
+                w.Write((byte)(raid == null ? 0 : raid.Bases.Count(b => b.State != GuildRaidBaseState.Destroyed)));
+                w.Write(raid == null ? 0u : VillageArea.Remain(raid.End));
+                w.Write(raid != null && raid.Points.TryGetValue(pc.No, out int p) ? p : 0);
+                w.Write(raid != null && raid.Open);
+                for (int i = 0; i < 6; i++)
+                {
+                    GuildRaid.Base b = raid != null && i < raid.Bases.Count ? raid.Bases[i] : null;
+                    w.Write(b?.Tid ?? 0u); w.Write((byte)(b?.State ?? 0)); w.Str(b?.Attacker, 17);
+                    w.Write((ushort)(b == null || b.State == GuildRaidBaseState.Destroyed ? 0 : 1));
+                    w.Str("", 100); w.Str("", 17); w.FileTime(DateTime.MinValue);
+                }
+            });
+        }
+
+        /// <summary>ReadBattleIntrusionEvent: the event, the round number, no area, the time left today, the tries used.</summary>
+        static void DefenceEvent(System.IO.BinaryWriter w, Pc pc)
+        {
+            Defence d = DefenceOf(pc);
+            int round = DefenceRounds().FirstOrDefault(x => x.tid == d.RoundTid).round;
+            w.Write(d.RoundTid == 0 ? 0u : d.EventTid); w.Write((byte)round); w.Write(0u);
+            w.Write((uint)(DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow).TotalSeconds); w.Write(d.TriesUsed);
+        }
+
+        /// <summary>A defence round lost or won: one try used; a win moves the PC on to the next round of the table.</summary>
+        public static void DefenceEnded(Client c, Pc pc, bool won)
+        {
+            Defence d = DefenceOf(pc);
+            d.TriesUsed++;
+            if (won)
+            {
+                List<(uint tid, int round, int waves)> rounds = DefenceRounds();
+                int at = rounds.FindIndex(x => x.tid == d.RoundTid);
+                d.RoundTid = at + 1 < rounds.Count ? rounds[at + 1].tid : d.RoundTid;
+            }
+            c.Send((ushort)SgTrGameBattle.eSgTrGameBattleDefenceEventAck, w => DefenceEvent(w, pc));
+        }
+
+        /// <summary>Whether the PC may start the defence round <paramref name="tid"/>: its current round, with tries left.</summary>
+        public static bool DefenceOpen(Pc pc, uint tid)
+        {
+            Defence d = DefenceOf(pc);
+            return d.RoundTid == tid && d.TriesUsed < TryLimit(d.EventTid);
+        }
+    }
+
+    public partial class BattlesArea
+    {
+        public const int RaidPointsPerStructure = 100;
+        public const int WarPointsPerRate = 100;
+
+        /// <summary>
+        /// A guild war attack on a member of the enemy guild: allowed while the war is in battle and the attacker has
+        /// attacks left. No trophies or loot move; the attacker's guild scores the share destroyed, if it beats the
+        /// best attack on that defender so far.
+        /// </summary>
+        static bool WarAttackOpen(Client c, Pc pc, Pc target)
+        {
+            GuildWar war = BattleModesArea.WarOf(c, pc);
+            Guild ours = Social.Of(c.World).GuildOf(pc), theirs = Social.Of(c.World).GuildOf(target);
+            return war != null && war.InBattle && theirs != null && war.Enemy(ours.No) == theirs.No
+                && (war.Attacks.TryGetValue(pc.No, out int used) ? used : 0) < GuildWar.AttacksPerMember;
+        }
+
+        static void JudgeWar(Client c, BattleRecord rec, Pc pc)
+        {
+            HashSet<ushort> down = Destroyed(rec);
+            float rate = rec.DefStructures.Count == 0 ? 0f : down.Count / (float)rec.DefStructures.Count;
+            bool hall = rec.DefStructures.Any(s => down.Contains(s.Id) && ObjectTables.Object(s.Tid)?.Kind == 0);
+            rec.Result = (byte)(hall || rate >= WinDestroyRate ? BattleResultType.Victory : BattleResultType.Defeat);
+            rec.Ended = true;
+            rec.RunSec = (uint)Math.Max(0, (DateTime.UtcNow - rec.Start).TotalSeconds);
+            GuildWar war = BattleModesArea.WarOf(c, pc);
+            war.Attacks[pc.No] = (war.Attacks.TryGetValue(pc.No, out int used) ? used : 0) + 1;
+            float best = war.DestroyRate.TryGetValue(rec.DefNo, out float b) ? b : 0f;
+            if (rate <= best) return;
+            war.DestroyRate[rec.DefNo] = rate;
+            uint guild = Social.Of(c.World).GuildOf(pc).No;
+            GuildBattles.Of(c.World).War[guild] = GuildBattles.Of(c.World).WarPoints(guild) + (int)Math.Round((rate - best) * WarPointsPerRate);
+        }
+
+        /// <summary>A raid attack over: the base falls with its hall, or stands again; the attacker and its guild score per structure destroyed.</summary>
+        static void RaidEnded(Client c, BattleRecord rec, Pc pc, int destroyed)
+        {
+            GuildRaid raid = BattleModesArea.RaidOf(c, pc);
+            GuildRaid.Base b = raid?.Bases.Find(x => x.Tid == rec.TargetTid);
+            if (b == null) return;
+            b.State = rec.Result == (byte)BattleResultType.Victory ? GuildRaidBaseState.Destroyed : GuildRaidBaseState.Normal;
+            b.Attacker = pc.Name;
+            int points = destroyed * RaidPointsPerStructure;
+            raid.Points[pc.No] = (raid.Points.TryGetValue(pc.No, out int p) ? p : 0) + points;
+            uint guild = Social.Of(c.World).GuildOf(pc).No;
+            GuildBattles.Of(c.World).Raid[guild] = GuildBattles.Of(c.World).RaidScore(guild) + points;
+        }
+
+        static bool TableBattle(byte type) => type == (byte)BattleType.Defence || type == (byte)BattleType.Occupation || type == (byte)BattleType.GuildRaid;
+
+        /// <summary>The map of a battle's field; 0 takes the defender's race village.</summary>
+        static uint MapOf(BattleRecord rec) => rec.Type == (byte)BattleType.Occupation ? BattleModesArea.OccupationRows().FirstOrDefault(a => a.tid == rec.TargetTid).map
+            : rec.Type == (byte)BattleType.GuildRaid ? (uint)rec.TableTarget.Race : 0;
+
+        /// <summary>
+        /// The field of an occupation area or of a base of the guild's raid (scouted or attacked by its table number): a
+        /// village of the map's race with its hall at the area's stage level or the base's difficulty, on the table's map.
+        /// Null when <paramref name="tid"/> names neither.
+        /// </summary>
+        static Pc Field(Client c, Pc pc, long tid, out uint map)
+        {
+            var area = BattleModesArea.OccupationRows().FirstOrDefault(a => a.tid == tid);
+            GuildRaid.Base raidBase = area.tid == 0 ? BattleModesArea.RaidOf(c, pc)?.Bases.Find(b => b.Tid == tid) : null;
+            map = area.tid != 0 ? area.map : raidBase?.Map ?? 0;
+            if (area.tid == 0 && raidBase == null) return null;
+            byte race = area.tid != 0 ? area.race : (byte)raidBase.Map, level = area.tid != 0 ? area.level : raidBase.Level;
+            Pc field = new Pc { No = tid, Name = "", Race = race, Lv = level };
+            foreach (uint hall in c.World.StartStructures(race))
+                field.Structures.Add(new Structure { Tid = hall, Lv = Math.Max((byte)1, level), Id = field.NextStructureId++, X = World.MapCenter, Z = World.MapCenter });
+            return field;
+        }
+
+        /// <summary>
+        /// A battle against a table target: in defence the PC's own village is the field and the waves of the round
+        /// (which the client reads from the same tables) attack it; in occupation the area's village is attacked.
+        /// </summary>
+        static void TableReady(Client c, PacketReader r, Pc pc, byte type, long tid, int seed)
+        {
+            Pc field;
+            uint map = 0;
+            if (type == (byte)BattleType.Defence)
+                field = BattleModesArea.DefenceOpen(pc, (uint)tid) ? new Pc { No = tid, Name = pc.Name, Race = pc.Race, Lv = pc.Lv, Structures = pc.Structures } : null;
+            else if (type == (byte)BattleType.Occupation)
+                field = (field = Field(c, pc, tid, out map)) != null && BattleModesArea.OccupationState(pc, (uint)tid, BattleModesArea.OccupationRows().First(a => a.tid == tid).hallLv) == BattleOccupationState.Open ? field : null;
+            else
+            {
+                GuildRaid raid = BattleModesArea.RaidOf(c, pc);
+                bool open = raid != null && raid.Open && (raid.Attacks.TryGetValue(pc.No, out int used) ? used : 0) < GuildRaid.AttacksPerMember
+                    && raid.Bases.Any(b => b.Tid == tid && b.State != GuildRaidBaseState.Destroyed);
+                field = open ? Field(c, pc, tid, out map) : null;
+                if (field != null) { raid.Attacks[pc.No] = (raid.Attacks.TryGetValue(pc.No, out used) ? used : 0) + 1; raid.Bases.Find(b => b.Tid == tid).State = GuildRaidBaseState.UnderAttack; }
+            }
+            if (field == null) { c.Nak(r._ID, Err.NoTarget, tid); return; }
+            BattleRecord rec = new BattleRecord { Key = Of(c.World).NextKey++, Type = type, AtkNo = pc.No, TargetTid = (uint)tid, TableTarget = field, Seed = seed, Start = DateTime.UtcNow,
+                DefStructures = field.Structures.Where(s => s.Lv > 0).Select(s => new Structure { Tid = s.Tid, Lv = s.Lv, Id = s.Id, X = s.X, Z = s.Z }).ToList() };
+            Begin(c, rec);
+            c.Reply(r, w => { w.Write(type); Target(w, field, 0, map); Village(w, field); });
+        }
+
+        /// <summary>
+        /// A defence is won when the hall stands at the end of the last wave; an occupation when the area's hall falls
+        /// (the area is then the PC's). A win pays the reward row of the round or area (within the storage cap).
+        /// </summary>
+        static void JudgeTable(Client c, BattleRecord rec, Pc pc)
+        {
+            HashSet<ushort> down = Destroyed(rec);
+            bool hallDown = rec.DefStructures.Any(s => down.Contains(s.Id) && ObjectTables.Object(s.Tid)?.Kind == 0);
+            bool defence = rec.Type == (byte)BattleType.Defence;
+            bool won = defence ? !hallDown : hallDown;
+            rec.Result = (byte)(won ? BattleResultType.Victory : BattleResultType.Defeat);
+            rec.Ended = true;
+            rec.RunSec = (uint)Math.Max(0, (DateTime.UtcNow - rec.Start).TotalSeconds);
+            if (won)
+            {
+                string reward = defence
+                    ? ObjectTables.Rows("TableBattleDefence.csv").Where(x => x("TID") == rec.TargetTid.ToString()).Select(x => x("Reward")).FirstOrDefault()
+                    : rec.Type == (byte)BattleType.GuildRaid
+                    ? ObjectTables.Rows("TableGuildRaid.csv").Where(x => x("TID") == BattleModesArea.RaidOf(c, pc)?.Tid.ToString()).Select(x => x("RewardTID")).FirstOrDefault()
+                    : BattleModesArea.OccupationRows().FirstOrDefault(a => a.tid == rec.TargetTid).reward;
+                Func<string, string> row = ObjectTables.Rows("TableReward.csv").FirstOrDefault(x => x("TID") == reward);
+                string[] money = { "Gold", "Wood", "Stone" };
+                for (int i = 0; row != null && i < 3; i++)
+                {
+                    ulong.TryParse(row(money[i]), out ulong v);
+                    rec.Loot[i] = Math.Min(v, pc.MoneyMax[i] > pc.Money[i] ? pc.MoneyMax[i] - pc.Money[i] : 0);
+                    pc.Money[i] += rec.Loot[i];
+                }
+            }
+            if (defence) BattleModesArea.DefenceEnded(c, pc, won);
+            else if (rec.Type == (byte)BattleType.GuildRaid) RaidEnded(c, rec, pc, down.Count);
+            else if (won)
+            {
+                BattleModesArea.OccupiedBy(pc)[rec.TargetTid] = BattleOccupationState.Occupation;
+                c.Send((ushort)SgTrGameBattle.eSgTrGameBattleOccupationInfoAck, w => BattleModesArea.Occupation(w, rec.TargetTid, BattleOccupationState.Occupation));
+            }
+        }
+    }
+}
