@@ -119,7 +119,7 @@ public class VillageTests : WorldFixture
         Client(s).DoUpgradeStructure();
         ((StructureUpgradeUI)GameMgr.UI.Get("UIStructureUpgrade")).Callback_UpgradeClick();
 
-        Assert.True(Run(() => StructureArea.Working(s)));
+        Assert.True(Run(() => StructureArea.Working(s) && GameMgr.Worker.GetAvailableWorkerCount(0) == 0));
         Assert.Equal(gold - GameMgr.TableObjectLvStat.Get(GoldMine + 2).ReqMoney[0], pc.Money[0]);
         Assert.Equal(s.Id, pc.Workers[0].StructureNo);
         Assert.True(Client(s).IsUpgrading());
@@ -155,7 +155,7 @@ public class VillageTests : WorldFixture
         Pc pc = Village(p => { p.Structures[0].Lv = 2; s = Add(p, GoldMine, 1, 4, 4); });
         Client(s).DoUpgradeStructure();
         ((StructureUpgradeUI)GameMgr.UI.Get("UIStructureUpgrade")).Callback_UpgradeClick();
-        Assert.True(Run(() => StructureArea.Working(s)));
+        Assert.True(Run(() => StructureArea.Working(s) && GameMgr.Worker.GetAvailableWorkerCount(0) == 0));
 
         Client(s).DoCancel();
         Confirm();

@@ -220,11 +220,11 @@ namespace GameServerStandIn
             {
                 StartTimer(s, next.BuildTime);
                 k.StructureNo = s.Id; k.Free = DateTime.UtcNow.AddSeconds(next.BuildTime);
-                SendWorker(c, WorkerObjUpdateReason.StructureUpgrade, k);
             }
             ArmyArea.SendMoney(c, pc);
             c.Reply(r, w => { w.Write(s.Id); w.Write(cashFlag); });
             SendInfo(c, pc, s, instant);
+            if (k != null) SendWorker(c, WorkerObjUpdateReason.StructureUpgrade, k);     // last: the worker goes to the site the info set up
         }
 
         static void BuildEnd(Client c, PacketReader r, Pc pc)
