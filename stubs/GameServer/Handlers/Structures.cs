@@ -272,7 +272,6 @@ namespace GameServerStandIn
             if (s == null) { c.Nak(r._ID, Err.NoStructure); return; }
             if (!Fits(pc, ObjectTables.Object(s.Tid), x, z, s)) { c.Nak(r._ID, Err.Occupied, s.Id); return; }
             s.X = x; s.Z = z;
-            Place(pc, s);
             c.Reply(r);
         }
 
@@ -291,23 +290,19 @@ namespace GameServerStandIn
                 c.Nak(r._ID, Err.Occupied, a.Id);
                 return;
             }
-            Place(pc, a); Place(pc, d);
             c.Reply(r);
         }
 
-        /// <summary>The active layout keeps the structure's place.</summary>
-        static void Place(Pc pc, Structure s)
-        {
-            LayoutSlot slot = pc.Layouts[pc.LayoutIdx].Find(l => l.No == s.Id);
-            if (slot != null) { slot.X = s.X; slot.Z = s.Z; }
-        }
-
-        /// <summary>Where the settings allow it (contents option 380, as the client's DoDelete asks), any structure but the hall may be removed; it gives nothing back.</summary>
+        /// <summary>
+        /// Where the settings allow it (contents option 380, as the client's DoDelete asks), any structure but the hall may be
+        /// removed; an ancient tower whose time ran out always may. It gives nothing back.
+        /// </summary>
         static void Destroy(Client c, PacketReader r, Pc pc)
         {
             Structure s = Find(pc, r._Reader.ReadUInt16());
             if (s == null) { c.Nak(r._ID, Err.NoStructure); return; }
-            if (s == Hall(pc) || c.World.ContentsOptions[DestroyOption] == 0) { c.Nak(r._ID, Err.Fixed, s.Id); return; }
+            bool timed = ObjectTables.Object(s.Tid)?.Kind == (byte)StructureKind.AncientTower;
+            if (s == Hall(pc) || (!timed && c.World.ContentsOptions[DestroyOption] == 0)) { c.Nak(r._ID, Err.Fixed, s.Id); return; }
             ReleaseWorker(c, pc, s, WorkerObjUpdateReason.StructureCancel);
             pc.Structures.Remove(s);
             foreach (List<LayoutSlot> layout in pc.Layouts) layout.RemoveAll(l => l.No == s.Id);
