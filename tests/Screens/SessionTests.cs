@@ -64,7 +64,6 @@ public class SessionTests : ScreenTestBase
     {
         Pc pc = Login(1, "Builder");
         pc.Account.Auth = 1;                                            // pushes are kept for this account
-        pc.Workers.Add(new Worker { Tid = 10000, No = 1, StructureNo = StructureArea.NoStructure, Default = true });
         Assert.True(Run(() => m_Player.InVillage, 60));
         GameMgr.Build.SetLastBuiltPos(4, 4);
         GameMgr.Build.BuildReadyStructure(Barrack);
