@@ -66,8 +66,8 @@ public enum StructureFlagType
 /// <summary>What a structure job update asks the server to do.</summary>
 public enum JobType
 {
-    Job_Finish_End = 1,
-    Job_Finish_Cancel = 2,
+    Job_Finish_End = (int)StructureJobState.End,
+    Job_Finish_Cancel = (int)StructureJobState.Cancel,
     ArrangeStructure = (int)StructureJobType.ChildStructureBuild,   // the lab's job: an ancient tower made
     Expedition = 4,
     GlobalBuff = 5,

@@ -194,8 +194,7 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// One request starts, finishes (when its time is up, or for cash) or cancels the structure's job. A job state of
-        /// Start on a structure already running that job counts as its finish.
+        /// One request starts, finishes (when its time is up, or for cash) or cancels the structure's job.
         /// </summary>
         static void JobUpdate(Client c, PacketReader r, Pc pc)
         {
@@ -206,7 +205,7 @@ namespace GameServerStandIn
             if (s == null) { c.Nak(r._ID, StructureArea.Err.NoStructure); return; }
             bool running = s.JobType == (byte)job && s.JobTid == tid;
             if (state == StructureJobState.Cancel) { if (running) Cancel(c, pc, s); else c.Nak(r._ID, Err.NoJob, tid); return; }
-            if (state == StructureJobState.End || running) { Finish(c, r, pc, s, cashFlag); return; }
+            if (state == StructureJobState.End) { Finish(c, r, pc, s, cashFlag); return; }
 
             if (s.JobType != 0 || StructureArea.Working(s)) { c.Nak(r._ID, StructureArea.Err.Busy, s.Id); return; }
             var price = Price(pc, job, tid, cnt);
