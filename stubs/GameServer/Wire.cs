@@ -86,17 +86,5 @@ namespace GameServerStandIn
             for (int i = 0; i < 4; i++) w.Write(h == null ? (byte)0 : h.SkillLv[i]);
             w.Write(h == null || h.DefenceStructureNo == 0 ? (ushort)65535 : h.DefenceStructureNo);   // 65535: on no tower
         }
-
-        /// <summary>ReadGuildInfoEx for "no guild".</summary>
-        public static void NoGuildEx(this BinaryWriter w)
-        {
-            w.Write(0u); w.Str("", 20);
-            for (int i = 0; i < 8; i++) w.Write((byte)0);        // emblem
-            w.FileTime(DateTime.MinValue);
-            w.Write((byte)0); w.Write(0); w.Write(0); w.Write((byte)0); w.Write(0u);
-            w.Write((byte)0); w.Write((byte)0);
-            w.Str("", 100); w.Write(0);
-            w.FileTime(DateTime.MinValue);
-        }
     }
 }

@@ -92,6 +92,12 @@ public class SocialTests : ScreenTestBase
         chat.Callback_GuildChatSupportDlgPossessionUnitClicked(new GameObject(camp.Id.ToString()));
         Assert.True(Run(() => hunters.UnitRequests[founder.No].Curr == 1));   // one soldier, cost 1
         Assert.Equal(4u, camp.StorageCnt);
+        Assert.True(Run(() => Field<Dictionary<long, ChatGuildItem>>(chat, "m_UnitReqChatItemList")[founder.No].DataIndex > 0));   // the request's line, renewed
+        chat.Callback_GuildChatSupportDlgCloseBtnClicked();                 // opened again: the founder's castle as the server holds it
+        chat.Callback_GuildChatSupportDlgBtnClicked(Field<Dictionary<long, ChatGuildItem>>(chat, "m_UnitReqChatItemList")[founder.No]);
+        Assert.True(Run(() => Field<System.Collections.IList>(chat, "m_SupportedUnitInfoList").Count == 1));
+        Assert.Equal(1, Field<GuildTowerUnit>(Field<System.Collections.IList>(chat, "m_SupportedUnitInfoList")[0], "info")._Cnt);
+        Assert.Equal(1, Field<Dictionary<long, ChatGuildItem>>(chat, "m_UnitReqChatItemList")[founder.No].GetSupportCount());   // given once
 
         GuildRequestArmyUI army = Screen<GuildRequestArmyUI>("UIGuildRequestArmy");
         army.Callback_ClickReqBtn();
@@ -120,6 +126,13 @@ public class SocialTests : ScreenTestBase
         friendly.Callback_ClickCancleBattle();
         Assert.True(Run(() => !GameMgr.Guild.HaveBattleFriendly));
         Assert.Empty(hunters.FriendlyApplied);
+
+        lock (m_Server.World.Lock) Social.Of(m_Server.World).CastleUnits[pc.No] = new List<(uint, byte, int)> { (10100, 1, 3) };
+        Singleton<GameMgr>.Instance.RestartGame();                         // logged in again: still a member, the castle's units loaded
+        Assert.True(Run(() => m_Server.Logins >= 2 && m_Player.InVillage && GameMgr.Guild?.UsingSlotCount == 3, 60));
+        Assert.Equal(hunters.No, GameMgr.Guild.MyGuildInfoEx._GuildNo);
+        Assert.Equal(2, GameMgr.Guild.MyGuildInfoEx._MemberCnt);
+        Assert.Equal(10100u, GameMgr.Guild.GuildArmyList.Single()._Tid);
     }
 
     [Fact]

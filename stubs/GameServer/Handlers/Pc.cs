@@ -54,15 +54,16 @@ namespace GameServerStandIn
                     w.Write((byte)done.Count);
                     for (int i = 0; i < 30; i++) { w.Write(i < done.Count ? done[i].Key : 0u); w.Write(i < done.Count ? done[i].Value : (byte)0); }
                 }
-                w.NoGuildEx();
-                w.Write((byte)0);                                    // guild grade
+                Guild g = Social.Of(c.World).GuildOf(pc);
+                SocialArea.GuildInfoEx(w, g);
+                w.Write(g != null && g.Members.TryGetValue(pc.No, out byte grade) ? grade : (byte)0);   // guild grade
                 w.HeroInfo(pc.Heroes.Find(h => h.DefenceStructureNo != 0));
                 for (int i = 0; i < 3; i++) w.HeroInfo(i < pc.Heroes.Count ? pc.Heroes[i] : null);
                 for (int i = 0; i < 12; i++) w.Write(false);         // battle rewards waiting
                 w.Write(0u);                                         // collect active time
                 w.Write(pc.AttendanceCnt);
                 w.Write(pc.AttendanceChecked);
-                for (int i = 0; i < 10; i++) { w.Write(0u); w.Write(false); w.Write((byte)0); w.Write((byte)0); w.Write(0u); }
+                Economy.Of(c.World).LoginEvents(w);
                 w.Write((ushort)pc.Structures.Count);
                 foreach (Structure s in pc.Structures) w.StructureInfo(s, pc.No);
             });

@@ -91,6 +91,7 @@ namespace GameServerStandIn
             h[PacketID.Protocol_Guild_OnProtocol_GuildBattleFriendlySharingChatInfo] = VillageArea.Pc(FriendlyInfo);
             h[PacketID.Protocol_Structure_OnProtocol_Structure_GuildUnitRequest] = VillageArea.Pc(UnitRequestPost);
             h[PacketID.Protocol_Structure_OnProtocol_Structure_GuildUnitDonate] = VillageArea.Pc(UnitDonate);
+            h[PacketID.Protocol_Structure_OnProtocol_Structure_GuildUnitInfo] = VillageArea.Pc(CastleUnitsInfo);
             h[PacketID.Protocol_Guild_OnProtocol_GuildBattleFriendlyCancel] = VillageArea.Pc((c, r, pc) => InGuild(c, r, pc, g =>
             {
                 g.FriendlyApplied.Remove(pc.No);
@@ -236,6 +237,26 @@ namespace GameServerStandIn
                 c.Send((ushort)SgTrGameStructure.eSgTrGameStructureGuildUnitDonateNtf);
                 Pc requester = c.World.Accounts.Values.SelectMany(a => a.Pcs.Values).First(p => p.No == target);
                 SendGuildChat(c, g, (byte)ChatGuildKind.UnitReq, requester, q.Text);
+            });
+        }
+
+        /// <summary>
+        /// The units in a PC's guild castle (the donors' gifts) and how many times the asker gave to its open request
+        /// (the support dialog's count); no request cool time is kept.
+        /// </summary>
+        static void CastleUnitsInfo(Client c, PacketReader r, Pc pc)
+        {
+            long target = r._Reader.ReadInt64();
+            Social s = Social.Of(c.World);
+            var units = s.CastleUnits.TryGetValue(target, out var held) ? held.Take(byte.MaxValue).ToList() : new List<(uint tid, byte lv, int cnt)>();
+            UnitRequest q = null;
+            s.GuildOf(pc)?.UnitRequests.TryGetValue(target, out q);
+            c.Reply(r, w =>
+            {
+                w.Write(target); w.Write(0);
+                w.Write((byte)(q == null ? 0 : q.Donors.Count(d => d == pc.No)));
+                w.Write((byte)units.Count);
+                foreach (var u in units) { w.Write(u.tid); w.Write(u.lv); w.Write(u.cnt); }
             });
         }
 

@@ -1,4 +1,4 @@
-// Stands in for the game server: the village lists the client asks for on entering (layouts, spawn slots, workers, guild tower).
+// Stands in for the game server: the village lists the client asks for on entering (layouts, spawn slots, workers).
 using System;
 using System.Collections.Generic;
 
@@ -13,7 +13,6 @@ namespace GameServerStandIn
             h[PacketID.Protocol_Structure_OnProtocol_Structure_LayoutInfo] = Pc(LayoutInfo);
             h[PacketID.Protocol_Spawn_OnProtocol_Spawn_Slot_All] = Pc(SpawnSlotAll);
             h[PacketID.Protocol_Worker_OnProtocol_Worker_Obj_List] = Pc(WorkerList);
-            h[PacketID.Protocol_Structure_OnProtocol_Structure_GuildUnitInfo] = Pc(GuildUnitInfoAll);
             h[PacketID.Protocol_Structure_OnProtocol_Structure_GuildBuff_Info] = Pc((c, r, pc) => c.Reply(r, w => { w.Write(0u); w.Write(0u); w.Write(false); }));
             h[PacketID.Protocol_UniqueCreature_OnProtocol_UniqueCreature_Info] = Pc((c, r, pc) => c.Reply(r));
             h[PacketID.Protocol_WorkerDonate_OnProtocol_WorkerDonate_Info] = Pc((c, r, pc) => c.Reply(r));
@@ -52,12 +51,6 @@ namespace GameServerStandIn
             w.Write((byte)pc.Workers.Count);
             foreach (Worker k in pc.Workers) { w.Write(k.Tid); w.Write(k.No); w.Write(Remain(k.Free)); w.Write(k.StructureNo); w.Write((byte)(k.Default ? 1 : 0)); }
         });
-
-        static void GuildUnitInfoAll(Client c, PacketReader r, Pc pc)
-        {
-            long target = r._Reader.ReadInt64();
-            c.Reply(r, w => { w.Write(target); w.Write(0); w.Write((byte)0); w.Write((byte)0); });   // no guild: no units
-        }
 
         /// <summary>Seconds left until <paramref name="t"/>, 0 once passed.</summary>
         public static uint Remain(DateTime t) => t <= DateTime.UtcNow ? 0u : (uint)Math.Ceiling((t - DateTime.UtcNow).TotalSeconds);
