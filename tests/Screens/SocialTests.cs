@@ -1,6 +1,6 @@
 // Job G6 (social): chat in the whole and guild channels, a guild created, mail received; another player's guild
 // searched and joined with its members, army given and asked for, history, buff, a friendly battle offered, viewed and
-// taken back; then the checks the screens make on what the player enters (lengths, banned words).
+// taken back; the guild, its castle units and the running events sent again at the next login; then the checks the screens make on what the player enters (lengths, banned words).
 using System.Collections.Generic;
 using System.Linq;
 using GameServerStandIn;
@@ -127,12 +127,17 @@ public class SocialTests : ScreenTestBase
         Assert.True(Run(() => !GameMgr.Guild.HaveBattleFriendly));
         Assert.Empty(hunters.FriendlyApplied);
 
-        lock (m_Server.World.Lock) Social.Of(m_Server.World).CastleUnits[pc.No] = new List<(uint, byte, int)> { (10100, 1, 3) };
-        Singleton<GameMgr>.Instance.RestartGame();                         // logged in again: still a member, the castle's units loaded
+        lock (m_Server.World.Lock)
+        {
+            Social.Of(m_Server.World).CastleUnits[pc.No] = new List<(uint, byte, int)> { (10100, 1, 3) };
+            Economy.Of(m_Server.World).Events[5] = ((byte)GameEventType.FreeTime, 0, 300);
+        }
+        Singleton<GameMgr>.Instance.RestartGame();                         // logged in again: still a member, the castle's units and the event loaded
         Assert.True(Run(() => m_Server.Logins >= 2 && m_Player.InVillage && GameMgr.Guild?.UsingSlotCount == 3, 60));
         Assert.Equal(hunters.No, GameMgr.Guild.MyGuildInfoEx._GuildNo);
         Assert.Equal(2, GameMgr.Guild.MyGuildInfoEx._MemberCnt);
         Assert.Equal(10100u, GameMgr.Guild.GuildArmyList.Single()._Tid);
+        Assert.True(GameMgr.Event.GetEventInfos(GameEventType.FreeTime, out _));
     }
 
     [Fact]
