@@ -57,7 +57,7 @@ public class SocialTests : ScreenTestBase
         Assert.True(EnterVillage(p =>
         {
             p.Structures.Add(new Structure { Tid = 70000, Id = p.NextStructureId++, X = 10, Z = 10 });                   // a guild castle
-            p.Structures.Add(camp = new Structure { Tid = 63100, Id = p.NextStructureId++, X = 30, Z = 30, StorageTid = 10100, StorageCnt = 5 });   // soldiers
+            p.Structures.Add(camp = new Structure { Tid = 63100, Id = p.NextStructureId++, StorageTid = 10100, StorageCnt = 5 });   // soldiers; a camp's X is its assemble slot (0)
         }));
         Pc pc = ServerPc;
         Guild hunters;
