@@ -248,7 +248,7 @@ namespace GameServerStandIn
         {
             long target = r._Reader.ReadInt64();
             Social s = Social.Of(c.World);
-            var units = s.CastleUnits.TryGetValue(target, out var held) ? held.Take(byte.MaxValue).ToList() : new List<(uint tid, byte lv, int cnt)>();
+            var units = s.CastleUnits.TryGetValue(target, out var held) ? held : new List<(uint tid, byte lv, int cnt)>();
             UnitRequest q = null;
             s.GuildOf(pc)?.UnitRequests.TryGetValue(target, out q);
             c.Reply(r, w =>
