@@ -121,13 +121,17 @@ namespace GameServerStandIn
         }
 
         /// <summary>Every grid cell of the object at (x, z) is inside the map and on no other structure.</summary>
+        const byte CampKind = (byte)StructureKind.Camp;
+
         public static bool Fits(Pc pc, ObjectRow o, int x, int z, params Structure[] ignore)
         {
+            if (o.Kind == CampKind) return true;                 // camps take no map space: their X is their camp slot
             if (x < 0 || z < 0 || x + Math.Max((int)o.GridX, 1) > GridSize || z + Math.Max((int)o.GridZ, 1) > GridSize) return false;
             foreach (Structure s in pc.Structures)
             {
                 if (ignore.Contains(s)) continue;
                 ObjectRow so = ObjectTables.Object(s.Tid);
+                if (so?.Kind == CampKind) continue;
                 int sx = Math.Max((int)(so?.GridX ?? 1), 1), sz = Math.Max((int)(so?.GridZ ?? 1), 1);
                 if (x < s.X + sx && s.X < x + Math.Max((int)o.GridX, 1) && z < s.Z + sz && s.Z < z + Math.Max((int)o.GridZ, 1)) return false;
             }
