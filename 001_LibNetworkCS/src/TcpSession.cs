@@ -101,8 +101,8 @@ public class TcpSession : AsyncTcpSession
 
 		if (!this.IsConnected)
 		{
-			this.Connect(m_EndPoint);
 			SetState(ConnectState.Try);
+			ConnectEndPoint();
 		}
 		else
 		{
@@ -110,6 +110,24 @@ public class TcpSession : AsyncTcpSession
 		}
 
 		return true;
+	}
+
+	// SuperSocket 0.9's Connect drops a connect that completes at once (Socket.ConnectAsync returns
+	// false and raises no Completed event), as a loopback connect often does; so Open connects here
+	// and hands the socket to the library either way.
+	void ConnectEndPoint()
+	{
+		SocketAsyncEventArgs e = new SocketAsyncEventArgs();
+		e.RemoteEndPoint = m_EndPoint;
+		e.Completed += fpConnectCompleted;
+		if (!Socket.ConnectAsync(SocketType.Stream, ProtocolType.Tcp, e))
+			fpConnectCompleted(null, e);
+	}
+
+	void fpConnectCompleted(System.Object sender, SocketAsyncEventArgs e)
+	{
+		e.Completed -= fpConnectCompleted;
+		ProcessConnect(e.ConnectSocket, null, e, null);
 	}
 
 	public bool Send(PacketWriter packetWriter)

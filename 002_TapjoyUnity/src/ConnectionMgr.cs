@@ -42,6 +42,7 @@ public class ConnectionMgr : MonoBehaviour
 
     bool IsDelay { get; set; }
     bool IsTryingToConnect { get; set; }
+    readonly object m_ConnectLock = new object();
 
 
     public bool IsReconnect { get; set; }
@@ -362,8 +363,8 @@ public class ConnectionMgr : MonoBehaviour
 
         m_WaitPackets.Clear();
         RegisterFunc();
-        // A loopback connect can complete inside ConnectURL, before the handlers above are attached.
-        if (m_kSession.IsConnected && IsTryingToConnect) fpGameServerConnected(m_kSession, EventArgs.Empty);
+        // A connect can complete inside ConnectURL, before the handlers above are attached.
+        if (m_kSession.IsConnected) fpGameServerConnected(m_kSession, EventArgs.Empty);
 
         IsDisconnecting = false;
 
@@ -500,7 +501,8 @@ public class ConnectionMgr : MonoBehaviour
     {
         UnityEngine.Debug.Log("fpGameServerConnected");
 
-        IsTryingToConnect = false;
+        // The socket's Connected event and CoConnect's check may both come for one connect: the first logs in.
+        lock (m_ConnectLock) { if (!IsTryingToConnect) return; IsTryingToConnect = false; }
 
         // Only guest and Kakao logins send an account login; any other auth type connects without
         // logging in.

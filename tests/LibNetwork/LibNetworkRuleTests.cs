@@ -1,12 +1,33 @@
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using LibNetworkCS.Network.Packet_;
 using Xunit;
 
 namespace Tests.LibNetwork
 {
-    // Rules the jobs rest on: the cipher, the ack lock, the ring buffer and the size fields.
+    // Rules the jobs rest on: the connect, the cipher, the ack lock, the ring buffer and the size fields.
     public class LibNetworkRuleTests
     {
+        // A loopback connect now and then completes at once, with no completion event; each must still
+        // reach Done, which some thousand opens show (the old Open missed it in most runs).
+        [Fact]
+        public void Open_ToALoopbackListener_AlwaysReachesDone()
+        {
+            for (int round = 0; round < 4; round++)
+            {
+                var listener = new TcpListener(IPAddress.Loopback, 0);
+                listener.Start(1000);
+                string port = ((IPEndPoint)listener.LocalEndpoint).Port.ToString();
+                var sessions = Enumerable.Range(0, 1000).Select(_ => new TcpSession(true, "127.0.0.1", port)).ToList();
+                sessions.ForEach(s => s.Open());
+
+                LibNetworkJobTests.WaitFor(() => sessions.All(s => s.GetState() == TcpSession.ConnectState.Done));
+                sessions.ForEach(s => s.Close());
+                listener.Stop();
+            }
+        }
+
         [Fact]
         public void Cipher_RoundTrip_KeepsSizeAndRestoresIdAndBody_PlainPacketReadsAsIs()
         {
