@@ -226,7 +226,7 @@ public class GridPool<T> where  T : GridFrameBase
     /// Children are looked up by name under parent. An empty scrollView name means the pool has no
     /// scroll view.
     /// </summary>
-    public static GridPool<T> CreateInstance(Transform parent, string pool, string baseFrame, string grid = "", string scrollView = "")
+    public static GridPool<T> CreateInstance(Transform parent, string pool, string baseFrame, string grid = "Grid", string scrollView = "")
     {
         if( string.IsNullOrEmpty(scrollView) )
         {
