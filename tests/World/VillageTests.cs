@@ -117,6 +117,8 @@ public class VillageTests : WorldFixture
         ulong gold = pc.Money[0];
 
         Client(s).DoUpgradeStructure();
+        int frames = 0;
+        Assert.True(Run(() => ++frames > 4));   // the screen loads its preview over a few frames before the tap
         ((StructureUpgradeUI)GameMgr.UI.Get("UIStructureUpgrade")).Callback_UpgradeClick();
 
         Assert.True(Run(() => StructureArea.Working(s) && GameMgr.Worker.GetAvailableWorkerCount(0) == 0));
@@ -154,6 +156,8 @@ public class VillageTests : WorldFixture
         Structure s = null;
         Pc pc = Village(p => { p.Structures[0].Lv = 2; s = Add(p, GoldMine, 1, 4, 4); });
         Client(s).DoUpgradeStructure();
+        int frames = 0;
+        Assert.True(Run(() => ++frames > 4));   // the screen loads its preview over a few frames before the tap
         ((StructureUpgradeUI)GameMgr.UI.Get("UIStructureUpgrade")).Callback_UpgradeClick();
         Assert.True(Run(() => StructureArea.Working(s) && GameMgr.Worker.GetAvailableWorkerCount(0) == 0));
 
