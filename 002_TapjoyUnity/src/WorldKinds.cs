@@ -70,7 +70,7 @@ public enum TrophyKind
 /// <summary>StructureInfo._StateFlag of a structure that is kept but not shown.</summary>
 public enum StructureStateFlag
 {
-    Invisible = 0x04,
+    Invisible = 16,
 }
 
 /// <summary>Flags of a structure job update.</summary>

@@ -36,6 +36,7 @@ namespace GameServerStandIn
         public byte JobType; public uint JobTid, JobCnt, JobRemainSec;
         public uint StorageTid, StorageCnt;
         public uint ParentTid; public ushort ParentId;   // an ancient tower: the lab that made it
+        public DateTime KeepUntil;                       // a lab-made ancient tower is kept until then (its level's Output seconds)
     }
 
     public class LayoutSlot { public uint Tid; public ushort No; public byte X, Z, Lv; }

@@ -67,7 +67,7 @@ namespace GameServerStandIn
             w.Write(s.Z);
             w.Write(s.BuildRemainSec);
             w.Write(s.ElapsedSec);
-            w.Write(0u);            // deleted remain
+            w.Write(VillageArea.Remain(s.KeepUntil));   // deleted remain: a made tower's keep time left
             w.Write(s.ParentTid);   // parent tid
             w.Write(s.ParentId);    // parent id
             w.Write(s.JobType); w.Write(s.JobTid); w.Write(s.JobCnt); w.Write(s.JobRemainSec);

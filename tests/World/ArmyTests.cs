@@ -170,6 +170,22 @@ public class ArmyTests : WorldFixture
         Assert.True(Run(() => (tower = pc.Structures.Find(x => x.Tid == Tower)) != null, level1.BuildTime + 10));
         Assert.Equal((ArmyArea.InvisibleFlag, lab.Tid, lab.Id), (tower.StateFlag, tower.ParentTid, tower.ParentId));
         Assert.Equal(0, lab.JobType);
+
+        // The lab offers it; its screen's set button puts it in build mode, and the build is confirmed where it stands.
+        Assert.True(Run(() => { GameMgr.PcOwn.GetCanArrangeAncientTowerID(lab.Id, Lab, out ushort id, out _); return id == tower.Id; }));
+        screen.Close();
+        GameMgr.Build.SetLastBuiltPos(10, 10);
+        screen = Act<AncientTowerLabUI>(lab, "UIAncientTowerLab");
+        int frames = 0;
+        Assert.True(Run(() => ++frames > 4));        // the screen loads the tower's preview before the tap
+        screen.Callback_ClickedTowerSet();
+        Assert.True(Run(() => GameMgr.Build.m_BuildingStructure != null));
+        GameMgr.Build.CheckBuildStructure();
+        StructureBase placed = null;
+        Assert.True(Run(() => tower.StateFlag == 0 && GameMgr.PcOwn.GetStructure(tower.Id, out placed) && !placed.IsInvisibleState));
+        Assert.Equal((placed.m_StructureInfo._IdxX, placed.m_StructureInfo._IdxZ), (tower.X, tower.Z));
+        Assert.InRange(placed.m_StructureInfo._DeletedRemainSec, 1u, level1.Output);   // the keep time the lab started runs on
+        Assert.Empty(GameMgr.PcOwn.m_InvisibleStructureList);
     }
 
     [Fact]

@@ -259,6 +259,9 @@ namespace GameServerStandIn
                 case StructureJobType.ChildStructureBuild:
                     // Made, not yet placed: an invisible tower under its lab (the client's total info lists it for the lab to place).
                     pc.Structures.Add(new Structure { Tid = tid, Lv = (byte)cnt, Id = pc.NextStructureId++, StateFlag = InvisibleFlag, ParentTid = s.Tid, ParentId = s.Id });
+                    Structure tower = pc.Structures[^1];
+                    tower.KeepUntil = DateTime.UtcNow.AddSeconds(ObjectTables.Stat(tid, (int)cnt)?.Output ?? 0);
+                    StructureArea.SendInfo(c, pc, tower, true);    // the client keeps it in its invisible list for the lab to place
                     break;
                 default:
                     UpgradeType type = job == StructureJobType.RaceSkillUpgrade ? UpgradeType.RaceSkill : UpgradeType.Object;
@@ -324,6 +327,27 @@ namespace GameServerStandIn
             pc.Heroes.Add(hero);
             c.Send((ushort)SgTrGameHero.eSgTrGameHeroUpdateNtf, w => w.HeroInfo(hero));
             c.Reply(r, w => w.Write(tid));
+        }
+
+        /// <summary>
+        /// A made tower placed through the build-start request that carries its number: it goes to (x, z), becomes
+        /// visible and finished at once (no cost, no worker), while its lab's level allows that many placed towers
+        /// (Capacity) and its keep time lasts; the reply carries the keep time left, which the client counts down.
+        /// </summary>
+        public static void PlaceTower(Client c, PacketReader r, Pc pc, ushort no, uint tid, byte x, byte z, byte idx, byte cashFlag)
+        {
+            Structure s = StructureArea.Find(pc, no);
+            ObjectRow o = ObjectTables.Object(tid);
+            if (s == null || s.Tid != tid || s.StateFlag != InvisibleFlag || o?.Kind != (byte)StructureKind.AncientTower) { c.Nak(r._ID, StructureArea.Err.NoStructure, no); return; }
+            if (s.KeepUntil != default && VillageArea.Remain(s.KeepUntil) == 0) { pc.Structures.Remove(s); c.Nak(r._ID, StructureArea.Err.NoStructure, no); return; }
+            Structure lab = StructureArea.Find(pc, s.ParentId);
+            int placed = pc.Structures.Count(t => t.StateFlag != InvisibleFlag && ObjectTables.Object(t.Tid)?.Kind == (byte)StructureKind.AncientTower);
+            if (lab == null || placed >= (ObjectTables.Stat(lab.Tid, lab.Lv)?.Capacity ?? 0)) { c.Nak(r._ID, Err.LimitLevel, no); return; }
+            if (!StructureArea.Fits(pc, o, x, z)) { c.Nak(r._ID, StructureArea.Err.Occupied, tid); return; }
+            if (s.KeepUntil == default) s.KeepUntil = DateTime.UtcNow.AddSeconds(ObjectTables.Stat(tid, s.Lv)?.Output ?? 0);
+            s.X = x; s.Z = z; s.StateFlag = 0;
+            c.Server.Log($"[server] PC {pc.No} places ancient tower #{s.Id} at ({x},{z}), kept {VillageArea.Remain(s.KeepUntil)}s");
+            c.Reply(r, w => { w.Write(s.Id); w.Write(idx); w.Write(cashFlag); w.Write(VillageArea.Remain(s.KeepUntil)); });
         }
 
         static void SendAncientItems(Client c, Pc pc) => c.Send((ushort)SgTrGamePc.eSgTrGamePcAncientItemNtf, w => { foreach (uint x in pc.AncientItem) w.Write(x); });

@@ -87,7 +87,7 @@ namespace GameServerStandIn
             Reward(w, t.Money.Select(m => m / 10).ToArray());
             EmptyBuff(w);
             w.Write((byte)0); for (int i = 0; i < 8; i++) { w.Write(0u); w.Write((byte)0); w.Write(0); }
-            List<Structure> built = t.Structures.Where(s => s.Lv > 0).ToList();
+            List<Structure> built = t.Structures.Where(s => s.Lv > 0 && s.StateFlag != ArmyArea.InvisibleFlag).ToList();   // a made, unplaced tower is no target
             w.Write((ushort)built.Count);
             foreach (Structure s in built) w.StructureInfo(s, t.No);
         }
@@ -116,7 +116,7 @@ namespace GameServerStandIn
             Pc t = PcByNo(c, no);
             if (t == null || t == pc || (type == (byte)BattleType.GuildWar && !WarAttackOpen(c, pc, t))) { c.Nak(r._ID, Err.NoTarget, no); return; }
             BattleRecord rec = new BattleRecord { Key = Of(c.World).NextKey++, Type = type, AtkNo = pc.No, DefNo = t.No, Seed = seed, Start = DateTime.UtcNow,
-                DefStructures = t.Structures.Where(s => s.Lv > 0).Select(s => new Structure { Tid = s.Tid, Lv = s.Lv, Id = s.Id, X = s.X, Z = s.Z }).ToList() };
+                DefStructures = t.Structures.Where(s => s.Lv > 0 && s.StateFlag != ArmyArea.InvisibleFlag).Select(s => new Structure { Tid = s.Tid, Lv = s.Lv, Id = s.Id, X = s.X, Z = s.Z }).ToList() };
             Begin(c, rec);
             c.Reply(r, w => { w.Write(type); Target(w, t); Village(w, t); });
         }

@@ -127,6 +127,7 @@ namespace GameServerStandIn
             foreach (Structure s in pc.Structures)
             {
                 if (ignore.Contains(s)) continue;
+                if (s.StateFlag == ArmyArea.InvisibleFlag) continue;   // a made tower not yet placed takes no ground
                 ObjectRow so = ObjectTables.Object(s.Tid);
                 int sx = Math.Max((int)(so?.GridX ?? 1), 1), sz = Math.Max((int)(so?.GridZ ?? 1), 1);
                 if (x < s.X + sx && s.X < x + Math.Max((int)o.GridX, 1) && z < s.Z + sz && s.Z < z + Math.Max((int)o.GridZ, 1)) return false;
@@ -170,6 +171,7 @@ namespace GameServerStandIn
         {
             BinaryReader b = r._Reader;
             uint tid = b.ReadUInt32(); byte x = b.ReadByte(), z = b.ReadByte(), idx = b.ReadByte(), cashFlag = b.ReadByte();
+            ushort made = b.ReadUInt16(); if (made != NoStructure) { ArmyArea.PlaceTower(c, r, pc, made, tid, x, z, idx, cashFlag); return; }
             ObjectRow o = ObjectTables.Object(tid);
             LvStatRow st = ObjectTables.Stat(tid, 1);
             if (o == null || o.Type != 1 || st == null || o.Race != pc.Race) { c.Nak(r._ID, Err.NoObject, tid); return; }
