@@ -57,7 +57,7 @@ public class SocialTests : ScreenTestBase
         Assert.True(EnterVillage(p =>
         {
             p.Structures.Add(new Structure { Tid = 70000, Id = p.NextStructureId++, X = 10, Z = 10 });                   // a guild castle
-            p.Structures.Add(camp = new Structure { Tid = 63100, Id = p.NextStructureId++, X = 30, Z = 30, StorageTid = 10100, StorageCnt = 5 });   // soldiers
+            p.Structures.Add(camp = new Structure { Tid = 63100, Id = p.NextStructureId++, X = 0, Z = 0, StorageTid = 10100, StorageCnt = 5 });   // soldiers; a camp takes no ground, its X is its slot among the camps
         }));
         Pc pc = ServerPc;
         Guild hunters;
