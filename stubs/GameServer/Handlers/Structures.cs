@@ -130,6 +130,7 @@ namespace GameServerStandIn
             foreach (Structure s in pc.Structures)
             {
                 if (ignore.Contains(s)) continue;
+                if (s.StateFlag == ArmyArea.InvisibleFlag) continue;   // a made tower not yet placed takes no ground
                 ObjectRow so = ObjectTables.Object(s.Tid);
                 if (so?.Kind == CampKind) continue;
                 int sx = Math.Max((int)(so?.GridX ?? 1), 1), sz = Math.Max((int)(so?.GridZ ?? 1), 1);
@@ -174,6 +175,7 @@ namespace GameServerStandIn
         {
             BinaryReader b = r._Reader;
             uint tid = b.ReadUInt32(); byte x = b.ReadByte(), z = b.ReadByte(), idx = b.ReadByte(), cashFlag = b.ReadByte();
+            ushort made = b.ReadUInt16(); if (made != NoStructure) { ArmyArea.PlaceTower(c, r, pc, made, tid, x, z, idx, cashFlag); return; }
             ObjectRow o = ObjectTables.Object(tid);
             LvStatRow st = ObjectTables.Stat(tid, 1);
             if (o == null || o.Type != 1 || st == null || o.Race != pc.Race) { c.Nak(r._ID, Err.NoObject, tid); return; }
