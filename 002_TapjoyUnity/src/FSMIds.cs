@@ -6,7 +6,6 @@ public static class e_FSMStateID
 {
     public const int WorkerIdle = FSMState.StateTable.ST_IDLE;
     public const int WorkerMove = FSMState.StateTable.ST_MOVE;
-    public const int WorkerGather = 4;
     public const int WorkerBuild = FSMState.StateTable.ST_BUILD;
     public const int WorkerFighting = FSMState.StateTable.ST_FIGHTING;
     public const int WorkerDie = FSMState.StateTable.ST_DIE;

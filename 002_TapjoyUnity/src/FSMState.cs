@@ -86,11 +86,6 @@ public abstract class FSMState
         m_Transitions.Add(transition, stateID);
     }
 
-    public void DeleteTransition(int transition)
-    {
-        m_Transitions.Remove(transition);
-    }
-
     /// <summary>The state the transition leads to, or s_NullTransition when this state has no such transition.</summary>
     public int GetOutputState(int transition)
     {

@@ -178,15 +178,6 @@ public enum CreatureType
     DefenceScout = 46000,
 }
 
-/// <summary>Race select actions sent with the race select and PC create requests.</summary>
-public static class ProcRaceSelect
-{
-    public enum eAction
-    {
-        ACTION_ENTER = 0,
-        ACTION_PC_CREATE = 1,
-    }
-}
 
 /// <summary>Names the screens register under (WrapUIBase.Init).</summary>
 public static class UIDefine

@@ -1730,8 +1730,7 @@ public class StructureBase : ObjectBase
 
 		TableSkillData tblSkill = null;
 		TableSkillValueData tblSkillValue = null;
-		SkillMgr.GetSkillTable(uSkillTID, (byte)(GameMgr.PcOwn.GetUpgradeLv(UpgradeType.SKILL, kJobInfo._Tid) + 1)
-, ref tblSkill, ref tblSkillValue);
+		SkillMgr.GetSkillTable(uSkillTID, (byte)(GameMgr.PcOwn.GetUpgradeLv(UpgradeType.SKILL, kJobInfo._Tid) + 1), ref tblSkill, ref tblSkillValue);
 		if (null == tblSkill || null == tblSkillValue)
 			return;
 

@@ -55,7 +55,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         internal bool m_done;
-        internal Action m_finish;
         public bool isDone { get { return m_done; } }
         public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed;

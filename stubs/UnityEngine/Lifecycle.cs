@@ -28,20 +28,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Calls a parameterless method by name on any object (scriptable objects).</summary>
-        internal static void CallPlain(object o, string name)
-        {
-            for (Type t = o.GetType(); t != null && t != typeof(Object); t = t.BaseType)
-            {
-                MethodInfo m = t.GetMethods(Flags | BindingFlags.DeclaredOnly).FirstOrDefault(x => x.Name == name && x.GetParameters().Length == 0);
-                if (m == null) continue;
-                try { m.Invoke(o, null); } catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
-                return;
-            }
-        }
-
-        internal static bool Has(MonoBehaviour mb, string name) { return Find(mb.GetType(), name) != null; }
-
         /// <summary>Calls a message (no argument) on a script; errors are logged as the engine does.</summary>
         internal static object Message(MonoBehaviour mb, string name)
         {
