@@ -177,7 +177,7 @@ public class ConnectionMgr : MonoBehaviour
         {
             // The delay notice shows once when the session passes WaitingMessageTime, converted to
             // milliseconds; IsDelay stops it repeating until a packet arrives.
-            if (!IsDelay && m_kSession.IsDelay((int)(WaitingMessageTime * 1000f)))
+            if (!IsDelay && m_kSession.IsDelay((int)(WaitingMessageTime * 1000f), false))
             {
                 GameMgr.UI.OpenWaitIndicator(WaitIndicatorUI.BGType.None);
                 GameMgr.Message.NoticeMessageUI(UIMgr.GetString("MSG_BOX_CONTENTS_NETWORK_DELAY"));

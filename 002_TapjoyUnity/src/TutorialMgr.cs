@@ -2840,6 +2840,7 @@ public class TutorialMgr : MonoBehaviour
         {
             m_NonCompleteTutorial[i] = new List<uint>();
         }
+        RegisterCallback();
     }
 
     // ============================================================

@@ -176,12 +176,12 @@ namespace UnityEngine
         internal static void DestroyGameObject(GameObject go)
         {
             if (go.m_destroyed) return;
-            // disable first (whole subtree), then OnDestroy, children before parent as the engine does
+            // disable first (whole subtree), then OnDestroy, parent before children as the engine does
             foreach (GameObject g in go.m_transform.SelfAndDescendants().ToArray())
                 foreach (Component c in g.m_components.ToArray())
                     if (c is MonoBehaviour mb && !c.m_destroyed) Sleep(mb);
             // the objects are freed once every OnDestroy of the subtree has run: a script's OnDestroy still reaches its siblings
-            GameObject[] subtree = go.m_transform.SelfAndDescendants().Reverse().ToArray();
+            GameObject[] subtree = go.m_transform.SelfAndDescendants().ToArray();
             foreach (GameObject g in subtree)
             {
                 if (g.m_destroyed) continue;

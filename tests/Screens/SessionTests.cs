@@ -1,6 +1,6 @@
 // Job G8 (session care, the screens' part): an operator's notice, options saved and read back, the delay notice of a
-// slow server, a build's local push handed to the device in the background, and the tutorial's steps shown as dialogs,
-// stored by the server and read back at the next login.
+// slow server, a build's local push handed to the device in the background and at quit, the tutorial's steps shown as
+// dialogs, stored by the server and read back at the next login, and a silent server's restart during the tutorial.
 using System;
 using System.Reflection;
 using GameServerStandIn;
@@ -22,6 +22,10 @@ public class SessionTests : ScreenTestBase
         m_Player = GamePlayer.Start(null, m_Server);
         return pc;
     }
+
+    /// <summary>A time the connection reads from the client settings (WaitForCheckingAlive), shortened for the test.</summary>
+    static void Setting(string cachedField, float seconds) =>
+        typeof(GameSettingMgr).GetField(cachedField, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(GameMgr.GameSetting, seconds);
 
     [Fact]
     public void NoticeShownAndOptionsSavedAndReadBack()
@@ -45,8 +49,7 @@ public class SessionTests : ScreenTestBase
     public void SlowServerReply_ShowsTheDelayNoticeUntilTheReplyComes()
     {
         Assert.True(EnterVillage());
-        typeof(GameSettingMgr).GetField("m_CachedTimeWaitMessage", BindingFlags.Instance | BindingFlags.NonPublic)
-            .SetValue(GameMgr.GameSetting, 1f);                         // the notice after 1 s (the table says 5)
+        Setting("m_CachedTimeWaitMessage", 1f);                         // the notice after 1 s (the table says 5)
         WaitIndicatorUI wait = Screen<WaitIndicatorUI>("UIWaitIndicator");
 
         lock (m_Server.World.Lock)                                      // the server is busy: the request waits
@@ -60,7 +63,7 @@ public class SessionTests : ScreenTestBase
     }
 
     [Fact]
-    public void BuildPush_GoesToTheDeviceInTheBackground_NotWhenPushIsOff()
+    public void BuildPush_GoesToTheDeviceInTheBackgroundAndAtQuit_NotWhenPushIsOff()
     {
         Pc pc = Login(1, "Builder");
         pc.Account.Auth = 1;                                            // pushes are kept for this account
@@ -83,6 +86,12 @@ public class SessionTests : ScreenTestBase
         PlayerLoop.Pause(true);
         Assert.Empty(UnityNotificationManager.Pending);
         Assert.True(GameMgr.Notification.HaveReservedInfo(NotificationMgr.PushType.Normal, (int)NotificationMgr.PushNormalKind.BuildStructure));
+
+        PlayerLoop.Pause(false);
+        off.m_Int32 = (int)PushType.On;
+        Screen<OptionUI>("UIOption").Callback_PushClicked(off);
+        m_Player.Quit();                                                // the game quits: its pushes go to the device
+        Assert.Contains(UnityNotificationManager.Pending.Values, n => Math.Abs((n.At - DateTime.Now).TotalSeconds - buildTime) < 5);
     }
 
     [Fact]
@@ -104,5 +113,25 @@ public class SessionTests : ScreenTestBase
         Run(() => false, 1);
         Assert.False(GameMgr.Tutorial.IsPlayTutorial());
         Assert.True(GameMgr.Tutorial.m_TutorialMap.ContainsKey(1) && GameMgr.Tutorial.m_TutorialMap.ContainsKey(2));
+    }
+
+    [Fact]
+    public void ServerSilentDuringTheTutorial_TheGameRestartsAfterTheNoResponseTime_AndTheStepShowsAgain()
+    {
+        Login(3, "Novice");
+        DialogUI dialog = null;
+        Func<bool> stepOne = () => m_Player.InVillage && (dialog = Screen<DialogUI>("UIDialog")) != null && dialog.IsOpen()
+                                   && Field<UILabel>(dialog, "m_CommentLabel").text == "TUTORIAL_DIALOG_1";
+        Assert.True(Run(stepOne, 60));
+        Setting("m_CachedTimeWaitMessage", 1f);
+        Setting("m_CachedTimeNoResponse", 2f);                          // no reply for 2 s restarts (the table says 30)
+
+        lock (m_Server.World.Lock)                                      // the server falls silent
+        {
+            GameMgr.Network.SendPcBuffList(ServerType.MAX);
+            Assert.True(Run(() => GameMgr.Proc.CurrentProcType == ProcBase.Type.Login, 10));   // the notice, then the restart
+        }
+
+        Assert.True(Run(() => m_Server.Logins >= 2 && stepOne(), 30));  // logged in again: the step opens again
     }
 }
