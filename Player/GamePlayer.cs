@@ -82,6 +82,8 @@ public class GamePlayer
                 UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder(c[3], BuildTerrain);
         UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder(FirstScene, () =>
         {
+            // the Tapjoy SDK's object, which a Unity scene holds: it hands the scene events to the ad SDK
+            new GameObject("TapjoyUnity").AddComponent<TapjoyUnity.Internal.TapjoyUnityInit>();
             BuildSetting setting = new GameObject("BuildSetting").AddComponent<BuildSetting>();
             setting.m_BuildServerType = BuildSetting.BuildServerType.Live;
             setting.m_PublisherType = PublisherType.Stove;

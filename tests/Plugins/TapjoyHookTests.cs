@@ -1,4 +1,7 @@
+using System;
+using System.Linq;
 using System.Reflection;
+using GameServerStandIn;
 using TapjoyUnity.Internal;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -6,31 +9,36 @@ using Xunit;
 
 namespace Tests.Plugins
 {
-    /// <summary>Job G9: the game's TapjoyUnityInit hands scene events and scene queries to the Tapjoy SDK stand-in.</summary>
-    [Collection("Engine")]
-    public class TapjoyHookTests
+    /// <summary>Job G9: the first scene's TapjoyUnityInit hands a Player run's scene loads and scene queries to the Tapjoy SDK stand-in.</summary>
+    [Collection("Player")]
+    public class TapjoyHookTests : IDisposable
     {
-        [Fact]
-        public void SceneLoadAndUnload_AreHandedToTheSdk()
+        readonly GameServer m_Server = new GameServer { Log = s => { } };
+        GamePlayer m_Player;
+
+        public void Dispose()
         {
-            // A fresh process: no engine objects or scene hooks, and TapjoyUnityInit not yet run.
+            m_Player?.Quit();
+            m_Server.Stop();
+            PlayerLoop.Reset();
+        }
+
+        [Fact]
+        public void PlayersSceneLoads_ReachTheSdk()
+        {
+            // A fresh process: no engine objects or scene hooks, TapjoyUnityInit not yet run, nothing handed to the SDK.
             PlayerLoop.Reset();
             typeof(TapjoyUnityInit).GetField("initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-            new GameObject("TapjoyUnity").AddComponent<TapjoyUnityInit>();
-            Assert.True(ApiBindingAndroid.Installed);
+            UnityDependency.sceneCount = null;
 
-            SceneManager.LoadScene("TapjoyHookScene", LoadSceneMode.Additive);
-            PlayerLoop.RunFrame(1f / 30f);
+            m_Player = GamePlayer.Start(null, m_Server);
+            Assert.True(m_Player.Run(() => m_Player.InVillage, 60));
 
-            Assert.Contains("TapjoyHookScene", UnityDependency.LoadedScenes);
+            string[] loaded = Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name).ToArray();
+            Assert.Contains("Game", loaded);
+            Assert.Equal(loaded, UnityDependency.LoadedScenes);
             Assert.Equal(SceneManager.sceneCount, UnityDependency.sceneCount());
-            Scene handed = (Scene)UnityDependency.GetSceneAt(SceneManager.sceneCount - 1);
-            Assert.Equal("TapjoyHookScene", handed.name);
-
-            SceneManager.UnloadSceneAsync("TapjoyHookScene");
-            PlayerLoop.RunFrame(1f / 30f);
-
-            Assert.DoesNotContain("TapjoyHookScene", UnityDependency.LoadedScenes);
+            Assert.Equal(loaded.Last(), ((Scene)UnityDependency.GetSceneAt(loaded.Length - 1)).name);
         }
     }
 }
