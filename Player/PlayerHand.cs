@@ -16,7 +16,7 @@ public class PlayerHand
         else m_Done.Remove("terms");
 
         RaceCreateUI raceCreate = GameMgr.Proc != null && GameMgr.Proc.RaceCreateProc != null && GameMgr.UI != null ? GameMgr.UI.Get("UIRaceCreate") as RaceCreateUI : null;
-        if (raceCreate != null && raceCreate.gameObject.activeInHierarchy && GameMgr.Proc.GetPcBaseInfoCount() == 0) Once("create", () => CreatePc(raceCreate));
+        if (raceCreate != null && raceCreate.IsOpen() && GameMgr.Proc.GetPcBaseInfoCount() == 0) Once("create", () => CreatePc(raceCreate));
         else m_Done.Remove("create");
     }
 

@@ -38,14 +38,25 @@ public class LoginTests : IDisposable
     }
 
     [Fact]
-    public void NewAccount_BootsLogsInCreatesPcAndEntersVillage()
+    public void NewAccount_BootsLogsInCreatesPcOfTheRacePickedAndEntersVillage()
     {
-        Assert.True(Run(() => m_Player.InVillage));
+        m_Player = GamePlayer.Start(null, m_Server);
+        m_Player.Hand.Race = 2;                                         // not the race the screen opens with
+        bool created = false;
+        var shown = new HashSet<RaceType>();                            // what the open race screen shows once the PC is made
+        Assert.True(Run(() =>
+        {
+            lock (m_Server.World.Lock) created |= m_Server.World.Accounts.Values.Any(x => x.Pcs.Count > 0);
+            if (created && GameMgr.UI?.Get("UIRaceCreate") is RaceCreateUI ui && ui.IsOpen()) shown.Add(ui.GetSelectedRaceType());
+            return m_Player.InVillage;
+        }));
 
         Account a = Assert.Single(m_Server.World.Accounts.Values);
         Assert.True(a.Agreed);
         Pc pc = Assert.Single(a.Pcs.Values);
         Assert.Equal(m_Player.Hand.Name, pc.Name);
+        Assert.Equal(2, pc.Race);
+        Assert.Equal(new[] { RaceType.Elf }, shown);                    // picked on the open screen, not reset by its opening
         Assert.Equal(pc.No, GameMgr.Proc.m_TempProcInfo.m_PcBaseInfo._PcNo);
         Assert.NotNull(GameMgr.ProcGame);
     }
