@@ -62,7 +62,7 @@ namespace GameServerStandIn
         public List<Mail> Mails = new List<Mail>();
         public Dictionary<uint, (byte step, ulong progress)> Achieves = new Dictionary<uint, (byte, ulong)>();
         public Dictionary<uint, (bool complete, ulong progress)> DailyQuests = new Dictionary<uint, (bool, ulong)>();
-        public uint FreeBoxOpened; public DateTime FreeBoxNext;
+        public uint FreeBoxOpened; public DateTime FreeBoxNext, FreeBoxRefill;
         public byte LayoutIdx;
         public DateTime Created = DateTime.UtcNow;
         public ushort NextStructureId = 1;

@@ -1,6 +1,7 @@
-// Job G7 (economy): time shop (money and rune goods), free box (a random box draw), cash shop, coupon, attendance,
-// achievements and daily quests, each from its screen's callback to the server's reply; an operator's event as the
-// client prices with it; then a market purchase, which the unpaid billing stand-in refuses.
+// Job G7 (economy): time shop (money and rune goods), free box (a random box draw, refilled each day), cash shop, coupon,
+// attendance and its month's calendar, achievements and daily quests, each from its screen's callback to the server's
+// reply; an operator's event as the client prices with it and the server charges a finish; then a market purchase, which
+// the unpaid billing stand-in refuses.
 using System.Linq;
 using GameServerStandIn;
 using UnityEngine;
@@ -21,7 +22,7 @@ public class EconomyTests : ScreenTestBase
     [Fact]
     public void TimeShopFreeBoxAndCashShop_BuyAndUpdateMoney()
     {
-        Assert.True(EnterVillage());
+        Assert.True(EnterVillage(p => p.FreeBoxOpened = 1));              // yesterday's box, opened: it refilled at midnight (TableShop: hour 0)
         Pc pc = ServerPc;
         ulong gold = pc.Money[0];
         uint cash = pc.Account.Cash;
@@ -40,6 +41,9 @@ public class EconomyTests : ScreenTestBase
         shop.Callback_OpenFreeBox();                                      // a draw from the row's random box: 100 gold or 100 wood
         Assert.True(Run(() => pc.FreeBoxOpened == 1 && GameMgr.PcOwn.CurrentMoney[0] + GameMgr.PcOwn.CurrentMoney[1] == goldAndWood + 100));
         Assert.Equal(goldAndWood + 100, pc.Money[0] + pc.Money[1]);
+        Assert.InRange(Field<uint>(shop, "m_uFreeBoxCoolTime"), 3595u, 3600u);                       // the row's cool time
+        uint toMidnight = (uint)(System.DateTime.UtcNow.Date.AddDays(1) - System.DateTime.UtcNow).TotalSeconds;
+        Assert.InRange(Field<uint>(shop, "m_uFreeBoxRefreshRemainTime"), toMidnight - 5, toMidnight + 1);   // and its next refill
         gold = pc.Money[0];
 
         GameMgr.ProcGame.OpenCashshopUI(false);
@@ -68,6 +72,11 @@ public class EconomyTests : ScreenTestBase
         code.text = "WELCOME";
         Screen<CouponUI>("UICoupon").Callback_ConfirmBtnClicked(code);
         Assert.True(Run(() => GameMgr.PcOwn.m_MailInfoMap.Values.Any(m => m.m_MailInfo._GiftInfo._Value == 30)));
+        uint before = pc.Account.Cash;
+        GameMgr.UI.Open("UIMail");
+        Screen<MailUI>("UIMail").Callback_RecieveMail(Slot(0, GameMgr.PcOwn.m_MailInfoMap.Values.Single().m_MailInfo._MailNo));
+        Assert.True(Run(() => GameMgr.PcOwn.m_MailInfoMap.Count == 0 && GameMgr.PcOwn.PcCash == before + 30));   // the gift, told to the client
+        Assert.Equal(before + 30, pc.Account.Cash);
 
         Screen<MainUI>("UIMain").Callback_ClickSevenAttendance();
         Assert.True(Run(() => Screen<AttendanceUI>("UIAttendance").m_CurrDay == 1));
@@ -103,8 +112,47 @@ public class EconomyTests : ScreenTestBase
         GameMgr.Money.GetNeedCashAmountTime(400, 600, out cash, out price);
         Assert.Equal(cash, price);                                        // longer than the event's time: full price
 
+        Pc pc = ServerPc;                                                 // a gold mine's 10 s build, boosted: free, as the box priced it
+        uint before = pc.Account.Cash;
+        Assert.True(Run(() => GameMgr.Worker.m_DicWorkerInfo.Count == pc.Workers.Count));
+        Structure first = BuildAndBoost(pc, 4, 4);
+        Assert.True(Run(() => first.Lv == 1 && GameMgr.Worker.GetAvailableWorkerCount(0) == 1));
+        Assert.Equal(before, pc.Account.Cash);
+
         lock (m_Server.World.Lock) Economy.SetEvent(m_Server, 5, GameEventType.FreeTime, 300, run: false);
         Assert.True(Run(() => !GameMgr.Event.GetEventInfos(GameEventType.FreeTime, out _)));
+        Structure second = BuildAndBoost(pc, 10, 4);                      // after the event: charged, and the client told its cash
+        Assert.True(Run(() => second.Lv == 1 && GameMgr.PcOwn.PcCash == pc.Account.Cash));
+        Assert.Equal(before - 1, pc.Account.Cash);
+    }
+
+    /// <summary>A gold mine placed at (x, z) through BuildMgr, then its boost box's confirm button.</summary>
+    Structure BuildAndBoost(Pc pc, byte x, byte z)
+    {
+        GameMgr.Build.SetLastBuiltPos(x, z);
+        GameMgr.Build.BuildReadyStructure(61000);
+        Assert.True(Run(() => GameMgr.Build.m_BuildingStructure != null));
+        GameMgr.Build.CheckBuildStructure();
+        Structure s = null;
+        StructureBase b = null;
+        Assert.True(Run(() => (s = pc.Structures.Find(k => k.Tid == 61000 && k.X == x && k.Z == z)) != null && GameMgr.PcOwn.GetStructure(s.Id, out b)));
+        b.DoBoost();
+        MessageBox box = GameMgr.Message.GetMessgeBox().GetComponent<MessageBox>();
+        box.Callback_Button1_Click(box.m_Parameters);
+        return s;
+    }
+
+    [Fact]
+    public void EventCalendar_ShowsTheMonthsRewardsFromTheTable()
+    {
+        Assert.True(EnterVillage(p => p.AttendanceCnt = 3));              // the third day of attendance
+        Screen<MainUI>("UIMain").Callback_ClickEventAttendance();
+        EventAttendanceUI calendar = Screen<EventAttendanceUI>("UIEventAttendance");
+        Assert.True(calendar.IsOpen());
+        System.Collections.Generic.List<Transform> days = Field<UITable>(calendar, "m_Table").GetChildList();
+        Assert.Equal(28, days.Count);
+        Assert.Equal("100", days[0].Find("Amount").GetComponent<UILabel>().text);     // TableMail 101: 100 gold
+        Assert.Equal("10", days[6].Find("Amount").GetComponent<UILabel>().text);      // every seventh day, 102: 10 crystals
     }
 
     [Fact]

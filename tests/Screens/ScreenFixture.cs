@@ -8,7 +8,7 @@ using UnityEngine;
 
 public abstract class ScreenTestBase : IDisposable
 {
-    protected readonly GameServer m_Server = new GameServer { Log = s => { } };
+    protected readonly GameServer m_Server = new GameServer { Log = s => { if (Environment.GetEnvironmentVariable("SERVER_LOG") != null) Console.WriteLine(s); } };
     protected GamePlayer m_Player;
 
     protected ScreenTestBase() => PlayerLoop.Reset();

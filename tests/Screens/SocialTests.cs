@@ -1,6 +1,8 @@
 // Job G6 (social): chat in the whole and guild channels, a guild created, mail received; another player's guild
 // searched and joined with its members, army given and asked for, history, buff, a friendly battle offered, viewed and
-// taken back; the guild, its castle units and the running events sent again at the next login; then the checks the screens make on what the player enters (lengths, banned words).
+// taken back; the guild, its castle units and the running events sent again at the next login; the own guild's points,
+// medals, recommended guilds and join queue, and units a mate gives reaching the castle; then the checks the screens
+// make on what the player enters (lengths, banned words).
 using System.Collections.Generic;
 using System.Linq;
 using GameServerStandIn;
@@ -45,6 +47,74 @@ public class SocialTests : ScreenTestBase
         Assert.True(Run(() => !GameMgr.PcOwn.m_MailInfoMap.ContainsKey(mail.No)));
         Assert.Empty(pc.Mails);
         Assert.Equal(gold + 50, pc.Money[0]);
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == gold + 50));   // told to the client
+    }
+
+    const int Device = 1;
+
+    /// <summary>Another player's device: the library's session to the server, signed in as a member and in play with its PC of race 1.</summary>
+    NetworkMgr OtherDevice(long memberNo)
+    {
+        ReceiveBase receive = new ReceiveBase();
+        bool entered = false;
+        receive.AddEventReceive((ushort)SgTrGamePc.eSgTrGamePcTotalInfoAck, (s, p) => entered = true);
+        receive.SetIgnoreChecker(id => false);
+        NetworkMgr device = new NetworkMgr();
+        device.Connect(Device, "127.0.0.1", m_Server.Port.ToString(), receive);
+        Assert.True(Run(() => device.IsConnected(Device)));
+        device.SendAccountLogin(Device, 0, "device" + memberNo, "en", "", memberNo);
+        device.SendAccountPlayRaceSelect(Device, 1, false);
+        Assert.True(Run(() => { device.Update(); return entered; }));
+        return device;
+    }
+
+    [Fact]
+    public void OwnGuild_PointsMedalsRecommendedGuildsAndJoinQueueShown_AndAMatesUnitsReachTheCastle()
+    {
+        Pc pc = null, ally = null, applicant = null;
+        Guild builders = null;
+        Structure camp = null;
+        Assert.True(EnterVillage(p =>
+        {
+            pc = p;
+            p.Structures.Add(new Structure { Tid = 70000, Id = p.NextStructureId++, X = 10, Z = 10 });   // a guild castle
+            Social s = Social.Of(m_Server.World);
+            builders = s.Create(p, "Builders");
+            builders.JoinType = (byte)GuildJoinType.Manual;
+            ally = m_Server.World.CreatePc(m_Server.World.GetOrCreateAccount("member:2001", out _), 1, "Ally");
+            ally.Structures.Add(camp = new Structure { Tid = 63100, Id = ally.NextStructureId++, StorageTid = 10100, StorageCnt = 5 });
+            builders.Members[ally.No] = (byte)GuildMemberGrade.Member;
+            applicant = m_Server.World.CreatePc(m_Server.World.GetOrCreateAccount("member:2002", out _), 1, "Applicant");
+            s.Create(m_Server.World.CreatePc(m_Server.World.GetOrCreateAccount("other", out _), 1, "Founder"), "Hunters").JoinType = (byte)GuildJoinType.Auto;
+        }));
+        lock (m_Server.World.Lock) { builders.Point = 120; builders.Medal = 30; }    // what the members earned since the login
+
+        GuildUI guild = Screen<GuildUI>("UIGuild");
+        GameMgr.UI.Open("UIGuild");                                        // asks for the guild's points and medals
+        Assert.True(Run(() => GameMgr.Guild.MyGuildInfoEx._Point == 120 && GameMgr.Guild.MyGuildInfoEx._Medal == 30));
+        guild.Callback_ChangeMainTab((int)GuildUI.Page.Search);            // the search page starts with guilds to join
+        Assert.True(Run(() => GameMgr.Guild.SearchedGuilds?.Count == 1));
+        Assert.Equal("Hunters", GameMgr.Guild.SearchedGuilds[0]._GuildNm);
+
+        NetworkMgr applicantDevice = OtherDevice(2002);
+        applicantDevice.SendGuildJoin(Device, builders.No);               // Builders screens its members: the request waits
+        Assert.True(Run(() => builders.JoinQueue.Contains(applicant.No)));
+        guild.Callback_ChangeMainTab((int)GuildUI.Page.Visit);
+        guild.Callback_Visit_ClickManagement();                           // the management page lists the requests
+        Assert.True(Run(() => GameMgr.Guild.JoinMembers?.SingleOrDefault()?._Name == "Applicant"));
+        Assert.False(builders.Members.ContainsKey(applicant.No));
+
+        GuildRequestArmyUI army = Screen<GuildRequestArmyUI>("UIGuildRequestArmy");
+        army.Callback_ClickReqBtn();
+        MessageBox box = GameMgr.Message.GetMessgeBox().GetComponent<MessageBox>();
+        box.Callback_Button1_Click(box.m_Parameters);
+        Assert.True(Run(() => builders.UnitRequests.ContainsKey(pc.No)));
+        NetworkMgr allyDevice = OtherDevice(2001);
+        allyDevice.SendStructureGuildUnitDonate(Device, pc.No, camp.Id, 10100, 1, 2);    // two soldiers from the ally's camp
+        Assert.True(Run(() => GameMgr.Guild.GuildArmyList.Any(u => u._Tid == 10100 && u._Cnt == 2)));   // in the castle, without a new login
+        Assert.Equal(2, builders.UnitRequests[pc.No].Curr);
+        applicantDevice.Destroy();
+        allyDevice.Destroy();
     }
 
     [Fact]

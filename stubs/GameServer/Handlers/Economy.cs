@@ -13,6 +13,8 @@ namespace GameServerStandIn
     public class ShopRow
     {
         public uint Tid; public List<uint> Slots = new List<uint>(); public uint RefreshSec, RefreshPrice, FreeBoxTid, FreeBoxCooldownSec, FreeBoxMax;
+        /// <summary>The hours of the day (UTC) at which the free box refills (FreeBoxTimeForInit).</summary>
+        public List<uint> FreeBoxRefillHours = new List<uint>();
         public byte RefreshPayType, RefreshPayKind;
     }
 
@@ -42,6 +44,8 @@ namespace GameServerStandIn
         /// <summary>Events the operator has running, by TID: type (GameEventType), kind and value (for FreeTime: seconds finished free).</summary>
         public readonly Dictionary<uint, (byte type, byte kind, uint value)> Events = new Dictionary<uint, (byte, byte, uint)>();
         public const int LoginEventSlots = 10;
+        /// <summary>The seconds of work finished free while FreeTime events run: the largest one's, as the client prices it.</summary>
+        public uint FreeTime => Events.Values.Where(e => e.type == (byte)GameEventType.FreeTime).Select(e => e.value).DefaultIfEmpty(0u).Max();
 
         /// <summary>The operator starts an event (or ends it): every client in play hears of it at once; returns how many did.</summary>
         public static int SetEvent(GameServer server, uint tid, GameEventType type, uint value, bool run = true)
@@ -109,6 +113,7 @@ namespace GameServerStandIn
                 Tid = U(c("TID")), Slots = c("ShopSlot").Split('|').Where(x => x.Length > 0).Select(uint.Parse).ToList(), RefreshSec = U(c("RefreshTime")),
                 RefreshPayType = (byte)U(c("RefreshPriceType")), RefreshPayKind = (byte)U(c("RefreshPriceKind")), RefreshPrice = U(c("RefreshPriceValue")),
                 FreeBoxTid = U(c("FreeBoxTid")), FreeBoxCooldownSec = U(c("FreeBoxCooltimeForPickedUp")), FreeBoxMax = U(c("FreeBoxOpenedMaxCount")),
+                FreeBoxRefillHours = c("FreeBoxTimeForInit").Split('|').Where(x => x.Length > 0).Select(uint.Parse).ToList(),
             }).FirstOrDefault();
         }
 
@@ -216,6 +221,7 @@ namespace GameServerStandIn
         {
             byte type = r._Reader.ReadByte();
             ShopRow row = Economy.ShopOf(pc);
+            RefillFreeBox(pc);
             if (row == null || pc.FreeBoxOpened >= row.FreeBoxMax || pc.FreeBoxNext > DateTime.UtcNow) { c.Nak(r._ID, ErrFreeBoxWait); return; }
             RewardRow reward = Economy.Of(c.World).Draw(row.FreeBoxTid);
             if (reward == null) { c.Nak(r._ID, ErrNoItem); return; }
@@ -250,9 +256,21 @@ namespace GameServerStandIn
 
         static uint ShopRemain(Client c, Pc pc) => VillageArea.Remain(Economy.Of(c.World).Shops[pc.No].refreshAt);
 
-        static void FreeBox(BinaryWriter w, Pc pc)
+        /// <summary>Once its refill time has come the free box is full again, until the next of the shop row's refill hours.</summary>
+        static void RefillFreeBox(Pc pc)
         {
-            w.Write(VillageArea.Remain(pc.FreeBoxNext)); w.Write(ProgressArea.FreeBoxCash); w.Write(pc.FreeBoxOpened);
+            if (pc.FreeBoxRefill > DateTime.UtcNow) return;
+            pc.FreeBoxOpened = 0;
+            DateTime now = DateTime.UtcNow;
+            pc.FreeBoxRefill = (Economy.ShopOf(pc)?.FreeBoxRefillHours ?? new List<uint>()).DefaultIfEmpty(0u)
+                .Select(h => now.Date.AddHours(h)).Select(t => t > now ? t : t.AddDays(1)).Min();
+        }
+
+        /// <summary>The free box as the client reads it: seconds to its refill, seconds of its cool time left, boxes opened.</summary>
+        public static void FreeBox(BinaryWriter w, Pc pc)
+        {
+            RefillFreeBox(pc);
+            w.Write(VillageArea.Remain(pc.FreeBoxRefill)); w.Write(VillageArea.Remain(pc.FreeBoxNext)); w.Write(pc.FreeBoxOpened);
         }
 
         static void Slots(BinaryWriter w, List<ShopSlot> stock) { w.Write((byte)stock.Count); foreach (ShopSlot s in stock) Slot(w, s); }

@@ -6,8 +6,6 @@ namespace GameServerStandIn
 {
     public class ProgressArea : IArea
     {
-        public const uint FreeBoxCash = 5;
-
         public void Register(Dictionary<ushort, Handler> h)
         {
             h[PacketID.Protocol_Tutorial_OnProtocol_Tutorial_List] = VillageArea.Pc((c, r, pc) => c.Reply(r, w => { w.Write((byte)pc.Tutorials.Count); foreach (uint t in pc.Tutorials) w.Write(t); }));
@@ -29,7 +27,7 @@ namespace GameServerStandIn
             h[PacketID.Protocol_Shop_OnProtocol_FreeBox_Info] = VillageArea.Pc((c, r, pc) =>
             {
                 byte type = r._Reader.ReadByte();
-                c.Reply(r, w => { w.Write(type); w.Write(VillageArea.Remain(pc.FreeBoxNext)); w.Write(FreeBoxCash); w.Write(pc.FreeBoxOpened); });
+                c.Reply(r, w => { w.Write(type); EconomyArea.FreeBox(w, pc); });
             });
             h[PacketID.Protocol_Hero_OnHeroList] = VillageArea.Pc((c, r, pc) => c.Reply(r, w => { var all = ArmyArea.HeroList(pc); w.Write((byte)all.Count); foreach (Hero x in all) w.HeroInfo(x); }));
             h[PacketID.Protocol_HeroRequest_OnHeroRequestList] = VillageArea.Pc(ArmyArea.HeroRequestList);

@@ -13,11 +13,14 @@ namespace GameServerStandIn
         public uint No; public string Name = "", Intro = "", Notice = "";
         public byte[] Emblem = new byte[8];
         public byte JoinType; public int NeedTrophy; public byte Lv = 1;
+        public int Medal, Point;
         public DateTime Created = DateTime.UtcNow;
         public readonly Dictionary<long, byte> Members = new Dictionary<long, byte>();    // PC number -> grade
         public readonly List<(DateTime time, byte type, Pc pc, long value)> History = new List<(DateTime, byte, Pc, long)>();
         public readonly List<(byte kind, Pc pc, string text, ushort lang)> Chat = new List<(byte, Pc, string, ushort)>();
         public readonly HashSet<long> FriendlyApplied = new HashSet<long>();
+        /// <summary>PCs that asked to join a guild that screens its members, in the order they asked.</summary>
+        public readonly List<long> JoinQueue = new List<long>();
         /// <summary>Open army requests by the requesting PC's number.</summary>
         public readonly Dictionary<long, UnitRequest> UnitRequests = new Dictionary<long, UnitRequest>();
         public const byte MemberMax = 30;
@@ -78,6 +81,11 @@ namespace GameServerStandIn
             h[PacketID.Protocol_Guild_OnProtocol_Guild_Create] = VillageArea.Pc(GuildCreate);
             h[PacketID.Protocol_Guild_OnProtocol_Guild_Search] = VillageArea.Pc(GuildSearch);
             h[PacketID.Protocol_Guild_OnProtocol_Guild_Join] = VillageArea.Pc(GuildJoin);
+            h[PacketID.Protocol_Guild_OnProtocol_Guild_Recommend] = VillageArea.Pc(GuildRecommend);
+            h[PacketID.Protocol_Guild_OnProtocol_Guild_Medal] = VillageArea.Pc((c, r, pc) => GuildOfNo(c, r, g => c.Reply(r, w => w.Write(g.Medal))));
+            h[PacketID.Protocol_Guild_OnProtocol_Guild_Point] = VillageArea.Pc((c, r, pc) => GuildOfNo(c, r, g => c.Reply(r, w => w.Write(g.Point))));
+            h[PacketID.Protocol_Guild_OnProtocol_Guild_JoinQList] = VillageArea.Pc((c, r, pc) => InGuild(c, r, pc, g =>
+                c.Reply(r, w => MemberInfos(w, g, c.World.Accounts.Values.SelectMany(a => a.Pcs.Values).Where(p => g.JoinQueue.Contains(p.No) && Social.Of(c.World).GuildOf(p) == null).ToList()))));
             h[PacketID.Protocol_Guild_OnProtocol_Guild_Info] = VillageArea.Pc(GuildInfo);
             h[PacketID.Protocol_Guild_OnProtocol_Guild_MemberList] = VillageArea.Pc(GuildMemberList);
             h[PacketID.Protocol_Guild_OnProtocol_Guild_HistoryAll] = VillageArea.Pc(GuildHistoryAll);
@@ -104,6 +112,14 @@ namespace GameServerStandIn
         {
             Guild g = Social.Of(c.World).GuildOf(pc);
             if (g == null) c.Nak(r._ID, ErrNotInGuild); else then(g);
+        }
+
+        /// <summary>The guild whose number the request carries.</summary>
+        static void GuildOfNo(Client c, PacketReader r, Action<Guild> then)
+        {
+            uint no = r._Reader.ReadUInt32();
+            Guild g = Social.Of(c.World).Guilds.Find(x => x.No == no);
+            if (g == null) c.Nak(r._ID, ErrGuildNotFound); else then(g);
         }
 
         /// <summary>Every client in play (a PC entered), optionally only those <paramref name="to"/> accepts.</summary>
@@ -213,7 +229,8 @@ namespace GameServerStandIn
 
         /// <summary>
         /// Units given from one of the donor's camps to a guild mate's open request: they leave the camp, fill the
-        /// request by their cost, and go into the requester's castle.
+        /// request by their cost, and go into the requester's castle (told to the requester before its request's renewed line,
+        /// which replaces the progress the client adds for them).
         /// </summary>
         static void UnitDonate(Client c, PacketReader r, Pc pc)
         {
@@ -236,6 +253,8 @@ namespace GameServerStandIn
                 if (i < 0) units.Add((tid, lv, cnt)); else units[i] = (tid, lv, units[i].cnt + cnt);
                 c.Send((ushort)SgTrGameStructure.eSgTrGameStructureGuildUnitDonateNtf);
                 Pc requester = c.World.Accounts.Values.SelectMany(a => a.Pcs.Values).First(p => p.No == target);
+                foreach (Client x in Players(c, x => x.Pc == requester))                 // the requester's castle takes them in
+                    x.Send((ushort)SgTrGameStructure.eSgTrGameStructureGuildUnitInfoNtf, w => { w.Write(target); w.Write(pc.No); w.Write(tid); w.Write(lv); w.Write(cnt); });
                 SendGuildChat(c, g, (byte)ChatGuildKind.UnitReq, requester, q.Text);
             });
         }
@@ -266,16 +285,22 @@ namespace GameServerStandIn
 
         // ---- mail ----------------------------------------------------------------------------------------------
 
-        /// <summary>Takes the mail's gift (money kinds 0-2 and cash) and deletes it.</summary>
+        /// <summary>Takes the mail's gift (money kinds 0-2 and cash), tells the client its new money or cash, and deletes it.</summary>
         static void MailReceipt(Client c, PacketReader r, Pc pc)
         {
             uint no = r._Reader.ReadUInt32();
             Mail m = pc.Mails.Find(x => x.No == no && x.Expire > DateTime.UtcNow);
             if (m == null) { c.Reply(r, w => { w.Write(ErrMailNotFound); w.Write(no); }); return; }
             if (m.GiftType == (byte)RewardType.Money && m.GiftKind < 3)
+            {
                 pc.Money[m.GiftKind] = Math.Min(pc.MoneyMax[m.GiftKind], pc.Money[m.GiftKind] + m.GiftValue);
+                EconomyArea.SendMoney(c, pc);
+            }
             else if (m.GiftType == (byte)RewardType.Cash)
+            {
                 pc.Account.Cash += m.GiftValue;
+                EconomyArea.SendCash(c, pc);
+            }
             pc.Mails.Remove(m);
             c.Reply(r, w => { w.Write(0u); w.Write(no); });
         }
@@ -316,7 +341,19 @@ namespace GameServerStandIn
             c.Reply(r, w => { w.Write((byte)found.Count); foreach (Guild g in found) GuildInfoEx(w, g); });
         }
 
-        /// <summary>An open guild takes the PC at once; a guild that screens its members only notes the request.</summary>
+        /// <summary>
+        /// Guilds the PC could join, for the search page before a word is typed: not its own, with room, and asking no
+        /// more trophies than it has. The search's reply (the request has no reply id of its own).
+        /// </summary>
+        static void GuildRecommend(Client c, PacketReader r, Pc pc)
+        {
+            Social s = Social.Of(c.World);
+            Guild own = s.GuildOf(pc);
+            List<Guild> found = s.Guilds.Where(g => g != own && g.Members.Count < Guild.MemberMax && g.NeedTrophy <= pc.Trophy[0]).Take(50).ToList();
+            c.Send((ushort)SgTrGameGuild.eSgTrGameGuildSearchAck, w => { w.Write((byte)found.Count); foreach (Guild g in found) GuildInfoEx(w, g); });
+        }
+
+        /// <summary>An open guild takes the PC at once; a guild that screens its members notes the request in its join queue.</summary>
         static void GuildJoin(Client c, PacketReader r, Pc pc)
         {
             uint no = r._Reader.ReadUInt32();
@@ -331,6 +368,7 @@ namespace GameServerStandIn
                 g.Members[pc.No] = (byte)GuildMemberGrade.Member;
                 g.History.Add((DateTime.UtcNow, (byte)GuildHistoryType.Join, pc, 0));
             }
+            else if (!g.JoinQueue.Contains(pc.No)) g.JoinQueue.Add(pc.No);
             c.Reply(r, w => { w.Write(requested); GuildInfoEx(w, g); });
         }
 
@@ -347,16 +385,19 @@ namespace GameServerStandIn
             Guild g = Social.Of(c.World).Guilds.Find(x => x.No == no);
             if (g == null) { c.Nak(r._ID, ErrGuildNotFound); return; }
             List<Pc> members = c.World.Accounts.Values.SelectMany(a => a.Pcs.Values).Where(p => g.Members.ContainsKey(p.No)).ToList();
-            c.Reply(r, w =>
+            c.Reply(r, w => MemberInfos(w, g, members));
+        }
+
+        /// <summary>ReadGuildMemberInfo for each PC, after their count; one not yet a member has grade 0.</summary>
+        static void MemberInfos(BinaryWriter w, Guild g, List<Pc> pcs)
+        {
+            w.Write((byte)pcs.Count);
+            foreach (Pc m in pcs)
             {
-                w.Write((byte)members.Count);
-                foreach (Pc m in members)
-                {
-                    w.Write(m.No); w.Str(m.Name, 17); w.Write(m.Race); w.Write(m.Lv); w.Write(m.MainHeroTid);
-                    w.Write(m.Trophy[0]); w.Write(m.Rank); w.Write((byte)0); w.Write(g.Members[m.No]);
-                    w.Write(0u); w.Write(0); w.Write(0); w.FileTime(DateTime.MinValue); w.Write(false);
-                }
-            });
+                w.Write(m.No); w.Str(m.Name, 17); w.Write(m.Race); w.Write(m.Lv); w.Write(m.MainHeroTid);
+                w.Write(m.Trophy[0]); w.Write(m.Rank); w.Write((byte)0); w.Write(g.Members.TryGetValue(m.No, out byte grade) ? grade : (byte)0);
+                w.Write(0u); w.Write(0); w.Write(0); w.FileTime(DateTime.MinValue); w.Write(false);
+            }
         }
 
         static void GuildHistoryAll(Client c, PacketReader r, Pc pc) => InGuild(c, r, pc, g => c.Reply(r, w =>
@@ -468,7 +509,7 @@ namespace GameServerStandIn
             GuildInfo(w, g);
             w.FileTime(g == null ? DateTime.MinValue : g.Created);
             w.Write(g == null ? (byte)0 : g.JoinType);
-            w.Write(0); w.Write(0);
+            w.Write(g == null ? 0 : g.Medal); w.Write(g == null ? 0 : g.Point);
             w.Write(g == null ? (byte)0 : g.Lv);
             w.Write(0u);
             w.Write(g == null ? (byte)0 : (byte)g.Members.Count);

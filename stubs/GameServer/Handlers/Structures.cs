@@ -244,7 +244,9 @@ namespace GameServerStandIn
             {
                 if (!useCash) { c.Nak(r._ID, Err.NotFinished, remain); return; }
                 LvStatRow st = ObjectTables.Stat(s.Tid, s.Lv + 1);
-                if (!PayCash(pc, TimeCash(c.World, remain, st?.BuildTime ?? remain, st?.ReqWorker ?? 1))) { c.Nak(r._ID, Err.NotEnoughCash, s.Id); return; }
+                uint cash = remain <= Economy.Of(c.World).FreeTime ? 0 : TimeCash(c.World, remain, st?.BuildTime ?? remain, st?.ReqWorker ?? 1);   // a running FreeTime event finishes it free
+                if (!PayCash(pc, cash)) { c.Nak(r._ID, Err.NotEnoughCash, s.Id); return; }
+                EconomyArea.SendCash(c, pc);
             }
             StartTimer(s, 0);
             s.Lv++;
