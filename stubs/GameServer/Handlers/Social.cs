@@ -13,7 +13,7 @@ namespace GameServerStandIn
         public uint No; public string Name = "", Intro = "", Notice = "";
         public byte[] Emblem = new byte[8];
         public byte JoinType; public int NeedTrophy; public byte Lv = 1;
-        public int Medal, Point;
+        public int Medal, Point;          // the guild's medals and contribution points, as the guild screen asks for them (kept, not earned here)
         public DateTime Created = DateTime.UtcNow;
         public readonly Dictionary<long, byte> Members = new Dictionary<long, byte>();    // PC number -> grade
         public readonly List<(DateTime time, byte type, Pc pc, long value)> History = new List<(DateTime, byte, Pc, long)>();
