@@ -223,8 +223,8 @@ public class StructureHeroDefence : StructureBase
         base.InitSelectMenuEvent();
 
         // action.
-        UIMgr.RegisterBtnEvent(this, "DoAction", m_StructureHUD.m_refStructureSelect_Normal, "ActionBtn");
-        UIMgr.RegisterBtnEvent(this, "DoAction", m_StructureHUD.m_refSelect_Boost_ThreeBtn, "ActionBtn");
+        UIMgr.RegisterBtnEvent(this, "DoAction", m_StructureHUD.m_refStructureSelect_Normal, "ActionBtn", true);
+        UIMgr.RegisterBtnEvent(this, "DoAction", m_StructureHUD.m_refSelect_Boost_ThreeBtn, "ActionBtn", true);
 
         // boost.
         UIMgr.RegisterBtnEvent(this, "DoBoost", m_StructureHUD.m_refSelect_Boost_ThreeBtn, "BoostBtn");

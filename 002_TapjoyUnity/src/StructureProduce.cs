@@ -122,7 +122,7 @@ public class StructureProduce : StructureBase
 
         InitMoneyIcon();
 
-        m_kCollectBtn = UIMgr.RegisterBtnEvent(this, "DoAction", m_StructureHUD.m_refStructureSelect_Normal, "ActionBtn");
+        m_kCollectBtn = UIMgr.RegisterBtnEvent(this, "DoAction", m_StructureHUD.m_refStructureSelect_Normal, "ActionBtn", true);
         // Assumes the action button exists; this copies its enabled state to the menu button.
         m_kCollectBtn.isEnabled = m_StructureHUD.m_StructureActionBtn.isEnabled;
     }

@@ -119,8 +119,8 @@ public class StructureRaceSkill : StructureBase
         base.InitSelectMenuEvent();
 
         // upgrade.
-        UIMgr.RegisterBtnEvent(this, "DoAction", m_StructureHUD.m_refStructureSelect_Normal, "ActionBtn");
-        UIMgr.RegisterBtnEvent(this, "DoAction", m_StructureHUD.m_refSelect_Boost_ThreeBtn, "ActionBtn");
+        UIMgr.RegisterBtnEvent(this, "DoAction", m_StructureHUD.m_refStructureSelect_Normal, "ActionBtn", true);
+        UIMgr.RegisterBtnEvent(this, "DoAction", m_StructureHUD.m_refSelect_Boost_ThreeBtn, "ActionBtn", true);
 
         // cancel.
         UIMgr.RegisterBtnEvent(this, "DoCancel", m_StructureHUD.m_refSelect_Boost_ThreeBtn, "CancelBtn");

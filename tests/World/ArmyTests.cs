@@ -8,7 +8,7 @@ using Xunit;
 [Collection("Player")]
 public class ArmyTests : WorldFixture
 {
-    const uint Barrack = 63000, Soldier = 10100, RaceSkill = 900001, RaceSkillHall = 66000;
+    const uint Barrack = 63000, Camp = 63100, GoldMine = 61000, Soldier = 10100, RaceSkill = 900001, RaceSkillHall = 66000;
     const uint Lab = 67000, Tower = 68000;
     const uint Hero = 12000, HeroHall = 65000, HeroCamp = 65100, HeroTower = 65200, Request = 1;
 
@@ -25,11 +25,10 @@ public class ArmyTests : WorldFixture
     static T Field<T>(object o, string name) =>
         (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
 
-    /// <summary>The structure's menu action, as its HUD button calls it; returns the screen it opens.</summary>
+    /// <summary>The touch on the structure and its menu's action button; returns the screen it opens.</summary>
     static T Act<T>(Structure s, string screen) where T : WrapUIBase
     {
-        Assert.True(GameMgr.PcOwn.GetStructure(s.Id, out StructureBase b));
-        b.DoAction();
+        Touch(s, "ActionBtn");
         return (T)GameMgr.UI.Get(screen);
     }
 
@@ -71,12 +70,35 @@ public class ArmyTests : WorldFixture
     }
 
     [Fact]
+    public void ACampThatTrains_IsTouchedAndBoosted_AndItsUnitsArrive()
+    {
+        Structure camp = null;
+        Pc pc = EnterVillage(p => { camp = Add(p, Camp, 1, 4, 4); p.Money[0] = 5000; p.Account.Cash = 1000; });
+        Act<CreatureListUI>(camp, "UICreatureList").Callback_CreatureListClick(Slot(Soldier));
+        Assert.True(Run(() => camp.JobType != 0 && GameMgr.PcOwn.GetStructure(camp.Id, out StructureBase b) && b.IsWorking()));
+
+        Touch(camp, "BoostBtn");                                                  // the working camp's menu
+        Confirm();
+
+        uint units = GameMgr.TableObjectLvStat.Get(Camp + 1).Capacity;
+        Assert.True(Run(() => camp.StorageCnt == units && GameMgr.PcOwn.GetStructureStorage(camp.Id)?.m_Storage._Cnt == units));
+        Assert.True(pc.Account.Cash < 1000);
+        Assert.Equal(0, camp.JobType);
+    }
+
+    [Fact]
     public void RaceSkillUpgrade_FromItsScreen_RaisesTheSkillLevel()
     {
-        Structure hall = null;
-        Pc pc = EnterVillage(p => { hall = Add(p, RaceSkillHall, 2, 4, 4); p.Account.Cash = 100; });
+        Structure hall = null, barrack = null, mine = null;
+        Pc pc = EnterVillage(p => { hall = Add(p, RaceSkillHall, 2, 4, 4); barrack = Add(p, Barrack, 1, 10, 4); mine = Add(p, GoldMine, 1, 4, 10); p.Account.Cash = 100; });
         ulong gold = pc.Money[0];
+        Act<CreatureUpgradeUI>(barrack, "UICreatureUpgrade").Close();
         RaceSkillUpgradeUI screen = Act<RaceSkillUpgradeUI>(hall, "UIRaceSkillUpgrade");
+        Assert.False(GameMgr.UI.Get("UICreatureUpgrade").IsOpen());              // a tap on the shared action button does the touched structure's action alone
+        screen.Close();
+        Touch(mine, "ActionBtn");                                                 // the mine's collect
+        Assert.False(screen.IsOpen());
+        screen = Act<RaceSkillUpgradeUI>(hall, "UIRaceSkillUpgrade");
 
         screen.Callback_SkillUpgradeClick(Slot(RaceSkill));
         screen.MsgCB_UpgradeCashClickOK();
@@ -105,11 +127,15 @@ public class ArmyTests : WorldFixture
         Assert.True(Run(() => Field<HeroInfo>(list, "m_HeroInfo")._Lv == 1));          // the buy's reply hands the screen the hired hero
         Assert.Equal(gold - GameMgr.TableObject.Get(Hero).OpenPriceValue, pc.Money[0]);
 
-        list.Callback_HeroLevelUpCashClickOK();                                  // the boost box's OK on the hired hero
+        list.Callback_HeroListClick(Slot(Hero));                                 // the hired hero's page
+        Assert.False(Field<GameObject>(list, "m_UpgradeLimit").activeSelf);     // the hall's level reaches the next level's LimitLevel
+        list.Callback_HeroLevelUpCashClick();
+        Confirm();                                                               // the boost box's OK on the hired hero
         Assert.True(Run(() => GameMgr.PcOwn.GetHeroInfo(Hero)._Lv == 2));
         Assert.Equal(50 - GameMgr.TableObjectLvStat.Get(Hero + 2).ReqRune, pc.Rune[0]);
         list.Callback_MainHeroOK();
         Assert.True(Run(() => GameMgr.PcOwn.MainHeroTID == Hero));
+        list.Callback_Close();
 
         HeroCampUI campScreen = Act<HeroCampUI>(camp, "UIHeroCamp");
         campScreen.Callback_HeroListClick(Hero);
@@ -118,6 +144,7 @@ public class ArmyTests : WorldFixture
         Assert.Equal(Hero, pc.AttackHeroTid);
 
         HeroDefenceUI towerScreen = Act<HeroDefenceUI>(tower, "UIHeroDefence");
+        Assert.False(list.IsOpen());                                             // the hall's action, once on the same button, stays off the tower's
         towerScreen.Callback_HeroListClick(Hero);
         towerScreen.Callback_HeroSelectOK();                                     // the attack hero moves to the tower: confirmed
         Assert.True(Run(() => GameMgr.PcOwn.GetHeroInfo(Hero)._DefenceStructureNo == tower.Id));

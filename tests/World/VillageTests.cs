@@ -32,14 +32,6 @@ public class VillageTests : WorldFixture
 
     static StructureBase Client(Structure s) => GameMgr.PcOwn.GetStructure(s.Id, out StructureBase b) ? b : null;
 
-    /// <summary>The tap on the open message box's first (confirm) button, with the parameters the box hands its buttons.</summary>
-    static void Confirm()
-    {
-        MessageBox box = (MessageBox)typeof(MessageMgr).GetField("m_MessageBox", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameMgr.Message);
-        Assert.True(box != null, "no message box is open");
-        box.Callback_Button1_Click(box.m_Parameters);
-    }
-
     /// <summary>The boost box prices a second of work at a cash (contents options 220-221, as the login sends them).</summary>
     void CashPerSecond()
     {
@@ -204,7 +196,7 @@ public class VillageTests : WorldFixture
     {
         Structure s = null;
         Pc pc = Village(p => s = Add(p, GoldMine, 1, 4, 4));
-        GameMgr.PcOwn.GetHallStructure().DoAction();          // the hall's layout button
+        Touch(pc.Structures[0], "ActionBtn");                 // the hall's layout button
         LayoutUI ui = (LayoutUI)GameMgr.UI.Get("UILayout");
         ui.Callback_SelectLayout(0);
         ui.Callback_CopyMapClicked();

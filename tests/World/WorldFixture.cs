@@ -1,5 +1,7 @@
 // The Player in the village of a known PC, against the game server stand-in in-process (shared by the world tests).
 using System;
+using System.Linq;
+using System.Reflection;
 using GameServerStandIn;
 using UnityEngine;
 using Xunit;
@@ -38,6 +40,27 @@ public abstract class WorldFixture : IDisposable
         m_Player = GamePlayer.Start(null, m_Server);
         Assert.True(Run(() => m_Player.InVillage, 60));
         return pc;
+    }
+
+    /// <summary>The tap on the open message box's first (confirm) button, with the parameters the box hands its buttons.</summary>
+    protected static void Confirm()
+    {
+        MessageBox box = (MessageBox)typeof(MessageMgr).GetField("m_MessageBox", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameMgr.Message);
+        Assert.True(box != null, "no message box is open");
+        box.Callback_Button1_Click(box.m_Parameters);
+    }
+
+    /// <summary>The touch on the structure, as ProcGame hands it to the selector, then a button of the select menu it shows.</summary>
+    protected static void Touch(Structure s, string button)
+    {
+        Assert.True(GameMgr.PcOwn.GetStructure(s.Id, out StructureBase b));
+        GameMgr.ObjectSelector.Select(b);
+        StructureHUD hud = b.m_StructureHUD;
+        GameObject menu = !b.m_bShowSelect_Boost ? hud.m_refStructureSelect_Normal
+            : new[] { hud.m_refSelect_Boost_TwoBtn, hud.m_refSelect_Boost_ThreeBtn, hud.m_refSelect_Boost_FourBtn }.First(m => m.activeSelf);
+        Transform btn = menu.transform.Find(button);
+        Assert.True(btn.gameObject.activeSelf, button + " is not shown");
+        EventDelegate.Execute(btn.GetComponent<UIButton>().onClick);
     }
 
     protected static Structure Add(Pc pc, uint tid, byte lv, byte x, byte z)
