@@ -78,9 +78,6 @@ namespace GameServerStandIn
     public class World
     {
         public const byte RaceNone = 4;           // a race value >= 4 means "no race"
-        public static readonly ulong[] StartMoney = { 1000, 1000, 0 };
-        public static readonly ulong[] StartMoneyMax = { 5000, 5000, 1000 };
-        public const uint StartCash = 500;
         public const uint DeleteGraceSec = 24 * 3600;
         public const byte MapCenter = 20;         // grid position of the hall
 
@@ -93,9 +90,7 @@ namespace GameServerStandIn
         public readonly Dictionary<string, Account> Accounts = new Dictionary<string, Account>();
         public readonly object Lock = new object();
         long m_NextAccountNo = 1, m_NextPcNo = 1000;
-        List<(uint tid, byte race, byte type, byte kind)> m_Objects;
 
-        public string TablesDir { get; set; }
         public Action<string> Log = s => { };
 
         public World()
@@ -116,7 +111,7 @@ namespace GameServerStandIn
             created = !Accounts.TryGetValue(key, out Account a);
             if (created)
             {
-                a = new Account { Key = key, No = m_NextAccountNo++, Cash = StartCash };
+                a = new Account { Key = key, No = m_NextAccountNo++ };
                 Accounts.Add(key, a);
             }
             return a;
@@ -147,53 +142,39 @@ namespace GameServerStandIn
         public bool NameTaken(string name) =>
             Accounts.Values.SelectMany(a => a.Pcs.Values).Any(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase));
 
+        /// <summary>A new PC starts from its race's row (TableRace.csv): money, cash, trophies and its hero, hired and main.</summary>
         public Pc CreatePc(Account a, byte race, string name)
         {
             Pc pc = new Pc { Account = a, No = m_NextPcNo++, Race = race, Name = name };
-            Array.Copy(StartMoney, pc.Money, 3);
-            Array.Copy(StartMoneyMax, pc.MoneyMax, 3);
+            RaceRow row = ObjectTables.Race(race) ?? new RaceRow();
+            Array.Copy(row.Money, pc.Money, 3);
+            a.Cash += row.Cash;
+            pc.Trophy[0] = row.Trophy;
+            if (row.HeroTid != 0) { pc.Heroes.Add(new Hero { Tid = row.HeroTid }); pc.MainHeroTid = row.HeroTid; }
             foreach (uint tid in StartStructures(race))
                 pc.Structures.Add(new Structure { Tid = tid, Id = pc.NextStructureId++, X = MapCenter, Z = MapCenter });
+            pc.MoneyMax = MoneyMax(pc);
             pc.Workers.Add(StructureArea.DefaultWorker(race));
             a.Pcs[race] = pc;
             return pc;
         }
 
-        /// <summary>Halls (structure type 1, kind 0) of the race in the object table.</summary>
-        public IEnumerable<uint> StartStructures(byte race)
+        /// <summary>The PC's storage cap: the MoneyCapacity of its hall's and storages' levels (TableObjectLvStat.csv).</summary>
+        public static ulong[] MoneyMax(Pc pc)
         {
-            LoadObjects();
-            return m_Objects.Where(o => o.type == 1 && o.kind == 0 && o.race == race).Select(o => o.tid).Take(1);
-        }
-
-        void LoadObjects()
-        {
-            if (m_Objects != null) return;
-            m_Objects = new List<(uint, byte, byte, byte)>();
-            string file = FindTable("TableObject.csv");
-            if (file == null) { Log("TableObject.csv not found: new villages start empty"); return; }
-            // Rows 0-3 are the header block; columns: TID, Desc, Name, Race, CompleteData, Type, Kind.
-            foreach (string line in File.ReadAllLines(file).Skip(4))
+            ulong[] max = new ulong[3];
+            foreach (Structure s in pc.Structures)
             {
-                string[] c = line.Split(',');
-                if (c.Length < 7 || !uint.TryParse(c[0], out uint tid)) continue;
-                byte.TryParse(c[3], out byte race); byte.TryParse(c[5], out byte type); byte.TryParse(c[6], out byte kind);
-                m_Objects.Add((tid, race, type, kind));
+                ObjectRow o = ObjectTables.Object(s.Tid);
+                LvStatRow st = ObjectTables.Stat(s.Tid, s.Lv);
+                if (o == null || o.Type != 1 || (o.Kind != (byte)StructureKind.Hall && o.Kind != (byte)StructureKind.Storage) || s.Lv == 0 || st == null) continue;
+                for (int i = 0; i < 3; i++) max[i] += st.MoneyCapacity[i];
             }
-            Log($"object table: {m_Objects.Count} rows from {file}");
+            return max;
         }
 
-        string FindTable(string name)
-        {
-            var dirs = new List<string>();
-            if (!string.IsNullOrEmpty(TablesDir)) dirs.Add(TablesDir);
-            foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
-                for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
-                {
-                    dirs.Add(Path.Combine(d.FullName, "Assets", "Tables"));
-                    dirs.Add(Path.Combine(d.FullName, "002_TapjoyUnity", "Assets", "Tables"));
-                }
-            return dirs.Select(d => Path.Combine(d, name)).FirstOrDefault(File.Exists);
-        }
+        /// <summary>Halls (structure type 1, kind 0) of the race in the object table.</summary>
+        public IEnumerable<uint> StartStructures(byte race) =>
+            ObjectTables.Objects.Where(o => o.Type == 1 && o.Kind == 0 && o.Race == race).Select(o => o.Tid).Take(1);
     }
 }

@@ -95,6 +95,7 @@ public class ArmyTests : WorldFixture
         {
             hall = Add(p, HeroHall, 2, 4, 4); camp = Add(p, HeroCamp, 1, 10, 4); tower = Add(p, HeroTower, 1, 4, 10);
             p.Rune[0] = 50; p.Account.Cash = 100;
+            p.Heroes.Clear(); p.MainHeroTid = 0;                                 // a PC without its race's hero yet
         });
         ulong gold = pc.Money[0];
         Assert.True(Run(() => GameMgr.PcOwn.GetHeroInfo(Hero) != null));       // listed by the hero list, not hired (level 0)
@@ -130,7 +131,7 @@ public class ArmyTests : WorldFixture
     {
         foreach (int option in new[] { ServerContents.HERO_SKILL_UPGRADE, 345, (int)ContentsSwitchType.HeroRequest }) m_Server.World.ContentsOptions[option] = 1;
         m_Server.World.ContentsSwitches[(uint)ContentsSwitchType.HeroRequest] = true;
-        Pc pc = EnterVillage(p => p.Heroes.Add(new Hero { Tid = Hero, Lv = 3 }));     // above the recommended level 2: a great success
+        Pc pc = EnterVillage(p => p.Heroes.Find(h => h.Tid == Hero).Lv = 3);         // its race's hero, above the recommended level 2: a great success
         Assert.True(Run(() => GameMgr.PcOwn.GetHereRequestInfo(Request) != null));    // offered with the village
         HeroRequestUI screen = (HeroRequestUI)GameMgr.UI.Get("UIHeroRequest");
         ulong[] money = (ulong[])pc.Money.Clone();
@@ -207,7 +208,7 @@ public class ArmyTests : WorldFixture
     public void HeroHireAndLevelUp_WithoutTheirPrice_AreRefused()
     {
         Structure hall = null;
-        Pc pc = EnterVillage(p => { hall = Add(p, HeroHall, 3, 4, 4); p.Money[0] = 100; });
+        Pc pc = EnterVillage(p => { hall = Add(p, HeroHall, 3, 4, 4); p.Money[0] = 100; p.Heroes.Clear(); p.MainHeroTid = 0; });   // its race's hero not yet hired
 
         GameMgr.Network.SendHeroBuy(NetType.NT_GAME, Hero, false);            // 500 gold asked, 100 held
         Assert.False(Run(() => GameMgr.PcOwn.GetHeroInfo(Hero)?._Lv == 1, 3));
@@ -218,5 +219,23 @@ public class ArmyTests : WorldFixture
         GameMgr.Network.SendStructureJobUpdate(NetType.NT_GAME, hall.Id, (byte)StructureJobType.HeroLvUp, (byte)StructureJobState.Start,
             Hero, 2, (byte)CashUseFlag.FlagTime);                              // level 2 costs fire runes: none held
         Assert.False(Run(() => pc.Heroes[0].Lv == 2 || hall.JobType != 0, 3));
+    }
+
+    [Fact]
+    public void UnitTraining_FromTheCampsScreen_BringsEachUnitAsItsOwnTimeIsUp()
+    {
+        const uint Camp = 63100;
+        Structure camp = null;
+        Pc pc = EnterVillage(p => { camp = Add(p, Camp, 1, 0, 0); camp.StorageTid = Soldier; camp.StorageCnt = 18; });   // room for two more
+        uint unit = GameMgr.TableObjectLvStat.Get(Soldier + 1).BuildTime;
+        CreatureListUI screen = Act<CreatureListUI>(camp, "UICreatureList");
+
+        screen.Callback_CreatureListClick(Slot(Soldier));
+        Assert.True(Run(() => camp.JobCnt == 2));
+
+        Assert.True(Run(() => camp.StorageCnt == 19 && GameMgr.PcOwn.GetStructureStorage(camp.Id).m_Storage._Cnt == 19, unit + 5));
+        Assert.Equal(1u, camp.JobCnt);                                            // the second trains on
+        Assert.True(Run(() => camp.StorageCnt == 20 && GameMgr.PcOwn.GetStructureStorage(camp.Id).m_Storage._Cnt == 20, unit + 5));
+        Assert.Equal(0, camp.JobType);
     }
 }

@@ -292,4 +292,43 @@ public class VillageTests : WorldFixture
         Assert.Equal(money[1], pc.Money[1]);
         Assert.Equal(1, Client(mine).m_Info._Lv);
     }
+
+    [Fact]
+    public void TheMoneyCap_IsTheHallsAndStoragesCapacity_OnBothSides_AsStoragesComeAndGo()
+    {
+        CashPerSecond();
+        m_Server.World.ContentsOptions[StructureArea.DestroyOption] = 1;
+        Pc pc = Village(p => p.Structures[0].Lv = 2);
+        ulong[] hall = GameMgr.TableObjectLvStat.Get(pc.Structures[0].Tid + 2).MoneyCapacity.ToArray();
+        Assert.Equal(hall, GameMgr.PcOwn.MaxMoney);                               // at login, from the level-2 hall
+
+        Structure s = Build(pc, Storage, 4, 4);
+        Client(s).DoBoost();
+        Confirm();
+        ulong[] both = hall.Zip(GameMgr.TableObjectLvStat.Get(Storage + 1).MoneyCapacity, (a, b) => a + b).ToArray();
+        Assert.True(Run(() => s.Lv == 1 && GameMgr.PcOwn.MaxMoney.SequenceEqual(both), 5));
+        Assert.Equal(both, pc.MoneyMax);
+
+        Client(s).DoDelete();
+        Confirm();
+        Assert.True(Run(() => Client(s) == null && GameMgr.PcOwn.MaxMoney.SequenceEqual(hall)));
+        Assert.Equal(hall, pc.MoneyMax);
+    }
+
+    [Fact]
+    public void ABuildTheServerRefuses_IsTakenDown_AndTheMoneyReplyUndoesWhatTheClientTookAhead()
+    {
+        Pc pc = Village();
+        lock (m_Server.World.Lock) pc.Money[0] = 0;        // a raid took the gold on the server meanwhile; the client still shows it
+        int structures = GameMgr.PcOwn.DicStructure.Count;
+
+        GameMgr.Build.SetLastBuiltPos(4, 4);
+        GameMgr.Build.BuildReadyStructure(GoldMine);
+        Assert.True(Run(() => GameMgr.Build.m_BuildingStructure != null));
+        GameMgr.Build.CheckBuildStructure();
+
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == 0 && GameMgr.PcOwn.CurrentMoney[1] == pc.Money[1]));   // the wood taken ahead is back
+        Assert.Equal(structures, GameMgr.PcOwn.DicStructure.Count);
+        Assert.DoesNotContain(pc.Structures, k => k.Tid == GoldMine);
+    }
 }

@@ -205,7 +205,7 @@ namespace GameServerStandIn
             if (s == null) { c.Nak(r._ID, StructureArea.Err.NoStructure); return; }
             bool running = s.JobType == (byte)job && s.JobTid == tid;
             if (state == StructureJobState.Cancel) { if (running) Cancel(c, pc, s); else c.Nak(r._ID, Err.NoJob, tid); return; }
-            if (state == StructureJobState.End) { Finish(c, r, pc, s, cashFlag); return; }
+            if (state == StructureJobState.End) { Finish(c, r, pc, s, cashFlag, cnt); return; }
 
             if (s.JobType != 0 || StructureArea.Working(s)) { c.Nak(r._ID, StructureArea.Err.Busy, s.Id); return; }
             var price = Price(pc, job, tid, cnt);
@@ -229,13 +229,14 @@ namespace GameServerStandIn
             s.JobType = (byte)job; s.JobTid = tid; s.JobCnt = cnt; s.JobRemainSec = instant ? 0 : sec;
             s_Jobs.AddOrUpdate(s, new JobTimer { End = DateTime.UtcNow.AddSeconds(s.JobRemainSec), Paid = cost, PaidRune = rune, PaidAncient = items });
             SendJob(c, s);
-            if (instant) Finish(c, r, pc, s, cashFlag);
+            if (instant) Finish(c, r, pc, s, cashFlag, cnt);
         }
 
-        static void Finish(Client c, PacketReader r, Pc pc, Structure s, byte cashFlag)
+        static void Finish(Client c, PacketReader r, Pc pc, Structure s, byte cashFlag, uint units)
         {
             if (s.JobType == 0) { c.Nak(r._ID, Err.NoJob); return; }
             uint remain = JobRemain(s);
+            if (s.JobType == (byte)StructureJobType.UnitTrain && units < s.JobCnt && (cashFlag & (byte)CashUseFlag.FlagTime) == 0) { TrainPart(c, r, pc, s, units, remain); return; }
             if (remain > StructureArea.FinishToleranceSec)
             {
                 if ((cashFlag & (byte)CashUseFlag.FlagTime) == 0) { c.Nak(r._ID, StructureArea.Err.NotFinished, remain); return; }
@@ -272,6 +273,28 @@ namespace GameServerStandIn
             c.Send((ushort)SgTrGameStructure.eSgTrGameStructureJobUpdateAck, w =>
             {
                 w.Write(s.Id); w.Write((byte)job); w.Write(JobEnd); w.Write(tid); w.Write(cnt); w.Write((byte)0);
+                for (int i = 0; i < 3; i++) w.Write(0ul);
+            });
+        }
+
+        /// <summary>
+        /// Units train one after another; the client reports those whose own time is up (StructureBase.ProcessUnitTrainJob):
+        /// they join the camp's storage, and the job goes on with the rest (told to the client, whose next report counts from it).
+        /// </summary>
+        static void TrainPart(Client c, PacketReader r, Pc pc, Structure s, uint units, uint remain)
+        {
+            uint unit = Price(pc, StructureJobType.UnitTrain, s.JobTid, 1)?.sec ?? 0;
+            uint total = s.JobCnt * unit, elapsed = total > remain ? total - remain : 0;
+            if (units == 0 || units * unit > elapsed + StructureArea.FinishToleranceSec) { c.Nak(r._ID, StructureArea.Err.NotFinished, remain); return; }
+            if (s.StorageTid != s.JobTid) { s.StorageTid = s.JobTid; s.StorageCnt = 0; }
+            s.StorageCnt += units;
+            if (s_Jobs.TryGetValue(s, out JobTimer t)) for (int i = 0; i < 3; i++) t.Paid[i] -= t.Paid[i] / s.JobCnt * units;   // a cancel refunds the rest
+            s.JobCnt -= units;
+            SendStorage(c, s);
+            SendJob(c, s);
+            c.Send((ushort)SgTrGameStructure.eSgTrGameStructureJobUpdateAck, w =>
+            {
+                w.Write(s.Id); w.Write(s.JobType); w.Write(JobEnd); w.Write(s.JobTid); w.Write(units); w.Write((byte)0);
                 for (int i = 0; i < 3; i++) w.Write(0ul);
             });
         }

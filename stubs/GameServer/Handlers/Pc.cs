@@ -1,4 +1,4 @@
-// Stands in for the game server: PC requests (list, create, total info).
+// Stands in for the game server: PC requests (list, create, total info, money).
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -12,6 +12,7 @@ namespace GameServerStandIn
             h[PacketID.Protocol_Pc_OnProtocol_PC_List] = List;
             h[PacketID.Protocol_Pc_OnProtocol_PC_Create] = Create;
             h[PacketID.Protocol_Pc_OnProtocol_PC_Total_Info] = (c, r) => { if (c.Pc == null) c.Nak(r._ID, ErrorCode.PcNotFound); else SendTotalInfo(c, c.Pc); };
+            h[PacketID.Protocol_Pc_OnProtocol_Pc_Money] = VillageArea.Pc((c, r, pc) => ArmyArea.SendMoney(c, pc));   // the money ntf is the reply (request + 1)
         }
 
         /// <summary>Four slots, one per race; an empty slot has PC number -1.</summary>
@@ -40,11 +41,12 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// The PC's base block, then the detail PcMgr.CreatePcOwn reads: research, guild, heroes,
-        /// battle reward flags, attendance, events and the village's structures.
+        /// The PC's base block (its storage cap worked out from the village as it stands), then the detail PcMgr.CreatePcOwn
+        /// reads: research, guild, heroes, battle reward flags, attendance, events and the village's structures.
         /// </summary>
         public static void SendTotalInfo(Client c, Pc pc)
         {
+            pc.MoneyMax = World.MoneyMax(pc);
             c.Send((ushort)SgTrGamePc.eSgTrGamePcTotalInfoAck, w =>
             {
                 w.PcInfo(pc);

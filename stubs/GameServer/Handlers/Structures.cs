@@ -178,14 +178,14 @@ namespace GameServerStandIn
             ushort made = b.ReadUInt16(); if (made != NoStructure) { ArmyArea.PlaceTower(c, r, pc, made, tid, x, z, idx, cashFlag); return; }
             ObjectRow o = ObjectTables.Object(tid);
             LvStatRow st = ObjectTables.Stat(tid, 1);
-            if (o == null || o.Type != 1 || st == null || o.Race != pc.Race) { c.Nak(r._ID, Err.NoObject, tid); return; }
-            if (!Fits(pc, o, x, z)) { c.Nak(r._ID, Err.Occupied, tid); return; }
+            if (o == null || o.Type != 1 || st == null || o.Race != pc.Race) { c.Nak(r._ID, Err.NoObject, idx); return; }
+            if (!Fits(pc, o, x, z)) { c.Nak(r._ID, Err.Occupied, idx); return; }
             bool instant = (cashFlag & (byte)CashUseFlag.FlagTime) != 0 || st.BuildTime == 0;
             Worker k = instant ? null : FreeWorker(c, pc);
-            if (!instant && k == null) { c.Nak(r._ID, Err.NoWorker, tid); return; }
+            if (!instant && k == null) { c.Nak(r._ID, Err.NoWorker, idx); return; }
             uint cash = st.ReqCash + (instant ? TimeCash(c.World, st.BuildTime, st.BuildTime, st.ReqWorker) : 0);
-            if (pc.Account.Cash < cash) { c.Nak(r._ID, Err.NotEnoughCash, tid); return; }
-            if (!Pay(pc, st.ReqMoney)) { c.Nak(r._ID, Err.NotEnoughMoney, tid); return; }
+            if (pc.Account.Cash < cash) { c.Nak(r._ID, Err.NotEnoughCash, idx); return; }
+            if (!Pay(pc, st.ReqMoney)) { c.Nak(r._ID, Err.NotEnoughMoney, idx); return; }
             PayCash(pc, cash);
 
             Structure s = new Structure { Tid = tid, Lv = 0, Id = pc.NextStructureId++, X = x, Z = z };
@@ -197,6 +197,7 @@ namespace GameServerStandIn
                 k.StructureNo = s.Id; k.Free = DateTime.UtcNow.AddSeconds(st.BuildTime);
                 SendWorker(c, WorkerObjUpdateReason.StructureBuildStart, k);
             }
+            pc.MoneyMax = World.MoneyMax(pc);
             ArmyArea.SendMoney(c, pc);
             c.Server.Log($"[server] PC {pc.No} builds {tid} as #{s.Id} at ({x},{z}): {st.BuildTime}s, cost {string.Join("/", st.ReqMoney)}");
             c.Reply(r, w => { w.Write(s.Id); w.Write(idx); w.Write(cashFlag); w.Write(0u); });
@@ -227,6 +228,7 @@ namespace GameServerStandIn
                 StartTimer(s, next.BuildTime);
                 k.StructureNo = s.Id; k.Free = DateTime.UtcNow.AddSeconds(next.BuildTime);
             }
+            pc.MoneyMax = World.MoneyMax(pc);
             ArmyArea.SendMoney(c, pc);
             c.Reply(r, w => { w.Write(s.Id); w.Write(cashFlag); });
             SendInfo(c, pc, s, instant);
@@ -251,6 +253,16 @@ namespace GameServerStandIn
             pc.Exp += ObjectTables.Stat(s.Tid, s.Lv)?.Exp ?? 0;
             ReleaseWorker(c, pc, s, WorkerObjUpdateReason.StructureBuildEnd);
             c.Reply(r, w => w.Write(s.Id));
+            CapMoney(c, pc);
+        }
+
+        /// <summary>The storage cap follows the hall's and storages' levels (World.MoneyMax); the client is told when it changed.</summary>
+        static void CapMoney(Client c, Pc pc)
+        {
+            ulong[] max = World.MoneyMax(pc);
+            if (max.SequenceEqual(pc.MoneyMax)) return;
+            pc.MoneyMax = max;
+            ArmyArea.SendMoney(c, pc);
         }
 
         /// <summary>
@@ -267,6 +279,7 @@ namespace GameServerStandIn
             StartTimer(s, 0);
             ReleaseWorker(c, pc, s, WorkerObjUpdateReason.StructureCancel);
             if (s.Lv == 0) pc.Structures.Remove(s);
+            pc.MoneyMax = World.MoneyMax(pc);
             ArmyArea.SendMoney(c, pc);
             c.Reply(r, w => { w.Write(s.Id); foreach (ulong m in refund) w.Write(m); });
         }
@@ -313,6 +326,7 @@ namespace GameServerStandIn
             pc.Structures.Remove(s);
             foreach (List<LayoutSlot> layout in pc.Layouts) layout.RemoveAll(l => l.No == s.Id);
             c.Reply(r);
+            CapMoney(c, pc);
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-// Stands in for the game server: the rows of the object tables its village and battle rules read (the client's own CSV files).
+// Stands in for the game server: the rows of the object and race tables its village and battle rules read (the client's own CSV files).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,10 +16,12 @@ namespace GameServerStandIn
         public ulong[] UnitUpgradeMoney = new ulong[3];
     }
 
+    /// <summary>A race's start (TableRace.csv): its main hero, trophies, cash and money.</summary>
+    public class RaceRow { public uint HeroTid, Cash; public int Trophy; public ulong[] Money = new ulong[3]; }
+
     /// <summary>TableObject.csv and TableObjectLvStat.csv (header row, type row, two blank rows, then data; lists split by '|').</summary>
     public static class ObjectTables
     {
-        public static string Dir;
         static Dictionary<uint, ObjectRow> s_Objects;
         static Dictionary<uint, LvStatRow> s_Stats;
 
@@ -29,6 +31,23 @@ namespace GameServerStandIn
         public static LvStatRow Stat(uint tid, int lv) { Load(); return s_Stats.TryGetValue(tid + (uint)lv, out LvStatRow s) ? s : null; }
 
         public static IEnumerable<ObjectRow> Objects { get { Load(); return s_Objects.Values; } }
+
+        static Dictionary<uint, RaceRow> s_Races;
+        /// <summary>The race's row (its TID is the race), or null.</summary>
+        public static RaceRow Race(byte race)
+        {
+            if (s_Races == null)
+            {
+                s_Races = new Dictionary<uint, RaceRow>();
+                foreach (Func<string, string> c in Rows("TableRace.csv"))
+                {
+                    RaceRow row = new RaceRow { HeroTid = U(c("HeroTID")), Cash = U(c("Cash")), Trophy = I(c("Trophy")) };
+                    List(c("Money"), row.Money);
+                    s_Races[U(c("TID"))] = row;
+                }
+            }
+            return s_Races.TryGetValue(race, out RaceRow r) ? r : null;
+        }
 
         static void Load()
         {
@@ -68,17 +87,18 @@ namespace GameServerStandIn
             }
         }
 
+        /// <summary>The server's one lookup of a table: UNITY_PROJECT_ROOT, then upwards from its binary and from the current directory, as the client looks.</summary>
         static string Find(string name)
         {
             var dirs = new List<string>();
-            if (!string.IsNullOrEmpty(Dir)) dirs.Add(Dir);
             string project = Environment.GetEnvironmentVariable("UNITY_PROJECT_ROOT");
             if (!string.IsNullOrEmpty(project)) dirs.Add(Path.Combine(project, "Assets", "Tables"));
-            for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
-            {
-                dirs.Add(Path.Combine(d.FullName, "Assets", "Tables"));
-                dirs.Add(Path.Combine(d.FullName, "002_TapjoyUnity", "Assets", "Tables"));
-            }
+            foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+                for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
+                {
+                    dirs.Add(Path.Combine(d.FullName, "Assets", "Tables"));
+                    dirs.Add(Path.Combine(d.FullName, "002_TapjoyUnity", "Assets", "Tables"));
+                }
             return dirs.Select(d => Path.Combine(d, name)).FirstOrDefault(File.Exists);
         }
 
