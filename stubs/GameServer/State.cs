@@ -55,7 +55,8 @@ namespace GameServerStandIn
         public List<Structure> Structures = new List<Structure>();
         public List<Hero> Heroes = new List<Hero>();
         public HashSet<uint> Tutorials = new HashSet<uint>();
-        public uint AttendanceCnt; public bool AttendanceChecked;
+        public uint AttendanceCnt; public bool AttendanceChecked; public DateTime AttendanceDate;   // the month's calendar: the day reached (1-28), seen, counted on
+        public uint SevenDayCnt;                                                                     // the seven-day attendance: gifts taken
         public List<LayoutSlot>[] Layouts = { new List<LayoutSlot>(), new List<LayoutSlot>(), new List<LayoutSlot>() };
         public List<SpawnSlot> SpawnSlots = new List<SpawnSlot>();
         public List<Worker> Workers = new List<Worker>();

@@ -74,8 +74,8 @@ public class EconomyTests : ScreenTestBase
         Assert.True(Run(() => GameMgr.PcOwn.m_MailInfoMap.Values.Any(m => m.m_MailInfo._GiftInfo._Value == 30)));
         uint before = pc.Account.Cash;
         GameMgr.UI.Open("UIMail");
-        Screen<MailUI>("UIMail").Callback_RecieveMail(Slot(0, GameMgr.PcOwn.m_MailInfoMap.Values.Single().m_MailInfo._MailNo));
-        Assert.True(Run(() => GameMgr.PcOwn.m_MailInfoMap.Count == 0 && GameMgr.PcOwn.PcCash == before + 30));   // the gift, told to the client
+        Screen<MailUI>("UIMail").Callback_RecieveMail(Slot(0, GameMgr.PcOwn.m_MailInfoMap.Values.Single(m => m.m_MailInfo._GiftInfo._Value == 30).m_MailInfo._MailNo));
+        Assert.True(Run(() => GameMgr.PcOwn.m_MailInfoMap.Count == 1 && GameMgr.PcOwn.PcCash == before + 30));   // the gift, told to the client
         Assert.Equal(before + 30, pc.Account.Cash);
 
         Screen<MainUI>("UIMain").Callback_ClickSevenAttendance();
@@ -143,16 +143,26 @@ public class EconomyTests : ScreenTestBase
     }
 
     [Fact]
-    public void EventCalendar_ShowsTheMonthsRewardsFromTheTable()
+    public void EventCalendar_ALoginCountsTheDayAndMailsItsReward()
     {
-        Assert.True(EnterVillage(p => p.AttendanceCnt = 3));              // the third day of attendance
+        Assert.True(EnterVillage());                                      // a new PC's first login: day 1 of the month
         Screen<MainUI>("UIMain").Callback_ClickEventAttendance();
         EventAttendanceUI calendar = Screen<EventAttendanceUI>("UIEventAttendance");
         Assert.True(calendar.IsOpen());
+        Assert.False(GameMgr.PcOwn.m_IsCheckedAttendance);
+        Assert.Equal(UIMgr.GetString("MSG_EVENTATTENDANCE_SENDMAIL", 1, UIMgr.GetString("&(UI_MONEYNAME_GOLD)"), 100u), Field<UILabel>(calendar, "m_NotifyMailMsg").text);
         System.Collections.Generic.List<Transform> days = Field<UITable>(calendar, "m_Table").GetChildList();
         Assert.Equal(28, days.Count);
         Assert.Equal("100", days[0].Find("Amount").GetComponent<UILabel>().text);     // TableMail 101: 100 gold
         Assert.Equal("10", days[6].Find("Amount").GetComponent<UILabel>().text);      // every seventh day, 102: 10 crystals
+
+        ulong gold = GameMgr.PcOwn.CurrentMoney[0];                       // the day's reward, in the mail box and taken
+        Assert.True(Run(() => GameMgr.PcOwn.m_MailInfoMap.Count == 1));
+        GiftInfo gift = GameMgr.PcOwn.m_MailInfoMap.Values.Single().m_MailInfo._GiftInfo;
+        Assert.Equal(((byte)RewardType.Money, 0u, 100u), (gift._Type, gift._Kind, gift._Value));
+        GameMgr.UI.Open("UIMail");
+        Screen<MailUI>("UIMail").Callback_RecieveMail(Slot(0, GameMgr.PcOwn.m_MailInfoMap.Keys.Single()));
+        Assert.True(Run(() => GameMgr.PcOwn.m_MailInfoMap.Count == 0 && GameMgr.PcOwn.CurrentMoney[0] == gold + 100));
     }
 
     [Fact]

@@ -45,7 +45,7 @@ public class SocialTests : ScreenTestBase
         slot.AddComponent<UI_Data>().m_UInt32 = mail.No;
         Screen<MailUI>("UIMail").Callback_RecieveMail(slot);
         Assert.True(Run(() => !GameMgr.PcOwn.m_MailInfoMap.ContainsKey(mail.No)));
-        Assert.Empty(pc.Mails);
+        Assert.DoesNotContain(mail, pc.Mails);
         Assert.Equal(gold + 50, pc.Money[0]);
         Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == gold + 50));   // told to the client
     }

@@ -106,6 +106,7 @@ namespace GameServerStandIn
             if (state != 0) return;
 
             c.Account.LastRace = race;
+            Economy.Of(c.World).CountCalendarDay(c, pc);            // mailed before the PC is in play: the village's mail list brings it
             c.Pc = pc;
             PcArea.SendTotalInfo(c, pc);
         }

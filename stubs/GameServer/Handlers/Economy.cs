@@ -1,6 +1,6 @@
 // Stands in for the game server: economy requests (time shop and its free box from the shop, random box and reward
-// tables, cash shop with the unpaid billing, coupons, the seven-day attendance, events, achievements and daily quests
-// with their rewards).
+// tables, cash shop with the unpaid billing, coupons, the seven-day attendance and the month's calendar, events,
+// achievements and daily quests with their rewards).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -82,7 +82,7 @@ namespace GameServerStandIn
         /// <summary>Coupon code -> gift (cash); each PC uses a code once.</summary>
         public readonly Dictionary<string, uint> Coupons = new Dictionary<string, uint>(StringComparer.OrdinalIgnoreCase);
         public readonly HashSet<(long, string)> CouponsUsed = new HashSet<(long, string)>();
-        public const uint AttendanceDays = 7, AttendanceEventTid = 1, AttendanceGold = 100;
+        public const uint AttendanceDays = 7, AttendanceEventTid = 1, AttendanceGold = 100, CalendarDays = 28;
         /// <summary>PC number -> the day (UTC) its attendance gift was last taken.</summary>
         public readonly Dictionary<long, DateTime> AttendanceTaken = new Dictionary<long, DateTime>();
         uint m_NextMailNo = 1;
@@ -142,6 +142,19 @@ namespace GameServerStandIn
 
         static uint U(string s) => uint.TryParse(s, out uint v) ? v : 0;
         static ulong UL(string s) => ulong.TryParse(s, out ulong v) ? v : 0;
+
+        /// <summary>The month's calendar: a login on a new UTC day reaches its next day (after the 28th the 1st), not yet seen,
+        /// and mails that day's TableAttendance reward (its TableMail row).</summary>
+        public void CountCalendarDay(Client c, Pc pc)
+        {
+            if (pc.AttendanceDate == DateTime.UtcNow.Date) return;
+            pc.AttendanceDate = DateTime.UtcNow.Date;
+            pc.AttendanceCnt = pc.AttendanceCnt % CalendarDays + 1;
+            pc.AttendanceChecked = false;
+            string mail = ObjectTables.Rows("TableAttendance.csv").Where(x => x("TID") == pc.AttendanceCnt.ToString()).Select(x => x("MailTID")).FirstOrDefault();
+            Func<string, string> m = ObjectTables.Rows("TableMail.csv").FirstOrDefault(x => x("TID") == mail);
+            if (m != null) SendMail(c, pc, "Attendance", m("Desc"), (byte)U(m("ProductType")), U(m("ProductKind")), U(m("ProductValue")));
+        }
 
         public Mail SendMail(Client c, Pc pc, string sender, string text, byte giftType, uint giftKind, uint giftValue)
         {
@@ -350,7 +363,7 @@ namespace GameServerStandIn
         {
             Economy e = Economy.Of(c.World);
             bool taken = e.AttendanceTaken.TryGetValue(pc.No, out DateTime last) && last == DateTime.UtcNow.Date;
-            byte day = (byte)Math.Min(Economy.AttendanceDays, pc.AttendanceCnt + (taken ? 0u : 1u));
+            byte day = (byte)Math.Min(Economy.AttendanceDays, pc.SevenDayCnt + (taken ? 0u : 1u));
             c.Reply(r, w =>
             {
                 w.Write(day); w.Write(taken);
@@ -368,10 +381,10 @@ namespace GameServerStandIn
         {
             Economy e = Economy.Of(c.World);
             if (e.AttendanceTaken.TryGetValue(pc.No, out DateTime last) && last == DateTime.UtcNow.Date) { c.Nak(r._ID, ErrAttendanceTaken); return; }
-            if (pc.AttendanceCnt >= Economy.AttendanceDays) { c.Nak(r._ID, ErrAttendanceTaken); return; }
+            if (pc.SevenDayCnt >= Economy.AttendanceDays) { c.Nak(r._ID, ErrAttendanceTaken); return; }
             e.AttendanceTaken[pc.No] = DateTime.UtcNow.Date;
-            pc.AttendanceCnt++;
-            Grant(pc, (byte)RewardType.Money, (uint)MoneyType.Gold, Economy.AttendanceGold * pc.AttendanceCnt);
+            pc.SevenDayCnt++;
+            Grant(pc, (byte)RewardType.Money, (uint)MoneyType.Gold, Economy.AttendanceGold * pc.SevenDayCnt);
             SendMoney(c, pc);
             c.Reply(r);
         }
