@@ -41,11 +41,15 @@ public static class StateID
     public const int Die = FSMState.StateTable.ST_DIE;
 }
 
-/// <summary>States (and transitions of the same number) of the creatures' own FSM (CreatureBase).</summary>
+/// <summary>
+/// States (and transitions of the same number) the creatures' own moves (CreatureBase) switch on: a move is the
+/// battle follow, which takes the skill move on arrival. IDLE and HIT are ids of their own that no battle FSM
+/// builds, so a unit waiting in the battle idle starts the move its idle state hands it.
+/// </summary>
 public static class FSMStateID
 {
-    public const int IDLE = FSMState.StateTable.ST_IDLE;
-    public const int MOVE = FSMState.StateTable.ST_MOVE;
+    public const int IDLE = 13;
+    public const int MOVE = FSMState.StateTable.ST_FOLLOW;
     public const int ATTACK = FSMState.StateTable.ST_ATTACK;
     public const int DIE = FSMState.StateTable.ST_DIE;
     public const int HIT = 10;
