@@ -128,8 +128,11 @@ public class GamePlayer
     }
 
     /// <summary>
-    /// A map's terrain scene: its one root holds the skill area and the drop areas (boxes on the village's left, right and
-    /// front, where the attacker lands its units), and the scene's grid quad has its material.
+    /// A map's terrain scene: its one root holds the skill area and the drop areas, and the scene's grid quad has its
+    /// material. The drop areas are flat boxes (laid on the ground, so the collider's y is the world's z) along the
+    /// 40-cell village's near edge (Left, below z = -20), its right edge (Right, beyond x = 20) and the corner between
+    /// (Front, turned 45 degrees): each as long as the edge (BattleMgr cuts it into 4-unit drop cells) and 8 deep, its
+    /// offset from the middle in the collider's center, as BattleMgr.GetDropPoint and TerrainMgr read them.
     /// </summary>
     static void BuildTerrain()
     {
@@ -137,12 +140,18 @@ public class GamePlayer
         new GameObject("SkillArea").transform.SetParent(root.transform, false);
         GameObject drop = new GameObject("DropArea");
         drop.transform.SetParent(root.transform, false);
-        foreach ((string side, Vector3 at) in new[] { ("Left", new Vector3(-10f, 0f, 0f)), ("Right", new Vector3(10f, 0f, 0f)), ("Front", new Vector3(0f, 0f, -10f)) })
+        Quaternion flat = Quaternion.Euler(90f, 0f, 0f);
+        foreach ((string side, Quaternion turn, Vector3 center, Vector3 size) in new[] {
+            ("Left", Quaternion.Euler(-90f, 0f, 0f), new Vector3(0f, 24f, 0f), new Vector3(40f, 8f, 1f)),
+            ("Right", flat, new Vector3(24f, 0f, 0f), new Vector3(8f, 40f, 1f)),
+            ("Front", Quaternion.AngleAxis(45f, Vector3.up) * flat, new Vector3(32f, 0f, 0f), new Vector3(8f, 40f, 1f)) })
         {
             GameObject area = new GameObject(side);
             area.transform.SetParent(drop.transform, false);
-            area.transform.localPosition = at;
-            area.AddComponent<BoxCollider>().size = new Vector3(8f, 8f, 1f);
+            area.transform.localRotation = turn;
+            BoxCollider box = area.AddComponent<BoxCollider>();
+            box.center = center;
+            box.size = size;
         }
         GameObject grid = GameObject.Find("TerrainGrid");
         MeshRenderer quad = grid == null ? null : grid.GetComponent<MeshRenderer>();
