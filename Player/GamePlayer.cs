@@ -76,6 +76,7 @@ public class GamePlayer
         UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder("Login", () => BuildLoginUI());
         UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder("RaceCreate", () => BuildScreens(s_RaceCreateScreens));
         UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder("Game", () => { BuildMainCamera(); GameScreens.Build(Placeholder.Create("UI Root")); });
+        Placeholder.RegisterFiller<Animator>(a => a.runtimeAnimatorController = ModelController());
         // The maps' terrain scenes (TableMap's TerrainSceneName): one placeholder root each, under which the terrain finds its markers.
         foreach (string line in System.IO.File.ReadLines(System.IO.Path.Combine(Application.dataPath, "Tables", "TableMap.csv")))
             if (line.Split(',') is string[] c && c.Length > 3 && uint.TryParse(c[0], out _) && c[3].Length > 0)
@@ -156,6 +157,23 @@ public class GamePlayer
         GameObject grid = GameObject.Find("TerrainGrid");
         MeshRenderer quad = grid == null ? null : grid.GetComponent<MeshRenderer>();
         if (quad != null && quad.sharedMaterial == null) quad.sharedMaterial = new Material(Shader.Find("Unlit/Texture"));
+    }
+
+    /// <summary>
+    /// The models' animator controller (the model bundles are not shipped): the attack states the Attack_01 and Attack_02
+    /// triggers enter, each a one-second clip whose event at its middle sends AttackEvent with a full hit (1) to the
+    /// creature's or structure's event script, which makes the hit.
+    /// </summary>
+    static RuntimeAnimatorController ModelController()
+    {
+        RuntimeAnimatorController controller = new RuntimeAnimatorController { name = "Model" };
+        foreach (string n in new[] { "01", "02" })
+        {
+            AnimationClip clip = new AnimationClip { name = "ATTACK_" + n, length = 1f };
+            clip.AddEvent(new AnimationEvent { time = 0.5f, functionName = "AttackEvent", floatParameter = 1f });
+            controller.AddState(clip, "Attack_" + n);
+        }
+        return controller;
     }
 
     static void BuildLoginUI()

@@ -35,12 +35,47 @@ namespace UnityEngine
         public bool loop { get { return m_loop; } }
     }
 
-    /// <summary>Holds its parameters and the state last played, by hash.</summary>
+    /// <summary>At <see cref="time"/> seconds into its clip, the animator's GameObject gets SendMessage(functionName, floatParameter).</summary>
+    public class AnimationEvent
+    {
+        public float time { get; set; }
+        public string functionName { get; set; }
+        public float floatParameter { get; set; }
+    }
+
+    public class AnimationClip : Object
+    {
+        readonly List<AnimationEvent> m_events = new List<AnimationEvent>();
+        public float length { get; set; } = 1f;
+        public AnimationEvent[] events { get { return m_events.ToArray(); } }
+        public void AddEvent(AnimationEvent evt) { m_events.Add(evt); }
+    }
+
+    /// <summary>
+    /// An animator's states: each plays its clip once (the state takes the clip's name), entered by Play or by the
+    /// trigger parameter given with it. Host part: <see cref="AddState"/> builds what an AnimatorController asset holds.
+    /// </summary>
+    public class RuntimeAnimatorController : Object
+    {
+        internal readonly List<(int state, int trigger, AnimationClip clip)> m_states = new List<(int, int, AnimationClip)>();
+        public void AddState(AnimationClip clip, string trigger)
+        {
+            m_states.Add((Animator.StringToHash(clip.name), trigger == null ? 0 : Animator.StringToHash(trigger), clip));
+        }
+    }
+
+    /// <summary>Holds its parameters and the state last played, by hash; plays the state's clip from its controller (time times speed), sending the clip's events as they pass.</summary>
     public class Animator : Behaviour
     {
+        static readonly List<Animator> s_animators = new List<Animator>();
         readonly Dictionary<int, float> m_floats = new Dictionary<int, float>();
         readonly HashSet<int> m_triggers = new HashSet<int>();
         int m_state;
+        AnimationClip m_clip;
+        float m_time;
+        public Animator() { s_animators.Add(this); }
+
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
         /// <summary>Stable hash of a state or parameter name (FNV-1a).</summary>
         public static int StringToHash(string name)
@@ -55,11 +90,39 @@ namespace UnityEngine
 
         public float speed { get; set; } = 1f;
         public void SetFloat(int id, float v) { m_floats[id] = v; }
-        public void SetTrigger(string name) { m_triggers.Add(StringToHash(name)); }
-        public void SetTrigger(int id) { m_triggers.Add(id); }
-        public void Play(string stateName) { m_state = StringToHash(stateName); }
-        public void Play(int stateNameHash) { m_state = stateNameHash; }
+        public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
+        public void SetTrigger(int id)
+        {
+            var to = runtimeAnimatorController?.m_states.Find(st => st.trigger == id);
+            if (to?.clip != null) Play(to.Value.state); else m_triggers.Add(id);
+        }
+        public void Play(string stateName) { Play(StringToHash(stateName)); }
+        public void Play(int stateNameHash)
+        {
+            m_state = stateNameHash;
+            m_clip = runtimeAnimatorController?.m_states.Find(st => st.state == stateNameHash).clip;
+            m_time = 0f;
+        }
         public void StopPlayback() { }
+
+        void Step(float dt)
+        {
+            if (m_clip == null || !isActiveAndEnabled) return;
+            AnimationClip clip = m_clip;
+            float from = m_time;
+            m_time += dt * speed;
+            foreach (AnimationEvent e in clip.events)
+                if (e.time >= from && e.time < m_time && m_clip == clip && !m_destroyed)
+                    gameObject.SendMessage(e.functionName, e.floatParameter, SendMessageOptions.DontRequireReceiver);
+            if (m_clip == clip && m_time >= clip.length) m_clip = null;
+        }
+
+        internal static void StepAll(float dt)
+        {
+            s_animators.RemoveAll(a => a.m_destroyed);
+            foreach (Animator a in s_animators.ToArray()) a.Step(dt);
+        }
+        internal static void Clear() { s_animators.Clear(); }
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject

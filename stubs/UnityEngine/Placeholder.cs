@@ -61,13 +61,20 @@ namespace UnityEngine
             return !int.TryParse(name.Substring(k), out int n) || n <= MaxNumbered;
         }
 
+        static readonly Dictionary<Type, Action<Component>> s_fillers = new Dictionary<Type, Action<Component>>();
+
+        /// <summary>Host part: content no file provides for each placeholder component of a kind made from now on (a model's animator controller).</summary>
+        public static void RegisterFiller<T>(Action<T> fill) where T : Component { s_fillers[typeof(T)] = c => fill((T)c); }
+
         /// <summary>Adds (and fills) a missing component on a placeholder object; null for types that can't be made.</summary>
         internal static Component Provide(GameObject go, Type type)
         {
             if (type == typeof(Transform) || type == typeof(RectTransform) && go.m_transform is RectTransform) return go.m_transform;
             if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface || type.ContainsGenericParameters) return null;
             if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return null;
-            return Lifecycle.Add(go, type, true);
+            Component c = Lifecycle.Add(go, type, true);
+            if (c != null && s_fillers.TryGetValue(type, out Action<Component> fill)) fill(c);
+            return c;
         }
 
         /// <summary>Fills the unset serialized references of a component with blank objects of the fields' types.</summary>

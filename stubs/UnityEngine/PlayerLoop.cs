@@ -63,6 +63,7 @@ namespace UnityEngine
             Invoker.Run();
             Coroutines.Resume(Coroutine.Wait.Frame);
             AI.NavMeshAgent.StepAll(Time.deltaTime);
+            Animator.StepAll(Time.deltaTime);
             onUpdate?.Invoke();
             RunStarts();   // objects made during Update start before LateUpdate
             Call("LateUpdate");
@@ -157,6 +158,7 @@ namespace UnityEngine
             Coroutines.Clear();
             Invoker.Clear();
             AI.NavMeshAgent.Clear();
+            Animator.Clear();
             Resources.Clear();
             Time.ResetClock();
             SceneManager.ResetState();
