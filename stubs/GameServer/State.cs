@@ -85,10 +85,35 @@ namespace GameServerStandIn
         public const byte MapCenter = 20;         // grid position of the hall
 
         public const int ContentsOptionCount = 400;
-        /// <summary>Settings the login hands the client (index -> value), from ContentsOption.csv beside the server when present.</summary>
+        /// <summary>
+        /// Settings the login hands the client (index -> value): the <see cref="DefaultOptions"/>, then ContentsOption.csv
+        /// beside the server when present.
+        /// </summary>
         public readonly float[] ContentsOptions = new float[ContentsOptionCount];
-        /// <summary>Contents open or closed (type -> open), sent on the contents switch request.</summary>
+        /// <summary>Contents open or closed (type -> open), sent on the contents switch request: every kind open at the start.</summary>
         public readonly Dictionary<uint, bool> ContentsSwitches = new Dictionary<uint, bool>();
+
+        /// <summary>The contents options the client's jobs read, at plain working values (index, value); the others stay 0.</summary>
+        public static readonly (int index, float value)[] DefaultOptions =
+        {
+            (2, GuildWar.AttacksPerMember),                     // a guild war member's attacks (the screen's totals)
+            (3, 24), (5, 3),                                    // occupation rewards: collected up to 24 hours, up to 3 boxes
+            (10, 1), (11, 1),                                   // hero skill upgrades; the ancient tower lab
+            ((int)ContentsSwitchType.HeroRequest, 1),           // the hero request screen reads its switch's number as an option
+            (82, 30), (83, 10), (84, 180),                      // seconds: the attacker's ready time, a defence wave's, a fight's
+            (87, 0.2f),                                         // a defeat's share of the loot
+            (92, 50), (93, 75),                                 // % destroyed for one and for two stars
+            (121, 1), (122, 3600),                              // guild: tower level for all tabs; an army request stays an hour
+            (200, 100), (201, 10000), (202, 10), (203, 10), (204, 100), (205, 10), (206, 10), (207, 100),
+            (208, 1), (209, 1), (210, 1), (211, 1), (212, 0.1f), (213, 0.1f), (214, 0.1f), (215, 0.1f),   // cash for money: 1 below 100, then a curve
+            (220, 3600), (221, 60), (222, 60), (223, 360), (224, 10), (225, 1e9f),   // cash for time: a cash a minute up to an hour, then less
+            (280, 1), (281, 1),                                 // a guild war: any guild may apply
+            (289, GuildWar.AttacksPerMember), (294, 1),         // guild war attacks a day; guild wars on
+            (300, GuildRaid.AttacksPerMember), (302, 1),        // guild raid attacks a day; guild raids on
+            (345, 1), (346, 0.1f), (347, 0.01f), (348, 0.05f),  // hero requests on; least success, bonus a level, least bonus
+            (380, 1),                                           // structures may be removed
+            (391, 1),                                           // the guild war ranking tab
+        };
 
         public readonly Dictionary<string, Account> Accounts = new Dictionary<string, Account>();
         public readonly object Lock = new object();
@@ -100,6 +125,8 @@ namespace GameServerStandIn
 
         public World()
         {
+            foreach (ContentsSwitchType t in Enum.GetValues(typeof(ContentsSwitchType))) if (t < ContentsSwitchType.Max) ContentsSwitches[(uint)t] = true;
+            foreach ((int index, float value) in DefaultOptions) ContentsOptions[index] = value;
             string file = Path.Combine(AppContext.BaseDirectory, "ContentsOption.csv");
             if (!File.Exists(file)) return;
             foreach (string line in File.ReadAllLines(file))

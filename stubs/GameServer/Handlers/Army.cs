@@ -149,7 +149,7 @@ namespace GameServerStandIn
         static void SendJob(Client c, Structure s) =>
             c.Send((ushort)SgTrGameStructure.eSgTrGameStructureJobNtf, w => { w.Write(s.Id); w.Write(s.JobType); w.Write(s.JobTid); w.Write(s.JobCnt); w.Write(JobRemain(s)); });
 
-        static void SendStorage(Client c, Structure s) =>
+        public static void SendStorage(Client c, Structure s) =>
             c.Send((ushort)SgTrGameStructure.eSgTrGameStructureStorageNtf, w => { w.Write(s.Id); w.Write(s.StorageTid); w.Write(s.StorageCnt); });
 
         static uint JobRemain(Structure s) => s.JobType == 0 ? 0 : s.JobRemainSec = VillageArea.Remain(s_Jobs.GetValue(s, _ => new JobTimer { End = DateTime.UtcNow.AddSeconds(s.JobRemainSec) }).End);

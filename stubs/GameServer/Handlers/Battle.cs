@@ -1,4 +1,5 @@
-// Stands in for the game server: the battle lists asked for on entering the village (targets, search info).
+// Stands in for the game server: the battle lists asked for on entering the village (targets, search info) and the
+// versus screen (the rivals' buffs).
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -13,13 +14,31 @@ namespace GameServerStandIn
         {
             h[PacketID.Protocol_Battle_OnBattleTargetList] = VillageArea.Pc(TargetList);
             h[PacketID.Protocol_Battle_OnBattleSearchInfo] = VillageArea.Pc((c, r, pc) => c.Reply(r, w => { w.Write(0u); w.Write(SearchCashPrice); w.Write(0u); w.Write(0u); }));
+            h[PacketID.Protocol_Battle_OnBattleTargetListBuff] = VillageArea.Pc(TargetListBuff);
         }
+
+        static List<Pc> Rivals(Client c, Pc pc) => c.World.Accounts.Values.Where(a => a != pc.Account).SelectMany(a => a.Pcs.Values).Take(7).ToList();
 
         /// <summary>Seven slots: other players' PCs of the same server, empty slots with target number 0.</summary>
         static void TargetList(Client c, PacketReader r, Pc pc)
         {
-            List<Pc> others = c.World.Accounts.Values.Where(a => a != pc.Account).SelectMany(a => a.Pcs.Values).Take(7).ToList();
+            List<Pc> others = Rivals(c, pc);
             c.Reply(r, w => { for (int i = 0; i < 7; i++) Target(w, i < others.Count ? others[i] : null); });
+        }
+
+        /// <summary>The buffs of the same seven rivals (the server keeps no PC buffs: none each); an empty slot's number is -1.</summary>
+        static void TargetListBuff(Client c, PacketReader r, Pc pc)
+        {
+            List<Pc> others = Rivals(c, pc);
+            c.Reply(r, w =>
+            {
+                for (int i = 0; i < 7; i++)
+                {
+                    w.Write(i < others.Count ? others[i].No : -1L);
+                    w.Write((byte)0);
+                    for (int j = 0; j < 30; j++) { w.Write((byte)0); w.Write(0u); }
+                }
+            });
         }
 
         public static void Target(BinaryWriter w, Pc t)

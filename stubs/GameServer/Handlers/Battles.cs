@@ -1,6 +1,7 @@
 // Stands in for the game server: player-versus-player battles (search, scout, ready, start, events, end and result,
-// history, replay). The client simulates the fight with the seed it sends; the server judges the end from the
-// structures the client reports destroyed and moves the loot between the two PCs.
+// history, replay). Ready takes the battle's gold. The client simulates the fight with the seed it sends; the server
+// judges the end from the structures the client reports destroyed, moves the loot and trophies between the two PCs
+// and takes the units dropped from their camps.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -28,7 +29,7 @@ namespace GameServerStandIn
         public const uint SearchCooldownSec = 0;
         public const uint SearchCashPrice = BattleArea.SearchCashPrice;
 
-        public static class Err { public const uint NoTarget = 200, NotReady = 201, BadHash = 202, NoRecord = 203, Ended = 204; }
+        public static class Err { public const uint NoTarget = 200, NotReady = 201, BadHash = 202, NoRecord = 203, Ended = 204, NoGold = 205; }
 
         /// <summary>The battles of one server world: those under way by attacker PC, and the ended ones.</summary>
         public class Book { public readonly Dictionary<long, BattleRecord> Current = new Dictionary<long, BattleRecord>(); public readonly List<BattleRecord> History = new List<BattleRecord>(); public ulong NextKey = 1; }
@@ -80,10 +81,13 @@ namespace GameServerStandIn
             for (int i = 0; i < 5; i++) w.Write(0u);
         }
 
-        /// <summary>The block scouting and ready share after the target: ratios, reward, buff, guild army, the village.</summary>
-        static void Village(BinaryWriter w, Pc t)
+        /// <summary>
+        /// The block scouting and ready share after the target: the attacker's trophies on a win and on a defeat (what
+        /// <see cref="Stake"/> gives), reward, buff, guild army, the village.
+        /// </summary>
+        static void Village(BinaryWriter w, Pc t, (int win, int lose) stake = default)
         {
-            w.Write(0); w.Write(0);
+            w.Write(stake.win); w.Write(stake.lose);
             Reward(w, t.Money.Select(m => m / 10).ToArray());
             EmptyBuff(w);
             w.Write((byte)0); for (int i = 0; i < 8; i++) { w.Write(0u); w.Write((byte)0); w.Write(0); }
@@ -91,6 +95,13 @@ namespace GameServerStandIn
             w.Write((ushort)built.Count);
             foreach (Structure s in built) w.StructureInfo(s, t.No);
         }
+
+        /// <summary>The trophies a battle of this type moves for the attacker (Judge's): won, and lost (negative); none in a guild war.</summary>
+        static (int win, int lose) Stake(byte type, Pc atk) => type == (byte)BattleType.GuildWar ? (0, 0) : (WinTrophy, -Math.Min(LoseTrophy, atk.Trophy[0]));
+
+        /// <summary>The gold a battle of this type costs (the client's ProcGame.GetBattleCost): the level row's BattleStartReqGold for a versus.</summary>
+        static ulong Cost(byte type, Pc pc) => type != (byte)BattleType.VERSUS ? 0 : ObjectTables.Rows("TablePcLvUp.csv")
+            .Where(x => x("TID") == pc.Lv.ToString()).Select(x => ulong.TryParse(x("BattleStartReqGold"), out ulong g) ? g : 0).FirstOrDefault();
 
         static void Search(Client c, PacketReader r, Pc pc) => c.Reply(r, w =>
         {
@@ -101,11 +112,11 @@ namespace GameServerStandIn
 
         static void Scout(Client c, PacketReader r, Pc pc)
         {
-            r._Reader.ReadByte();
+            byte type = r._Reader.ReadByte();
             long no = r._Reader.ReadInt64();
-            Pc t = Field(c, pc, no, out uint map) ?? PcByNo(c, no);   // table numbers of areas and raid bases lie below the PC numbers
+            Pc field = Field(c, pc, no, out uint map), t = field ?? PcByNo(c, no);   // table numbers of areas and raid bases lie below the PC numbers
             if (t == null || t == pc) { c.Nak(r._ID, Err.NoTarget); return; }
-            c.Reply(r, w => { Target(w, t, 0, map); Village(w, t); });
+            c.Reply(r, w => { Target(w, t, 0, map); Village(w, t, field == null ? Stake(type, pc) : default); });
         }
 
         static void Ready(Client c, PacketReader r, Pc pc)
@@ -115,10 +126,14 @@ namespace GameServerStandIn
             if (TableBattle(type)) { TableReady(c, r, pc, type, no, seed); return; }
             Pc t = PcByNo(c, no);
             if (t == null || t == pc || (type == (byte)BattleType.GuildWar && !WarAttackOpen(c, pc, t))) { c.Nak(r._ID, Err.NoTarget, no); return; }
+            ulong cost = Cost(type, pc);
+            if (pc.Money[0] < cost) { c.Nak(r._ID, Err.NoGold, (long)cost); return; }
+            pc.Money[0] -= cost;
+            ArmyArea.SendMoney(c, pc);
             BattleRecord rec = new BattleRecord { Key = Of(c.World).NextKey++, Type = type, AtkNo = pc.No, DefNo = t.No, Seed = seed, Start = DateTime.UtcNow,
                 DefStructures = t.Structures.Where(s => s.Lv > 0 && s.StateFlag != ArmyArea.InvisibleFlag).Select(s => new Structure { Tid = s.Tid, Lv = s.Lv, Id = s.Id, X = s.X, Z = s.Z }).ToList() };
             Begin(c, rec);
-            c.Reply(r, w => { w.Write(type); Target(w, t); Village(w, t); });
+            c.Reply(r, w => { w.Write(type); Target(w, t); Village(w, t, Stake(type, pc)); });
         }
 
         /// <summary>Keeps the battle under way for its attacker and hands the client the hash its later requests carry.</summary>
@@ -160,6 +175,43 @@ namespace GameServerStandIn
             .Where(id => rec.DefStructures.Any(s => s.Id == id)));
 
         /// <summary>
+        /// The attacker's army as the events tell it: each group dropped (tid, level, the camp or hero camp it came from,
+        /// count) with how many of that kind from that camp fell (AtkObjectDie).
+        /// </summary>
+        static List<(uint Tid, byte Lv, ushort Camp, ushort Cnt, ushort Dead)> Army(BattleRecord rec)
+        {
+            var army = new List<(uint Tid, byte Lv, ushort Camp, ushort Cnt, ushort Dead)>();
+            foreach (byte[] e in rec.Events.Where(e => e[2] >= (byte)BattleEventType.DropType_Left && e[2] <= (byte)BattleEventType.DropType_Front))
+                army.Add((BitConverter.ToUInt32(e, 18), e[22], BitConverter.ToUInt16(e, 23), BitConverter.ToUInt16(e, 25), 0));
+            foreach (byte[] e in rec.Events.Where(e => e[2] == (byte)BattleEventType.AtkObjectDie))
+            {
+                int i = army.FindIndex(a => a.Tid == BitConverter.ToUInt32(e, 18) && a.Camp == BitConverter.ToUInt16(e, 23) && a.Dead < a.Cnt);
+                if (i >= 0) army[i] = (army[i].Tid, army[i].Lv, army[i].Camp, army[i].Cnt, (ushort)(army[i].Dead + 1));
+            }
+            return army;
+        }
+
+        static void Army(BinaryWriter w, BattleRecord rec)
+        {
+            var army = Army(rec);
+            w.Write((byte)army.Count);
+            foreach (var a in army) { w.Write(a.Tid); w.Write(a.Lv); w.Write(a.Camp); w.Write(a.Cnt); w.Write(a.Dead); }
+        }
+
+        /// <summary>The units dropped leave their camps (the camp's storage is told to the client).</summary>
+        static void Spend(Client c, BattleRecord rec, Pc pc)
+        {
+            foreach (var a in Army(rec))
+            {
+                Structure camp = pc.Structures.Find(s => s.Id == a.Camp && s.StorageTid == a.Tid);
+                if (camp == null) continue;
+                camp.StorageCnt -= Math.Min(a.Cnt, camp.StorageCnt);
+                if (camp.StorageCnt == 0) camp.StorageTid = 0;
+                ArmyArea.SendStorage(c, camp);
+            }
+        }
+
+        /// <summary>
         /// Win when the defender's hall or at least half its structures fell. The winner takes a tenth of the
         /// defender's money times the share destroyed (within its storage cap) and trophies move between them.
         /// </summary>
@@ -194,11 +246,16 @@ namespace GameServerStandIn
             if (rec == null) return;
             if (rec.Ended) { c.Nak(r._ID, Err.Ended); return; }
             uint n = r._Reader.ReadUInt32();
-            for (uint i = 0; i < n; i++) rec.Events.Add(r._Reader.ReadBytes(EventSize));
+            for (uint i = 0; i < n; i++)
+            {
+                byte[] e = r._Reader.ReadBytes(EventSize);
+                if (!rec.Events.Any(x => x[0] == e[0] && x[1] == e[1])) rec.Events.Add(e);   // those the server holds already come again unconfirmed
+            }
             Pc def = Defender(c, rec);
             byte rank = pc.Rank;
             if (rec.TableTarget != null) JudgeTable(c, rec, pc); else if (rec.Type == (byte)BattleType.GuildWar) JudgeWar(c, rec, pc); else Judge(rec, pc, def);
             if (rank != pc.Rank) c.Send((ushort)SgTrGamePc.eSgTrGamePcRankNtf, w => { w.Write(rank); w.Write(pc.Rank); });
+            Spend(c, rec, pc);
             Of(c.World).Current.Remove(pc.No);
             Of(c.World).History.Add(rec);
             HashSet<ushort> down = Destroyed(rec);
@@ -212,9 +269,7 @@ namespace GameServerStandIn
                 w.Write(rec.AtkTrophy); w.Write(rec.DefTrophy);
                 Reward(w, rec.Loot);
                 w.Write(rec.RunSec); w.Write(rec.RunSec); w.Write((byte)0); w.Write(0u);
-                List<Structure> fell = rec.DefStructures.Where(s => down.Contains(s.Id)).ToList();
-                w.Write((byte)fell.Count);
-                foreach (Structure s in fell) { w.Write(s.Tid); w.Write(s.Lv); w.Write(s.Id); w.Write((ushort)1); w.Write((ushort)1); }
+                Army(w, rec);
             });
         }
 
@@ -235,13 +290,12 @@ namespace GameServerStandIn
             });
         }
 
-        /// <summary>One ended battle in full (both sides, trophies, loot, what fell), as the library screen shows it with its replay.</summary>
+        /// <summary>One ended battle in full (both sides, trophies, loot, the attacker's army and its losses), as the library screen shows it with its replay.</summary>
         static void History(Client c, PacketReader r, Pc pc)
         {
             r._Reader.ReadInt64(); ulong key = r._Reader.ReadUInt64();
             BattleRecord rec = Of(c.World).History.Find(x => x.Key == key);
             if (rec == null) { c.Nak(r._ID, Err.NoRecord); return; }
-            HashSet<ushort> down = Destroyed(rec);
             c.Reply(r, w =>
             {
                 w.Write(rec.Type); w.Write(pc.No); w.Write(rec.Key);
@@ -251,9 +305,7 @@ namespace GameServerStandIn
                 w.Write(rec.RunSec); w.Write(rec.RunSec);
                 w.Write((byte)0); w.Write(true); w.Write(false);          // no revenge yet; the replay is kept; not reported
                 for (int i = 0; i < 2; i++) { w.Write((byte)0); w.Write(0u); }
-                List<Structure> fell = rec.DefStructures.Where(s => down.Contains(s.Id)).ToList();
-                w.Write((byte)fell.Count);
-                foreach (Structure s in fell) { w.Write(s.Tid); w.Write(s.Lv); w.Write(s.Id); w.Write((ushort)1); w.Write((ushort)1); }
+                Army(w, rec);
             });
         }
 
