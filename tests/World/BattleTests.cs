@@ -1,7 +1,8 @@
 // Job G5 (battles): the Player readies a versus battle against another PC, the enemy village loads in battle
-// mode with the seed the client chose, the defender's hall takes fatal damage, and the server judges the end
-// from the events the game reports; the stored battle replays with the same seed.
+// mode with the seed the client chose, the units dropped from the battle screen walk to the hall and fell it, and
+// the server judges the end from the events the game reports; the stored battle replays with the same seed.
 using System.Linq;
+using System.Reflection;
 using GameServerStandIn;
 using Xunit;
 
@@ -9,47 +10,61 @@ using Xunit;
 public class BattleTests : WorldFixture
 {
     const uint Camp = 63100, HeroCamp = 65100, Soldier = 10100;
-    const int BattleTimeOption = 84;             // the contents option holding a fight's time limit in seconds
+    const ulong BattleCost = 20;                 // a level-1 PC's versus: TablePcLvUp's BattleStartReqGold
 
     /// <summary>
-    /// The Player scouts the target (a PC or an occupation area), attacks from the scout screen, fells the enemy hall
-    /// once the fight is on and leaves the field; returns the server's record of the battle.
+    /// The Player scouts the target (a PC or an occupation area) and fights it from the scout screen until its units
+    /// fell the enemy hall, which ends the battle; returns the server's record of the battle.
     /// </summary>
     BattleRecord Win(BattleType type, long target, ushort hallId, Pc pc)
     {
         GameMgr.ProcGame.SendBattleScouting(type, target);
-        StructureBase enemyHall = null;
-        Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Scout && GameMgr.PcOther.GetStructure(hallId, out enemyHall), 30));
-        Assert.True(Run(() => !GameMgr.Loading.IsClosed()));                     // the doors open on the scouted village
-        GameMgr.ProcGame.m_BattleUI.Callback_Scout_Attack();
-        if (type == BattleType.GuildRaid || type == BattleType.GuildWar) GameMgr.ProcGame.m_BattleUI.MsgCB_AttackClickOK();   // the confirmation box's OK
-        Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Normal && GameMgr.Battle.m_eState == BattleMgr.BattleState.Fight, 30));
-        Assert.Equal(GameMgr.ProcGame.m_nBattleRandSeed, BattlesArea.Current(m_Server.World, pc).Seed);
+        return FightScouted(hallId, pc);
+    }
 
-        enemyHall.SetDamage(enemyHall.m_nHP + 10);
-        Assert.True(enemyHall.IsDie());
-        GameMgr.ProcGame.m_BattleUI.Callback_BattleBackAction();
+    BattleRecord FightScouted(ushort hallId, Pc pc)
+    {
+        Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Scout && GameMgr.PcOther.GetStructure(hallId, out _), 30));
+        Assert.True(Run(() => !GameMgr.Loading.IsClosed()));                     // the doors open on the scouted village
+        Assert.True(Fight(hallId));                                          // the fallen hall ends the battle
 
         BattlesArea.Book book = BattlesArea.Of(m_Server.World);
         Assert.True(Run(() => book.History.Any(b => b.AtkNo == pc.No)));
-        return book.History.Last(b => b.AtkNo == pc.No);
+        BattleRecord rec = book.History.Last(b => b.AtkNo == pc.No);
+        Assert.Equal(GameMgr.ProcGame.m_nBattleRandSeed, rec.Seed);
+        return rec;
     }
 
-    BattleRecord WinAgainst(Pc target, Pc pc) => Win(BattleType.VERSUS, target.No, target.Structures[0].Id, pc);
+    /// <summary>From the main screen's versus button (its hall level 2 opens it): the rival's marker, its scout button, the fight.</summary>
+    BattleRecord WinAgainst(Pc target, Pc pc)
+    {
+        BattleVersusUI versus = (BattleVersusUI)GameMgr.UI.Get("UIBattleVersus");
+        UILabel trophies = (UILabel)typeof(BattleVersusUI).GetField("m_TrophyLabel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(versus);
+        GameMgr.ProcGame.m_MainUI.Callback_ClickBattleVersus();
+        Assert.True(Run(() => versus.IsOpen() && trophies.text == pc.Trophy[0].ToString()));   // shown once the rivals' buffs are in
+        versus.Callback_ClickEnemy(target.No);
+        versus.Callback_ClickScoutBtn();
+        return FightScouted(target.Structures[0].Id, pc);
+    }
 
-    /// <summary>A village with a hero camp and a camp of soldiers; fights last up to a minute.</summary>
+    /// <summary>A village with its hall at level 2, a hero camp and a camp of soldiers.</summary>
     Pc EnterWithArmy(System.Action<Pc> setup = null)
     {
-        m_Server.World.ContentsOptions[BattleTimeOption] = 60;
-        return EnterVillage(p => { Add(p, HeroCamp, 1, 10, 10); Structure camp = Add(p, Camp, 1, 4, 4); camp.StorageTid = Soldier; camp.StorageCnt = 5; setup?.Invoke(p); });
+        return EnterVillage(p => { p.Structures[0].Lv = 2; Add(p, HeroCamp, 1, 10, 10); Structure camp = Add(p, Camp, 1, 4, 4); camp.StorageTid = Soldier; camp.StorageCnt = 5; setup?.Invoke(p); });
     }
 
+    /// <summary>The amount a reward slot of the open result screen shows for a kind (0 when it has none).</summary>
+    static ulong Shown(IconResourceKind kind) => GameMgr.UI.Get("UIBattleResult").transform.Find("ScreenArea/NormalResult/Reward/RewardBG/ListArea")
+        .GetComponentsInChildren<UI_Data>().Where(d => d.m_UInt16 == (ushort)kind).Select(d => d.m_UInt64).DefaultIfEmpty(0ul).First();
+
     [Fact]
-    public void VersusBattle_ScoutedThenHallDestroyed_MovesTrophiesAndLootBetweenBothSides()
+    public void VersusBattle_UnitsFellTheHall_TrophiesAndLootMoveBetweenBothSidesAndShowOnTheResult()
     {
         Pc target = OtherPc("member:target", 2, "Target");
         target.Trophy[0] = 100; target.Money[0] = 2000;
+        target.Structures[0].Z = 4;                                          // the hall near the left drop area
         Pc pc = EnterWithArmy(p => p.Trophy[0] = 390);
+        Structure camp = pc.Structures.Find(s => s.Tid == Camp);
         int trophy = pc.Trophy[0];
         ulong gold = pc.Money[0];
 
@@ -59,11 +74,35 @@ public class BattleTests : WorldFixture
         Assert.Equal(trophy + BattlesArea.WinTrophy, pc.Trophy[0]);
         Assert.Equal(100 - BattlesArea.WinTrophy, target.Trophy[0]);
         Assert.Equal(200ul, rec.Loot[0]);                                     // a tenth of their gold, all structures down
-        Assert.Equal(gold + 200, pc.Money[0]);
+        Assert.Equal(gold - BattleCost + 200, pc.Money[0]);
         Assert.Equal(1800ul, target.Money[0]);
-        Assert.True(Run(() => GameMgr.PcOwn.CurrentTrophy[0] == pc.Trophy[0] && GameMgr.PcOwn.CurrentMoney[0] == pc.Money[0]));
+        Assert.Equal(0u, camp.StorageCnt);                                    // the soldiers dropped left their camp
+        Assert.True(Run(() => Shown(IconResourceKind.Trophy) == BattlesArea.WinTrophy && Shown(IconResourceKind.Gold) == 200));
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentTrophy[0] == pc.Trophy[0] && GameMgr.PcOwn.CurrentMoney[0] == pc.Money[0]
+            && GameMgr.PcOwn.GetStructureStorage(camp.Id).m_Storage._Cnt == 0));
         Assert.Equal(1, pc.Rank);                                            // 420 trophies reach the next grade of the rank table
         Assert.True(Run(() => GameMgr.PcOwn.Rank == 1));
+    }
+
+    [Fact]
+    public void NewUndeadPc_AfterItsGreeting_LandsItsUnitsThroughThePortalAndFellsTheHall()
+    {
+        Pc target = OtherPc("member:target", 1, "Target");
+        target.Structures[0].X = 34;                                         // the hall near the right drop area
+        Pc pc = EnterVillage(p => { Structure camp = Add(p, 263100, 1, 4, 4); camp.StorageTid = 210100; camp.StorageCnt = 5; }, 3);
+        DialogUI dialog = (DialogUI)GameMgr.UI.Get("UIDialog");              // the tutorial's greeting, read as the player taps through it
+        for (uint step = 1; step <= 2; step++)
+        {
+            Assert.True(Run(() => dialog.IsOpen()));
+            dialog.Callback_Skip();
+            Assert.True(Run(() => pc.Tutorials.Contains(step)));
+        }
+        Assert.True(Run(() => !GameMgr.Tutorial.IsPlayTutorial()));
+
+        GameMgr.ProcGame.SendBattleScouting(BattleType.VERSUS, target.No);
+        Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Scout && !GameMgr.Loading.IsClosed(), 30));
+        Assert.True(Fight(target.Structures[0].Id, BattleMgr.DropAreaType.Right));
+        Assert.True(Run(() => BattlesArea.Of(m_Server.World).History.Any(b => b.AtkNo == pc.No && b.Result == (byte)BattleResultType.Victory)));
     }
 
     [Fact]
@@ -85,6 +124,7 @@ public class BattleTests : WorldFixture
     public void EndedBattle_ListedInHistory_ReplaysFromTheLibrary()
     {
         Pc target = OtherPc("member:target", 2, "Target");
+        target.Structures[0].Z = 4;
         Pc pc = EnterWithArmy();
         BattleRecord rec = WinAgainst(target, pc);
         Assert.True(Run(() => GameMgr.UI.Get("UIBattleResult").IsOpen()));
@@ -101,6 +141,7 @@ public class BattleTests : WorldFixture
         StructureBase hall = null;
         Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Replay && GameMgr.PcOther.GetStructure(target.Structures[0].Id, out hall), 30));
         Assert.False(hall.IsDie());
+        Assert.True(Run(() => GameMgr.Battle.m_BattleCreatureMap.Values.Count(b => b.m_CreatureBase.m_Info._TID == Soldier) == 5, 30));   // the recorded drop lands them
         Assert.True(Run(() => hall.IsDie(), 30));                              // the recorded destruction plays back
     }
 

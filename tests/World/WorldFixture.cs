@@ -27,17 +27,38 @@ public abstract class WorldFixture : IDisposable
         return m_Server.World.CreatePc(a, race, name);
     }
 
-    /// <summary>The sign-in account's race-1 PC with its hall and its one idle worker; <paramref name="setup"/> may add to it before login.</summary>
-    protected Pc EnterVillage(Action<Pc> setup = null)
+    /// <summary>The sign-in account's PC (of race 1 unless told) with its hall and its one idle worker; <paramref name="setup"/> may add to it before login.</summary>
+    protected Pc EnterVillage(Action<Pc> setup = null, byte race = 1)
     {
         Account a = m_Server.World.GetOrCreateAccount("member:" + StoveSDK.TestMemberNo, out _);
         a.Agreed = true;
-        a.LastRace = 1;
-        Pc pc = m_Server.World.CreatePc(a, 1, "Builder");
+        a.LastRace = race;
+        Pc pc = m_Server.World.CreatePc(a, race, "Builder");
         setup?.Invoke(pc);
         m_Player = GamePlayer.Start(null, m_Server);
         Assert.True(Run(() => m_Player.InVillage, 60));
         return pc;
+    }
+
+    /// <summary>Fights the scouted battle as the user does (Attack; per unit slot: the slot, then a touch on the drop area); true when the hall falls in time.</summary>
+    protected bool Fight(ushort hallId, BattleMgr.DropAreaType area = BattleMgr.DropAreaType.Left, double seconds = 60)
+    {
+        BattleUI ui = GameMgr.ProcGame.m_BattleUI;
+        ui.Callback_Scout_Attack();
+        if (GameMgr.ProcGame.m_eBattleType == BattleType.GuildRaid || GameMgr.ProcGame.m_eBattleType == BattleType.GuildWar) ui.MsgCB_AttackClickOK();   // the confirmation box's OK
+        Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Normal && GameMgr.Battle.IsPlayBattleState(), 30));
+        Assert.True(GameMgr.PcOther.GetStructure(hallId, out StructureBase hall));
+        BoxCollider box = area == BattleMgr.DropAreaType.Left ? GameMgr.Terrain.m_DropAreaLeftCollider
+            : area == BattleMgr.DropAreaType.Right ? GameMgr.Terrain.m_DropAreaRightCollider : GameMgr.Terrain.m_DropAreaFrontCollider;
+        Vector3 touch = box.bounds.center;                                   // where the touch's ray meets the area
+        for (int slot = 0; slot < ui.NormalUI.m_Unit.Length && ui.NormalUI.m_Unit[slot].activeSelf; slot++)
+        {
+            ui.Callback_Unit(ui.NormalUI.m_Unit[slot]);
+            Assert.True(ui.IsSelectDropUnit());
+            GameMgr.Battle.StartCoroutine(GameMgr.Battle.DropBattleCreature(touch, area));   // as ProcGame hands a touch on a drop area
+            Assert.True(Run(() => GameMgr.Battle.m_eState == BattleMgr.BattleState.Fight));
+        }
+        return Run(() => hall.IsDie(), seconds);
     }
 
     protected static Structure Add(Pc pc, uint tid, byte lv, byte x, byte z)
