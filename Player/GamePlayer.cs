@@ -75,7 +75,7 @@ public class GamePlayer
         // The scenes ProcMgr loads by proc name hold their screens under "UI Root"; no file provides them.
         UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder("Login", () => BuildLoginUI());
         UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder("RaceCreate", () => BuildScreens(s_RaceCreateScreens));
-        UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder("Game", () => { BuildMainCamera(); GameScreens.Build(Placeholder.Create("UI Root")); });
+        UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder("Game", () => { BuildMainCamera(); GameObject uiRoot = Placeholder.Create("UI Root"); BuildMapCamera(uiRoot); GameScreens.Build(uiRoot); });
         // The maps' terrain scenes (TableMap's TerrainSceneName): one placeholder root each, under which the terrain finds its markers.
         foreach (string line in System.IO.File.ReadLines(System.IO.Path.Combine(Application.dataPath, "Tables", "TableMap.csv")))
             if (line.Split(',') is string[] c && c.Length > 3 && uint.TryParse(c[0], out _) && c[3].Length > 0)
@@ -125,6 +125,17 @@ public class GamePlayer
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
         camera.transform.Find("Front Camera").gameObject.AddComponent<Camera>();
+    }
+
+    /// <summary>
+    /// The world maps' 3D camera under the game scene's "UI Root" (the occupation and guild war maps): its Camera and the
+    /// UIMapCamera that moves it, awake while the scene loads (ProcGame switches it off until a map opens).
+    /// </summary>
+    static void BuildMapCamera(GameObject uiRoot)
+    {
+        GameObject camera = uiRoot.transform.Find("3D Camera_Map").gameObject;
+        camera.AddComponent<Camera>();
+        camera.AddComponent<UIMapCamera>();
     }
 
     /// <summary>
