@@ -1455,7 +1455,7 @@ public class ReceiveGame {
 
 		bool bGetReward = packet._Reader.ReadBoolean ();
 
-		GameMgr.Gather.EndBattleReward (BattleType.OccupationEvent, reward, bGetReward);
+		GameMgr.Gather.EndBattleReward (BattleType.Occupation, reward, bGetReward);
 
 		return true;
 	}
@@ -5503,7 +5503,7 @@ public class ReceiveGame {
 
 		if (rewardBoxUi) {
 			rewardBoxUi.m_PvPRewardInfo = reward;
-			rewardBoxUi.Open (BattleType.OccupationEvent);
+			rewardBoxUi.Open (BattleType.Occupation);
 		}
 
 		GameMgr.UI.CloseWaitIndicator ();

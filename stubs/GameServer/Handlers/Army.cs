@@ -107,7 +107,7 @@ namespace GameServerStandIn
         static void WriteQuest(BinaryWriter w, HeroQuest q)
         {
             byte state = QuestState(q);
-            w.Write(q.Tid); w.Write(0u);                                   // no occupation holds it
+            w.Write(q.Tid); w.Write(BattleModesArea.RequestArea(q.Tid));  // the occupation area holding it
             w.Write(state); w.Write(state == (byte)HeroRequestState.Processing ? VillageArea.Remain(q.End) : 0u);
             w.Write(q.HeroTid); w.Write(state == (byte)HeroRequestState.Result ? q.Result : (byte)0);
         }

@@ -22,10 +22,10 @@ namespace GameServerStandIn
         public readonly Dictionary<uint, GuildWar> Wars = new Dictionary<uint, GuildWar>();
         public const uint WarSec = 3600;
 
-        /// <summary>Matches two guilds: their war is in its battle stage at once.</summary>
-        public GuildWar StartWar(uint a, uint b)
+        /// <summary>Matches two guilds with their rosters: their war is in its battle stage at once.</summary>
+        public GuildWar StartWar(uint a, uint b, long[] rosterA, long[] rosterB)
         {
-            GuildWar war = new GuildWar { Key = m_NextKey++, Guilds = new[] { a, b }, End = DateTime.UtcNow.AddSeconds(WarSec) };
+            GuildWar war = new GuildWar { Key = m_NextKey++, Guilds = new[] { a, b }, Rosters = new[] { rosterA, rosterB }, End = DateTime.UtcNow.AddSeconds(WarSec) };
             Wars[a] = Wars[b] = war;
             return war;
         }
@@ -47,15 +47,28 @@ namespace GameServerStandIn
         }
     }
 
-    /// <summary>A guild war between two guilds: every member of each side attacks members of the other a few times; destruction scores points.</summary>
+    /// <summary>
+    /// A guild war between two guilds: as many members of each side take part (the rosters); every one attacks members
+    /// of the other roster a few times; destruction scores points.
+    /// </summary>
     public class GuildWar
     {
         public const byte AttacksPerMember = 2;
-        public ulong Key; public uint[] Guilds = new uint[2]; public DateTime End;
+        /// <summary>The screen's member slots per side.</summary>
+        public const int RosterMax = 30;
+        /// <summary>The TableReward row each member of the winning guild earns.</summary>
+        public const uint RewardTid = 95200;
+        public ulong Key; public uint[] Guilds = new uint[2]; public long[][] Rosters = { new long[0], new long[0] }; public DateTime End;
         public readonly Dictionary<long, int> Attacks = new Dictionary<long, int>();
         public readonly Dictionary<long, float> DestroyRate = new Dictionary<long, float>();     // best rate each defender suffered
+        /// <summary>The war's battles in order.</summary>
+        public readonly List<Battle> Battles = new List<Battle>();
+        public class Battle { public long Atk, Def; public float Rate; public ulong Key; public bool Won; }
         public bool InBattle => DateTime.UtcNow < End;
         public uint Enemy(uint guild) => Guilds[0] == guild ? Guilds[1] : Guilds[0];
+        public long[] Roster(uint guild) => Guilds[0] == guild ? Rosters[0] : Rosters[1];
+        /// <summary>A guild's war points: the best share destroyed of each enemy member its roster attacked.</summary>
+        public int Points(uint guild) => Battles.Where(b => Roster(guild).Contains(b.Atk)).GroupBy(b => b.Def).Sum(d => (int)Math.Round(d.Max(b => b.Rate) * BattlesArea.WarPointsPerRate));
     }
 
     public class GuildRaid
@@ -65,7 +78,9 @@ namespace GameServerStandIn
         public ulong Key; public uint Tid; public DateTime End;
         public readonly List<Base> Bases = new List<Base>();
         public readonly Dictionary<long, int> Attacks = new Dictionary<long, int>(), Points = new Dictionary<long, int>();
-        public bool Open => DateTime.UtcNow < End && Bases.Any(b => b.State != GuildRaidBaseState.Destroyed);
+        /// <summary>Set once the raid is over and its rewards given.</summary>
+        public bool Closed;
+        public bool Open => !Closed && DateTime.UtcNow < End && Bases.Any(b => b.State != GuildRaidBaseState.Destroyed);
     }
 
     /// <summary>A PC's defence event: the intrusion event, the round it stands at, the tries used.</summary>
@@ -91,6 +106,25 @@ namespace GameServerStandIn
         {
             h[PacketID.Protocol_GuildWar_OnGuildWarState] = VillageArea.Pc((c, r, pc) => WarState(c, pc));
             h[PacketID.Protocol_GuildWar_OnGuildWarFieldInfo] = VillageArea.Pc(WarField);
+            h[PacketID.Protocol_GuildWar_OnGuildWarProgressOurMember] = VillageArea.Pc(WarOurMember);
+            h[PacketID.Protocol_GuildWar_OnGuildWarProgressEnemyMember] = VillageArea.Pc(WarEnemyMember);
+            h[PacketID.Protocol_GuildWar_OnGuildWarResult] = VillageArea.Pc(WarResult);
+            h[PacketID.Protocol_GuildWar_OnGuildWarWinRewardInfo] = VillageArea.Pc((c, r, pc) => c.Reply(r, w =>
+            {
+                RewardRow win = Economy.Reward(GuildWar.RewardTid) ?? new RewardRow();          // what each member of the winning guild earns
+                foreach (ulong m in win.Money) w.Write(m);
+                w.Write(win.Cash);
+            }));
+            h[PacketID.Protocol_Battle_OnBattleOccupationEvent] = VillageArea.Pc((c, r, pc) => c.Reply(r, w =>
+            {
+                for (int i = 0; i < 15; i++) w.Write(0u);                                           // no ancient ruins, no intrusion events on the areas
+                w.Write((byte)0);
+            }));
+            h[PacketID.Protocol_Battle_OnBattleOccupationInvasion] = VillageArea.Pc((c, r, pc) =>
+            {
+                uint tid = r._Reader.ReadUInt32();
+                c.Reply(r, w => { w.Write(tid); w.Write((byte)BattleOccupationInvadeResult.Fail); });   // no invaders come
+            });
             h[PacketID.Protocol_GuildRaid_OnGuildRaidState] = VillageArea.Pc((c, r, pc) => c.Send((ushort)SgTrGameGuildRaid.eSgTrGameGuildRaidStateNtf, w => RaidState(w, RaidOf(c, pc))));
             h[PacketID.Protocol_GuildRaid_OnGuildRaidField] = VillageArea.Pc(RaidField);
             h[PacketID.Protocol_GuildRaid_OnGuildRaidStart] = VillageArea.Pc(RaidStart);
@@ -111,9 +145,20 @@ namespace GameServerStandIn
         public static List<(uint tid, byte race, byte level, uint map, string reward, byte hallLv)> OccupationRows() => ObjectTables.Rows("TableBattleOccupation.csv")
             .Select(c => (uint.Parse(c("TID")), byte.Parse(c("Race")), byte.Parse(c("StageLevel")), uint.Parse(c("MapTID")), c("Reward"), byte.TryParse(c("OpenHallLv"), out byte h) ? h : (byte)0)).ToList();
 
-        /// <summary>An area is closed below its hall level, open to attack above it, occupied once won.</summary>
+        /// <summary>The occupation area that holds a hero request: the areas of the table in turn.</summary>
+        public static uint RequestArea(uint requestTid)
+        {
+            var areas = OccupationRows();
+            return areas.Count == 0 ? 0u : areas[(int)(requestTid % (uint)areas.Count)].tid;
+        }
+
+        /// <summary>
+        /// An area is closed below its hall level, open to attack above it, occupied once won; an occupied area holding a
+        /// hero request offered to the PC shows it as its event.
+        /// </summary>
         public static BattleOccupationState OccupationState(Pc pc, uint tid, byte hallLv) =>
-            OccupiedBy(pc).TryGetValue(tid, out BattleOccupationState s) ? s
+            OccupiedBy(pc).TryGetValue(tid, out BattleOccupationState s)
+                ? (s == BattleOccupationState.Occupation && pc.HeroQuests.Any(q => RequestArea(q.Tid) == tid) ? BattleOccupationState.Event : s)
             : pc.Structures.Any(x => ObjectTables.Object(x.Tid)?.Type == 1 && ObjectTables.Object(x.Tid)?.Kind == 0 && x.Lv >= hallLv) ? BattleOccupationState.Open : BattleOccupationState.Close;
 
         /// <summary>ReadBattleOccupationInfo: the area and its state; no invasion, nothing collected.</summary>
@@ -129,25 +174,58 @@ namespace GameServerStandIn
             return g != null && GuildBattles.Of(c.World).Wars.TryGetValue(g.No, out GuildWar war) ? war : null;
         }
 
-        /// <summary>Matches two guilds for a war (in its battle stage at once) and tells their members online.</summary>
+        static IEnumerable<Pc> Pcs(World world) => world.Accounts.Values.SelectMany(a => a.Pcs.Values);
+        static Pc PcByNo(World world, long no) => Pcs(world).FirstOrDefault(p => p.No == no);
+
+        /// <summary>Tells the members online of the guilds <paramref name="guilds"/>.</summary>
+        static void TellMembers(GameServer server, IEnumerable<uint> guilds, Action<Client, Pc> tell)
+        {
+            foreach (Guild g in Social.Of(server.World).Guilds.Where(g => guilds.Contains(g.No)))
+                foreach (Pc m in Pcs(server.World).Where(m => g.Members.ContainsKey(m.No)))
+                    foreach (Client x in server.ClientsOf(m.Account).Where(x => x.Pc == m))
+                        tell(x, m);
+        }
+
+        /// <summary>
+        /// Matches two guilds for a war (in its battle stage at once): as many members of each take part, the smaller
+        /// guild's count (longest members first); their members online hear of it.
+        /// </summary>
         public static GuildWar MatchWar(GameServer server, uint a, uint b)
         {
-            GuildWar war = GuildBattles.Of(server.World).StartWar(a, b);
-            foreach (Guild g in Social.Of(server.World).Guilds.Where(g => g.No == a || g.No == b))
-                foreach (Pc m in server.World.Accounts.Values.SelectMany(x => x.Pcs.Values).Where(m => g.Members.ContainsKey(m.No)))
-                    foreach (Client x in server.ClientsOf(m.Account).Where(x => x.Pc == m))
-                        WarState(x, m);
+            List<Guild> guilds = Social.Of(server.World).Guilds;
+            long[] Members(uint no) => guilds.Find(g => g.No == no).Members.Keys.OrderBy(m => m).ToArray();
+            int size = Math.Min(GuildWar.RosterMax, Math.Min(Members(a).Length, Members(b).Length));
+            GuildWar war = GuildBattles.Of(server.World).StartWar(a, b, Members(a).Take(size).ToArray(), Members(b).Take(size).ToArray());
+            TellMembers(server, war.Guilds, WarState);
             return war;
+        }
+
+        /// <summary>
+        /// The war's time is up: the guild with more war points wins, and each member of its roster earns the war's
+        /// reward row in the war reward box; the members online hear of the end and of their box.
+        /// </summary>
+        public static void EndWar(GameServer server, GuildWar war)
+        {
+            war.End = DateTime.UtcNow;
+            int[] points = war.Guilds.Select(war.Points).ToArray();
+            int winner = points[0] == points[1] ? -1 : points[0] > points[1] ? 0 : 1;
+            if (winner >= 0)
+                foreach (Pc m in war.Rosters[winner].Select(no => PcByNo(server.World, no)).Where(m => m != null))
+                    RewardBoxes.Of(m).War.Add(Economy.Reward(GuildWar.RewardTid));
+            TellMembers(server, war.Guilds, (x, m) => { WarState(x, m); RewardBoxes.WarInfo(x, m); });
         }
 
         static void WarState(Client c, Pc pc) => c.Send((ushort)SgTrGameGuildWar.eSgTrGameGuildWarStateNtf, w =>
         {
             GuildWar war = WarOf(c, pc);
             w.Write((byte)(war == null ? GuildWarStateType.None : war.InBattle ? GuildWarStateType.Battle : GuildWarStateType.End));
-            w.Write(war == null ? 0u : VillageArea.Remain(war.End)); w.Write(war?.Key ?? 0ul); w.Write((byte)0);
+            w.Write(war == null ? 0u : VillageArea.Remain(war.End)); w.Write(war?.Key ?? 0ul); w.Write((byte)(war?.Rosters[0].Length ?? 0));
         });
 
-        /// <summary>GuildWarFieldInfo: the war, the enemy guild, then fifty member slots of each side (an empty slot is PC number -1).</summary>
+        /// <summary>
+        /// GuildWarFieldInfo: the war, the enemy guild, the roster size of each side, then fifty member slots of each
+        /// side (the roster; an empty slot is PC number -1).
+        /// </summary>
         static void WarField(Client c, PacketReader r, Pc pc)
         {
             GuildWar war = WarOf(c, pc);
@@ -156,23 +234,122 @@ namespace GameServerStandIn
             c.Reply(r, w =>
             {
                 w.Write(war?.Key ?? 0ul); SocialArea.GuildInfo(w, enemy);
-                w.Write((byte)(ours?.Members.Count ?? 0));
+                w.Write((byte)(war?.Rosters[0].Length ?? 0));
                 foreach (Guild g in new[] { ours, enemy })
                 {
-                    List<Pc> members = g == null ? new List<Pc>() : c.World.Accounts.Values.SelectMany(a => a.Pcs.Values).Where(m => g.Members.ContainsKey(m.No)).Take(50).ToList();
+                    List<Pc> members = war == null || g == null ? new List<Pc>() : war.Roster(g.No).Select(no => PcByNo(c.World, no)).Where(m => m != null).ToList();
                     for (int i = 0; i < 50; i++)
                     {
                         Pc m = i < members.Count ? members[i] : null;
-                        int used = m != null && war != null && war.Attacks.TryGetValue(m.No, out int n) ? n : 0;
+                        int used = m != null && war.Attacks.TryGetValue(m.No, out int n) ? n : 0;
                         w.Write(m?.No ?? -1L); w.Write(m?.Race ?? 0); w.Write(m?.Lv ?? 0);
                         w.Write(m == null ? (byte)0 : m.Structures.Where(s => ObjectTables.Object(s.Tid)?.Type == 1 && ObjectTables.Object(s.Tid)?.Kind == 0).Select(s => s.Lv).DefaultIfEmpty((byte)0).Max());
                         w.Write((byte)(m == null ? 0 : GuildWar.AttacksPerMember - used));
                         w.Write(-1L); w.FileTime(DateTime.MinValue);
-                        w.Write(m != null && war != null && war.DestroyRate.TryGetValue(m.No, out float rate) ? rate : 0f);
+                        w.Write(m != null && war.DestroyRate.TryGetValue(m.No, out float rate) ? rate : 0f);
                         w.Str(m?.Name, 17); w.Write(false);
                     }
                 }
             });
+        }
+
+        /// <summary>
+        /// ReadGuildWarResult of the PC's war: each side's guild, points, members beaten (stars), battles won and fought,
+        /// the average share destroyed; then the reward each member of the PC's guild earned (the war's row if it won).
+        /// </summary>
+        static void WarResult(Client c, PacketReader r, Pc pc)
+        {
+            r._Reader.ReadUInt64();
+            GuildWar war = WarOf(c, pc);
+            if (war == null) { c.Nak(r._ID, BattlesArea.Err.NoRecord); return; }
+            uint ours = Social.Of(c.World).GuildOf(pc).No;
+            RewardRow win = war.Points(ours) > war.Points(war.Enemy(ours)) ? Economy.Reward(GuildWar.RewardTid) ?? new RewardRow() : new RewardRow();
+            c.Reply(r, w =>
+            {
+                foreach (uint g in new[] { ours, war.Enemy(ours) })
+                {
+                    List<GuildWar.Battle> fought = war.Battles.Where(b => war.Roster(g).Contains(b.Atk)).ToList();
+                    SocialArea.GuildInfo(w, Social.Of(c.World).Guilds.Find(x => x.No == g));
+                    w.Write(war.Points(g)); w.Write(fought.Where(b => b.Won).Select(b => b.Def).Distinct().Count());
+                    w.Write((uint)fought.Count(b => b.Won)); w.Write((uint)fought.Count); w.Write(fought.Count == 0 ? 0f : fought.Average(b => b.Rate));
+                }
+                foreach (ulong m in win.Money) w.Write(m);
+                for (int i = 0; i < 3; i++) w.Write(0ul);
+                w.Write(win.Cash);
+            });
+        }
+
+        /// <summary>ReadGuildWarBattleSimpleResult of a war battle; the other side is <paramref name="other"/>; none is PC number -1.</summary>
+        static void WarBattle(System.IO.BinaryWriter w, World world, GuildWar.Battle b, long other)
+        {
+            w.Write(b == null ? -1L : other); w.Str(b == null ? "" : PcByNo(world, other)?.Name, 17); w.Write(b?.Rate ?? 0f); w.Write(b?.Key ?? 0ul);
+        }
+
+        /// <summary>A member of our roster: its (two) attacks, then the best attack it suffered.</summary>
+        static void WarOurMember(Client c, PacketReader r, Pc pc)
+        {
+            long no = r._Reader.ReadInt64();
+            GuildWar war = WarOf(c, pc);
+            if (war == null || !war.Roster(Social.Of(c.World).GuildOf(pc).No).Contains(no)) { c.Nak(r._ID, BattlesArea.Err.NoTarget, no); return; }
+            List<GuildWar.Battle> attacks = war.Battles.Where(b => b.Atk == no).Take(GuildWar.AttacksPerMember).ToList();
+            GuildWar.Battle suffered = war.Battles.Where(b => b.Def == no).OrderByDescending(b => b.Rate).FirstOrDefault();
+            c.Reply(r, w =>
+            {
+                w.Write(no);
+                for (int i = 0; i < GuildWar.AttacksPerMember; i++) WarBattle(w, c.World, i < attacks.Count ? attacks[i] : null, i < attacks.Count ? attacks[i].Def : -1);
+                WarBattle(w, c.World, suffered, suffered?.Atk ?? -1);
+            });
+        }
+
+        /// <summary>
+        /// A member of the enemy roster: the best attack on it so far (share, attacker, battle key), its heroes, and the
+        /// money an attack on it takes (none: a war attack scores points only).
+        /// </summary>
+        static void WarEnemyMember(Client c, PacketReader r, Pc pc)
+        {
+            long no = r._Reader.ReadInt64();
+            GuildWar war = WarOf(c, pc);
+            Pc target = PcByNo(c.World, no);
+            if (war == null || target == null || !war.Roster(war.Enemy(Social.Of(c.World).GuildOf(pc).No)).Contains(no)) { c.Nak(r._ID, BattlesArea.Err.NoTarget, no); return; }
+            GuildWar.Battle best = war.Battles.Where(b => b.Def == no).OrderByDescending(b => b.Rate).FirstOrDefault();
+            c.Reply(r, w =>
+            {
+                w.Write(no); w.Write(best?.Rate ?? 0f); w.Str(best == null ? "" : PcByNo(c.World, best.Atk)?.Name, 17); w.Write(best?.Key ?? 0ul);
+                for (int i = 0; i < 3; i++) w.Write(i < target.Heroes.Count ? target.Heroes[i].Tid : 0u);
+                for (int i = 0; i < 3; i++) w.Write(0ul);
+            });
+        }
+
+        /// <summary>
+        /// The guild's raid is over (its last base fell, or its time is up): each member who scored gets its share in the
+        /// raid box - the raid's reward row (TableGuildRaid's RewardTID) per money, the row times its share of the
+        /// guild's points, and for the MVP (most points) half the row again if every base fell; the members online
+        /// hear that the raid closed.
+        /// </summary>
+        public static void CloseRaid(GameServer server, uint guild)
+        {
+            GuildRaid raid = GuildBattles.Of(server.World).Raids[guild];
+            if (raid.Closed) return;
+            raid.Closed = true;
+            bool success = raid.Bases.All(b => b.State == GuildRaidBaseState.Destroyed);
+            string tid = ObjectTables.Rows("TableGuildRaid.csv").Where(x => x("TID") == raid.Tid.ToString()).Select(x => x("RewardTID")).FirstOrDefault();
+            RewardRow row = Economy.Reward(uint.TryParse(tid, out uint t) ? t : 0) ?? new RewardRow();
+            int total = raid.Points.Values.Sum();
+            KeyValuePair<long, int> mvp = raid.Points.OrderByDescending(x => x.Value).FirstOrDefault();
+            foreach (KeyValuePair<long, int> p in raid.Points.Where(x => x.Value > 0))
+            {
+                Pc m = PcByNo(server.World, p.Key);
+                if (m == null) continue;
+                RaidBox box = new RaidBox { MyPoint = p.Value, Mvp = success ? PcByNo(server.World, mvp.Key)?.Name ?? "" : "", MvpPoint = success ? mvp.Value : 0 };
+                for (int i = 0; i < 3; i++)
+                {
+                    box.Value[i] = row.Money[i];
+                    box.Contribution[i] = row.Money[i] * (ulong)p.Value / (ulong)total;
+                    box.MvpValue[i] = success && p.Key == mvp.Key ? row.Money[i] / 2 : 0;
+                }
+                RewardBoxes.Of(m).Raid = box;
+            }
+            TellMembers(server, new[] { guild }, (x, m) => x.Send((ushort)SgTrGameGuildRaid.eSgTrGameGuildRaidStateNtf, w => RaidState(w, raid)));
         }
 
         /// <summary>The raid under way of the PC's guild, if any.</summary>
@@ -262,14 +439,14 @@ namespace GameServerStandIn
 
         /// <summary>
         /// A guild war attack on a member of the enemy guild: allowed while the war is in battle and the attacker has
-        /// attacks left. No trophies or loot move; the attacker's guild scores the share destroyed, if it beats the
-        /// best attack on that defender so far.
+        /// attacks left, from its guild's roster on one of the enemy's. No trophies or loot move; the attacker's guild
+        /// scores the share destroyed, if it beats the best attack on that defender so far.
         /// </summary>
         static bool WarAttackOpen(Client c, Pc pc, Pc target)
         {
             GuildWar war = BattleModesArea.WarOf(c, pc);
-            Guild ours = Social.Of(c.World).GuildOf(pc), theirs = Social.Of(c.World).GuildOf(target);
-            return war != null && war.InBattle && theirs != null && war.Enemy(ours.No) == theirs.No
+            Guild ours = Social.Of(c.World).GuildOf(pc);
+            return war != null && war.InBattle && war.Roster(ours.No).Contains(pc.No) && war.Roster(war.Enemy(ours.No)).Contains(target.No)
                 && (war.Attacks.TryGetValue(pc.No, out int used) ? used : 0) < GuildWar.AttacksPerMember;
         }
 
@@ -283,6 +460,7 @@ namespace GameServerStandIn
             rec.RunSec = (uint)Math.Max(0, (DateTime.UtcNow - rec.Start).TotalSeconds);
             GuildWar war = BattleModesArea.WarOf(c, pc);
             war.Attacks[pc.No] = (war.Attacks.TryGetValue(pc.No, out int used) ? used : 0) + 1;
+            war.Battles.Add(new GuildWar.Battle { Atk = pc.No, Def = rec.DefNo, Rate = rate, Key = rec.Key, Won = rec.Result == (byte)BattleResultType.Victory });
             float best = war.DestroyRate.TryGetValue(rec.DefNo, out float b) ? b : 0f;
             if (rate <= best) return;
             war.DestroyRate[rec.DefNo] = rate;
@@ -290,7 +468,10 @@ namespace GameServerStandIn
             GuildBattles.Of(c.World).War[guild] = GuildBattles.Of(c.World).WarPoints(guild) + (int)Math.Round((rate - best) * WarPointsPerRate);
         }
 
-        /// <summary>A raid attack over: the base falls with its hall, or stands again; the attacker and its guild score per structure destroyed.</summary>
+        /// <summary>
+        /// A raid attack over: the base falls with its hall, or stands again; the attacker and its guild score per
+        /// structure destroyed. The raid ends with its last base.
+        /// </summary>
         static void RaidEnded(Client c, BattleRecord rec, Pc pc, int destroyed)
         {
             GuildRaid raid = BattleModesArea.RaidOf(c, pc);
@@ -302,6 +483,7 @@ namespace GameServerStandIn
             raid.Points[pc.No] = (raid.Points.TryGetValue(pc.No, out int p) ? p : 0) + points;
             uint guild = Social.Of(c.World).GuildOf(pc).No;
             GuildBattles.Of(c.World).Raid[guild] = GuildBattles.Of(c.World).RaidScore(guild) + points;
+            if (!raid.Open) BattleModesArea.CloseRaid(c.Server, guild);
         }
 
         static bool TableBattle(byte type) => type == (byte)BattleType.Defence || type == (byte)BattleType.Occupation || type == (byte)BattleType.GuildRaid;
@@ -357,7 +539,8 @@ namespace GameServerStandIn
 
         /// <summary>
         /// A defence is won when the hall stands at the end of the last wave; an occupation when the area's hall falls
-        /// (the area is then the PC's). A win pays the reward row of the round or area (within the storage cap).
+        /// (the area is then the PC's). A defence win pays the round's reward row (within the storage cap); an area won
+        /// puts its reward row in the PC's occupation box; a raid pays at its end.
         /// </summary>
         static void JudgeTable(Client c, BattleRecord rec, Pc pc)
         {
@@ -368,13 +551,9 @@ namespace GameServerStandIn
             rec.Result = (byte)(won ? BattleResultType.Victory : BattleResultType.Defeat);
             rec.Ended = true;
             rec.RunSec = (uint)Math.Max(0, (DateTime.UtcNow - rec.Start).TotalSeconds);
-            if (won)
+            if (won && defence)
             {
-                string reward = defence
-                    ? ObjectTables.Rows("TableBattleDefence.csv").Where(x => x("TID") == rec.TargetTid.ToString()).Select(x => x("Reward")).FirstOrDefault()
-                    : rec.Type == (byte)BattleType.GuildRaid
-                    ? ObjectTables.Rows("TableGuildRaid.csv").Where(x => x("TID") == BattleModesArea.RaidOf(c, pc)?.Tid.ToString()).Select(x => x("RewardTID")).FirstOrDefault()
-                    : BattleModesArea.OccupationRows().FirstOrDefault(a => a.tid == rec.TargetTid).reward;
+                string reward = ObjectTables.Rows("TableBattleDefence.csv").Where(x => x("TID") == rec.TargetTid.ToString()).Select(x => x("Reward")).FirstOrDefault();
                 Func<string, string> row = ObjectTables.Rows("TableReward.csv").FirstOrDefault(x => x("TID") == reward);
                 string[] money = { "Gold", "Wood", "Stone" };
                 for (int i = 0; row != null && i < 3; i++)
@@ -389,7 +568,9 @@ namespace GameServerStandIn
             else if (won)
             {
                 BattleModesArea.OccupiedBy(pc)[rec.TargetTid] = BattleOccupationState.Occupation;
-                c.Send((ushort)SgTrGameBattle.eSgTrGameBattleOccupationInfoAck, w => BattleModesArea.Occupation(w, rec.TargetTid, BattleOccupationState.Occupation));
+                c.Send((ushort)SgTrGameBattle.eSgTrGameBattleOccupationInfoAck, w => BattleModesArea.Occupation(w, rec.TargetTid, BattleModesArea.OccupationState(pc, rec.TargetTid, 0)));
+                RewardBoxes.Of(pc).Occupation.Add(Economy.Reward(uint.Parse(BattleModesArea.OccupationRows().First(a => a.tid == rec.TargetTid).reward)));
+                RewardBoxes.SendExist(c, pc);
             }
         }
     }

@@ -59,8 +59,8 @@ namespace GameServerStandIn
                 w.Write(g != null && g.Members.TryGetValue(pc.No, out byte grade) ? grade : (byte)0);   // guild grade
                 w.HeroInfo(pc.Heroes.Find(h => h.DefenceStructureNo != 0));
                 for (int i = 0; i < 3; i++) w.HeroInfo(i < pc.Heroes.Count ? pc.Heroes[i] : null);
-                for (int i = 0; i < 12; i++) w.Write(false);         // battle rewards waiting
-                w.Write(0u);                                         // collect active time
+                RewardBoxes.Exist(w, pc);                            // battle rewards waiting
+                w.Write(RewardBoxes.OccupationSec(pc));              // collect active time
                 w.Write(pc.AttendanceCnt);
                 w.Write(pc.AttendanceChecked);
                 Economy.Of(c.World).LoginEvents(w);
