@@ -469,9 +469,9 @@ public class BattleGuildRaidUI : WrapUIBase
 		{
 			case GuildRaidBaseState.Normal:
 			{
-				// Camps in Normal state are refused until all camps are cleared, matching the
-				// locked HQ door.
-				if (isCamp && !GameMgr.Guild.GuildRaidCampAllClear)
+				// The HQ in Normal state is refused until all camps are cleared (its door stays
+				// locked).
+				if (!isCamp && !GameMgr.Guild.GuildRaidCampAllClear)
 				{
 					// 칠 수 없다고 메시지박스 띄울거야~~
 					MessageBox.Param param = new MessageBox.Param("&(UI_BATTLE_TITLE_TYPE9)", "&(UI_GUILDRAID_NEEDCLEAR)", null);

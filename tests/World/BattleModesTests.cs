@@ -1,13 +1,70 @@
-// Job G5 (battles) beside the versus fight: rankings, replay and history, defence, occupation, guild war and raid,
-// each from the screen the player uses, against the game server stand-in.
+// Job G5 (battles) beside the versus fight: rankings, defence, occupation, guild war and guild raid, each reached from
+// its own button and screen, fought by the units the player drops until the code fells the hall, and the reward boxes
+// the modes earn collected from the village; against the game server stand-in.
 using System.Linq;
+using System.Reflection;
 using GameServerStandIn;
+using UnityEngine;
 using Xunit;
 
 [Collection("Player")]
 public class BattleModesTests : WorldFixture
 {
-    const uint HeroCamp = 65100, Cannon = 64000;
+    const uint HeroCamp = 65100, Cannon = 64000, Camp = 63100, Soldier = 10100, GuildCastle = 70000;
+    const int BattleTimeOption = 84, GuildWarOption = 294, GuildRaidOption = 302;
+    const ushort OccupationBox = 42000, GuildWarBox = 42002, GuildRaidBox = 42003;
+
+    /// <summary>A screen's private state (field or property), read as its own code keeps it.</summary>
+    static T Member<T>(object o, string name)
+    {
+        const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+        FieldInfo f = o.GetType().GetField(name, flags);
+        return (T)(f != null ? f.GetValue(o) : o.GetType().GetProperty(name, flags).GetValue(o));
+    }
+
+    /// <summary>A village with a hero camp, a camp of soldiers and a guild castle; every battle mode open; fights last up to a minute.</summary>
+    Pc EnterWithArmy(System.Action<Pc> setup = null)
+    {
+        foreach (ContentsSwitchType t in System.Enum.GetValues<ContentsSwitchType>()) m_Server.World.ContentsSwitches[(uint)t] = true;
+        foreach (int option in new[] { GuildWarOption, GuildRaidOption, (int)GameOption.Options.CONSTELLATION_UI_ENABLE, (int)GameOption.Options.GUILD_BOSSBATTLE_ENABLE })
+            m_Server.World.ContentsOptions[option] = (int)GameOption.ContentsOption.On;
+        m_Server.World.ContentsOptions[BattleTimeOption] = 60;
+        return EnterVillage(p =>
+        {
+            Add(p, HeroCamp, 1, 10, 10); Add(p, GuildCastle, 1, 20, 20);
+            Structure camp = Add(p, Camp, 1, 4, 4); camp.StorageTid = Soldier; camp.StorageCnt = 5;
+            setup?.Invoke(p);
+        });
+    }
+
+    /// <summary>
+    /// The fight from the battle screen: the slot's soldiers dropped on the field, the units fell the hall
+    /// <paramref name="hallId"/>, the player ends the battle and returns from the result screen; the server's record.
+    /// </summary>
+    BattleRecord Fight(ushort hallId, Pc pc)
+    {
+        Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Normal && GameMgr.Battle.m_eState == BattleMgr.BattleState.Ready, 30));
+        Assert.True(GameMgr.PcOther.GetStructure(hallId, out StructureBase hall));
+        Assert.True(GameMgr.ProcGame.m_BattleUI.IsSelectDropUnit());
+        GameMgr.Battle.StartCoroutine(GameMgr.Battle.DropBattleCreature(new Vector3(0f, 0f, -24f), BattleMgr.DropAreaType.Left));
+        Assert.True(Run(() => hall.IsDie(), 60));
+        GameMgr.ProcGame.m_BattleUI.Callback_BattleBackAction();
+        Assert.True(Run(() => GameMgr.UI.Get("UIBattleResult").IsOpen(), 30));
+        ((BattleResultUI)GameMgr.UI.Get("UIBattleResult")).Callback_ReturnClick();
+        Assert.True(Run(() => GameMgr.ProcGame.IsMode(ProcGame.Step.NormalMode)));
+        return BattlesArea.Of(m_Server.World).History.Last(b => b.AtkNo == pc.No);
+    }
+
+    /// <summary>The reward box appears in the village; a tap opens its screen, whose button <paramref name="take"/> collects it, and the box goes.</summary>
+    void Collect(ushort box, System.Action<RewardBoxUI> take)
+    {
+        StructureBase reward = null;
+        Assert.True(Run(() => GameMgr.PcOwn.GetStructure(box, out reward)));
+        GameMgr.ObjectSelector.Select(reward);
+        Assert.True(Run(() => GameMgr.UI.Get("UIRewardBox").IsOpen()));
+        take((RewardBoxUI)GameMgr.UI.Get("UIRewardBox"));
+        Assert.True(Run(() => !GameMgr.PcOwn.GetStructure(box, out reward)));
+    }
 
     [Fact]
     public void RankingScreen_ListsLeagueAndPcsByTrophies()
@@ -17,7 +74,7 @@ public class BattleModesTests : WorldFixture
         Pc pc = EnterVillage(p => p.Trophy[0] = 120);
 
         BattleRankingUI ranking = (BattleRankingUI)GameMgr.UI.Get("UIBattleRanking");
-        GameMgr.UI.Open("UIBattleRanking");                                  // the rank info tab: league and season
+        GameMgr.ProcGame.m_MainUI.Callback_ClickBattleRanking();            // the rank info tab: league and season
         Assert.True(Run(() => GameMgr.PcOwn.m_MyRankingPcInfos.Any(i => i._PcNo == pc.No)));
         ranking.Callback_TabChange((ushort)BattleRankingUI.RankingType.UserRanking);
         Assert.True(Run(() => GameMgr.PcOwn.m_RankingPcInfos.Count == 3));
@@ -26,12 +83,14 @@ public class BattleModesTests : WorldFixture
     }
 
     [Fact]
-    public void DefenceRound_WaveLandsAndTheCannonFires_HallStandsAndATryIsUsed()
+    public void DefenceRound_FromTheAlarmTap_WaveLandsAndTheCannonFires_HallStandsAndATryIsUsed()
     {
         Pc pc = EnterVillage(p => { Add(p, HeroCamp, 1, 30, 30); Add(p, Cannon, 1, 17, 20); });
         ulong gold = pc.Money[0];
-        Assert.True(Run(() => GameMgr.PcOwn.BattleDefenceInfo != null));      // the defence event told at login
-        GameMgr.Network.SendBattleDefenceInfo((byte)ServerType.Game);        // as the alarm creature asks when tapped
+        CreatureBase alarm = null;                                           // the defence event told at login walks in its alarm creature
+        Assert.True(Run(() => GameMgr.PcOwn.GetCreature((ushort)CreatureType.DefenceScout, out alarm)));
+        Assert.IsType<CreatureBattleAlarm>(alarm);
+        GameMgr.ObjectSelector.Select(alarm);                                 // the tap asks for the round and opens its screen
         Assert.True(Run(() => GameMgr.UI.Get("UIBattleDefence").IsOpen()));
 
         ((BattleDefenceUI)GameMgr.UI.Get("UIBattleDefence")).Callback_StartDefence();
@@ -43,6 +102,119 @@ public class BattleModesTests : WorldFixture
         Assert.Equal(1, BattleModesArea.DefenceOf(pc).TriesUsed);
         Assert.Equal(gold + 300, pc.Money[0]);                               // the round's reward row
         Assert.True(Run(() => GameMgr.PcOwn.BattleDefenceInfo._TryCnt == 1));
+    }
+
+    [Fact]
+    public void OccupationArea_TappedOnTheMapScoutedAndWon_IsOccupied_ItsRewardCollectedFromTheBox()
+    {
+        const uint Area = 1;
+        Pc pc = EnterWithArmy();
+        ulong gold = pc.Money[0];
+        GameMgr.ProcGame.m_MainUI.Callback_ClickBattleOccupation();          // the main screen's occupation button opens the map
+        BattleOccupationUI map = (BattleOccupationUI)GameMgr.UI.Get("UIBattleOccupation");
+        Assert.True(Run(() => map.IsOpen() && GameMgr.PcOwn.m_BattleOccupationInfoDic.TryGetValue(Area, out var a) && a._State == (byte)BattleOccupationState.Open));
+        map.Callback_ClickStage(Area);                                       // the area's window offers scout and attack
+        BattleOccupationUI_InfoWindow info = Member<BattleOccupationUI_InfoWindow>(map, "m_InfoWindow");
+        Assert.True(info.IsActive);
+        info.Callback_SW_Select_ClickScout();
+        Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Scout && !GameMgr.Loading.IsClosed(), 30));
+        GameMgr.ProcGame.m_BattleUI.Callback_Scout_Attack();
+
+        BattleRecord rec = Fight(1, pc);
+        Assert.Equal((byte)BattleResultType.Victory, rec.Result);
+        Assert.Equal(BattleOccupationState.Occupation, BattleModesArea.OccupiedBy(pc)[Area]);
+        Assert.True(Run(() => GameMgr.PcOwn.m_BattleOccupationInfoDic[Area]._State == (byte)BattleOccupationState.Occupation));
+        Assert.Equal(gold, pc.Money[0]);                                     // the area's reward waits in the occupation box
+        Collect(OccupationBox, box => box.Callback_ClickPvP_OK());
+        Assert.Equal(gold + 500, pc.Money[0]);                               // the area's reward row
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == pc.Money[0]));
+    }
+
+    [Fact]
+    public void GuildWar_EnemyMemberTappedAndAttacked_ScoresWarPoints_TheWonWarsBoxCollected()
+    {
+        Pc foe = OtherPc("member:foe", 2, "Foe"), foe2 = OtherPc("member:foe2", 2, "Foe2"), late = OtherPc("member:late", 2, "Late");
+        Guild theirs = Social.Of(m_Server.World).Create(foe, "Theirs");
+        theirs.Members[foe2.No] = theirs.Members[late.No] = (byte)GuildMemberGrade.Member;
+        Pc mate = OtherPc("member:mate", 3, "Mate");
+        Guild ours = null;
+        Pc pc = EnterWithArmy(p => { ours = Social.Of(m_Server.World).Create(p, "Ours"); ours.Members[mate.No] = (byte)GuildMemberGrade.Member; });
+        ulong gold = pc.Money[0];
+        int trophy = pc.Trophy[0];
+        GuildWar war;
+        lock (m_Server.World.Lock) war = BattleModesArea.MatchWar(m_Server, ours.No, theirs.No);
+        Assert.True(Run(() => GameMgr.Guild.GuildWarState == GuildWarStateType.Battle));
+
+        GameMgr.ProcGame.m_MainUI.Callback_ClickBattleGuildWar();            // the main screen's war button asks for the field
+        BattleGuildWarUI field = (BattleGuildWarUI)GameMgr.UI.Get("UIBattleGuildWar");
+        Assert.True(Run(() => field.IsOpen()));
+        Assert.Equal(2, GameMgr.Guild.GuildWarMemberCntPerGuild);           // two a side: the smaller guild's count
+        Assert.Equal(new[] { foe.No, foe2.No }, GameMgr.Guild.m_GuildWarEnemyMembers.OrderBy(n => n));
+        field.Callback_ClickCloneGuildPc(foe.No);                            // the enemy member's window
+        Assert.True(Run(() => Member<long>(field, "SelectedPcNo") == foe.No));
+        field.Callback_ClickSubWindowAttackBtn();
+        field.MsgCB_AttackClickOK();                                         // the confirmation box's OK
+
+        BattleRecord rec = Fight(foe.Structures[0].Id, pc);
+        Assert.Equal((byte)BattleResultType.Victory, rec.Result);
+        Assert.Equal(BattlesArea.WarPointsPerRate, GuildBattles.Of(m_Server.World).WarPoints(ours.No));
+        Assert.Equal(trophy, pc.Trophy[0]);
+        Assert.True(Run(() => GameMgr.Guild.GetGuildWarMember(foe.No)._DestroyRate == 1f && GameMgr.Guild.GetGuildWarMember(pc.No)._AttackRemainCnt == GuildWar.AttacksPerMember - 1));
+        field.Callback_ClickCloneGuildPc(pc.No);                             // our member's window lists the attack
+        Assert.True(Run(() => Member<long>(field, "SelectedPcNo") == pc.No));
+        Assert.Equal("Foe", Member<UILabel[]>(field, "m_POPIEnemyPcNameLabel")[0].text);
+
+        GameMgr.ProcGame.m_MainUI.Callback_ClickBattleRanking();              // the guild war ranking lists the points
+        ((BattleRankingUI)GameMgr.UI.Get("UIBattleRanking")).Callback_TabChange((ushort)BattleRankingUI.RankingType.GuildWarRanking);
+        Assert.True(Run(() => GameMgr.PcOwn.m_RankingGuildInfos[(int)RankingGuildType.GuildWar]?.FirstOrDefault()?._Guild._GuildNo == ours.No));
+        Assert.Equal(BattlesArea.WarPointsPerRate, GameMgr.PcOwn.m_RankingGuildInfos[(int)RankingGuildType.GuildWar][0]._Value);
+        GameMgr.UI.Get("UIBattleRanking").Close();
+
+        lock (m_Server.World.Lock) BattleModesArea.EndWar(m_Server, war);    // the war's time is up: ours won
+        Collect(GuildWarBox, box => box.Callback_OK());
+        Assert.Equal(gold + 500, pc.Money[0]);                               // the war's reward row
+    }
+
+    [Fact]
+    public void GuildRaid_StartedByTheMaster_CampTappedScoutedAndDestroyed_ScoresForTheGuild_ItsShareCollectedFromTheBox()
+    {
+        const uint RaidCamp = 11;
+        Guild guild = null;
+        Pc pc = EnterWithArmy(p => guild = Social.Of(m_Server.World).Create(p, "Raiders"));
+        ulong gold = pc.Money[0];
+        GameMgr.ProcGame.m_MainUI.Callback_ClickBattleGuildRaid();           // no raid yet: the master picks one
+        GuildRaidRequestUI request = (GuildRaidRequestUI)GameMgr.UI.Get("UIGuildRaidRequest");
+        Assert.True(Run(() => request.IsOpen()));
+        request.Callback_ClickRaidFrame(1);
+        request.Callback_ClickBtnRaid();
+        Assert.True(Run(() => GameMgr.Guild.CurGuildRaidState == GuildRaidState.Open));
+
+        GameMgr.ProcGame.m_MainUI.Callback_ClickBattleGuildRaid();           // the raid's field
+        BattleGuildRaidUI raid = (BattleGuildRaidUI)GameMgr.UI.Get("UIBattleGuildRaid");
+        Assert.True(Run(() => raid.IsOpen() && GameMgr.Guild.GuildRaidFieldInfo != null));
+        Assert.Equal(RaidCamp, GameMgr.Guild.GuildRaidFieldInfo._Base[0]._Tid);
+        Assert.True(Run(() => { raid.Callback_SelectObject(RaidCamp); return raid.RaidStagePopupTID == RaidCamp; }));   // taps take once the field's opening has played
+        raid.Callback_RSP_Scout();
+        Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Scout && !GameMgr.Loading.IsClosed(), 30));
+        GameMgr.ProcGame.m_BattleUI.Callback_Scout_Attack();
+        GameMgr.ProcGame.m_BattleUI.MsgCB_AttackClickOK();
+
+        BattleRecord rec = Fight(1, pc);
+        Assert.Equal((byte)BattleResultType.Victory, rec.Result);
+        GuildRaid state = GuildBattles.Of(m_Server.World).Raids[guild.No];
+        Assert.Equal(GuildRaidBaseState.Destroyed, state.Bases[0].State);
+        Assert.Equal(BattlesArea.RaidPointsPerStructure, GuildBattles.Of(m_Server.World).RaidScore(guild.No));
+        Assert.Equal(1, state.Attacks[pc.No]);                                // one of its attacks used
+        GameMgr.ProcGame.m_MainUI.Callback_ClickBattleRanking();              // the guild raid ranking lists the score
+        ((BattleRankingUI)GameMgr.UI.Get("UIBattleRanking")).Callback_TabChange((ushort)BattleRankingUI.RankingType.GuildRaidRanking);
+        Assert.True(Run(() => GameMgr.PcOwn.m_RankingGuildInfos[(int)RankingGuildType.GuildRaid]?.FirstOrDefault()?._Guild._GuildNo == guild.No));
+        Assert.Equal(BattlesArea.RaidPointsPerStructure, GameMgr.PcOwn.m_RankingGuildInfos[(int)RankingGuildType.GuildRaid][0]._Value);
+        GameMgr.UI.Get("UIBattleRanking").Close();
+
+        lock (m_Server.World.Lock) BattleModesArea.CloseRaid(m_Server, guild.No);   // the raid's time is up
+        Assert.Equal(gold, pc.Money[0]);
+        Collect(GuildRaidBox, box => box.Callback_ClickGuildRaidSelectBtn(0));    // the gold row: the raid's reward and all the contribution
+        Assert.Equal(gold + 1000, pc.Money[0]);
     }
 }
 

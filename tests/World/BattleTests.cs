@@ -67,21 +67,6 @@ public class BattleTests : WorldFixture
     }
 
     [Fact]
-    public void OccupationArea_ScoutedAndWon_IsOccupiedAndPaysItsReward()
-    {
-        const uint Area = 1;
-        Pc pc = EnterWithArmy();
-        ulong gold = pc.Money[0];
-        Assert.True(Run(() => GameMgr.PcOwn.m_BattleOccupationInfoDic.TryGetValue(Area, out var a) && a._State == (byte)BattleOccupationState.Open));
-
-        BattleRecord rec = Win(BattleType.Occupation, Area, 1, pc);
-        Assert.Equal((byte)BattleResultType.Victory, rec.Result);
-        Assert.Equal(BattleOccupationState.Occupation, BattleModesArea.OccupiedBy(pc)[Area]);
-        Assert.Equal(gold + 500, pc.Money[0]);                                // the area's reward row
-        Assert.True(Run(() => GameMgr.PcOwn.m_BattleOccupationInfoDic[Area]._State == (byte)BattleOccupationState.Occupation));
-    }
-
-    [Fact]
     public void EndedBattle_ListedInHistory_ReplaysFromTheLibrary()
     {
         Pc target = OtherPc("member:target", 2, "Target");
@@ -102,59 +87,5 @@ public class BattleTests : WorldFixture
         Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Replay && GameMgr.PcOther.GetStructure(target.Structures[0].Id, out hall), 30));
         Assert.False(hall.IsDie());
         Assert.True(Run(() => hall.IsDie(), 30));                              // the recorded destruction plays back
-    }
-
-    [Fact]
-    public void GuildRaidBase_ScoutedAndDestroyed_ScoresForTheGuild()
-    {
-        const uint Camp1 = 11;
-        m_Server.World.ContentsSwitches[(uint)ContentsSwitchType.GuildLaid] = true;
-        Guild guild = null;
-        Pc pc = EnterWithArmy(p => { guild = Social.Of(m_Server.World).Create(p, "Raiders"); GuildBattles.Of(m_Server.World).StartRaid(guild.No, 1); });
-        ulong gold = pc.Money[0];
-
-        GameMgr.UI.Open("UIBattleGuildRaid");                                // asks for the raid's field
-        Assert.True(Run(() => GameMgr.Guild.GuildRaidFieldInfo != null && GameMgr.Guild.GuildRaidFieldInfo._Participation));
-        Assert.Equal(Camp1, GameMgr.Guild.GuildRaidFieldInfo._Base[0]._Tid);
-
-        BattleRecord rec = Win(BattleType.GuildRaid, Camp1, 1, pc);
-        Assert.Equal((byte)BattleResultType.Victory, rec.Result);
-        GuildRaid raid = GuildBattles.Of(m_Server.World).Raids[guild.No];
-        Assert.Equal(GuildRaidBaseState.Destroyed, raid.Bases[0].State);
-        Assert.Equal(BattlesArea.RaidPointsPerStructure, GuildBattles.Of(m_Server.World).RaidScore(guild.No));
-        Assert.Equal(1, raid.Attacks[pc.No]);                                 // one of its attacks used
-        Assert.Equal(gold + 500, pc.Money[0]);                                // the raid's reward row
-    }
-
-    [Fact]
-    public void GuildWarAttack_OnAnEnemyMember_ScoresWarPointsWithoutTrophies()
-    {
-        Pc foe = OtherPc("member:foe", 2, "Foe");
-        Guild theirs = Social.Of(m_Server.World).Create(foe, "Theirs");
-        m_Server.World.ContentsOptions[(int)GameOption.Options.CONSTELLATION_UI_ENABLE] = (int)GameOption.ContentsOption.On;   // the guild war ranking tab
-        Pc pc = EnterWithArmy();
-        int trophy = pc.Trophy[0];
-        GuildUI guildUI = (GuildUI)GameMgr.UI.Get("UIGuild");                 // the player founds a guild
-        GameMgr.UI.Open("UIGuild");
-        guildUI.transform.Find("ScreenArea/Contents/ContentArea/CreateGuild/BG/Container/GuildNameInput/Label").GetComponent<UILabel>().text = "Ours";
-        guildUI.Callback_Create_ClickCreateGuild();
-        Assert.True(Run(() => GameMgr.Guild.IsGuildMember()));
-        Guild ours = Social.Of(m_Server.World).GuildOf(pc);
-        lock (m_Server.World.Lock) BattleModesArea.MatchWar(m_Server, ours.No, theirs.No);
-        Assert.True(Run(() => GameMgr.Guild.GuildWarState == GuildWarStateType.Battle));
-        GameMgr.Network.SendGuildWarFieldInfo((int)ServerType.Game, GameMgr.Guild.GuildWarKey);   // as the main screen's war button asks
-        Assert.True(Run(() => GameMgr.Guild.GetGuildWarMember(foe.No) != null && GameMgr.Guild.GetGuildWarMember(pc.No)?._AttackRemainCnt == GuildWar.AttacksPerMember));
-
-        BattleRecord rec = Win(BattleType.GuildWar, foe.No, foe.Structures[0].Id, pc);
-        Assert.Equal((byte)BattleResultType.Victory, rec.Result);
-        Assert.Equal(BattlesArea.WarPointsPerRate, GuildBattles.Of(m_Server.World).WarPoints(ours.No));
-        Assert.Equal(1, GuildBattles.Of(m_Server.World).Wars[ours.No].Attacks[pc.No]);
-        Assert.Equal(trophy, pc.Trophy[0]);
-        Assert.Equal(0, foe.Trophy[0]);
-
-        GameMgr.UI.Open("UIBattleRanking");                                   // the guild war ranking lists the points
-        ((BattleRankingUI)GameMgr.UI.Get("UIBattleRanking")).Callback_TabChange((ushort)BattleRankingUI.RankingType.GuildWarRanking);
-        Assert.True(Run(() => GameMgr.PcOwn.m_RankingGuildInfos[(int)RankingGuildType.GuildWar]?.FirstOrDefault()?._Guild._GuildNo == ours.No));
-        Assert.Equal(BattlesArea.WarPointsPerRate, GameMgr.PcOwn.m_RankingGuildInfos[(int)RankingGuildType.GuildWar][0]._Value);
     }
 }

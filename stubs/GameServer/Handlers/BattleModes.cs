@@ -178,7 +178,7 @@ namespace GameServerStandIn
         static Pc PcByNo(World world, long no) => Pcs(world).FirstOrDefault(p => p.No == no);
 
         /// <summary>Tells the members online of the guilds <paramref name="guilds"/>.</summary>
-        static void TellMembers(GameServer server, IEnumerable<uint> guilds, Action<Client, Pc> tell)
+        public static void TellMembers(GameServer server, IEnumerable<uint> guilds, Action<Client, Pc> tell)
         {
             foreach (Guild g in Social.Of(server.World).Guilds.Where(g => guilds.Contains(g.No)))
                 foreach (Pc m in Pcs(server.World).Where(m => g.Members.ContainsKey(m.No)))
@@ -450,6 +450,18 @@ namespace GameServerStandIn
                 && (war.Attacks.TryGetValue(pc.No, out int used) ? used : 0) < GuildWar.AttacksPerMember;
         }
 
+        /// <summary>Tells the members online of both guilds how an attack stands: the attacker's attack counted, the defender under attack, or the defender's best share destroyed.</summary>
+        static void WarUnderAttack(Client c, GuildWar war, GuildWarUnderAttackState state, long atk, long def, float rate) =>
+            BattleModesArea.TellMembers(c.Server, war.Guilds, (x, m) => x.Send((ushort)SgTrGameGuildWar.eSgTrGameGuildWarBattleUnderAttackNtf, w => { w.Write((byte)state); w.Write(atk); w.Write(def); w.Write(rate); }));
+
+        /// <summary>A war attack begins: one of the attacker's attacks is used, and the defender is under attack.</summary>
+        static void WarAttackBegun(Client c, Pc pc, Pc target)
+        {
+            GuildWar war = BattleModesArea.WarOf(c, pc);
+            WarUnderAttack(c, war, GuildWarUnderAttackState.Attacking, pc.No, target.No, 0f);
+            WarUnderAttack(c, war, GuildWarUnderAttackState.Attacked, pc.No, target.No, 0f);
+        }
+
         static void JudgeWar(Client c, BattleRecord rec, Pc pc)
         {
             HashSet<ushort> down = Destroyed(rec);
@@ -462,6 +474,7 @@ namespace GameServerStandIn
             war.Attacks[pc.No] = (war.Attacks.TryGetValue(pc.No, out int used) ? used : 0) + 1;
             war.Battles.Add(new GuildWar.Battle { Atk = pc.No, Def = rec.DefNo, Rate = rate, Key = rec.Key, Won = rec.Result == (byte)BattleResultType.Victory });
             float best = war.DestroyRate.TryGetValue(rec.DefNo, out float b) ? b : 0f;
+            WarUnderAttack(c, war, GuildWarUnderAttackState.Defence, pc.No, rec.DefNo, Math.Max(rate, best));
             if (rate <= best) return;
             war.DestroyRate[rec.DefNo] = rate;
             uint guild = Social.Of(c.World).GuildOf(pc).No;

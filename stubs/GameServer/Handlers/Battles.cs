@@ -118,6 +118,7 @@ namespace GameServerStandIn
             BattleRecord rec = new BattleRecord { Key = Of(c.World).NextKey++, Type = type, AtkNo = pc.No, DefNo = t.No, Seed = seed, Start = DateTime.UtcNow,
                 DefStructures = t.Structures.Where(s => s.Lv > 0 && s.StateFlag != ArmyArea.InvisibleFlag).Select(s => new Structure { Tid = s.Tid, Lv = s.Lv, Id = s.Id, X = s.X, Z = s.Z }).ToList() };
             Begin(c, rec);
+            if (type == (byte)BattleType.GuildWar) WarAttackBegun(c, pc, t);
             c.Reply(r, w => { w.Write(type); Target(w, t); Village(w, t); });
         }
 
