@@ -131,6 +131,21 @@ public class BattleModesTests : WorldFixture
     }
 
     [Fact]
+    public void HeroRequest_OnAnOccupiedArea_OpensFromTheMapTap()
+    {
+        const uint Area = 1, Hero = 12000;
+        foreach (ContentsSwitchType t in System.Enum.GetValues<ContentsSwitchType>()) m_Server.World.ContentsSwitches[(uint)t] = true;
+        foreach (int option in new[] { ServerContents.HERO_SKILL_UPGRADE, 345, (int)ContentsSwitchType.HeroRequest }) m_Server.World.ContentsOptions[option] = 1;
+        EnterVillage(p => { p.Heroes.Add(new Hero { Tid = Hero }); BattleModesArea.OccupiedBy(p)[Area] = BattleOccupationState.Occupation; });
+        Assert.True(Run(() => GameMgr.PcOwn.m_BattleOccupationHeroReqDic.Count > 0));          // offered with the village
+        GameMgr.ProcGame.m_MainUI.Callback_ClickBattleOccupation();
+        BattleOccupationUI map = (BattleOccupationUI)GameMgr.UI.Get("UIBattleOccupation");
+        Assert.True(Run(() => map.IsOpen() && GameMgr.PcOwn.m_BattleOccupationInfoDic[Area]._State == (byte)BattleOccupationState.Event));   // the area holds it
+        map.Callback_ClickStage(Area);
+        Assert.True(Run(() => GameMgr.UI.Get("UIHeroRequest").IsOpen()));
+    }
+
+    [Fact]
     public void GuildWar_EnemyMemberTappedAndAttacked_ScoresWarPoints_TheWonWarsBoxCollected()
     {
         Pc foe = OtherPc("member:foe", 2, "Foe"), foe2 = OtherPc("member:foe2", 2, "Foe2"), late = OtherPc("member:late", 2, "Late");
