@@ -188,7 +188,7 @@ namespace GameServerStandIn
 
         /// <summary>
         /// Matches two guilds for a war (in its battle stage at once): as many members of each take part, the smaller
-        /// guild's count (longest members first); their members online hear of it.
+        /// guild's count, by PC number; their members online hear of it.
         /// </summary>
         public static GuildWar MatchWar(GameServer server, uint a, uint b)
         {
