@@ -112,7 +112,7 @@ namespace GameServerStandIn
             (300, GuildRaid.AttacksPerMember), (302, 1),        // guild raid attacks a day; guild raids on
             (345, 1), (346, 0.1f), (347, 0.01f), (348, 0.05f),  // hero requests on; least success, bonus a level, least bonus
             (380, 1),                                           // structures may be removed
-            (391, 1),                                           // the guild war ranking tab
+            (391, 1), (392, 1),                                 // the guild war and guild raid ranking tabs
         };
 
         public readonly Dictionary<string, Account> Accounts = new Dictionary<string, Account>();

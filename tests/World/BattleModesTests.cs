@@ -11,7 +11,6 @@ using Xunit;
 public class BattleModesTests : WorldFixture
 {
     const uint HeroCamp = 65100, Cannon = 64000, Camp = 63100, Soldier = 10100, GuildCastle = 70000;
-    const int BattleTimeOption = 84, GuildWarOption = 294, GuildRaidOption = 302;
     const ushort OccupationBox = 42000, GuildWarBox = 42002, GuildRaidBox = 42003;
 
     /// <summary>A screen's private state (field or property), read as its own code keeps it.</summary>
@@ -22,13 +21,9 @@ public class BattleModesTests : WorldFixture
         return (T)(f != null ? f.GetValue(o) : o.GetType().GetProperty(name, flags).GetValue(o));
     }
 
-    /// <summary>A village with a hero camp, a camp of soldiers and a guild castle; every battle mode open; fights last up to a minute.</summary>
+    /// <summary>A village with a hero camp, a camp of soldiers and a guild castle.</summary>
     Pc EnterWithArmy(System.Action<Pc> setup = null)
     {
-        foreach (ContentsSwitchType t in System.Enum.GetValues<ContentsSwitchType>()) m_Server.World.ContentsSwitches[(uint)t] = true;
-        foreach (int option in new[] { GuildWarOption, GuildRaidOption, (int)GameOption.Options.CONSTELLATION_UI_ENABLE, (int)GameOption.Options.GUILD_BOSSBATTLE_ENABLE })
-            m_Server.World.ContentsOptions[option] = (int)GameOption.ContentsOption.On;
-        m_Server.World.ContentsOptions[BattleTimeOption] = 60;
         return EnterVillage(p =>
         {
             Add(p, HeroCamp, 1, 10, 10); Add(p, GuildCastle, 1, 20, 20);
@@ -123,7 +118,7 @@ public class BattleModesTests : WorldFixture
         BattleRecord rec = Fight(1, pc);
         Assert.Equal((byte)BattleResultType.Victory, rec.Result);
         Assert.Equal(BattleOccupationState.Occupation, BattleModesArea.OccupiedBy(pc)[Area]);
-        Assert.True(Run(() => GameMgr.PcOwn.m_BattleOccupationInfoDic[Area]._State == (byte)BattleOccupationState.Occupation));
+        Assert.True(Run(() => GameMgr.PcOwn.m_BattleOccupationInfoDic[Area]._State == (byte)BattleOccupationState.Event));   // ours, holding a hero request
         Assert.Equal(gold, pc.Money[0]);                                     // the area's reward waits in the occupation box
         Collect(OccupationBox, box => box.Callback_ClickPvP_OK());
         Assert.Equal(gold + 500, pc.Money[0]);                               // the area's reward row
@@ -134,8 +129,6 @@ public class BattleModesTests : WorldFixture
     public void HeroRequest_OnAnOccupiedArea_OpensFromTheMapTap()
     {
         const uint Area = 1, Hero = 12000;
-        foreach (ContentsSwitchType t in System.Enum.GetValues<ContentsSwitchType>()) m_Server.World.ContentsSwitches[(uint)t] = true;
-        foreach (int option in new[] { ServerContents.HERO_SKILL_UPGRADE, 345, (int)ContentsSwitchType.HeroRequest }) m_Server.World.ContentsOptions[option] = 1;
         EnterVillage(p => { p.Heroes.Add(new Hero { Tid = Hero }); BattleModesArea.OccupiedBy(p)[Area] = BattleOccupationState.Occupation; });
         Assert.True(Run(() => GameMgr.PcOwn.m_BattleOccupationHeroReqDic.Count > 0));          // offered with the village
         GameMgr.ProcGame.m_MainUI.Callback_ClickBattleOccupation();
