@@ -4,7 +4,6 @@
 using System.Linq;
 using System.Reflection;
 using GameServerStandIn;
-using UnityEngine;
 using Xunit;
 
 [Collection("Player")]
@@ -32,18 +31,11 @@ public class BattleModesTests : WorldFixture
         });
     }
 
-    /// <summary>
-    /// The fight from the battle screen: the slot's soldiers dropped on the field, the units fell the hall
-    /// <paramref name="hallId"/>, the player ends the battle and returns from the result screen; the server's record.
-    /// </summary>
-    BattleRecord Fight(ushort hallId, Pc pc)
+    /// <summary>The scouted target fought from the scout screen until the units fell its hall; back from the result screen; the server's record.</summary>
+    BattleRecord FightScouted(ushort hallId, Pc pc)
     {
-        Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Normal && GameMgr.Battle.m_eState == BattleMgr.BattleState.Ready, 30));
-        Assert.True(GameMgr.PcOther.GetStructure(hallId, out StructureBase hall));
-        Assert.True(GameMgr.ProcGame.m_BattleUI.IsSelectDropUnit());
-        GameMgr.Battle.StartCoroutine(GameMgr.Battle.DropBattleCreature(new Vector3(0f, 0f, -24f), BattleMgr.DropAreaType.Left));
-        Assert.True(Run(() => hall.IsDie(), 60));
-        GameMgr.ProcGame.m_BattleUI.Callback_BattleBackAction();
+        Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Scout && !GameMgr.Loading.IsClosed(), 30));
+        Assert.True(Fight(hallId));
         Assert.True(Run(() => GameMgr.UI.Get("UIBattleResult").IsOpen(), 30));
         ((BattleResultUI)GameMgr.UI.Get("UIBattleResult")).Callback_ReturnClick();
         Assert.True(Run(() => GameMgr.ProcGame.IsMode(ProcGame.Step.NormalMode)));
@@ -112,10 +104,8 @@ public class BattleModesTests : WorldFixture
         BattleOccupationUI_InfoWindow info = Member<BattleOccupationUI_InfoWindow>(map, "m_InfoWindow");
         Assert.True(info.IsActive);
         info.Callback_SW_Select_ClickScout();
-        Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Scout && !GameMgr.Loading.IsClosed(), 30));
-        GameMgr.ProcGame.m_BattleUI.Callback_Scout_Attack();
 
-        BattleRecord rec = Fight(1, pc);
+        BattleRecord rec = FightScouted(1, pc);
         Assert.Equal((byte)BattleResultType.Victory, rec.Result);
         Assert.Equal(BattleOccupationState.Occupation, BattleModesArea.OccupiedBy(pc)[Area]);
         Assert.True(Run(() => GameMgr.PcOwn.m_BattleOccupationInfoDic[Area]._State == (byte)BattleOccupationState.Event));   // ours, holding a hero request
@@ -139,7 +129,7 @@ public class BattleModesTests : WorldFixture
     }
 
     [Fact]
-    public void GuildWar_EnemyMemberTappedAndAttacked_ScoresWarPoints_TheWonWarsBoxCollected()
+    public void GuildWar_EnemyMemberTappedScoutedAndAttacked_ScoresWarPoints_TheWonWarsBoxCollected()
     {
         Pc foe = OtherPc("member:foe", 2, "Foe"), foe2 = OtherPc("member:foe2", 2, "Foe2"), late = OtherPc("member:late", 2, "Late");
         Guild theirs = Social.Of(m_Server.World).Create(foe, "Theirs");
@@ -160,10 +150,9 @@ public class BattleModesTests : WorldFixture
         Assert.Equal(new[] { foe.No, foe2.No }, GameMgr.Guild.m_GuildWarEnemyMembers.OrderBy(n => n));
         field.Callback_ClickCloneGuildPc(foe.No);                            // the enemy member's window
         Assert.True(Run(() => Member<long>(field, "SelectedPcNo") == foe.No));
-        field.Callback_ClickSubWindowAttackBtn();
-        field.MsgCB_AttackClickOK();                                         // the confirmation box's OK
+        field.Callback_ClickSubWindowScoutBtn();
 
-        BattleRecord rec = Fight(foe.Structures[0].Id, pc);
+        BattleRecord rec = FightScouted(foe.Structures[0].Id, pc);
         Assert.Equal((byte)BattleResultType.Victory, rec.Result);
         Assert.Equal(BattlesArea.WarPointsPerRate, GuildBattles.Of(m_Server.World).WarPoints(ours.No));
         Assert.Equal(trophy, pc.Trophy[0]);
@@ -203,11 +192,8 @@ public class BattleModesTests : WorldFixture
         Assert.Equal(RaidCamp, GameMgr.Guild.GuildRaidFieldInfo._Base[0]._Tid);
         Assert.True(Run(() => { raid.Callback_SelectObject(RaidCamp); return raid.RaidStagePopupTID == RaidCamp; }));   // taps take once the field's opening has played
         raid.Callback_RSP_Scout();
-        Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Scout && !GameMgr.Loading.IsClosed(), 30));
-        GameMgr.ProcGame.m_BattleUI.Callback_Scout_Attack();
-        GameMgr.ProcGame.m_BattleUI.MsgCB_AttackClickOK();
 
-        BattleRecord rec = Fight(1, pc);
+        BattleRecord rec = FightScouted(1, pc);
         Assert.Equal((byte)BattleResultType.Victory, rec.Result);
         GuildRaid state = GuildBattles.Of(m_Server.World).Raids[guild.No];
         Assert.Equal(GuildRaidBaseState.Destroyed, state.Bases[0].State);
