@@ -43,7 +43,7 @@ public class EconomyTests : ScreenTestBase
         Assert.Equal(goldAndWood + 100, pc.Money[0] + pc.Money[1]);
         Assert.InRange(Field<uint>(shop, "m_uFreeBoxCoolTime"), 3595u, 3600u);                       // the row's cool time
         uint toMidnight = (uint)(System.DateTime.UtcNow.Date.AddDays(1) - System.DateTime.UtcNow).TotalSeconds;
-        Assert.InRange(Field<uint>(shop, "m_uFreeBoxRefreshRemainTime"), toMidnight - 5, toMidnight + 1);   // and its next refill
+        Assert.InRange(Field<uint>(shop, "m_uFreeBoxRefreshRemainTime"), toMidnight - 5, toMidnight + 2);   // and its next refill (the server rounds up)
         gold = pc.Money[0];
 
         GameMgr.ProcGame.OpenCashshopUI(false);
