@@ -39,7 +39,7 @@ public class EconomyTests : ScreenTestBase
 
         ulong goldAndWood = pc.Money[0] + pc.Money[1];
         shop.Callback_OpenFreeBox();                                      // a draw from the row's random box: 100 gold or 100 wood
-        Assert.True(Run(() => pc.FreeBoxOpened == 1 && GameMgr.PcOwn.CurrentMoney[0] + GameMgr.PcOwn.CurrentMoney[1] == goldAndWood + 100));
+        Assert.True(Run(() => Field<uint>(shop, "m_uFreeBoxCoolTime") > 0 && GameMgr.PcOwn.CurrentMoney[0] + GameMgr.PcOwn.CurrentMoney[1] == goldAndWood + 100));   // the reply follows the money notice
         Assert.Equal(goldAndWood + 100, pc.Money[0] + pc.Money[1]);
         Assert.InRange(Field<uint>(shop, "m_uFreeBoxCoolTime"), 3595u, 3600u);                       // the row's cool time
         uint toMidnight = (uint)(System.DateTime.UtcNow.Date.AddDays(1) - System.DateTime.UtcNow).TotalSeconds;
