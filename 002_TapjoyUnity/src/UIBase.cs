@@ -24,13 +24,9 @@ public class UIBase : MonoBehaviour
         m_bOpen = false;
     }
 
-    /// <summary>False when the screen is open already.</summary>
+    /// <summary>Opens the screen; an open of an open screen runs again, so it shows what the new call hands it.</summary>
     public virtual bool Open(params object[] param)
     {
-        if (m_bOpen)
-        {
-            return false;
-        }
         m_bOpen = true;
         return true;
     }
