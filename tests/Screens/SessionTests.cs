@@ -134,4 +134,26 @@ public class SessionTests : ScreenTestBase
 
         Assert.True(Run(() => m_Server.Logins >= 2 && stepOne(), 30));  // logged in again: the step opens again
     }
+
+    [Fact]
+    public void SecondDeviceLogin_ShowsTheDuplicateBoxOnTheFirst_AndItsRestartLogsBackIn()
+    {
+        Assert.True(EnterVillage());
+        ReceiveBase receive = new ReceiveBase();
+        receive.SetIgnoreChecker(id => false);
+        NetworkMgr second = new NetworkMgr();                           // another device signs in to the same member
+        second.Connect(1, "127.0.0.1", m_Server.Port.ToString(), receive);
+        Assert.True(Run(() => second.IsConnected(1)));
+        second.SendAccountLogin(1, 0, "second-device", "en", "", StoveSDK.TestMemberNo);
+
+        Func<MessageBox.Param> shown = () => GameMgr.Message.GetMessgeBox() is GameObject o && o != null ? Field<MessageBox.Param>(o.GetComponent<MessageBox>(), "m_MBParam") : null;
+        Assert.True(Run(() => m_Server.Logins == 2 && m_Server.ClientCount == 1 && shown()?.Message == "MSG_BOX_CONTENTS_DUPLICATE"));
+        Run(() => false, 1);                                            // the first device's connection is closed: the box stays
+        Assert.Equal("MSG_BOX_CONTENTS_DUPLICATE", shown()?.Message);
+
+        MessageBox box = GameMgr.Message.GetMessgeBox().GetComponent<MessageBox>();
+        Tap(() => box.Callback_Button1_Click(box.m_Parameters));       // its only button: restart
+        Assert.True(Run(() => m_Server.Logins == 3 && m_Player.InVillage && GameMgr.PcOwn.GetStructureLevel(StructureKind.Hall) > 0, 60));
+        second.Destroy();
+    }
 }

@@ -34,11 +34,12 @@ namespace GameServerStandIn
             c.Server.Logins++;
             c.Server.Log($"[server] login {key} ({(created ? "new account" : "known account")}, language {language})");
 
-            // One session per account: an earlier client of the same account is told and dropped.
+            // One session per account: an earlier client of the same account is told, and dropped once it had the time to
+            // read the notice (a client reads only while its connection is up).
             foreach (Client other in c.Server.ClientsOf(a).Where(o => o != c))
             {
                 other.Send((ushort)SgTrGameCommon.eSgTrGameCommonErrorNtf, w => { w.Write((ushort)(PacketID.Protocol_Account_OnProtocol_Login + 1)); w.Write(ErrorCode.UserDuplication); });
-                other.Close();
+                System.Threading.Tasks.Task.Delay(DuplicateNoticeGraceMs).ContinueWith(_ => { lock (c.World.Lock) other.Close(); });
             }
             c.Pc = null;
 
@@ -64,6 +65,9 @@ namespace GameServerStandIn
                 w.Str(a.Blocked ? a.BlockReason : "", 100);
             });
         }
+
+        /// <summary>How long a client told of a second login stays connected to read the notice.</summary>
+        const int DuplicateNoticeGraceMs = 2000;
 
         /// <summary>Login results as the client's LoginResult reads them.</summary>
         const uint ResultSuccess = 0, ResultReadyForDelete = 1, ResultBlocked = 2;
@@ -124,7 +128,7 @@ namespace GameServerStandIn
     }
 
     /// <summary>The error numbers this server answers with (each area keeps its own range: account 1.., structures 100..,
-    /// battles 200.., army 300.., economy 400.., social 500..); the client shows TableStringError's row ERROR_&lt;n&gt;.</summary>
+    /// battles 200.., army 300.., economy 400.., social 500..); the client shows TableStringError's row ERROR_&lt;n&gt;, or the name Error.GetString gives the number.</summary>
     public static class ErrorCode
     {
         public const uint NotLoggedIn = 1;
