@@ -727,7 +727,7 @@ public enum ContentsOptionType
 	KindMax = Max,
 	
 	Cnt = 400,
-	GuildStroageCoolTime = 401,
+	GuildStroageCoolTime = (int)ContentsOptionGuildKind.TowerUnitRequestCoolTimeSec,
 }
 
 public enum ContentsOptionWorkerObj
