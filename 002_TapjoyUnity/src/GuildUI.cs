@@ -3661,7 +3661,7 @@ public class GuildUI : WrapUIBase
         m_TempGuildName = content;
         // The name is stashed in a field because the cash confirm callback gets no name.
         MessageBox.Param msgParam = new MessageBox.CashParam( UIMgr.GetString( "&(UI_GUILD_CHAGENAME)" ), UIMgr.GetString( "MSG_GUILD_CHANGENAME_CONPIRM", content ), needCash, needCash, MsgBoxCallback_ChangeNameUseCashOK, null, null, true );
-        GameMgr.Message.MessageBoxUI( msgParam );
+        GameMgr.Message.MessageBoxUI( msgParam, true );
     }
     // 길드 이름 바꾸기
     public void Callback_Manage_ClickBtnChangeGuildName()

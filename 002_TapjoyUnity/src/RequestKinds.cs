@@ -87,7 +87,7 @@ public enum BattleResult { Win = (int)BattleResultType.WIN }
 public enum BattlePVPState { AttackSuccess = (int)BattleOccupationState.Occupation }
 public enum BattleSingleRaidStateType { PENDING = (int)BattleSingleRaidState.Open, MAX = (int)BattleSingleRaidState.Clear }
 public enum BattleOccupationResource { Item = 1 }
-public enum BattleLogType { Guild = 1 }
+public enum BattleLogType { Guild = (int)ServerType.Game }
 public enum GroupType { HALL = 1 }
 public static class ArmyData { public const int MAX_ATTACK_MANAGE_SLOT = GlobalValue.s_Max_Battle_UnitSlot; }
 public enum AchieveStep { Complete = (int)GlobalValue.s_Max_Achieve_step }
