@@ -102,6 +102,7 @@ namespace GameServerStandIn
             (87, 0.2f),                                         // a defeat's share of the loot
             (92, 50), (93, 75),                                 // % destroyed for one and for two stars
             (121, 1), (122, 3600),                              // guild: tower level for all tabs; an army request stays an hour
+            (123, 103), (124, 104), (125, 105), (126, 10), (127, 20), (128, 30), (129, 3600), (132, 100),   // guild medal gifts (mail, medals, a wait of an hour); a rename's cash
             (200, 100), (201, 10000), (202, 10), (203, 10), (204, 100), (205, 10), (206, 10), (207, 100),
             (208, 1), (209, 1), (210, 1), (211, 1), (212, 0.1f), (213, 0.1f), (214, 0.1f), (215, 0.1f),   // cash for money: 1 below 100, then a curve
             (220, 3600), (221, 60), (222, 60), (223, 360), (224, 10), (225, 1e9f),   // cash for time: a cash a minute up to an hour, then less

@@ -52,10 +52,11 @@ public class SocialTests : ScreenTestBase
 
     const int Device = 1;
 
-    /// <summary>Another player's device: the library's session to the server, signed in as a member and in play with its PC of race 1.</summary>
-    NetworkMgr OtherDevice(long memberNo)
+    /// <summary>Another player's device: the library's session to the server, signed in as a member and in play with its PC of race 1; <paramref name="listen"/> adds its own handlers.</summary>
+    NetworkMgr OtherDevice(long memberNo, System.Action<ReceiveBase> listen = null)
     {
         ReceiveBase receive = new ReceiveBase();
+        listen?.Invoke(receive);
         bool entered = false;
         receive.AddEventReceive((ushort)SgTrGamePc.eSgTrGamePcTotalInfoAck, (s, p) => entered = true);
         receive.SetIgnoreChecker(id => false);
@@ -109,12 +110,172 @@ public class SocialTests : ScreenTestBase
         MessageBox box = GameMgr.Message.GetMessgeBox().GetComponent<MessageBox>();
         box.Callback_Button1_Click(box.m_Parameters);
         Assert.True(Run(() => builders.UnitRequests.ContainsKey(pc.No)));
+        Assert.True(Run(() => GameMgr.Guild.ReqArmyRemainTime > 0));      // the next request waits the cool time (contents option 122)
+        Assert.Equal(3600, GameMgr.Guild.ArmyCoolTime);
         NetworkMgr allyDevice = OtherDevice(2001);
         allyDevice.SendStructureGuildUnitDonate(Device, pc.No, camp.Id, 10100, 1, 2);    // two soldiers from the ally's camp
         Assert.True(Run(() => GameMgr.Guild.GuildArmyList.Any(u => u._Tid == 10100 && u._Cnt == 2)));   // in the castle, without a new login
         Assert.Equal(2, builders.UnitRequests[pc.No].Curr);
+
+        GameMgr.UI.Open("UIGuildRequestArmy");                             // the castle's screen: its cool time, and a soldier taken out
+        Assert.True(Field<GameObject>(army, "m_CoolTimeArea").activeSelf);
+        army.Callback_DecreaseUnit(0);
+        army.Callback_ClickRemoveOK();
+        Assert.True(Run(() => GameMgr.Guild.GuildArmyList.Single()._Cnt == 1));
+        Assert.Equal(1, Social.Of(m_Server.World).CastleUnits[pc.No].Single().cnt);
         applicantDevice.Destroy();
         allyDevice.Destroy();
+    }
+
+    [Fact]
+    public void Leader_AnswersJoinRequestsFromTheChat_SetsGradesKicksAndLeaves_ThenDeletesItsOwnGuild()
+    {
+        Pc pc = null, ally = null, first = null, second = null;
+        Guild builders = null;
+        Assert.True(EnterVillage(p =>
+        {
+            pc = p;
+            p.Structures.Add(new Structure { Tid = 70000, Id = p.NextStructureId++, X = 10, Z = 10 });   // a guild castle: the member's tabs
+            builders = Social.Of(m_Server.World).Create(p, "Builders");
+            builders.JoinType = (byte)GuildJoinType.Manual;
+            builders.History.Add((System.DateTime.UtcNow, (byte)GuildHistoryType.Create, p, 0));
+            ally = m_Server.World.CreatePc(m_Server.World.GetOrCreateAccount("member:2001", out _), 1, "Ally");
+            builders.Members[ally.No] = (byte)GuildMemberGrade.Member;
+            first = m_Server.World.CreatePc(m_Server.World.GetOrCreateAccount("member:2002", out _), 1, "First");
+            second = m_Server.World.CreatePc(m_Server.World.GetOrCreateAccount("member:2003", out _), 1, "Second");
+        }));
+        bool joined = false, kicked = false;
+        GuildJoinResult? answer = null;
+        NetworkMgr firstDevice = OtherDevice(2002, r =>
+        {
+            r.AddEventReceive((ushort)SgTrGameGuild.eSgTrGameGuildJoinAck, (s, p) => joined = !p._Reader.ReadBoolean());
+            r.AddEventReceive((ushort)SgTrGameGuild.eSgTrGameGuildKickoutAck, (s, p) => kicked = p._Reader.ReadInt64() == first.No);
+        });
+        NetworkMgr secondDevice = OtherDevice(2003, r => r.AddEventReceive((ushort)SgTrGameGuild.eSgTrGameGuildJoinQResponseNtf, (s, p) =>
+        {
+            p._Reader.ReadInt64();
+            answer = (GuildJoinResult)p._Reader.ReadByte();
+            return true;
+        }));
+        GuildUI guild = Screen<GuildUI>("UIGuild");
+        GameMgr.UI.Open("UIGuild");
+        guild.Callback_ChangeMainTab((int)GuildUI.Page.History);
+        Assert.True(Run(() => GameMgr.Guild.Histories?.Count == 1));
+
+        ChatUI chat = Screen<ChatUI>("UIChat");                            // the requests reach the leader's guild chat
+        Dictionary<long, List<ChatGuildItem>> requests = Field<Dictionary<long, List<ChatGuildItem>>>(chat, "m_JoinReqChatItemList");
+        firstDevice.SendGuildJoin(Device, builders.No);
+        secondDevice.SendGuildJoin(Device, builders.No);
+        Assert.True(Run(() => requests.ContainsKey(first.No) && requests.ContainsKey(second.No)));
+        requests[first.No].Single().Callback_GuildJoinAllowBtnClicked();
+        Assert.True(Run(() => !requests.ContainsKey(first.No)));
+        Assert.True(builders.Members.ContainsKey(first.No));
+        Assert.True(Run(() => { firstDevice.Update(); return joined; }));  // told as by a join, which sets its guild
+        Assert.True(Run(() => GameMgr.Guild.Histories.Count == 2));       // the join, shown to the members in play
+        Assert.Equal(first.No, GameMgr.Guild.Histories[1]._PcNo);
+        ChatGuildItem refused = requests[second.No].Single();
+        refused.Callback_GuildJoinRejectBtnClicked();
+        Assert.True(Run(() => { secondDevice.Update(); return answer == GuildJoinResult.Reject; }));
+        Assert.False(Field<GameObject>(refused, "m_SupportReqButtonGroup").activeSelf);   // answered: the line shows the refusal
+        Assert.False(builders.Members.ContainsKey(second.No));
+        Assert.Empty(builders.JoinQueue);
+
+        guild.Callback_ChangeMainTab((int)GuildUI.Page.Visit);             // the member list: a grade, a kick
+        Assert.True(Run(() => GameMgr.Guild.ShowingGuildMembers?.Count == 3));
+        guild.Callback_Visit_MakeToElder(ally.No);
+        Assert.True(Run(() => GameMgr.Guild.ShowingGuildMembers.Single(m => m._PcNo == ally.No)._Grade == (byte)GuildMemberGrade.Elder));
+        Assert.Equal((byte)GuildMemberGrade.Elder, builders.Members[ally.No]);
+        guild.Callback_Visit_Kick(first.No);
+        Assert.True(Run(() => GameMgr.Guild.ShowingGuildMembers.Count == 2));
+        Assert.False(builders.Members.ContainsKey(first.No));
+        Assert.True(Run(() => { firstDevice.Update(); return kicked; }));
+
+        guild.Callback_Visit_ClickLeave();                                 // the master leaves: the elder takes the guild
+        MessageBox box = GameMgr.Message.GetMessgeBox().GetComponent<MessageBox>();
+        box.Callback_Button1_Click(box.m_Parameters);
+        Assert.True(Run(() => GameMgr.Guild.MyGuildInfoEx._GuildNo == 0));
+        Assert.False(builders.Members.ContainsKey(pc.No));
+        Assert.Equal((byte)GuildMemberGrade.Master, builders.Members[ally.No]);
+
+        GameMgr.UI.Open("UIGuild");                                        // a guild of its own, left as its last member: deleted
+        guild.transform.Find("ScreenArea/Contents/ContentArea/CreateGuild/BG/Container/GuildNameInput/Label").GetComponent<UILabel>().text = "Loners";
+        guild.Callback_Create_ClickCreateGuild();
+        Assert.True(Run(() => GameMgr.Guild.MyGuildInfoEx._GuildNm == "Loners"));
+        GameMgr.UI.Open("UIGuild");
+        guild.Callback_ChangeMainTab((int)GuildUI.Page.Visit);
+        guild.Callback_Visit_ClickLeave();
+        box = GameMgr.Message.GetMessgeBox().GetComponent<MessageBox>();
+        box.Callback_Button1_Click(box.m_Parameters);
+        Assert.True(Run(() => GameMgr.Guild.MyGuildInfoEx._GuildNo == 0));
+        Assert.DoesNotContain(Social.Of(m_Server.World).Guilds, g => g.Name == "Loners");
+        firstDevice.Destroy();
+        secondDevice.Destroy();
+    }
+
+    [Fact]
+    public void Leader_EditsRenamesAndGivesMedalGifts_AndASharedBattleFillsTheLibrary()
+    {
+        Pc pc = null, ally = null;
+        Guild builders = null;
+        BattleRecord battle = null;
+        Assert.True(EnterVillage(p =>
+        {
+            pc = p;
+            p.Account.Cash = 500;
+            p.Structures.Add(new Structure { Tid = 70000, Id = p.NextStructureId++, X = 10, Z = 10 });   // a guild castle: the member's tabs
+            builders = Social.Of(m_Server.World).Create(p, "Builders");
+            builders.Medal = 50;
+            ally = m_Server.World.CreatePc(m_Server.World.GetOrCreateAccount("member:2001", out _), 1, "Ally");
+            builders.Members[ally.No] = (byte)GuildMemberGrade.Member;
+            BattlesArea.Book book = BattlesArea.Of(m_Server.World);                // a battle the leader won
+            book.History.Add(battle = new BattleRecord { Key = book.NextKey++, Type = (byte)BattleType.VERSUS, AtkNo = p.No, DefNo = ally.No,
+                Start = System.DateTime.UtcNow, Started = true, Ended = true, Result = (byte)BattleResultType.Victory });
+        }));
+        GuildUI guild = Screen<GuildUI>("UIGuild");
+        GameMgr.UI.Open("UIGuild");
+        guild.Callback_ChangeMainTab((int)GuildUI.Page.Visit);
+        guild.Callback_Visit_ClickManagement();
+        guild.transform.Find("ScreenArea/Contents/ContentArea/ManageGuild/GuildEditBG/GuildDecsInput/Label").GetComponent<UILabel>().text = "We build";
+        guild.Callback_Manage_ClickNextJointype();
+        guild.Callback_Manage_ClickChangeGuildInfo();
+        Assert.True(Run(() => GameMgr.Guild.MyGuildInfoEx._Intro == "We build"));
+        Assert.Equal("We build", builders.Intro);
+        Assert.Equal((byte)GuildJoinType.Auto, builders.JoinType);
+
+        GameMgr.UI.Open("UIGuild");                                        // renamed for the rename's cash (100)
+        guild.Callback_ChangeMainTab((int)GuildUI.Page.Visit);
+        guild.Callback_Visit_ClickManagement();
+        guild.Callback_Manage_ClickBtnChangeGuildName();
+        MessageBox box = GameMgr.Message.GetMessgeBox().GetComponent<MessageBox>();
+        Field<UILabel>(box, "m_InputBoxInputLabel").text = "Masons";
+        box.Callback_Button1_Click(box.m_Parameters);
+        box = GameMgr.Message.GetMessgeBox().GetComponent<MessageBox>();    // the cash it costs, confirmed
+        box.Callback_Button1_Click(box.m_Parameters);
+        Assert.True(Run(() => GameMgr.Guild.MyGuildInfoEx._GuildNm == "Masons"));
+        Assert.Equal("Masons", builders.Name);
+        Assert.Equal(400u, pc.Account.Cash);
+
+        GameMgr.Message.CloseMessageBoxUI();                               // the rename's notice
+        guild.Callback_Manage_ClickGift1();                                // the first gift: 10 medals, 100 gold to every member
+        guild.Callback_Gift_ClickSend();
+        Assert.True(Run(() => GameMgr.Guild.MyGuildInfoEx._Medal == 40 && GameMgr.PcOwn.m_MailInfoMap.Count > 0));
+        Assert.NotEqual(0, GameMgr.Guild.MyGuildInfoEx._MedalGiftTime.dwHighDateTime);
+        Assert.Equal(40, builders.Medal);
+        Assert.Equal(100u, ally.Mails.Single().GiftValue);
+
+        GameMgr.UI.Open("UIBattleHistory");                                // the won battle shared from its own screen
+        Assert.True(Run(() => GameMgr.PcOwn.m_BattleHistoryInfoAtk.TryGetValue(BattleType.VERSUS, out var l) && l.Any(h => h._InfoKey == battle.Key)));
+        ((BattleHistoryUI)GameMgr.UI.Get("UIBattleHistory")).Callback_BattleInquiry(battle.Key);
+        Assert.True(Run(() => GameMgr.UI.Get("UIBattleLibrary").IsOpen()));
+        ((BattleLibraryUI)GameMgr.UI.Get("UIBattleLibrary")).Callback_ClickShare();
+        box = GameMgr.Message.GetMessgeBox().GetComponent<MessageBox>();
+        box.Callback_Button1_Click(box.m_Parameters);
+        Assert.True(Run(() => builders.Shared.Any(x => x.rec == battle)));
+        GameMgr.UI.Open("UIGuild");                                        // the guild's library lists it
+        guild.Callback_ChangeMainTab((int)GuildUI.Page.Visit);
+        guild.Callback_Visit_ClickBattleLibrary();
+        Assert.True(Run(() => GameMgr.Guild.GuildSharedBattles?.SingleOrDefault()?._InfoKey == battle.Key));
+        Assert.Equal(pc.No, GameMgr.Guild.GuildSharedBattles[0]._No);
     }
 
     [Fact]

@@ -1,5 +1,5 @@
 // Stands in for the game server: social requests (whole and guild chat, chat channels, mail receipt, guilds and
-// their members, history and notice, the friendly battle of a guild).
+// their members, history and notice, the friendly battle of a guild, its battle library and medal gifts).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,7 +14,9 @@ namespace GameServerStandIn
         public byte[] Emblem = new byte[8];
         public byte JoinType; public int NeedTrophy; public byte Lv = 1;
         public int Medal, Point;          // the guild's medals and contribution points, as the guild screen asks for them (kept, not earned here)
-        public DateTime Created = DateTime.UtcNow;
+        public DateTime Created = DateTime.UtcNow, MedalGiftTime;
+        /// <summary>The battles members shared to the guild's library, oldest first.</summary>
+        public readonly List<(Pc pc, BattleRecord rec)> Shared = new List<(Pc, BattleRecord)>();
         public readonly Dictionary<long, byte> Members = new Dictionary<long, byte>();    // PC number -> grade
         public readonly List<(DateTime time, byte type, Pc pc, long value)> History = new List<(DateTime, byte, Pc, long)>();
         public readonly List<(byte kind, Pc pc, string text, ushort lang)> Chat = new List<(byte, Pc, string, ushort)>();
@@ -65,10 +67,13 @@ namespace GameServerStandIn
         public const uint ChatChannels = 1000;
         public const uint ErrGuildNameTaken = 500, ErrGuildNameInvalid = 501, ErrInGuild = 502, ErrGuildNotFound = 503,
             ErrGuildFull = 504, ErrMailNotFound = 505, ErrNotInGuild = 506, ErrChannel = 507, ErrFriendlyOpen = 508, ErrLackGold = 509,
-            ErrNoBuff = 510, ErrNoCastle = 511, ErrNoRequest = 512, ErrNoUnits = 513, ErrCastleFull = 514;
+            ErrNoBuff = 510, ErrNoCastle = 511, ErrNoRequest = 512, ErrNoUnits = 513, ErrCastleFull = 514, ErrNotAllowed = 515,
+            ErrGuildNotEmpty = 516, ErrNoJoinRequest = 517, ErrGiftWait = 518, ErrLackMedal = 519;
         public const byte GuildCastleKind = (byte)StructureKind.Guild;
         /// <summary>The contents option holding a guild's price in gold (the client shows it on the create page).</summary>
         public const int GuildCreateCostOption = 120;
+        /// <summary>Medal gift i (0-2): its TableMail row, its price in guild medals; the wait between gifts; a rename's price in cash.</summary>
+        public const int MedalGiftMailOption = 123, MedalGiftCostOption = 126, MedalGiftWaitOption = 129, GuildRenameCostOption = 132;
         public const int ChatRecordBytes = 202, GuildChatListSize = 200;
 
         public void Register(Dictionary<ushort, Handler> h)
@@ -106,6 +111,26 @@ namespace GameServerStandIn
                 g.Chat.RemoveAll(l => l.kind == (byte)ChatGuildKind.BattleFriendly && l.pc == pc);
                 foreach (Client x in Players(c, x => g.Members.ContainsKey(x.Pc.No))) x.Send((ushort)SgTrGameGuild.eSgTrGameGuildBattleFriendlyCancelAck, w => w.Write(pc.No));
             }));
+            h[PacketID.Protocol_Guild_OnProtocol_Guild_JoinQResponse] = VillageArea.Pc(JoinQResponse);
+            h[PacketID.Protocol_Guild_OnProtocol_Guild_Out] = VillageArea.Pc((c, r, pc) => InGuild(c, r, pc, g => Leave(c, g, pc, null)));
+            h[PacketID.Protocol_Guild_OnProtocol_Guild_Kickout] = VillageArea.Pc(Kickout);
+            h[PacketID.Protocol_Guild_OnProtocol_Guild_Delete] = VillageArea.Pc(GuildDelete);
+            h[PacketID.Protocol_Guild_OnProtocol_Guild_MemberGrade] = VillageArea.Pc(MemberGrade);
+            h[PacketID.Protocol_Guild_OnProtocol_Guild_ModifyInfo] = VillageArea.Pc(ModifyInfo);
+            h[PacketID.Protocol_Guild_OnProtocol_Guild_Update_Name] = VillageArea.Pc(UpdateName);
+            h[PacketID.Protocol_Guild_OnProtocol_Guild_MedalGift] = VillageArea.Pc(MedalGift);
+            h[PacketID.Protocol_Battle_OnBattleHistoryShare] = VillageArea.Pc(BattleShare);
+            h[PacketID.Protocol_Guild_OnProtocol_Guild_BattleShareList] = VillageArea.Pc((c, r, pc) => InGuild(c, r, pc, g => c.Reply(r, w =>
+            {
+                var shared = g.Shared.AsEnumerable().Reverse().Take(50).ToList();          // ReadBattleHistoryInfo: the battle, then its sharer
+                w.Write((byte)shared.Count);
+                foreach ((Pc p, BattleRecord b) in shared)
+                {
+                    w.Write(b.Key); w.FileTime(b.Start); w.Write(b.Type); w.Write(b.Result);
+                    w.Write(p.No); w.Str(p.Name, 17); w.Write(p.Race); w.Write(p.Lv); w.Write(p.Trophy[0]); w.Write(p.Rank); w.Write(p.MainHeroTid);
+                }
+            })));
+            h[PacketID.Protocol_Structure_OnProtocol_Structure_GuildUnitRemove] = VillageArea.Pc(UnitRemove);
         }
 
         static void InGuild(Client c, PacketReader r, Pc pc, Action<Guild> then)
@@ -120,6 +145,17 @@ namespace GameServerStandIn
             uint no = r._Reader.ReadUInt32();
             Guild g = Social.Of(c.World).Guilds.Find(x => x.No == no);
             if (g == null) c.Nak(r._ID, ErrGuildNotFound); else then(g);
+        }
+
+        static Pc PcOf(Client c, long no) => c.World.Accounts.Values.SelectMany(a => a.Pcs.Values).FirstOrDefault(p => p.No == no);
+
+        /// <summary>A master or an elder.</summary>
+        static bool Manages(Guild g, Pc pc) => g.Members[pc.No] >= (byte)GuildMemberGrade.Elder;
+
+        /// <summary>Sends to the guild's members in play.</summary>
+        static void ToMembers(Client c, Guild g, ushort id, Action<BinaryWriter> body)
+        {
+            foreach (Client x in Players(c, x => g.Members.ContainsKey(x.Pc.No))) x.Send(id, body);
         }
 
         /// <summary>Every client in play (a PC entered), optionally only those <paramref name="to"/> accepts.</summary>
@@ -279,6 +315,19 @@ namespace GameServerStandIn
             });
         }
 
+        /// <summary>A PC takes units out of its guild castle: the request carries the change of the unit's count (negative).</summary>
+        static void UnitRemove(Client c, PacketReader r, Pc pc)
+        {
+            uint tid = r._Reader.ReadUInt32();
+            byte lv = r._Reader.ReadByte();
+            int cnt = r._Reader.ReadInt32();
+            List<(uint tid, byte lv, int cnt)> units = Social.Of(c.World).CastleUnits.TryGetValue(pc.No, out var held) ? held : new List<(uint, byte, int)>();
+            int i = units.FindIndex(u => u.tid == tid && u.lv == lv);
+            if (i < 0) { c.Nak(r._ID, ErrNoUnits); return; }
+            if (units[i].cnt + cnt > 0) units[i] = (tid, lv, units[i].cnt + cnt); else units.RemoveAt(i);
+            c.Reply(r);
+        }
+
         /// <summary>A unit's room in a castle: the Cost column of the object table.</summary>
         static int UnitCost(uint tid) =>
             ObjectTables.Rows("TableObject.csv").Where(row => row("TID") == tid.ToString()).Select(row => int.TryParse(row("Cost"), out int v) ? v : 1).FirstOrDefault();
@@ -353,7 +402,10 @@ namespace GameServerStandIn
             c.Send((ushort)SgTrGameGuild.eSgTrGameGuildSearchAck, w => { w.Write((byte)found.Count); foreach (Guild g in found) GuildInfoEx(w, g); });
         }
 
-        /// <summary>An open guild takes the PC at once; a guild that screens its members notes the request in its join queue.</summary>
+        /// <summary>
+        /// An open guild takes the PC at once; a guild that screens its members notes the request in its join queue and
+        /// its guild chat, where the masters and elders answer it.
+        /// </summary>
         static void GuildJoin(Client c, PacketReader r, Pc pc)
         {
             uint no = r._Reader.ReadUInt32();
@@ -363,13 +415,190 @@ namespace GameServerStandIn
             if (s.GuildOf(pc) != null) { c.Nak(r._ID, ErrInGuild); return; }
             if (g.Members.Count >= Guild.MemberMax) { c.Nak(r._ID, ErrGuildFull); return; }
             bool requested = g.JoinType != (byte)GuildJoinType.Auto || pc.Trophy[0] < g.NeedTrophy;
-            if (!requested)
+            if (!requested) Join(c, g, pc);
+            else if (!g.JoinQueue.Contains(pc.No))
             {
-                g.Members[pc.No] = (byte)GuildMemberGrade.Member;
-                g.History.Add((DateTime.UtcNow, (byte)GuildHistoryType.Join, pc, 0));
+                g.JoinQueue.Add(pc.No);
+                g.Chat.Add(((byte)ChatGuildKind.JoinReq, pc, "", 0));
+                SendGuildChat(c, g, (byte)ChatGuildKind.JoinReq, pc, "");
             }
-            else if (!g.JoinQueue.Contains(pc.No)) g.JoinQueue.Add(pc.No);
             c.Reply(r, w => { w.Write(requested); GuildInfoEx(w, g); });
+        }
+
+        /// <summary>The PC becomes a member; the members in play see it in the history.</summary>
+        static void Join(Client c, Guild g, Pc pc)
+        {
+            g.Members[pc.No] = (byte)GuildMemberGrade.Member;
+            AddHistory(c, g, GuildHistoryType.Join, pc, 0);
+        }
+
+        /// <summary>
+        /// A master or an elder answers a join request: the PC leaves the join queue and the guild chat; the members in
+        /// play hear the answer. An accepted PC joins and is told as by a join into an open guild (which sets its guild
+        /// and asks what the guild needs); a refused one hears the answer.
+        /// </summary>
+        static void JoinQResponse(Client c, PacketReader r, Pc pc)
+        {
+            long no = r._Reader.ReadInt64();
+            bool accept = r._Reader.ReadBoolean();
+            InGuild(c, r, pc, g =>
+            {
+                Pc p = PcOf(c, no);
+                if (!Manages(g, pc) || p == null || !g.JoinQueue.Remove(no)) { c.Nak(r._ID, ErrNoJoinRequest); return; }
+                g.Chat.RemoveAll(l => l.kind == (byte)ChatGuildKind.JoinReq && l.pc == p);
+                GuildJoinResult result = !accept ? GuildJoinResult.Reject
+                    : Social.Of(c.World).GuildOf(p) == null && g.Members.Count < Guild.MemberMax ? GuildJoinResult.Accept : GuildJoinResult.Invalid;
+                Action<BinaryWriter> answer = w => { w.Write(no); w.Write((byte)result); w.Str(p.Name, 17); w.Str(g.Name, 20); };
+                ToMembers(c, g, (ushort)SgTrGameGuild.eSgTrGameGuildJoinQResponseNtf, answer);
+                if (result == GuildJoinResult.Accept) Join(c, g, p);
+                foreach (Client x in Players(c, x => x.Pc == p))
+                    if (result == GuildJoinResult.Accept) x.Send((ushort)SgTrGameGuild.eSgTrGameGuildJoinAck, w => { w.Write(false); GuildInfoEx(w, g); });
+                    else x.Send((ushort)SgTrGameGuild.eSgTrGameGuildJoinQResponseNtf, answer);
+            });
+        }
+
+        /// <summary>
+        /// A member leaves, or is kicked out by a member of a higher grade (<paramref name="by"/>): the members in play and
+        /// the PC hear of it, its requests leave the guild chat, a master's grade passes to the highest remaining member,
+        /// and the last member's guild is gone.
+        /// </summary>
+        static void Leave(Client c, Guild g, Pc pc, Pc by)
+        {
+            List<Client> told = Players(c, x => g.Members.ContainsKey(x.Pc.No)).ToList();
+            byte grade = g.Members[pc.No];
+            g.Members.Remove(pc.No);
+            g.UnitRequests.Remove(pc.No);
+            g.FriendlyApplied.Remove(pc.No);
+            g.Chat.RemoveAll(l => l.pc == pc && (l.kind == (byte)ChatGuildKind.UnitReq || l.kind == (byte)ChatGuildKind.BattleFriendly));
+            foreach (Client x in told)
+                if (by == null) x.Send((ushort)SgTrGameGuild.eSgTrGameGuildOutAck, w => { w.Str(g.Name, 20); w.Write(pc.No); w.Str(pc.Name, 17); });
+                else x.Send((ushort)SgTrGameGuild.eSgTrGameGuildKickoutAck, w => w.Write(pc.No));
+            if (g.Members.Count == 0) { Social.Of(c.World).Guilds.Remove(g); return; }
+            AddHistory(c, g, by == null ? GuildHistoryType.Out : GuildHistoryType.KickOut, pc, by == null ? 0 : g.Members[by.No]);
+            if (grade != (byte)GuildMemberGrade.Master) return;
+            Pc heir = PcOf(c, g.Members.OrderByDescending(m => m.Value).First().Key);
+            g.Members[heir.No] = grade;
+            ToMembers(c, g, (ushort)SgTrGameGuild.eSgTrGameGuildMemberInfoNtf, w => MemberInfo(w, g, heir));
+        }
+
+        static void Kickout(Client c, PacketReader r, Pc pc)
+        {
+            long no = r._Reader.ReadInt64();
+            InGuild(c, r, pc, g =>
+            {
+                Pc p = PcOf(c, no);
+                if (p == null || !g.Members.TryGetValue(no, out byte grade) || grade >= g.Members[pc.No]) { c.Nak(r._ID, ErrNotAllowed); return; }
+                Leave(c, g, p, pc);
+            });
+        }
+
+        /// <summary>The last member deletes its guild.</summary>
+        static void GuildDelete(Client c, PacketReader r, Pc pc)
+        {
+            uint no = r._Reader.ReadUInt32();
+            InGuild(c, r, pc, g =>
+            {
+                if (g.No != no || g.Members.Count > 1) { c.Nak(r._ID, ErrGuildNotEmpty); return; }
+                Social.Of(c.World).Guilds.Remove(g);
+                c.Reply(r, w => w.Str(g.Name, 20));
+            });
+        }
+
+        /// <summary>
+        /// A member sets the grade of a member below it, up to its own: a master handing over the guild becomes an elder.
+        /// The members in play see the changed members and the history.
+        /// </summary>
+        static void MemberGrade(Client c, PacketReader r, Pc pc)
+        {
+            long no = r._Reader.ReadInt64();
+            byte grade = r._Reader.ReadByte();
+            InGuild(c, r, pc, g =>
+            {
+                byte mine = g.Members[pc.No];
+                Pc p = PcOf(c, no);
+                if (p == null || !g.Members.TryGetValue(no, out byte old) || old >= mine || grade > mine || grade == old || grade < (byte)GuildMemberGrade.Member)
+                { c.Nak(r._ID, ErrNotAllowed); return; }
+                g.Members[no] = grade;
+                if (grade == (byte)GuildMemberGrade.Master) g.Members[pc.No] = (byte)GuildMemberGrade.Elder;
+                foreach (Pc m in grade == (byte)GuildMemberGrade.Master ? new[] { p, pc } : new[] { p })
+                    ToMembers(c, g, (ushort)SgTrGameGuild.eSgTrGameGuildMemberInfoNtf, w => MemberInfo(w, g, m));
+                AddHistory(c, g, grade > old ? GuildHistoryType.GradeUp : GuildHistoryType.GradeDown, p, grade);
+            });
+        }
+
+        /// <summary>A master or an elder edits the guild's intro, emblem, join type and trophy bound; the members in play see them.</summary>
+        static void ModifyInfo(Client c, PacketReader r, Pc pc)
+        {
+            string intro = r._Reader.Str(Define.GUILD_INTRO_LEN_MAX);
+            byte[] emblem = r._Reader.ReadBytes(8);
+            byte joinType = r._Reader.ReadByte();
+            int needTrophy = r._Reader.ReadInt32();
+            InGuild(c, r, pc, g =>
+            {
+                if (!Manages(g, pc)) { c.Nak(r._ID, ErrNotAllowed); return; }
+                g.Intro = intro; g.Emblem = emblem; g.JoinType = joinType; g.NeedTrophy = needTrophy;
+                ToMembers(c, g, (ushort)SgTrGameGuild.eSgTrGameGuildModifyInfoNtf, w => { w.Str(intro, 100); w.Write(emblem); w.Write(joinType); w.Write(needTrophy); });
+            });
+        }
+
+        /// <summary>A master or an elder renames the guild for the cash a rename costs; the members in play see the new name.</summary>
+        static void UpdateName(Client c, PacketReader r, Pc pc)
+        {
+            string name = r._Reader.Str(Define.GUILD_NM_LEN_MAX).Trim();
+            InGuild(c, r, pc, g =>
+            {
+                uint cost = (uint)c.World.ContentsOptions[GuildRenameCostOption];
+                if (!Manages(g, pc)) { c.Nak(r._ID, ErrNotAllowed); return; }
+                if (name.Length == 0) { c.Nak(r._ID, ErrGuildNameInvalid); return; }
+                if (Social.Of(c.World).Guilds.Any(x => x != g && string.Equals(x.Name, name, StringComparison.OrdinalIgnoreCase))) { c.Nak(r._ID, ErrGuildNameTaken); return; }
+                if (pc.Account.Cash < cost) { c.Nak(r._ID, EconomyArea.ErrLackCash); return; }
+                pc.Account.Cash -= cost;
+                EconomyArea.SendCash(c, pc);
+                g.Name = name;
+                AddHistory(c, g, GuildHistoryType.UpdateName, pc, 0);
+                ToMembers(c, g, (ushort)SgTrGameGuild.eSgTrGameGuildUpdateNameNtf, w => { w.Write(g.No); w.Str(name, 20); });
+            });
+        }
+
+        /// <summary>
+        /// A master or an elder spends guild medals on a gift mailed to every member: gift i is the TableMail row in
+        /// contents option 123+i and costs option 126+i medals, once in option 129 seconds. The members in play see the
+        /// gift's time and the medals left.
+        /// </summary>
+        static void MedalGift(Client c, PacketReader r, Pc pc)
+        {
+            uint mailTid = r._Reader.ReadUInt32();
+            InGuild(c, r, pc, g =>
+            {
+                float[] o = c.World.ContentsOptions;
+                int i = Enumerable.Range(0, 3).FirstOrDefault(k => (uint)o[MedalGiftMailOption + k] == mailTid, -1);
+                Func<string, string> mail = ObjectTables.Rows("TableMail.csv").FirstOrDefault(x => x("TID") == mailTid.ToString());
+                if (!Manages(g, pc) || i < 0 || mail == null) { c.Nak(r._ID, ErrNotAllowed); return; }
+                int cost = (int)o[MedalGiftCostOption + i];
+                if (DateTime.UtcNow < g.MedalGiftTime.AddSeconds(o[MedalGiftWaitOption])) { c.Nak(r._ID, ErrGiftWait); return; }
+                if (g.Medal < cost) { c.Nak(r._ID, ErrLackMedal); return; }
+                g.Medal -= cost;
+                g.MedalGiftTime = DateTime.UtcNow;
+                foreach (Pc m in c.World.Accounts.Values.SelectMany(a => a.Pcs.Values).Where(p => g.Members.ContainsKey(p.No)).ToList())
+                    Economy.Of(c.World).SendMail(c, m, g.Name, mail("Desc"), byte.Parse(mail("ProductType")), uint.Parse(mail("ProductKind")), uint.Parse(mail("ProductValue")));
+                AddHistory(c, g, GuildHistoryType.MedalGift, pc, cost);
+                ToMembers(c, g, (ushort)SgTrGameGuild.eSgTrGameGuildMedalGiftNtf, w => w.FileTime(g.MedalGiftTime));
+                ToMembers(c, g, (ushort)SgTrGameGuild.eSgTrGameGuildMedalAck, w => w.Write(g.Medal));
+            });
+        }
+
+        /// <summary>A member shares one of its ended battles to the guild's library; the members in play are told to load it again.</summary>
+        static void BattleShare(Client c, PacketReader r, Pc pc)
+        {
+            ulong key = r._Reader.ReadUInt64();
+            InGuild(c, r, pc, g =>
+            {
+                BattleRecord rec = BattlesArea.Of(c.World).History.Find(b => b.Key == key && (b.AtkNo == pc.No || b.DefNo == pc.No));
+                if (rec == null) { c.Nak(r._ID, BattlesArea.Err.NoRecord); return; }
+                g.Shared.RemoveAll(x => x.rec == rec);
+                g.Shared.Add((pc, rec));
+                ToMembers(c, g, (ushort)SgTrGameBattle.eSgTrGameBattleHistoryShareNtf, null);
+            });
         }
 
         static void GuildInfo(Client c, PacketReader r, Pc pc)
@@ -392,23 +621,35 @@ namespace GameServerStandIn
         static void MemberInfos(BinaryWriter w, Guild g, List<Pc> pcs)
         {
             w.Write((byte)pcs.Count);
-            foreach (Pc m in pcs)
-            {
-                w.Write(m.No); w.Str(m.Name, 17); w.Write(m.Race); w.Write(m.Lv); w.Write(m.MainHeroTid);
-                w.Write(m.Trophy[0]); w.Write(m.Rank); w.Write((byte)0); w.Write(g.Members.TryGetValue(m.No, out byte grade) ? grade : (byte)0);
-                w.Write(0u); w.Write(0); w.Write(0); w.FileTime(DateTime.MinValue); w.Write(false);
-            }
+            foreach (Pc m in pcs) MemberInfo(w, g, m);
+        }
+
+        static void MemberInfo(BinaryWriter w, Guild g, Pc m)
+        {
+            w.Write(m.No); w.Str(m.Name, 17); w.Write(m.Race); w.Write(m.Lv); w.Write(m.MainHeroTid);
+            w.Write(m.Trophy[0]); w.Write(m.Rank); w.Write((byte)0); w.Write(g.Members.TryGetValue(m.No, out byte grade) ? grade : (byte)0);
+            w.Write(0u); w.Write(0); w.Write(0); w.FileTime(DateTime.MinValue); w.Write(false);
         }
 
         static void GuildHistoryAll(Client c, PacketReader r, Pc pc) => InGuild(c, r, pc, g => c.Reply(r, w =>
         {
             w.Write((byte)g.History.Count);
-            foreach (var e in g.History)
-            {
-                w.FileTime(e.time); w.Write(e.type); w.Write(e.pc.No); w.Str(e.pc.Name, 17); w.Write(e.pc.Race);
-                w.Write(e.pc.MainHeroTid); w.Write(e.pc.Rank); w.Write(e.value);
-            }
+            foreach (var e in g.History) HistoryRecord(w, e);
         }));
+
+        static void HistoryRecord(BinaryWriter w, (DateTime time, byte type, Pc pc, long value) e)
+        {
+            w.FileTime(e.time); w.Write(e.type); w.Write(e.pc.No); w.Str(e.pc.Name, 17); w.Write(e.pc.Race);
+            w.Write(e.pc.MainHeroTid); w.Write(e.pc.Rank); w.Write(e.value);
+        }
+
+        /// <summary>Notes an event in the guild's history; the members in play see it.</summary>
+        static void AddHistory(Client c, Guild g, GuildHistoryType type, Pc pc, long value)
+        {
+            var e = (DateTime.UtcNow, (byte)type, pc, value);
+            g.History.Add(e);
+            ToMembers(c, g, (ushort)SgTrGameGuild.eSgTrGameGuildHistoryNtf, w => HistoryRecord(w, e));
+        }
 
         /// <summary>A friendly battle offered to the guild: every member online hears of it (a 101-character slot for the name).</summary>
         static void FriendlyApply(Client c, PacketReader r, Pc pc)
@@ -516,7 +757,7 @@ namespace GameServerStandIn
             w.Write(g == null ? (byte)0 : Guild.MemberMax);
             w.Str(g?.Intro, 100);
             w.Write(g == null ? 0 : g.NeedTrophy);
-            w.FileTime(DateTime.MinValue);
+            w.FileTime(g == null ? DateTime.MinValue : g.MedalGiftTime);
         }
     }
 }
