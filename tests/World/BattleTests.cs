@@ -11,13 +11,15 @@ public class BattleTests : WorldFixture
 {
     const uint Camp = 63100, HeroCamp = 65100, Soldier = 10100;
     const ulong BattleCost = 20;                 // a level-1 PC's versus: TablePcLvUp's BattleStartReqGold
+    const uint RaceSkillHall = 66000, RaceSkill = 900001, ElfCannon = 164000;
+    const int RaceSkillMana = 10;                // the race skill hall's Capacity at level 1, the race skill's MP
 
     /// <summary>Fights the scouted target from the scout screen until its units fell the enemy hall, which ends the battle; returns the server's record of the battle.</summary>
-    BattleRecord FightScouted(ushort hallId, Pc pc)
+    BattleRecord FightScouted(ushort hallId, Pc pc, System.Action fighting = null)
     {
         Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Scout && GameMgr.PcOther.GetStructure(hallId, out _), 30));
         Assert.True(Run(() => !GameMgr.Loading.IsClosed()));                     // the doors open on the scouted village
-        Assert.True(Fight(hallId));                                          // the fallen hall ends the battle
+        Assert.True(Fight(hallId, fighting: fighting));                      // the fallen hall ends the battle
 
         BattlesArea.Book book = BattlesArea.Of(m_Server.World);
         Assert.True(Run(() => book.History.Any(b => b.AtkNo == pc.No)));
@@ -27,7 +29,7 @@ public class BattleTests : WorldFixture
     }
 
     /// <summary>From the main screen's versus button (its hall level 2 opens it): the rival's marker, its scout button, the fight.</summary>
-    BattleRecord WinAgainst(Pc target, Pc pc)
+    BattleRecord WinAgainst(Pc target, Pc pc, System.Action fighting = null)
     {
         BattleVersusUI versus = (BattleVersusUI)GameMgr.UI.Get("UIBattleVersus");
         UILabel trophies = (UILabel)typeof(BattleVersusUI).GetField("m_TrophyLabel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(versus);
@@ -35,13 +37,31 @@ public class BattleTests : WorldFixture
         Assert.True(Run(() => versus.IsOpen() && trophies.text == pc.Trophy[0].ToString()));   // shown once the rivals' buffs are in
         versus.Callback_ClickEnemy(target.No);
         versus.Callback_ClickScoutBtn();
-        return FightScouted(target.Structures[0].Id, pc);
+        return FightScouted(target.Structures[0].Id, pc, fighting);
     }
 
     /// <summary>A village with its hall at level 2, a hero camp and a camp of soldiers.</summary>
     Pc EnterWithArmy(System.Action<Pc> setup = null)
     {
         return EnterVillage(p => { p.Structures[0].Lv = 2; Add(p, HeroCamp, 1, 10, 10); Structure camp = Add(p, Camp, 1, 4, 4); camp.StorageTid = Soldier; camp.StorageCnt = 5; setup?.Invoke(p); });
+    }
+
+    /// <summary>During the fight: the rival's cannon shoots the units that come in its range; then the battle screen's race skill
+    /// (its slot, then a touch on the hall as ProcGame hands it to SkillMgr) spends the mana of the race skill hall, and a second
+    /// cast beyond the mana left is refused.</summary>
+    void CannonFiresAndRaceSkillSpendsMana(ushort hallId)
+    {
+        Assert.True(Run(() => GameMgr.Battle.m_BattleCreatureMap.Values.Any(b => b.m_CreatureBase.m_Own && b.m_CreatureBase.m_nHP < b.m_CreatureBase.m_StatPoint.GetMaxHP())));
+        BattleUI ui = GameMgr.ProcGame.m_BattleUI;
+        UILabel mana = (UILabel)typeof(BattleUI.BattleNormalUI).GetField("m_ManaText", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ui.NormalUI);
+        Assert.Equal(RaceSkillMana.ToString(), mana.text);
+        ui.Callback_Command(ui.NormalUI.m_Skill[0]);
+        Assert.Equal(RaceSkill, ui.m_SelectSkillTID);
+        Assert.True(GameMgr.PcOther.GetStructure(hallId, out StructureBase hall));
+        GameMgr.Skill.UseRaceSkill(ui.m_SelectSkillTID, hall.m_Transform.localPosition);
+        Assert.Equal("0", mana.text);
+        GameMgr.Skill.UseRaceSkill(ui.m_SelectSkillTID, hall.m_Transform.localPosition);
+        Assert.Equal("0", mana.text);                                       // refused: no mana spent
     }
 
     /// <summary>The amount a reward slot of the open result screen shows for a kind (0 when it has none).</summary>
@@ -54,14 +74,16 @@ public class BattleTests : WorldFixture
         Pc target = OtherPc("member:target", 2, "Target");
         target.Trophy[0] = 100; target.Money[0] = 2000;
         target.Structures[0].Z = 4;                                          // the hall near the left drop area
-        Pc pc = EnterWithArmy(p => p.Trophy[0] = 390);
+        Add(target, ElfCannon, 1, 23, 8);                                    // a cannon beside it, in range of the units at the hall
+        Pc pc = EnterWithArmy(p => { p.Trophy[0] = 390; Add(p, RaceSkillHall, 1, 16, 16); });
         Structure camp = pc.Structures.Find(s => s.Tid == Camp);
         int trophy = pc.Trophy[0];
         ulong gold = pc.Money[0];
 
-        BattleRecord rec = WinAgainst(target, pc);
+        BattleRecord rec = WinAgainst(target, pc, () => CannonFiresAndRaceSkillSpendsMana(target.Structures[0].Id));
         Assert.Equal((byte)BattleResultType.Victory, rec.Result);
         Assert.Contains(target.Structures[0].Id, BattlesArea.Destroyed(rec));
+        Assert.Single(rec.Events, e => e[2] == (byte)BattleEventType.UseRaceSkill);   // the one cast the mana allowed
         Assert.Equal(trophy + BattlesArea.WinTrophy, pc.Trophy[0]);
         Assert.Equal(100 - BattlesArea.WinTrophy, target.Trophy[0]);
         Assert.Equal(200ul, rec.Loot[0]);                                     // a tenth of their gold, all structures down

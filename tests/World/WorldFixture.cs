@@ -63,8 +63,8 @@ public abstract class WorldFixture : IDisposable
         EventDelegate.Execute(btn.GetComponent<UIButton>().onClick);
     }
 
-    /// <summary>Fights the scouted battle as the user does (Attack; per unit slot: the slot, then a touch on the drop area); true when the hall falls in time.</summary>
-    protected bool Fight(ushort hallId, BattleMgr.DropAreaType area = BattleMgr.DropAreaType.Left, double seconds = 60)
+    /// <summary>Fights the scouted battle as the user does (Attack; per unit slot: the slot, then a touch on the drop area; then <paramref name="fighting"/>, the user's moves during the fight); true when the hall falls in time.</summary>
+    protected bool Fight(ushort hallId, BattleMgr.DropAreaType area = BattleMgr.DropAreaType.Left, double seconds = 60, Action fighting = null)
     {
         BattleUI ui = GameMgr.ProcGame.m_BattleUI;
         ui.Callback_Scout_Attack();
@@ -81,6 +81,7 @@ public abstract class WorldFixture : IDisposable
             GameMgr.Battle.StartCoroutine(GameMgr.Battle.DropBattleCreature(touch, area));   // as ProcGame hands a touch on a drop area
             Assert.True(Run(() => GameMgr.Battle.m_eState == BattleMgr.BattleState.Fight));
         }
+        fighting?.Invoke();
         return Run(() => hall.IsDie(), seconds);
     }
 
