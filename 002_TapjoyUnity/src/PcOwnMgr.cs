@@ -1150,10 +1150,10 @@ public class PcOwnMgr : PcBaseMgr
     {
 
         // Created at most once until ResetBattleReward clears IsCreated.
-        if (m_BattleReward[(int)BattleType.Defence].IsCreated)
+        if (m_BattleReward[(int)BattleType.Versus].IsCreated)
             return;
 
-        if (m_BattleReward[(int)BattleType.Defence].IsExist == false)
+        if (m_BattleReward[(int)BattleType.Versus].IsExist == false)
             return;
 
         CreateVersusRewardCreature();
@@ -3856,12 +3856,12 @@ public class PcOwnMgr : PcBaseMgr
     public void CreateVersusRewardCreature()
     {
         // Each reward structure uses a fixed ID, so only one exists.
-        if (this.m_StructureMap.ContainsKey(GlobalValue.s_BattleRewardID[(int)BattleType.Defence]))
+        if (this.m_StructureMap.ContainsKey(GlobalValue.s_BattleRewardID[(int)BattleType.Versus]))
             return;
 
         StructureInfo info = new StructureInfo();
         info._MasterID = m_PcBaseInfo._PcNo;
-        info._ID = GlobalValue.s_BattleRewardID[(int)BattleType.Defence];
+        info._ID = GlobalValue.s_BattleRewardID[(int)BattleType.Versus];
         info._TID = GlobalValue.s_VersusRankRewardTID[(int)m_PcBaseInfo._Race];
         info._Lv = 1;
         // The reward's X index is its slot among registered rewards.
@@ -3869,8 +3869,8 @@ public class PcOwnMgr : PcBaseMgr
 
         CreateStructure(info);
 
-        this.m_BattleReward[(int)BattleType.Defence].IsCreated = true;
-        this.m_BattleReward[(int)BattleType.Defence].Collectible = true;
+        this.m_BattleReward[(int)BattleType.Versus].IsCreated = true;
+        this.m_BattleReward[(int)BattleType.Versus].Collectible = true;
     }
 
     public void CreateOccupationReward()
