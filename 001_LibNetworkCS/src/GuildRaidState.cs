@@ -8,11 +8,11 @@ public enum GuildRaidState :byte
 	None			= Close,
 	NONE			= Close,
 	Open		    = 1, // 오픈. (출격가능)
-	FIGHT			= Open,
+	FIGHT			= InCalculate,
 	Raiding			= Open,
 	InCalculate		= 2, // 보상받기전단계
 	End				= InCalculate,
-	Ready			= 3,
+	Ready			= Open,
 	READY			= Ready,
 	ExtendedOff		= 4,
 }

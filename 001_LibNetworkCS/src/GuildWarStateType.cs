@@ -18,5 +18,5 @@ public enum GuildWarStateType :byte
 	End			= 4, // 전투끝
 	END			= End,
 	Result		= End,
-	Rest		= 5,
+	Rest		= None,
 }

@@ -286,7 +286,7 @@ public class GuildWarRequestUI : WrapUIBase
         m_SearchTimeLabel.text      = UIMgr.SecToTimeText(GameMgr.Guild.GuildWarRemainTime);
         m_SearchLeftCount.text      = m_SearchRightCount.text = UIMgr.MakeCommaNum(m_TotalRequestCount);
         // Tells the guild chat that the search started, using the device language code.
-        GameMgr.Network.SendChatGuild((byte)ChatType.Guild, (UInt16)Application.systemLanguage, UIMgr.GetString("&(UI_GUILDWAR_SEARCHGUILD)"));
+        GameMgr.Network.SendChatGuild((int)ServerType.ZONE_SVR, (UInt16)Application.systemLanguage, UIMgr.GetString("&(UI_GUILDWAR_SEARCHGUILD)"));
     }
 
     public void RecvGuildWarMatch()
