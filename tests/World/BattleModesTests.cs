@@ -10,7 +10,9 @@ using Xunit;
 public class BattleModesTests : WorldFixture
 {
     const uint HeroCamp = 65100, Cannon = 64000, Camp = 63100, Soldier = 10100, GuildCastle = 70000;
-    const ushort OccupationBox = 42000, GuildWarBox = 42002, GuildRaidBox = 42003;
+    const ushort OccupationBox = 42000, LeagueBox = 42001, GuildWarBox = 42002, GuildRaidBox = 42003;
+    /// <summary>The war's and the raid's time in their tests: room for their fight, then they end.</summary>
+    const uint WarSec = 60, RaidSec = 70;
 
     /// <summary>A screen's private state (field or property), read as its own code keeps it.</summary>
     static T Member<T>(object o, string name)
@@ -54,11 +56,12 @@ public class BattleModesTests : WorldFixture
     }
 
     [Fact]
-    public void RankingScreen_ListsLeagueAndPcsByTrophies()
+    public void RankingScreen_ListsLeagueAndPcsByTrophies_TheLeaguesDailyBoxPays()
     {
         Pc top = OtherPc("member:top", 2, "Top"); top.Trophy[0] = 900;
         Pc low = OtherPc("member:low", 3, "Low"); low.Trophy[0] = 5;
-        Pc pc = EnterVillage(p => p.Trophy[0] = 120);
+        Pc pc = EnterVillage(p => { p.Trophy[0] = 420; p.Rank = 1; });
+        ulong gold = pc.Money[0];
 
         BattleRankingUI ranking = (BattleRankingUI)GameMgr.UI.Get("UIBattleRanking");
         GameMgr.ProcGame.m_MainUI.Callback_ClickBattleRanking();            // the rank info tab: league and season
@@ -67,6 +70,11 @@ public class BattleModesTests : WorldFixture
         Assert.True(Run(() => GameMgr.PcOwn.m_RankingPcInfos.Count == 3));
         Assert.Equal(new[] { top.No, pc.No, low.No }, GameMgr.PcOwn.m_RankingPcInfos.Select(i => i._PcNo));
         Assert.Equal(900, GameMgr.PcOwn.m_RankingPcInfos[0]._Trophy);
+        GameMgr.UI.Get("UIBattleRanking").Close();
+
+        Collect(LeagueBox, box => box.Callback_ClickPvP_OK());              // the rank's daily reward waits in the league box
+        Assert.Equal(gold + 500, pc.Money[0]);                               // the rank's reward row
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == pc.Money[0]));
     }
 
     [Fact]
@@ -129,19 +137,29 @@ public class BattleModesTests : WorldFixture
     }
 
     [Fact]
-    public void GuildWar_EnemyMemberTappedScoutedAndAttacked_ScoresWarPoints_TheWonWarsBoxCollected()
+    public void GuildWar_AppliedForFromTheWarScreen_EnemyMemberTappedScoutedAndAttacked_ScoresWarPoints_TheWarEndsAtItsTime_ItsBoxCollected()
     {
         Pc foe = OtherPc("member:foe", 2, "Foe"), foe2 = OtherPc("member:foe2", 2, "Foe2"), late = OtherPc("member:late", 2, "Late");
         Guild theirs = Social.Of(m_Server.World).Create(foe, "Theirs");
         theirs.Members[foe2.No] = theirs.Members[late.No] = (byte)GuildMemberGrade.Member;
         Pc mate = OtherPc("member:mate", 3, "Mate");
         Guild ours = null;
+        GuildBattles battles = GuildBattles.Of(m_Server.World);
+        battles.WarSec = WarSec;
+        battles.Applied[theirs.No] = new[] { foe.No, foe2.No, late.No };    // the other guild seeks a war
         Pc pc = EnterWithArmy(p => { ours = Social.Of(m_Server.World).Create(p, "Ours"); ours.Members[mate.No] = (byte)GuildMemberGrade.Member; });
         ulong gold = pc.Money[0];
         int trophy = pc.Trophy[0];
-        GuildWar war;
-        lock (m_Server.World.Lock) war = BattleModesArea.MatchWar(m_Server, ours.No, theirs.No);
-        Assert.True(Run(() => GameMgr.Guild.GuildWarState == GuildWarStateType.Battle));
+        GameMgr.ProcGame.m_MainUI.Callback_ClickBattleGuildWar();            // no war yet: the apply form lists the members
+        GuildWarRequestUI request = (GuildWarRequestUI)GameMgr.UI.Get("UIGuildWarRequest");
+        var members = Member<GridPool<GuildWarRequestUI.GuildMemberFrame>>(request, "m_GridPoolGuildMember");
+        Assert.True(Run(() => request.IsOpen() && members.GetFrameByIndex(1) != null));
+        for (int i = 0; i < 2; i++) request.Callback_MemberRequestChange(members.GetFrameByIndex(i).m_Data.gameObject);   // both take part
+        request.Callback_GuildWarRequest();
+        Assert.True(Run(() => GameMgr.Guild.GuildWarState == GuildWarStateType.Battle));   // matched with the guild that seeks
+        GuildWar war = battles.Wars[ours.No];
+        Assert.Equal(new[] { pc.No, mate.No }.OrderBy(n => n), war.Roster(ours.No).OrderBy(n => n));
+        request.Callback_SerachPopupClose();
 
         GameMgr.ProcGame.m_MainUI.Callback_ClickBattleGuildWar();            // the main screen's war button asks for the field
         BattleGuildWarUI field = (BattleGuildWarUI)GameMgr.UI.Get("UIBattleGuildWar");
@@ -167,16 +185,17 @@ public class BattleModesTests : WorldFixture
         Assert.Equal(BattlesArea.WarPointsPerRate, GameMgr.PcOwn.m_RankingGuildInfos[(int)RankingGuildType.GuildWar][0]._Value);
         GameMgr.UI.Get("UIBattleRanking").Close();
 
-        lock (m_Server.World.Lock) BattleModesArea.EndWar(m_Server, war);    // the war's time is up: ours won
+        Assert.True(Run(() => GameMgr.Guild.GuildWarState == GuildWarStateType.End, WarSec));   // the war's time is up: ours won
         Collect(GuildWarBox, box => box.Callback_OK());
         Assert.Equal(gold + 500, pc.Money[0]);                               // the war's reward row
     }
 
     [Fact]
-    public void GuildRaid_StartedByTheMaster_CampTappedScoutedAndDestroyed_ScoresForTheGuild_ItsShareCollectedFromTheBox()
+    public void GuildRaid_StartedByTheMaster_CampMemoAndMarksKept_CampScoutedAndDestroyed_ScoresForTheGuild_EndsAtItsTime_ItsShareCollectedFromTheBox()
     {
         const uint RaidCamp = 11;
         Guild guild = null;
+        GuildBattles.Of(m_Server.World).RaidSec = RaidSec;
         Pc pc = EnterWithArmy(p => guild = Social.Of(m_Server.World).Create(p, "Raiders"));
         ulong gold = pc.Money[0];
         GameMgr.ProcGame.m_MainUI.Callback_ClickBattleGuildRaid();           // no raid yet: the master picks one
@@ -191,11 +210,31 @@ public class BattleModesTests : WorldFixture
         Assert.True(Run(() => raid.IsOpen() && GameMgr.Guild.GuildRaidFieldInfo != null));
         Assert.Equal(RaidCamp, GameMgr.Guild.GuildRaidFieldInfo._Base[0]._Tid);
         Assert.True(Run(() => { raid.Callback_SelectObject(RaidCamp); return raid.RaidStagePopupTID == RaidCamp; }));   // taps take once the field's opening has played
+        object popup = Member<object>(raid, "m_RaidStagePopup");
+        UIInput memo = Member<UIInput>(popup, "m_Input");
+        memo.value = "Hall first";
+        raid.Callback_RSP_SubmitMemo(memo);                                  // the camp's memo, written in its window
+        Assert.True(Run(() => Member<UILabel>(popup, "m_Memo").text == "Hall first"));   // the server's copy, asked again once it took it
+        GuildRaid state = GuildBattles.Of(m_Server.World).Raids[guild.No];
+        Assert.Equal(pc.Name, state.Bases[0].MemoBy);
         raid.Callback_RSP_Scout();
+        Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Scout && !GameMgr.Loading.IsClosed(), 30));
+        BattleUI ui = GameMgr.ProcGame.m_BattleUI;
+        ui.Callback_ClickGuildRaidMemoBtn();                                 // the scout view's memo button shows it
+        Assert.True(Run(() => Member<UnityEngine.Transform>(Member<object>(ui, "m_BattleScoutUI"), "m_GuildRaidMemoPopup").gameObject.activeSelf));
+        ui.Callback_ClickGuildRaidFlagPanelBtn();                            // the flags: a touch on the hall marks it
+        Assert.True(GameMgr.PcOther.GetStructure(1, out StructureBase hall));
+        GameMgr.ObjectSelector.Select(hall);
+        ui.Callback_Scout_Back();                                            // leaving the scout keeps the marks
+        Assert.True(Run(() => GameMgr.ProcGame.IsMode(ProcGame.Step.NormalMode) && state.Bases[0].Marks.Contains((1, 1))));
+        Assert.True(Run(() => raid.IsOpen() && GameMgr.Guild.GuildRaidFieldInfo != null));   // back on the raid's field: scouted again, the camp shows the marks
+        Assert.True(Run(() => { raid.Callback_SelectObject(RaidCamp); return raid.RaidStagePopupTID == RaidCamp; }));
+        raid.Callback_RSP_Scout();
+        Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Scout && GameMgr.PcOther.GetStructure(1, out hall)
+            && hall.m_StructureHUD.m_StructureFlagLabel.text == "1", 30));
 
         BattleRecord rec = FightScouted(1, pc);
         Assert.Equal((byte)BattleResultType.Victory, rec.Result);
-        GuildRaid state = GuildBattles.Of(m_Server.World).Raids[guild.No];
         Assert.Equal(GuildRaidBaseState.Destroyed, state.Bases[0].State);
         Assert.Equal(BattlesArea.RaidPointsPerStructure, GuildBattles.Of(m_Server.World).RaidScore(guild.No));
         Assert.Equal(1, state.Attacks[pc.No]);                                // one of its attacks used
@@ -205,7 +244,7 @@ public class BattleModesTests : WorldFixture
         Assert.Equal(BattlesArea.RaidPointsPerStructure, GameMgr.PcOwn.m_RankingGuildInfos[(int)RankingGuildType.GuildRaid][0]._Value);
         GameMgr.UI.Get("UIBattleRanking").Close();
 
-        lock (m_Server.World.Lock) BattleModesArea.CloseRaid(m_Server, guild.No);   // the raid's time is up
+        Assert.True(Run(() => GameMgr.Guild.CurGuildRaidState == GuildRaidState.Close, RaidSec));   // the raid's time is up
         Assert.Equal(gold, pc.Money[0]);
         Collect(GuildRaidBox, box => box.Callback_ClickGuildRaidSelectBtn(0));    // the gold row: the raid's reward and all the contribution
         Assert.Equal(gold + 1000, pc.Money[0]);

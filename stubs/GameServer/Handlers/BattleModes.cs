@@ -20,7 +20,10 @@ namespace GameServerStandIn
 
         /// <summary>The wars under way, one per guild taking part.</summary>
         public readonly Dictionary<uint, GuildWar> Wars = new Dictionary<uint, GuildWar>();
-        public const uint WarSec = 3600;
+        /// <summary>The guilds seeking a rival, with the members they applied with.</summary>
+        public readonly Dictionary<uint, long[]> Applied = new Dictionary<uint, long[]>();
+        /// <summary>A war's time, and a raid's when set (else its table row's): a test's setup shortens them.</summary>
+        public uint WarSec = 3600, RaidSec;
 
         /// <summary>Matches two guilds with their rosters: their war is in its battle stage at once.</summary>
         public GuildWar StartWar(uint a, uint b, long[] rosterA, long[] rosterB)
@@ -39,7 +42,7 @@ namespace GameServerStandIn
         {
             var row = ObjectTables.Rows("TableGuildRaid.csv").FirstOrDefault(c => c("TID") == tid.ToString());
             if (row == null) return null;
-            GuildRaid raid = new GuildRaid { Key = m_NextKey++, Tid = tid, End = DateTime.UtcNow.AddSeconds(uint.Parse(row("RunTimeSec"))) };
+            GuildRaid raid = new GuildRaid { Key = m_NextKey++, Tid = tid, End = DateTime.UtcNow.AddSeconds(RaidSec != 0 ? RaidSec : uint.Parse(row("RunTimeSec"))) };
             foreach (var b in ObjectTables.Rows("TableGuildRaidBase.csv").Where(c => c("RaidTid") == tid.ToString()).OrderBy(c => int.Parse(c("Slot"))).Take(6))
                 raid.Bases.Add(new GuildRaid.Base { Tid = uint.Parse(b("TID")), Map = uint.Parse(b("MapTid")), Level = byte.Parse(b("Difficulty")) });
             Raids[guild] = raid;
@@ -59,6 +62,8 @@ namespace GameServerStandIn
         /// <summary>The TableReward row each member of the winning guild earns.</summary>
         public const uint RewardTid = 95200;
         public ulong Key; public uint[] Guilds = new uint[2]; public long[][] Rosters = { new long[0], new long[0] }; public DateTime End;
+        /// <summary>Set once the war is over and its rewards given.</summary>
+        public bool Ended;
         public readonly Dictionary<long, int> Attacks = new Dictionary<long, int>();
         public readonly Dictionary<long, float> DestroyRate = new Dictionary<long, float>();     // best rate each defender suffered
         /// <summary>The war's battles in order.</summary>
@@ -74,7 +79,12 @@ namespace GameServerStandIn
     public class GuildRaid
     {
         public const byte AttacksPerMember = 3;
-        public class Base { public uint Tid, Map; public byte Level; public GuildRaidBaseState State; public string Attacker = ""; }
+        public class Base
+        {
+            public uint Tid, Map; public byte Level; public GuildRaidBaseState State; public string Attacker = "";
+            /// <summary>The members' memo on the base: its text, who wrote it last and when; and their marks on its structures (structure id, flag).</summary>
+            public string Memo = "", MemoBy = ""; public DateTime MemoTime; public List<(ushort id, byte mark)> Marks = new List<(ushort, byte)>();
+        }
         public ulong Key; public uint Tid; public DateTime End;
         public readonly List<Base> Bases = new List<Base>();
         public readonly Dictionary<long, int> Attacks = new Dictionary<long, int>(), Points = new Dictionary<long, int>();
@@ -105,6 +115,7 @@ namespace GameServerStandIn
         public void Register(Dictionary<ushort, Handler> h)
         {
             h[PacketID.Protocol_GuildWar_OnGuildWarState] = VillageArea.Pc((c, r, pc) => WarState(c, pc));
+            h[PacketID.Protocol_GuildWar_OnGuildWarApply] = VillageArea.Pc(WarApply);
             h[PacketID.Protocol_GuildWar_OnGuildWarFieldInfo] = VillageArea.Pc(WarField);
             h[PacketID.Protocol_GuildWar_OnGuildWarProgressOurMember] = VillageArea.Pc(WarOurMember);
             h[PacketID.Protocol_GuildWar_OnGuildWarProgressEnemyMember] = VillageArea.Pc(WarEnemyMember);
@@ -128,6 +139,23 @@ namespace GameServerStandIn
             h[PacketID.Protocol_GuildRaid_OnGuildRaidState] = VillageArea.Pc((c, r, pc) => c.Send((ushort)SgTrGameGuildRaid.eSgTrGameGuildRaidStateNtf, w => RaidState(w, RaidOf(c, pc))));
             h[PacketID.Protocol_GuildRaid_OnGuildRaidField] = VillageArea.Pc(RaidField);
             h[PacketID.Protocol_GuildRaid_OnGuildRaidStart] = VillageArea.Pc(RaidStart);
+            h[PacketID.Protocol_GuildRaid_OnGuildRaidMemoInfo] = VillageArea.Pc((c, r, pc) => RaidBase(c, r, pc, b => c.Reply(r, w => RaidMemo(w, b))));
+            h[PacketID.Protocol_GuildRaid_OnGuildRaidMemoModify] = VillageArea.Pc((c, r, pc) => RaidBase(c, r, pc, b =>
+            {
+                b.Memo = r._Reader.Str(Define.GUILD_RAID_MEMO_MSG_MAX); b.MemoBy = pc.Name; b.MemoTime = DateTime.UtcNow;
+                c.Reply(r);
+            }));
+            h[PacketID.Protocol_GuildRaid_OnGuildRaidMarkingSet] = VillageArea.Pc((c, r, pc) => RaidBase(c, r, pc, b =>
+            {
+                int n = r._Reader.ReadUInt16();
+                b.Marks = Enumerable.Range(0, n).Select(_ => (r._Reader.ReadUInt16(), r._Reader.ReadByte())).ToList();
+                c.Reply(r);
+            }));
+            h[PacketID.Protocol_GuildRaid_OnGuildRaidMarkingGet] = VillageArea.Pc((c, r, pc) => RaidBase(c, r, pc, b => c.Reply(r, w =>
+            {
+                w.Write((ushort)b.Marks.Count);
+                foreach ((ushort id, byte mark) in b.Marks) { w.Write(id); w.Write(mark); }
+            })));
             h[PacketID.Protocol_Battle_OnBattleDefenceEvent] = VillageArea.Pc((c, r, pc) => c.Reply(r, w => DefenceEvent(w, pc)));
             h[PacketID.Protocol_Battle_OnBattleDefenceInfo] = VillageArea.Pc((c, r, pc) => c.Reply(r, w => w.Write(DefenceOf(pc).RoundTid)));
             h[PacketID.Protocol_Battle_OnBattleOccupationInfoAll] = VillageArea.Pc((c, r, pc) => c.Reply(r, w =>
@@ -188,16 +216,42 @@ namespace GameServerStandIn
 
         /// <summary>
         /// Matches two guilds for a war (in its battle stage at once): as many members of each take part, the smaller
-        /// guild's count, by PC number; their members online hear of it.
+        /// side's count, of those a guild applied with (else of all, by PC number); their members online hear of it. The
+        /// war ends at its time.
         /// </summary>
         public static GuildWar MatchWar(GameServer server, uint a, uint b)
         {
             List<Guild> guilds = Social.Of(server.World).Guilds;
-            long[] Members(uint no) => guilds.Find(g => g.No == no).Members.Keys.OrderBy(m => m).ToArray();
+            GuildBattles battles = GuildBattles.Of(server.World);
+            long[] Members(uint no) => battles.Applied.TryGetValue(no, out long[] applied) ? applied : guilds.Find(g => g.No == no).Members.Keys.OrderBy(m => m).ToArray();
             int size = Math.Min(GuildWar.RosterMax, Math.Min(Members(a).Length, Members(b).Length));
-            GuildWar war = GuildBattles.Of(server.World).StartWar(a, b, Members(a).Take(size).ToArray(), Members(b).Take(size).ToArray());
+            GuildWar war = battles.StartWar(a, b, Members(a).Take(size).ToArray(), Members(b).Take(size).ToArray());
+            battles.Applied.Remove(a); battles.Applied.Remove(b);
             TellMembers(server, war.Guilds, WarState);
+            At(server, war.End, () => EndWar(server, war));
             return war;
+        }
+
+        /// <summary>Runs <paramref name="then"/> at <paramref name="time"/>, under the world's lock as a request would.</summary>
+        static void At(GameServer server, DateTime time, Action then) =>
+            System.Threading.Tasks.Task.Delay(time > DateTime.UtcNow ? time - DateTime.UtcNow : TimeSpan.Zero).ContinueWith(_ => { lock (server.World.Lock) then(); });
+
+        /// <summary>
+        /// The master or an elder applies with the members it picked: the guild seeks a rival, and its members online
+        /// hear of it; a guild already seeking is the rival, and their war begins at once.
+        /// </summary>
+        static void WarApply(Client c, PacketReader r, Pc pc)
+        {
+            long[] roster = new long[r._Reader.ReadByte()];
+            for (int i = 0; i < roster.Length; i++) roster[i] = r._Reader.ReadInt64();
+            Guild g = Social.Of(c.World).GuildOf(pc);
+            if (g == null || g.Members[pc.No] < (byte)GuildMemberGrade.Elder) { c.Nak(r._ID, SocialArea.ErrNotInGuild); return; }
+            GuildBattles battles = GuildBattles.Of(c.World);
+            battles.Applied[g.No] = roster.Where(g.Members.ContainsKey).ToArray();
+            c.Reply(r);
+            uint rival = battles.Applied.Keys.FirstOrDefault(x => x != g.No);
+            if (rival != 0) MatchWar(c.Server, rival, g.No);
+            else TellMembers(c.Server, new[] { g.No }, WarState);
         }
 
         /// <summary>
@@ -206,6 +260,8 @@ namespace GameServerStandIn
         /// </summary>
         public static void EndWar(GameServer server, GuildWar war)
         {
+            if (war.Ended) return;
+            war.Ended = true;
             war.End = DateTime.UtcNow;
             int[] points = war.Guilds.Select(war.Points).ToArray();
             int winner = points[0] == points[1] ? -1 : points[0] > points[1] ? 0 : 1;
@@ -215,11 +271,15 @@ namespace GameServerStandIn
             TellMembers(server, war.Guilds, (x, m) => { WarState(x, m); RewardBoxes.WarInfo(x, m); });
         }
 
+        /// <summary>The state of the PC's guild: seeking a rival with its applied members, at war, after a war, or none.</summary>
         static void WarState(Client c, Pc pc) => c.Send((ushort)SgTrGameGuildWar.eSgTrGameGuildWarStateNtf, w =>
         {
             GuildWar war = WarOf(c, pc);
-            w.Write((byte)(war == null ? GuildWarStateType.None : war.InBattle ? GuildWarStateType.Battle : GuildWarStateType.End));
-            w.Write(war == null ? 0u : VillageArea.Remain(war.End)); w.Write(war?.Key ?? 0ul); w.Write((byte)(war?.Rosters[0].Length ?? 0));
+            Guild g = Social.Of(c.World).GuildOf(pc);
+            long[] applied = g != null && GuildBattles.Of(c.World).Applied.TryGetValue(g.No, out long[] a) ? a : null;
+            w.Write((byte)(applied != null ? GuildWarStateType.Seek : war == null ? GuildWarStateType.None : war.InBattle ? GuildWarStateType.Battle : GuildWarStateType.End));
+            w.Write(war == null || applied != null ? 0u : VillageArea.Remain(war.End)); w.Write(applied != null ? 0ul : war?.Key ?? 0ul);
+            w.Write((byte)(applied?.Length ?? war?.Rosters[0].Length ?? 0));
         });
 
         /// <summary>
@@ -365,7 +425,7 @@ namespace GameServerStandIn
             w.Write(raid == null ? 0u : VillageArea.Remain(raid.End));
         }
 
-        /// <summary>The guild master opens a raid of the table for the guild; every member online hears of it.</summary>
+        /// <summary>The guild master opens a raid of the table for the guild; every member online hears of it. The raid closes at its time.</summary>
         static void RaidStart(Client c, PacketReader r, Pc pc)
         {
             uint tid = r._Reader.ReadUInt32();
@@ -376,6 +436,22 @@ namespace GameServerStandIn
             foreach (Pc m in c.World.Accounts.Values.SelectMany(a => a.Pcs.Values).Where(m => g.Members.ContainsKey(m.No)))
                 foreach (Client x in c.Server.ClientsOf(m.Account).Where(x => x.Pc == m))
                     x.Send((ushort)SgTrGameGuildRaid.eSgTrGameGuildRaidStateNtf, w => RaidState(w, raid));
+            GameServer server = c.Server;
+            At(server, raid.End, () => { if (GuildBattles.Of(server.World).Raids[g.No] == raid) CloseRaid(server, g.No); });
+        }
+
+        /// <summary>The base of the guild's raid whose table number the request carries.</summary>
+        static void RaidBase(Client c, PacketReader r, Pc pc, Action<GuildRaid.Base> then)
+        {
+            uint tid = r._Reader.ReadUInt32();
+            GuildRaid.Base b = RaidOf(c, pc)?.Bases.Find(x => x.Tid == tid);
+            if (b == null) c.Nak(r._ID, BattlesArea.Err.NoTarget, tid); else then(b);
+        }
+
+        /// <summary>ReadGuildRaidMemo: the base's memo, who wrote it last, and when.</summary>
+        static void RaidMemo(System.IO.BinaryWriter w, GuildRaid.Base b)
+        {
+            w.Str(b?.Memo, Define.GUILD_RAID_MEMO_MSG_MAX); w.Str(b?.MemoBy, 17); w.FileTime(b?.MemoTime ?? DateTime.MinValue);
         }
 
         /// <summary>ReadGuildRaidField: the raid, the attacks left, the PC's points, its part in the raid, the six base slots.</summary>
@@ -396,7 +472,7 @@ namespace GameServerStandIn
                     GuildRaid.Base b = raid != null && i < raid.Bases.Count ? raid.Bases[i] : null;
                     w.Write(b?.Tid ?? 0u); w.Write((byte)(b?.State ?? 0)); w.Str(b?.Attacker, 17);
                     w.Write((ushort)(b == null || b.State == GuildRaidBaseState.Destroyed ? 0 : 1));
-                    w.Str("", 100); w.Str("", 17); w.FileTime(DateTime.MinValue);
+                    RaidMemo(w, b);
                 }
             });
         }
