@@ -344,7 +344,7 @@ public enum CashUseFlag : byte {
 	FlagNone		= 0,
 	NONE			= FlagNone,
 	FlagTime		= 1 << 0,
-	UpgradeTime		= FlagTime,
+	UpgradeTime		= FlagLackMoney | FlagWorker,	// cash for the money or workers lacking: the upgrade still runs its time
 	BuildTime		= FlagTime,
 	BuildFree		= FlagTime,
 	Apply			= FlagTime,

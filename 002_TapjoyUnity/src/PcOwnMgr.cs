@@ -3310,7 +3310,7 @@ public class PcOwnMgr : PcBaseMgr
         {
             bool bLocalNotifi = true;
 
-            // Paying cash for the fee levels up at once; paying for time starts a timed upgrade.
+            // Cash for the whole upgrade levels up at once; cash for the money or workers lacking starts a timed upgrade.
             if (0 != cashflag)
             {
                 bLocalNotifi = false;

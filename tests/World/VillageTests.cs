@@ -125,6 +125,56 @@ public class VillageTests : WorldFixture
         Assert.Equal(StructureArea.NoStructure, pc.Workers[0].StructureNo);
     }
 
+    /// <summary>The cash the open box's "use cash" button asks (its first button's parameter), then the tap on it.</summary>
+    static uint ConfirmCash()
+    {
+        MessageBox box = (MessageBox)typeof(MessageMgr).GetField("m_MessageBox", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameMgr.Message);
+        Assert.True(box != null, "no message box is open");
+        uint cash = System.Convert.ToUInt32(box.m_Parameters[MessageMgr.ParamType.Btn][0]);
+        Confirm();
+        return cash;
+    }
+
+    [Fact]
+    public void AnUpgradeAndABuild_ShortOfGold_ArePaidWithTheGoldThereIsAndCashForTheRest()
+    {
+        Structure mine = null;
+        Pc pc = Village(p =>
+        {
+            p.Structures[0].Lv = 2; mine = Add(p, GoldMine, 1, 10, 4);         // a level-2 mine needs a level-2 hall
+            p.Workers.Add(new Worker { Tid = p.Workers[0].Tid, No = 2, StructureNo = StructureArea.NoStructure, Default = true });   // a second builder, not a hired one
+            p.Money[0] = 150;                                                 // the upgrade costs 200 gold and 100 wood
+        });
+        uint cash = pc.Account.Cash;
+        ulong wood = pc.Money[1];
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentCash == cash));           // the client holds the cash the server holds
+
+        Client(mine).DoUpgradeStructure();
+        int frames = 0;
+        Assert.True(Run(() => ++frames > 4));
+        ((StructureUpgradeUI)GameMgr.UI.Get("UIStructureUpgrade")).Callback_UpgradeClick();   // 50 gold short: the box offers cash for it
+        uint price = ConfirmCash();
+        Assert.Equal(1u, price);                                              // below contents option 200: option 208's cash
+        Assert.True(Run(() => StructureArea.Working(mine) && Client(mine).IsUpgrading()));
+        Assert.Equal(0ul, pc.Money[0]);
+        Assert.Equal(wood - 100, pc.Money[1]);
+        Assert.Equal(cash - price, pc.Account.Cash);
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentCash == pc.Account.Cash && GameMgr.PcOwn.CurrentMoney[0] == 0));
+
+        cash = pc.Account.Cash;
+        GameMgr.Build.SetLastBuiltPos(4, 4);
+        GameMgr.Build.BuildReadyStructure(GoldMine);
+        Assert.True(Run(() => GameMgr.Build.m_BuildingStructure != null));
+        GameMgr.Build.CheckBuildStructure();                                  // a new mine: 100 gold short
+        price = ConfirmCash();
+        Assert.Equal(StructureArea.MoneyCash(m_Server.World, new ulong[] { 100, 0, 0 }), price);   // the curve of options 201-215, as the server prices it
+        Structure s = null;
+        Assert.True(Run(() => (s = pc.Structures.Find(k => k.Tid == GoldMine && k != mine)) != null && Client(s) != null));
+        Assert.Equal(wood - 150, pc.Money[1]);
+        Assert.Equal(cash - price, pc.Account.Cash);
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentCash == pc.Account.Cash));
+    }
+
     [Fact]
     public void CancellingABuild_RemovesIt_AndGivesHalfTheCostBack()
     {

@@ -220,9 +220,12 @@ namespace GameServerStandIn
             if (Enumerable.Range(0, 5).Any(i => pc.AncientItem[i] < items[i])) { c.Nak(r._ID, StructureArea.Err.NotEnoughMoney, tid); return; }
             if (job == StructureJobType.ChildStructureBuild && pc.Structures.Any(x => x.ParentId == s.Id && x.StateFlag == InvisibleFlag)) { c.Nak(r._ID, StructureArea.Err.Busy, s.Id); return; }
             bool instant = (cashFlag & (byte)CashUseFlag.FlagTime) != 0 || sec == 0;
-            if (instant && !StructureArea.PayCash(pc, StructureArea.TimeCash(sec))) { c.Nak(r._ID, StructureArea.Err.NotEnoughCash, tid); return; }
+            uint cash = instant ? StructureArea.TimeCash(sec) : 0;
+            cost = StructureArea.MoneyPart(c.World, pc, cost, cashFlag, ref cash);
+            if (!StructureArea.PayCash(pc, cash)) { c.Nak(r._ID, StructureArea.Err.NotEnoughCash, tid); return; }
             if (!StructureArea.Pay(pc, cost)) { c.Nak(r._ID, StructureArea.Err.NotEnoughMoney, tid); return; }
             SendMoney(c, pc);
+            if (cash > 0) EconomyArea.SendCash(c, pc);
             if (rune > 0) { pc.Rune[0] -= rune; SendRune(c, pc); }
             if (items.Any(x => x > 0)) { for (int i = 0; i < 5; i++) pc.AncientItem[i] -= items[i]; SendAncientItems(c, pc); }
 

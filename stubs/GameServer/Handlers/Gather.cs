@@ -39,8 +39,9 @@ namespace GameServerStandIn
             List<Worker> free = pc.Workers.Where(k => k.StructureNo == StructureArea.NoStructure || k.StructureNo == 0).Take(instant ? 0 : st.ReqWorker).ToList();
             if (!instant && free.Count < st.ReqWorker) { c.Nak(r._ID, StructureArea.Err.NoWorker, s.Id); return; }
             uint cash = st.ReqCash + (instant ? StructureArea.TimeCash(c.World, st.BuildTime, st.BuildTime, st.ReqWorker) : 0);
+            ulong[] money = StructureArea.MoneyPart(c.World, pc, st.ReqMoney, cashFlag, ref cash);
             if (pc.Account.Cash < cash) { c.Nak(r._ID, StructureArea.Err.NotEnoughCash, s.Id); return; }
-            if (!StructureArea.Pay(pc, st.ReqMoney)) { c.Nak(r._ID, StructureArea.Err.NotEnoughMoney, s.Id); return; }
+            if (!StructureArea.Pay(pc, money)) { c.Nak(r._ID, StructureArea.Err.NotEnoughMoney, s.Id); return; }
             StructureArea.PayCash(pc, cash);
             s_Gathering.AddOrUpdate(s, new Gathering { End = DateTime.UtcNow.AddSeconds(instant ? 0 : st.BuildTime), Paid = st.ReqMoney });
             foreach (Worker k in free)
@@ -49,6 +50,7 @@ namespace GameServerStandIn
                 StructureArea.SendWorker(c, WorkerObjUpdateReason.Gather, k);
             }
             ArmyArea.SendMoney(c, pc);
+            if (cash > 0) EconomyArea.SendCash(c, pc);
             c.Reply(r, w => w.Write(s.Id));
         }
 

@@ -103,6 +103,36 @@ namespace GameServerStandIn
             return (uint)Math.Ceiling(((entire / o[222]) / (Math.Log(entire / o[223], o[224]) + (entire / o[225])) - o[226]) * (remain / (float)entire) * workers);
         }
 
+        /// <summary>
+        /// Cash for <paramref name="lack"/> money of each type, by the settings the login sent (contents options 200-215),
+        /// as the client's MoneyMgr.GetNeedCashAmountMoney prices it.
+        /// </summary>
+        public static uint MoneyCash(World world, ulong[] lack)
+        {
+            float[] o = world.ContentsOptions;
+            uint cash = 0;
+            for (int i = 0; i < lack.Length; i++)
+            {
+                if (lack[i] == 0) continue;
+                if (lack[i] < (uint)o[200]) { cash += (uint)o[208 + i]; continue; }
+                int f = lack[i] < (uint)o[201] ? 202 : 205;
+                cash += (uint)Math.Ceiling(o[212 + i] * lack[i] / ((float)Math.Log(lack[i] / o[f], o[f + 1]) + lack[i] / o[f + 2]));
+            }
+            return cash;
+        }
+
+        /// <summary>
+        /// The money a PC pays of <paramref name="cost"/>: all of it, or with the lack-money flag (CashUseFlag.FlagLackMoney)
+        /// what it holds, the rest added to <paramref name="cash"/> at the price of <see cref="MoneyCash"/>.
+        /// </summary>
+        public static ulong[] MoneyPart(World world, Pc pc, ulong[] cost, byte cashFlag, ref uint cash)
+        {
+            if ((cashFlag & (byte)CashUseFlag.FlagLackMoney) == 0) return cost;
+            ulong[] lack = cost.Select((m, i) => m > pc.Money[i] ? m - pc.Money[i] : 0).ToArray();
+            cash += MoneyCash(world, lack);
+            return cost.Select((m, i) => m - lack[i]).ToArray();
+        }
+
         public const int DestroyOption = 380;   // contents option: structures may be removed
 
         /// <summary>True when the PC holds every amount; then they are taken.</summary>
@@ -184,8 +214,9 @@ namespace GameServerStandIn
             Worker k = instant ? null : FreeWorker(c, pc);
             if (!instant && k == null) { c.Nak(r._ID, Err.NoWorker, idx); return; }
             uint cash = st.ReqCash + (instant ? TimeCash(c.World, st.BuildTime, st.BuildTime, st.ReqWorker) : 0);
+            ulong[] money = MoneyPart(c.World, pc, st.ReqMoney, cashFlag, ref cash);
             if (pc.Account.Cash < cash) { c.Nak(r._ID, Err.NotEnoughCash, idx); return; }
-            if (!Pay(pc, st.ReqMoney)) { c.Nak(r._ID, Err.NotEnoughMoney, idx); return; }
+            if (!Pay(pc, money)) { c.Nak(r._ID, Err.NotEnoughMoney, idx); return; }
             PayCash(pc, cash);
 
             Structure s = new Structure { Tid = tid, Lv = 0, Id = pc.NextStructureId++, X = x, Z = z };
@@ -199,6 +230,7 @@ namespace GameServerStandIn
             }
             pc.MoneyMax = World.MoneyMax(pc);
             ArmyArea.SendMoney(c, pc);
+            if (cash > 0) EconomyArea.SendCash(c, pc);
             c.Server.Log($"[server] PC {pc.No} builds {tid} as #{s.Id} at ({x},{z}): {st.BuildTime}s, cost {string.Join("/", st.ReqMoney)}");
             c.Reply(r, w => { w.Write(s.Id); w.Write(idx); w.Write(cashFlag); w.Write(0u); });
         }
@@ -218,8 +250,9 @@ namespace GameServerStandIn
             Worker k = instant ? null : FreeWorker(c, pc);
             if (!instant && k == null) { c.Nak(r._ID, Err.NoWorker, s.Id); return; }
             uint cash = next.ReqCash + (instant ? TimeCash(c.World, next.BuildTime, next.BuildTime, next.ReqWorker) : 0);
+            ulong[] money = MoneyPart(c.World, pc, next.ReqMoney, cashFlag, ref cash);
             if (pc.Account.Cash < cash) { c.Nak(r._ID, Err.NotEnoughCash, s.Id); return; }
-            if (!Pay(pc, next.ReqMoney)) { c.Nak(r._ID, Err.NotEnoughMoney, s.Id); return; }
+            if (!Pay(pc, money)) { c.Nak(r._ID, Err.NotEnoughMoney, s.Id); return; }
             PayCash(pc, cash);
 
             if (instant) s.Lv++;
@@ -230,6 +263,7 @@ namespace GameServerStandIn
             }
             pc.MoneyMax = World.MoneyMax(pc);
             ArmyArea.SendMoney(c, pc);
+            if (cash > 0) EconomyArea.SendCash(c, pc);
             c.Reply(r, w => { w.Write(s.Id); w.Write(cashFlag); });
             SendInfo(c, pc, s, instant);
             if (k != null) SendWorker(c, WorkerObjUpdateReason.StructureUpgrade, k);     // last: the worker goes to the site the info set up
