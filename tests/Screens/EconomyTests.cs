@@ -52,7 +52,7 @@ public class EconomyTests : ScreenTestBase
         Assert.True(Run(() => GameMgr.IAP.CashItemList.Any(i => i._TID == 201)));
         GameMgr.IAP.ReqPurchase(GameMgr.IAP.CashItemList.FindIndex(i => i._TID == 201), false);   // gold x1000 for 50 cash
         Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == gold + 1000));
-        Assert.Equal(cash - 55, GameMgr.PcOwn.PcCash);
+        Assert.Equal(cash - 55, GameMgr.PcOwn.CurrentCash);
     }
 
     [Fact]
@@ -60,6 +60,7 @@ public class EconomyTests : ScreenTestBase
     {
         Assert.True(EnterVillage());
         Pc pc = ServerPc;
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentCash == pc.Account.Cash));   // the cash the client shows and spends is the server's
         lock (m_Server.World.Lock)
         {
             Economy.Of(m_Server.World).Coupons["WELCOME"] = 30;
@@ -75,7 +76,7 @@ public class EconomyTests : ScreenTestBase
         uint before = pc.Account.Cash;
         GameMgr.UI.Open("UIMail");
         Screen<MailUI>("UIMail").Callback_RecieveMail(Slot(0, GameMgr.PcOwn.m_MailInfoMap.Values.Single(m => m.m_MailInfo._GiftInfo._Value == 30).m_MailInfo._MailNo));
-        Assert.True(Run(() => GameMgr.PcOwn.m_MailInfoMap.Count == 1 && GameMgr.PcOwn.PcCash == before + 30));   // the gift, told to the client
+        Assert.True(Run(() => GameMgr.PcOwn.m_MailInfoMap.Count == 1 && GameMgr.PcOwn.CurrentCash == before + 30));   // the gift, told to the client
         Assert.Equal(before + 30, pc.Account.Cash);
 
         Screen<MainUI>("UIMain").Callback_ClickSevenAttendance();
@@ -92,7 +93,7 @@ public class EconomyTests : ScreenTestBase
         uint cash = pc.Account.Cash;
         mode.SetValue(achieve, true);
         achieve.Callback_Recive(Slot(0, 9001));                           // the achievement tab
-        Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == gold + Economy.AttendanceGold + 200 && GameMgr.PcOwn.PcCash == cash + 10));
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == gold + Economy.AttendanceGold + 200 && GameMgr.PcOwn.CurrentCash == cash + 10));
         Assert.Equal(1, pc.Achieves[9001].step);
     }
 
@@ -122,7 +123,7 @@ public class EconomyTests : ScreenTestBase
         lock (m_Server.World.Lock) Economy.SetEvent(m_Server, 5, GameEventType.FreeTime, 300, run: false);
         Assert.True(Run(() => !GameMgr.Event.GetEventInfos(GameEventType.FreeTime, out _)));
         Structure second = BuildAndBoost(pc, 10, 4);                      // after the event: charged, and the client told its cash
-        Assert.True(Run(() => second.Lv == 1 && GameMgr.PcOwn.PcCash == pc.Account.Cash));
+        Assert.True(Run(() => second.Lv == 1 && GameMgr.PcOwn.CurrentCash == pc.Account.Cash));
         Assert.Equal(before - 1, pc.Account.Cash);
     }
 
@@ -183,6 +184,6 @@ public class EconomyTests : ScreenTestBase
         GameMgr.IAP.ReqPurchaseIAP("order-1", string.Format("{0}|0|{1}|{2}|1", crystals._TID, crystals._ID, GameMgr.IAP.MarketVersion));
         Run(() => false, 2);
         Assert.Equal(cash, pc.Account.Cash);
-        Assert.Equal(cash, GameMgr.PcOwn.PcCash);
+        Assert.Equal(cash, GameMgr.PcOwn.CurrentCash);
     }
 }

@@ -55,7 +55,7 @@ namespace GameServerStandIn
                 w.Write(a.Auth); w.Write((byte)0); w.Write((byte)0);    // auth, sex, age
                 for (int i = 0; i < 5; i++) w.Str("", 100);             // linked SNS ids: none
                 w.Write(publisher);
-                w.Write(a.Cash);
+                w.Write(0u);                                            // account cash: the server's cash is all the PC's (the client adds the two)
                 w.Write(a.Agreed);                                      // read by the client as "agreement done"
                 w.Write(a.LastRace);                                    // last race played, >= 4 for none
                 for (int i = 0; i < World.ContentsOptionCount; i++) w.Write(c.World.ContentsOptions[i]);

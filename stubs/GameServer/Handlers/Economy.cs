@@ -461,7 +461,7 @@ namespace GameServerStandIn
             c.Send((ushort)SgTrGamePc.eSgTrGamePcRuneAck, w => { foreach (uint u in pc.Rune) w.Write(u); });
 
         public static void SendCash(Client c, Pc pc) =>
-            c.Send((ushort)SgTrGameCash.eSgTrGameCashUpdateNtf, w => { w.Write(pc.Account.Cash); w.Write(pc.Account.Cash); });
+            c.Send((ushort)SgTrGameCash.eSgTrGameCashUpdateNtf, w => { w.Write(0u); w.Write(pc.Account.Cash); });   // account cash 0, PC cash: as at login
 
         public static void SendMoney(Client c, Pc pc) =>
             c.Send((ushort)SgTrGamePc.eSgTrGamePcMoneyNtf, w => { foreach (ulong m in pc.Money) w.Write(m); foreach (ulong m in pc.MoneyMax) w.Write(m); });
