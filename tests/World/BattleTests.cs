@@ -73,6 +73,14 @@ public class BattleTests : WorldFixture
             && GameMgr.PcOwn.GetStructureStorage(camp.Id).m_Storage._Cnt == 0));
         Assert.Equal(1, pc.Rank);                                            // 420 trophies reach the next grade of the rank table
         Assert.True(Run(() => GameMgr.PcOwn.Rank == 1));
+
+        Assert.Equal(1ul, pc.Achieves[9001].progress);                       // TableAchieve's won-battle rows: the achievement
+        Assert.Equal(1ul, pc.DailyQuests[9101].progress);                    // and the daily quest, each needing 1 win
+        Assert.True(Run(() => GameMgr.PcOwn.m_AchieveMap.TryGetValue(9001, out AchieveInfo a) && a._Progress == 1
+            && GameMgr.PcOwn.m_DailyQuestMap.TryGetValue(9101, out DailyQuestInfo q) && q._Progress == 1));
+        UnityEngine.Transform badge = (UnityEngine.Transform)typeof(MainUI).GetField("m_NoticeAchieve", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameMgr.ProcGame.m_MainUI);
+        Assert.True(badge.gameObject.activeSelf);                            // the main screen's mark: two rewards to take
+        Assert.Equal("2", badge.Find("PopupCount").GetComponent<UILabel>().text);
     }
 
     [Fact]

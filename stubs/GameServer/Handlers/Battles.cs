@@ -262,6 +262,7 @@ namespace GameServerStandIn
             HashSet<ushort> down = Destroyed(rec);
             ArmyArea.SendMoney(c, pc);
             c.Send((ushort)SgTrGamePc.eSgTrGamePcTrophyNtf, w => { foreach (int t in pc.Trophy) w.Write(t); });
+            if (rec.Result == (byte)BattleResultType.Victory) EconomyArea.Count(c, pc, AchieveType.Battle, (byte)AchieveBattleKind.Win);
             c.Server.Log($"[server] battle {rec.Key}: PC {pc.No} vs {def.No}, {down.Count}/{rec.DefStructures.Count} destroyed, {(BattleResultType)rec.Result}");
             c.Reply(r, w =>
             {

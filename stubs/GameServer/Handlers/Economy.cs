@@ -417,6 +417,30 @@ namespace GameServerStandIn
             c.Reply(r, w => w.Write(tid));
         }
 
+        /// <summary>
+        /// What the TableAchieve rows of a type and kind count (e.g. AchieveType.Battle, AchieveBattleKind.Win) happened
+        /// once more: each such achievement and daily quest moves on, and the client is told.
+        /// </summary>
+        public static void Count(Client c, Pc pc, AchieveType type, byte kind)
+        {
+            foreach (var row in ObjectTables.Rows("TableAchieve.csv").Where(x => x("Type") == ((int)type).ToString() && x("Kind") == kind.ToString()))
+            {
+                uint tid = uint.Parse(row("TID"));
+                if (row("QuestType") == ((int)QuestType.Achieve).ToString())
+                {
+                    pc.Achieves.TryGetValue(tid, out var a);
+                    pc.Achieves[tid] = a = (a.step, a.progress + 1);
+                    c.Send((ushort)SgTrGameAchieve.eSgTrGameAchieveUpdateNtf, w => { w.Write(tid); w.Write(a.step); w.Write(a.progress); });
+                }
+                else
+                {
+                    pc.DailyQuests.TryGetValue(tid, out var q);
+                    pc.DailyQuests[tid] = q = (q.complete, q.progress + 1);
+                    c.Send((ushort)SgTrGameAchieve.eSgTrGameAchieveDailyQuestUpdateNtf, w => { w.Write(tid); w.Write(q.complete); w.Write(q.progress); });
+                }
+            }
+        }
+
         static void PayReward(Client c, Pc pc, uint reward)
         {
             RewardRow x = Economy.Reward(reward);
