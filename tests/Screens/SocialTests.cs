@@ -176,7 +176,7 @@ public class SocialTests : ScreenTestBase
         ChatGuildItem refused = requests[second.No].Single();
         refused.Callback_GuildJoinRejectBtnClicked();
         Assert.True(Run(() => { secondDevice.Update(); return answer == GuildJoinResult.Reject; }));
-        Assert.False(Field<GameObject>(refused, "m_SupportReqButtonGroup").activeSelf);   // answered: the line shows the refusal
+        Assert.True(Run(() => !Field<GameObject>(refused, "m_SupportReqButtonGroup").activeSelf));   // answered: the line shows the refusal
         Assert.False(builders.Members.ContainsKey(second.No));
         Assert.Empty(builders.JoinQueue);
 
