@@ -56,6 +56,7 @@ public class ArmyTests : WorldFixture
         Structure barrack = null;
         Pc pc = EnterVillage(p => { barrack = Add(p, Barrack, 2, 4, 4); p.Account.Cash = 100; });
         ulong gold = pc.Money[0];
+        Assert.True(Run(() => GameMgr.PcOwn.GetStructure(barrack.Id, out StructureBase b) && Field<bool>(b, "m_bUpgradableHUD")));   // the "upgrade" mark: the soldier's OpenLv is the hall's level
         CreatureUpgradeUI screen = Act<CreatureUpgradeUI>(barrack, "UICreatureUpgrade");
         Assert.True(screen.IsOpen());
 

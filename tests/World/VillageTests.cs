@@ -125,6 +125,50 @@ public class VillageTests : WorldFixture
         Assert.Equal(StructureArea.NoStructure, pc.Workers[0].StructureNo);
     }
 
+    /// <summary>The stat rows the structure screen shows on its info or upgrade page: (name, figure).</summary>
+    static System.Collections.Generic.List<(string, string)> Stats(StructureUpgradeUI ui, string grid) =>
+        ((UIGrid)typeof(StructureUpgradeUI).GetField(grid, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ui)).GetChildList()
+            .Select(t => (t.Find("StatNameLabel").GetComponent<UILabel>().text, t.Find("StatPointLabel").GetComponent<UILabel>().text)).ToList();
+
+    [Fact]
+    public void TheInfoAndUpgradeScreens_ShowEachKindsFigures()
+    {
+        Structure mine = null, camp = null, lab = null, heroCamp = null;
+        Village(p => { mine = Add(p, GoldMine, 1, 4, 4); camp = Add(p, 63100, 1, 10, 4); lab = Add(p, 67000, 1, 4, 10); heroCamp = Add(p, 65100, 1, 10, 10); });
+        StructureUpgradeUI ui = (StructureUpgradeUI)GameMgr.UI.Get("UIStructureUpgrade");
+        var figures = new (Structure s, IconStatKind kind, string figure, bool upgrade)[]
+        {
+            (mine, IconStatKind.Produce_Capacity, "100", true), (mine, IconStatKind.Produce_Output_Per_Hour, "10", true),   // the level's MoneyCapacity and Output
+            (camp, IconStatKind.Capacity, "20", true), (lab, IconStatKind.AncientTowerCapacity, "1", true),                 // the army room, the tower limit
+            (heroCamp, IconStatKind.HeroCapacity, UIMgr.GetString("MSGV_STAT_HUMANASSEMBLETROOPSHERO", "1"), false),           // the hero's assembly spot
+        };
+        foreach (var (s, kind, figure, upgrade) in figures)
+        {
+            Touch(s, "InfoBtn");
+            Assert.Contains((UIMgr.GetStatTitleString(kind), figure), Stats(ui, "m_kInfoStatGrid"));
+            ui.Callback_Close();
+            if (!upgrade) continue;
+            Touch(s, "UpgradeBtn");
+            Assert.Contains((UIMgr.GetStatTitleString(kind), figure), Stats(ui, "m_kUpgradeStatGrid"));
+            ui.Callback_Close();
+        }
+    }
+
+    [Fact]
+    public void AnUndeadBuilderHut_ShowsItsSelfDestructOnItsInfoAndUpgradeScreens()
+    {
+        Structure hut = null;
+        EnterVillage(p => hut = Add(p, 260100, 1, 4, 4), race: 3);
+        StructureUpgradeUI ui = (StructureUpgradeUI)GameMgr.UI.Get("UIStructureUpgrade");
+        string name = UIMgr.GetStatTitleString(IconStatKind.SuicideDamage);
+
+        Touch(hut, "InfoBtn");
+        Assert.Contains(Stats(ui, "m_kInfoStatGrid"), r => r.Item1 == name);
+        ui.Callback_Close();
+        Touch(hut, "UpgradeBtn");
+        Assert.Contains(Stats(ui, "m_kUpgradeStatGrid"), r => r.Item1 == name);
+    }
+
     [Fact]
     public void CancellingABuild_RemovesIt_AndGivesHalfTheCostBack()
     {
