@@ -123,7 +123,7 @@ public static class ObjectTable { public enum ERace { Air = 2 } }
 public static class DistributedData
 {
     public enum StructureKind { Tent = (int)global::StructureKind.Camp }
-    public enum StructureType { Static = (int)global::StructureType.Static }
+    public enum StructureType { Static = (int)global::StructureType.Object }
     public enum StaticStructureKind { Colosseum = 201 }
 }
 

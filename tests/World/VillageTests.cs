@@ -10,13 +10,17 @@ public class VillageTests : WorldFixture
 {
     const uint GoldMine = 61000, Storage = 62000, Tree = 69000;
 
-    /// <summary>Places a new structure of <paramref name="tid"/> at (x, z) through BuildMgr and confirms it.</summary>
+    /// <summary>Builds <paramref name="tid"/> at (x, z) as the user does: the main screen's build button, the shop's tab and card, then the placement's confirm button.</summary>
     Structure Build(Pc pc, uint tid, int x, int z)
     {
         GameMgr.Build.SetLastBuiltPos(x, z);
-        GameMgr.Build.BuildReadyStructure(tid);
+        ((MainUI)GameMgr.UI.Get("UIMain")).Callback_ClickBuildBtn();
+        ShopUI shop = (ShopUI)GameMgr.UI.Get("UIShop");
+        shop.Callback_SelectCategory((uint)GameMgr.TableObject.Get(tid).Category - 1);
+        Assert.True(shop.GetShopUIObject(tid)?.m_SelectBtn.isEnabled, "the shop lists no card of " + tid);
+        shop.Callback_SelectStructure(tid);
         Assert.True(Run(() => GameMgr.Build.m_BuildingStructure != null));
-        GameMgr.Build.CheckBuildStructure();
+        shop.Callback_Build_OK();
         Structure s = null;
         Assert.True(Run(() => (s = pc.Structures.Find(k => k.Tid == tid)) != null && GameMgr.PcOwn.GetStructure(s.Id, out _)));
         return s;
