@@ -20,5 +20,5 @@ public enum RuneType : byte
     Amount  = Max,
     MAX     = Max,
     MaxCount = Max,
-    NORMAL  = 6,
+    NORMAL  = Fire,
 }

@@ -30,8 +30,8 @@ public enum StructureJobType : byte
     Ancient = ChildStructureBuild,
 
     Max,
-    Produce = 11,
-    Receive = 12,
+    Produce = UnitTrain,
+    Receive = HeroLvUp,
     Cooking = 13,
     Hall = 14,
     MainCamp = 15,

@@ -13,6 +13,6 @@ public enum WorkerObjUpdateReason : byte
 	Insert,
 	Add = Insert,
 	Gather,
-	Nowaitdone          = 7,
+	Nowaitdone          = StructureCancel,
 	BuyCash             = 8,
 }

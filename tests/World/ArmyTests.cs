@@ -155,6 +155,24 @@ public class ArmyTests : WorldFixture
     }
 
     [Fact]
+    public void AHeroLevelUpEndingWhileTheUserIsOnAFullScreen_IsToldByANotice()
+    {
+        Structure hall = null;
+        Pc pc = EnterVillage(p => { p.Structures[0].Lv = 2; hall = Add(p, HeroHall, 2, 4, 4); p.Rune[0] = 50; });   // its race's hero at level 1
+        HeroListUI list = Act<HeroListUI>(hall, "UIHeroList");
+        list.Callback_HeroListClick(Slot(Hero));
+        list.Callback_HeroLevelUpClick();                                         // for fire runes, in its time
+        Assert.True(Run(() => hall.JobType == (byte)StructureJobType.HeroLvUp));
+        GameMgr.ProcGame.m_MainUI.Callback_ClickBattleVersus();                   // meanwhile on the versus map, a full screen: the hall is out of sight
+        Assert.True(Run(() => GameMgr.UI.Get("UIBattleVersus").IsOpen()));
+
+        string notice = UIMgr.GetString("MSG_LEVELUP_COMPLETE", 2u, UIMgr.GetString(GameMgr.TableObject.Get(Hero).Name));
+        Assert.True(Run(() => Field<System.Collections.Generic.List<NoticeMessageUI>>(GameMgr.Message, "m_NoticeMessageList").Exists(n => Field<UILabel>(n, "m_Text").text == notice),
+            GameMgr.TableObjectLvStat.Get(Hero + 2).UpgradeTime + 10));
+        Assert.Equal(2, pc.Heroes.Find(h => h.Tid == Hero).Lv);
+    }
+
+    [Fact]
     public void HeroRequest_StartedFromItsScreen_PaysItsRewardWhenDone()
     {
         foreach (int option in new[] { ServerContents.HERO_SKILL_UPGRADE, 345, (int)ContentsSwitchType.HeroRequest }) m_Server.World.ContentsOptions[option] = 1;
@@ -260,10 +278,12 @@ public class ArmyTests : WorldFixture
 
         screen.Callback_CreatureListClick(Slot(Soldier));
         Assert.True(Run(() => camp.JobCnt == 2));
+        Assert.True(Run(() => GameMgr.Notification.HaveReservedInfo(NotificationMgr.PushType.Normal, (int)NotificationMgr.PushNormalKind.TrainUnit)));   // the "units ready" push
 
         Assert.True(Run(() => camp.StorageCnt == 19 && GameMgr.PcOwn.GetStructureStorage(camp.Id).m_Storage._Cnt == 19, unit + 5));
         Assert.Equal(1u, camp.JobCnt);                                            // the second trains on
         Assert.True(Run(() => camp.StorageCnt == 20 && GameMgr.PcOwn.GetStructureStorage(camp.Id).m_Storage._Cnt == 20, unit + 5));
         Assert.Equal(0, camp.JobType);
+        Assert.False(GameMgr.Notification.HaveReservedInfo(NotificationMgr.PushType.Normal, (int)NotificationMgr.PushNormalKind.TrainUnit));   // taken back at the end
     }
 }

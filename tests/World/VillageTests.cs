@@ -36,6 +36,9 @@ public class VillageTests : WorldFixture
 
     static StructureBase Client(Structure s) => GameMgr.PcOwn.GetStructure(s.Id, out StructureBase b) ? b : null;
 
+    /// <summary>Whether a worker unit of the village has work (a site to build).</summary>
+    static bool WorkerAtWork() => GameMgr.Worker.m_DicOwnWorkerUnit.Values.Any(w => (w.m_WorkerLoad?.m_ObjectBase as CreatureWorker)?.HasWork() == true);
+
     /// <summary>The boost box prices a second of work at a cash (contents options 220-221, as the login sends them).</summary>
     void CashPerSecond()
     {
@@ -199,12 +202,13 @@ public class VillageTests : WorldFixture
         int frames = 0;
         Assert.True(Run(() => ++frames > 4));   // the screen loads its preview over a few frames before the tap
         ((StructureUpgradeUI)GameMgr.UI.Get("UIStructureUpgrade")).Callback_UpgradeClick();
-        Assert.True(Run(() => StructureArea.Working(s) && GameMgr.Worker.GetAvailableWorkerCount(0) == 0));
+        Assert.True(Run(() => StructureArea.Working(s) && GameMgr.Worker.GetAvailableWorkerCount(0) == 0 && WorkerAtWork()));
 
         Client(s).DoCancel();
         Confirm();
 
         Assert.True(Run(() => !StructureArea.Working(s) && Client(s) != null && !Client(s).IsUpgrading()));
+        Assert.True(Run(() => !WorkerAtWork()));                   // the released worker's work ends
         Assert.Equal(1, s.Lv);
         Assert.Equal(1, Client(s).m_Info._Lv);
         Assert.Equal(StructureArea.NoStructure, pc.Workers[0].StructureNo);
