@@ -19,6 +19,12 @@ public static class GameScreens
         [(typeof(HeroRequestUI), "m_ItemList")] = Global.g_uHeroRequestNormalRewardCnt + 1,
     };
 
+    /// <summary>Children the scene holds switched off, which the scripts only switch on: the calendar's day templates' stamps.</summary>
+    static readonly (Type screen, string path)[] s_Inactive =
+    {
+        (typeof(EventAttendanceUI), "ScreenArea/Frame/Item/Stamp"), (typeof(EventAttendanceUI), "ScreenArea/Frame/ItemSpecial/Stamp"),
+    };
+
     /// <summary>Screens of other scenes (login, race choice), not part of the game scene.</summary>
     static readonly Type[] s_NotInGameScene = { typeof(RaceCreateUI), typeof(SelectPcUI) };
 
@@ -33,6 +39,7 @@ public static class GameScreens
             GameObject go = Placeholder.Create(t.Name);
             go.SetActive(false);                     // wired first, woken after, as a scene load does
             go.transform.SetParent(game, false);
+            foreach (var (owner, path) in s_Inactive) if (owner == t) go.transform.Find(path).gameObject.SetActive(false);
             WrapUIBase screen = (WrapUIBase)go.AddComponent(t);
             FillArrays(screen);
             // Woken with the script switched off (Awake registers it, OnEnable waits): a closed screen's OnEnable work

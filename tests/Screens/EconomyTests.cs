@@ -155,6 +155,7 @@ public class EconomyTests : ScreenTestBase
         Assert.Equal(28, days.Count);
         Assert.Equal("100", days[0].Find("Amount").GetComponent<UILabel>().text);     // TableMail 101: 100 gold
         Assert.Equal("10", days[6].Find("Amount").GetComponent<UILabel>().text);      // every seventh day, 102: 10 crystals
+        Assert.Equal(new[] { true }.Concat(Enumerable.Repeat(false, 27)), days.Select(d => d.Find("Stamp").gameObject.activeSelf));   // the day counted, stamped
 
         ulong gold = GameMgr.PcOwn.CurrentMoney[0];                       // the day's reward, in the mail box and taken
         Assert.True(Run(() => GameMgr.PcOwn.m_MailInfoMap.Count == 1));
