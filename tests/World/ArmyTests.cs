@@ -56,6 +56,7 @@ public class ArmyTests : WorldFixture
         Structure barrack = null;
         Pc pc = EnterVillage(p => { barrack = Add(p, Barrack, 2, 4, 4); p.Account.Cash = 100; });
         ulong gold = pc.Money[0];
+        Assert.True(Run(() => GameMgr.PcOwn.GetStructure(barrack.Id, out StructureBase b) && Field<bool>(b, "m_bUpgradableHUD")));   // the "upgrade" mark: the soldier's OpenLv is the hall's level
         CreatureUpgradeUI screen = Act<CreatureUpgradeUI>(barrack, "UICreatureUpgrade");
         Assert.True(screen.IsOpen());
 
@@ -151,6 +152,24 @@ public class ArmyTests : WorldFixture
         Assert.True(Run(() => GameMgr.PcOwn.GetHeroInfo(Hero)._DefenceStructureNo == tower.Id));
         Assert.Equal(tower.Id, pc.Heroes[0].DefenceStructureNo);
         Assert.Equal(0u, pc.AttackHeroTid);
+    }
+
+    [Fact]
+    public void AHeroLevelUpEndingWhileTheUserIsOnAFullScreen_IsToldByANotice()
+    {
+        Structure hall = null;
+        Pc pc = EnterVillage(p => { p.Structures[0].Lv = 2; hall = Add(p, HeroHall, 2, 4, 4); p.Rune[0] = 50; });   // its race's hero at level 1
+        HeroListUI list = Act<HeroListUI>(hall, "UIHeroList");
+        list.Callback_HeroListClick(Slot(Hero));
+        list.Callback_HeroLevelUpClick();                                         // for fire runes, in its time
+        Assert.True(Run(() => hall.JobType == (byte)StructureJobType.HeroLvUp));
+        GameMgr.ProcGame.m_MainUI.Callback_ClickBattleVersus();                   // meanwhile on the versus map, a full screen: the hall is out of sight
+        Assert.True(Run(() => GameMgr.UI.Get("UIBattleVersus").IsOpen()));
+
+        string notice = UIMgr.GetString("MSG_LEVELUP_COMPLETE", 2u, UIMgr.GetString(GameMgr.TableObject.Get(Hero).Name));
+        Assert.True(Run(() => Field<System.Collections.Generic.List<NoticeMessageUI>>(GameMgr.Message, "m_NoticeMessageList").Exists(n => Field<UILabel>(n, "m_Text").text == notice),
+            GameMgr.TableObjectLvStat.Get(Hero + 2).UpgradeTime + 10));
+        Assert.Equal(2, pc.Heroes.Find(h => h.Tid == Hero).Lv);
     }
 
     [Fact]
@@ -259,10 +278,12 @@ public class ArmyTests : WorldFixture
 
         screen.Callback_CreatureListClick(Slot(Soldier));
         Assert.True(Run(() => camp.JobCnt == 2));
+        Assert.True(Run(() => GameMgr.Notification.HaveReservedInfo(NotificationMgr.PushType.Normal, (int)NotificationMgr.PushNormalKind.TrainUnit)));   // the "units ready" push
 
         Assert.True(Run(() => camp.StorageCnt == 19 && GameMgr.PcOwn.GetStructureStorage(camp.Id).m_Storage._Cnt == 19, unit + 5));
         Assert.Equal(1u, camp.JobCnt);                                            // the second trains on
         Assert.True(Run(() => camp.StorageCnt == 20 && GameMgr.PcOwn.GetStructureStorage(camp.Id).m_Storage._Cnt == 20, unit + 5));
         Assert.Equal(0, camp.JobType);
+        Assert.False(GameMgr.Notification.HaveReservedInfo(NotificationMgr.PushType.Normal, (int)NotificationMgr.PushNormalKind.TrainUnit));   // taken back at the end
     }
 }

@@ -10,13 +10,17 @@ public class VillageTests : WorldFixture
 {
     const uint GoldMine = 61000, Storage = 62000, Tree = 69000;
 
-    /// <summary>Places a new structure of <paramref name="tid"/> at (x, z) through BuildMgr and confirms it.</summary>
+    /// <summary>Builds <paramref name="tid"/> at (x, z) as the user does: the main screen's build button, the shop's tab and card, then the placement's confirm button.</summary>
     Structure Build(Pc pc, uint tid, int x, int z)
     {
         GameMgr.Build.SetLastBuiltPos(x, z);
-        GameMgr.Build.BuildReadyStructure(tid);
+        ((MainUI)GameMgr.UI.Get("UIMain")).Callback_ClickBuildBtn();
+        ShopUI shop = (ShopUI)GameMgr.UI.Get("UIShop");
+        shop.Callback_SelectCategory((uint)GameMgr.TableObject.Get(tid).Category - 1);
+        Assert.True(shop.GetShopUIObject(tid)?.m_SelectBtn.isEnabled, "the shop lists no card of " + tid);
+        shop.Callback_SelectStructure(tid);
         Assert.True(Run(() => GameMgr.Build.m_BuildingStructure != null));
-        GameMgr.Build.CheckBuildStructure();
+        shop.Callback_Build_OK();
         Structure s = null;
         Assert.True(Run(() => (s = pc.Structures.Find(k => k.Tid == tid)) != null && GameMgr.PcOwn.GetStructure(s.Id, out _)));
         return s;
@@ -31,6 +35,9 @@ public class VillageTests : WorldFixture
     }
 
     static StructureBase Client(Structure s) => GameMgr.PcOwn.GetStructure(s.Id, out StructureBase b) ? b : null;
+
+    /// <summary>Whether a worker unit of the village has work (a site to build).</summary>
+    static bool WorkerAtWork() => GameMgr.Worker.m_DicOwnWorkerUnit.Values.Any(w => (w.m_WorkerLoad?.m_ObjectBase as CreatureWorker)?.HasWork() == true);
 
     /// <summary>The boost box prices a second of work at a cash (contents options 220-221, as the login sends them).</summary>
     void CashPerSecond()
@@ -175,6 +182,50 @@ public class VillageTests : WorldFixture
         Assert.True(Run(() => GameMgr.PcOwn.CurrentCash == pc.Account.Cash));
     }
 
+    /// <summary>The stat rows the structure screen shows on its info or upgrade page: (name, figure).</summary>
+    static System.Collections.Generic.List<(string, string)> Stats(StructureUpgradeUI ui, string grid) =>
+        ((UIGrid)typeof(StructureUpgradeUI).GetField(grid, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ui)).GetChildList()
+            .Select(t => (t.Find("StatNameLabel").GetComponent<UILabel>().text, t.Find("StatPointLabel").GetComponent<UILabel>().text)).ToList();
+
+    [Fact]
+    public void TheInfoAndUpgradeScreens_ShowEachKindsFigures()
+    {
+        Structure mine = null, camp = null, lab = null, heroCamp = null;
+        Village(p => { mine = Add(p, GoldMine, 1, 4, 4); camp = Add(p, 63100, 1, 10, 4); lab = Add(p, 67000, 1, 4, 10); heroCamp = Add(p, 65100, 1, 10, 10); });
+        StructureUpgradeUI ui = (StructureUpgradeUI)GameMgr.UI.Get("UIStructureUpgrade");
+        var figures = new (Structure s, IconStatKind kind, string figure, bool upgrade)[]
+        {
+            (mine, IconStatKind.Produce_Capacity, "100", true), (mine, IconStatKind.Produce_Output_Per_Hour, "10", true),   // the level's MoneyCapacity and Output
+            (camp, IconStatKind.Capacity, "20", true), (lab, IconStatKind.AncientTowerCapacity, "1", true),                 // the army room, the tower limit
+            (heroCamp, IconStatKind.HeroCapacity, UIMgr.GetString("MSGV_STAT_HUMANASSEMBLETROOPSHERO", "1"), false),           // the hero's assembly spot
+        };
+        foreach (var (s, kind, figure, upgrade) in figures)
+        {
+            Touch(s, "InfoBtn");
+            Assert.Contains((UIMgr.GetStatTitleString(kind), figure), Stats(ui, "m_kInfoStatGrid"));
+            ui.Callback_Close();
+            if (!upgrade) continue;
+            Touch(s, "UpgradeBtn");
+            Assert.Contains((UIMgr.GetStatTitleString(kind), figure), Stats(ui, "m_kUpgradeStatGrid"));
+            ui.Callback_Close();
+        }
+    }
+
+    [Fact]
+    public void AnUndeadBuilderHut_ShowsItsSelfDestructOnItsInfoAndUpgradeScreens()
+    {
+        Structure hut = null;
+        EnterVillage(p => hut = Add(p, 260100, 1, 4, 4), race: 3);
+        StructureUpgradeUI ui = (StructureUpgradeUI)GameMgr.UI.Get("UIStructureUpgrade");
+        string name = UIMgr.GetStatTitleString(IconStatKind.SuicideDamage);
+
+        Touch(hut, "InfoBtn");
+        Assert.Contains(Stats(ui, "m_kInfoStatGrid"), r => r.Item1 == name);
+        ui.Callback_Close();
+        Touch(hut, "UpgradeBtn");
+        Assert.Contains(Stats(ui, "m_kUpgradeStatGrid"), r => r.Item1 == name);
+    }
+
     [Fact]
     public void CancellingABuild_RemovesIt_AndGivesHalfTheCostBack()
     {
@@ -201,12 +252,13 @@ public class VillageTests : WorldFixture
         int frames = 0;
         Assert.True(Run(() => ++frames > 4));   // the screen loads its preview over a few frames before the tap
         ((StructureUpgradeUI)GameMgr.UI.Get("UIStructureUpgrade")).Callback_UpgradeClick();
-        Assert.True(Run(() => StructureArea.Working(s) && GameMgr.Worker.GetAvailableWorkerCount(0) == 0));
+        Assert.True(Run(() => StructureArea.Working(s) && GameMgr.Worker.GetAvailableWorkerCount(0) == 0 && WorkerAtWork()));
 
         Client(s).DoCancel();
         Confirm();
 
         Assert.True(Run(() => !StructureArea.Working(s) && Client(s) != null && !Client(s).IsUpgrading()));
+        Assert.True(Run(() => !WorkerAtWork()));                   // the released worker's work ends
         Assert.Equal(1, s.Lv);
         Assert.Equal(1, Client(s).m_Info._Lv);
         Assert.Equal(StructureArea.NoStructure, pc.Workers[0].StructureNo);
