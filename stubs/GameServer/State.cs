@@ -23,7 +23,7 @@ namespace GameServerStandIn
 
     public class Hero
     {
-        public uint Tid; public byte Lv = 1; public uint Piece; public byte[] SkillLv = new byte[4]; public ushort DefenceStructureNo;
+        public uint Tid; public byte Lv = 1; public uint Piece; public byte[] SkillLv = { 1, 1, 1, 1 }; public ushort DefenceStructureNo;
     }
 
     /// <summary>A hero request (TableHeroRequest row) offered to a PC: state 0 offered, 1 running until End; its result is fixed at the start.</summary>
@@ -170,7 +170,7 @@ namespace GameServerStandIn
         public bool NameTaken(string name) =>
             Accounts.Values.SelectMany(a => a.Pcs.Values).Any(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase));
 
-        /// <summary>A new PC starts from its race's row (TableRace.csv): money, cash, trophies and its hero, hired and main.</summary>
+        /// <summary>A new PC starts from its race's row (TableRace.csv): money, cash, trophies and its hero, hired and main; with its hall and hero camp.</summary>
         public Pc CreatePc(Account a, byte race, string name)
         {
             Pc pc = new Pc { Account = a, No = m_NextPcNo++, Race = race, Name = name };
@@ -181,6 +181,8 @@ namespace GameServerStandIn
             if (row.HeroTid != 0) { pc.Heroes.Add(new Hero { Tid = row.HeroTid }); pc.MainHeroTid = row.HeroTid; }
             foreach (uint tid in StartStructures(race))
                 pc.Structures.Add(new Structure { Tid = tid, Id = pc.NextStructureId++, X = MapCenter, Z = MapCenter });
+            foreach (ObjectRow camp in ObjectTables.Objects.Where(o => o.Type == 1 && o.Kind == (byte)StructureKind.HeroCamp && o.Race == race).Take(1))
+                pc.Structures.Add(new Structure { Tid = camp.Tid, Id = pc.NextStructureId++, X = MapCenter - 6, Z = MapCenter });   // the hero camp the game reads at every battle
             pc.MoneyMax = MoneyMax(pc);
             pc.Workers.Add(StructureArea.DefaultWorker(race));
             a.Pcs[race] = pc;

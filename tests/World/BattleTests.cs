@@ -1,6 +1,7 @@
 // Job G5 (battles): the Player readies a versus battle against another PC, the enemy village loads in battle
 // mode with the seed the client chose, the units dropped from the battle screen walk to the hall and fell it, and
 // the server judges the end from the events the game reports; the stored battle replays with the same seed.
+using System;
 using System.Linq;
 using System.Reflection;
 using GameServerStandIn;
@@ -9,7 +10,7 @@ using Xunit;
 [Collection("Player")]
 public class BattleTests : WorldFixture
 {
-    const uint Camp = 63100, HeroCamp = 65100, Soldier = 10100;
+    const uint Camp = 63100, Soldier = 10100, Hero = 12000;
     const ulong BattleCost = 20;                 // a level-1 PC's versus: TablePcLvUp's BattleStartReqGold
 
     /// <summary>Fights the scouted target from the scout screen until its units fell the enemy hall, which ends the battle; returns the server's record of the battle.</summary>
@@ -38,11 +39,23 @@ public class BattleTests : WorldFixture
         return FightScouted(target.Structures[0].Id, pc);
     }
 
-    /// <summary>A village with its hall at level 2, a hero camp and a camp of soldiers.</summary>
+    /// <summary>A village with its hall at level 2, its hero camp and a camp of soldiers.</summary>
     Pc EnterWithArmy(System.Action<Pc> setup = null)
     {
-        return EnterVillage(p => { p.Structures[0].Lv = 2; Add(p, HeroCamp, 1, 10, 10); Structure camp = Add(p, Camp, 1, 4, 4); camp.StorageTid = Soldier; camp.StorageCnt = 5; setup?.Invoke(p); });
+        return EnterVillage(p => { p.Structures[0].Lv = 2; Structure camp = Add(p, Camp, 1, 4, 4); camp.StorageTid = Soldier; camp.StorageCnt = 5; setup?.Invoke(p); });
     }
+
+    /// <summary>The result screen's return: the client is back in its village.</summary>
+    void ReturnToTheVillage()
+    {
+        Assert.True(Run(() => GameMgr.UI.Get("UIBattleResult").IsOpen(), 30));
+        ((BattleResultUI)GameMgr.UI.Get("UIBattleResult")).Callback_ReturnClick();
+        Assert.True(Run(() => GameMgr.ProcGame.IsMode(ProcGame.Step.NormalMode)));
+    }
+
+    /// <summary>The attack hero's drop from the PC's hero camp, among the battle's events.</summary>
+    static bool HeroDropped(BattleRecord rec, Pc pc) => rec.Events.Any(e => e[2] >= (byte)BattleEventType.DropType_Left && e[2] <= (byte)BattleEventType.DropType_Front
+        && BitConverter.ToUInt32(e, 18) == pc.AttackHeroTid && BitConverter.ToUInt16(e, 23) == pc.Structures.Find(s => ObjectTables.Object(s.Tid).Kind == (byte)StructureKind.HeroCamp).Id);
 
     /// <summary>The amount a reward slot of the open result screen shows for a kind (0 when it has none).</summary>
     static ulong Shown(IconResourceKind kind) => GameMgr.UI.Get("UIBattleResult").transform.Find("ScreenArea/NormalResult/Reward/RewardBG/ListArea")
@@ -54,7 +67,7 @@ public class BattleTests : WorldFixture
         Pc target = OtherPc("member:target", 2, "Target");
         target.Trophy[0] = 100; target.Money[0] = 2000;
         target.Structures[0].Z = 4;                                          // the hall near the left drop area
-        Pc pc = EnterWithArmy(p => p.Trophy[0] = 390);
+        Pc pc = EnterWithArmy(p => { p.Trophy[0] = 390; p.AttackHeroTid = Hero; });   // the hero fights beside the soldiers
         Structure camp = pc.Structures.Find(s => s.Tid == Camp);
         int trophy = pc.Trophy[0];
         ulong gold = pc.Money[0];
@@ -73,6 +86,8 @@ public class BattleTests : WorldFixture
             && GameMgr.PcOwn.GetStructureStorage(camp.Id).m_Storage._Cnt == 0));
         Assert.Equal(1, pc.Rank);                                            // 420 trophies reach the next grade of the rank table
         Assert.True(Run(() => GameMgr.PcOwn.Rank == 1));
+        Assert.True(HeroDropped(rec, pc));
+        ReturnToTheVillage();
     }
 
     [Fact]
@@ -80,7 +95,7 @@ public class BattleTests : WorldFixture
     {
         Pc target = OtherPc("member:target", 1, "Target");
         target.Structures[0].X = 34;                                         // the hall near the right drop area
-        Pc pc = EnterVillage(p => { Structure camp = Add(p, 263100, 1, 4, 4); camp.StorageTid = 210100; camp.StorageCnt = 5; }, 3);
+        Pc pc = EnterVillage(p => { Structure camp = Add(p, 263100, 1, 4, 4); camp.StorageTid = 210100; camp.StorageCnt = 5; p.AttackHeroTid = 212000; }, 3);
         DialogUI dialog = (DialogUI)GameMgr.UI.Get("UIDialog");              // the tutorial's greeting, read as the player taps through it
         for (uint step = 1; step <= 2; step++)
         {
@@ -94,6 +109,18 @@ public class BattleTests : WorldFixture
         Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Scout && !GameMgr.Loading.IsClosed(), 30));
         Assert.True(Fight(target.Structures[0].Id, BattleMgr.DropAreaType.Right));
         Assert.True(Run(() => BattlesArea.Of(m_Server.World).History.Any(b => b.AtkNo == pc.No && b.Result == (byte)BattleResultType.Victory)));
+        Assert.True(HeroDropped(BattlesArea.Of(m_Server.World).History.Last(), pc));
+        ReturnToTheVillage();                                                // its hero camp came with the PC
+    }
+
+    [Fact]
+    public void ElfPcWithItsAttackHero_ScoutsDropsTheHeroFellsTheHall_AndIsBackInItsVillage()
+    {
+        Pc target = OtherPc("member:target", 1, "Target");
+        target.Structures[0].Z = 4;
+        Pc pc = EnterVillage(p => { p.Structures[0].Lv = 2; p.AttackHeroTid = 112000; Structure camp = Add(p, 163100, 1, 4, 4); camp.StorageTid = 110100; camp.StorageCnt = 5; }, 2);
+        Assert.True(HeroDropped(WinAgainst(target, pc), pc));
+        ReturnToTheVillage();
     }
 
     [Fact]

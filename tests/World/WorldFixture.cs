@@ -74,6 +74,12 @@ public abstract class WorldFixture : IDisposable
         BoxCollider box = area == BattleMgr.DropAreaType.Left ? GameMgr.Terrain.m_DropAreaLeftCollider
             : area == BattleMgr.DropAreaType.Right ? GameMgr.Terrain.m_DropAreaRightCollider : GameMgr.Terrain.m_DropAreaFrontCollider;
         Vector3 touch = box.bounds.center;                                   // where the touch's ray meets the area
+        if (GameMgr.PcOwn.m_AtkHeroInfo?._IsDead == false)                    // a living attack hero first: its slot, a touch; it lands and fights
+        {
+            ui.Callback_HeroSelect();
+            GameMgr.Battle.StartCoroutine(GameMgr.Battle.DropBattleCreature(touch, area));
+            Assert.True(Run(() => GameMgr.Battle.m_BattleHero?.m_FSMSystem.CurrentStateID == StateID.Attack));
+        }
         for (int slot = 0; slot < ui.NormalUI.m_Unit.Length && ui.NormalUI.m_Unit[slot].activeSelf; slot++)
         {
             ui.Callback_Unit(ui.NormalUI.m_Unit[slot]);
