@@ -10,7 +10,7 @@ public class HeroInfo : ObjectHeader
 	public byte	_Sp;
 	public byte	_TotalSp;
 	public byte	_State;			
-	public enum HeroState : byte { Revival = (byte)global::HeroState.Revival, Battle = (byte)global::HeroState.Battle, }
+	public enum HeroState : byte { Revival = (byte)global::HeroState.Dead, Battle = (byte)global::HeroState.Battle, }	// the hero camp's marks: a fallen hero to revive; its revival counting down
 	public UInt32	_RevivalTime;	
 	public byte[]	_SkillLvs = new byte[4];
 	public UInt16	_DefenceStructureNo;	

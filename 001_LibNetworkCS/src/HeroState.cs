@@ -5,9 +5,9 @@ public enum HeroState : byte
     /// Implicit values 0, 1, 2; None is the default-initialised state.
     /// </summary>
     None,
-    Idle = None,
+    Idle = Dead,
     Normal = None,
     Dead,
     Revival,
-    Battle = 3,
+    Battle = Revival,
 }

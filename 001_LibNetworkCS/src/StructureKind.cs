@@ -74,7 +74,7 @@ public enum StructureKind : byte
     Gas  = 38,
     Gold = 39,
     GuildReward = 40,
-    HERO_REVIVE = 41,
+    HERO_REVIVE = HeroCamp,
     HOUSE = 42,
     Hatch = 43,
     Heal = 44,

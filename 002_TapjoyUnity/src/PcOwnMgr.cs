@@ -2270,7 +2270,7 @@ public class PcOwnMgr : PcBaseMgr
         }
 
 
-        // The attack hero counts as empty when idle and as producible while reviving.
+        // The attack hero counts as empty when fallen (no revival started) and as producible while reviving.
         if (m_AtkHeroInfo != null)
         {
             if (m_AtkHeroInfo._State == (byte)HeroState.Idle)
@@ -2647,7 +2647,7 @@ public class PcOwnMgr : PcBaseMgr
                 camp.UpdateAtkHeroCreature(bRevive);
             }
 
-            // An idle attack hero cancels the train-unit notification.
+            // A fallen attack hero (no revival started) cancels the train-unit notification.
             if (m_AtkHeroInfo._State == (byte)HeroState.Idle)
                 GameMgr.Notification.CancleTrainUnit();
         }
@@ -2747,7 +2747,7 @@ public class PcOwnMgr : PcBaseMgr
 
             // 단계4 : 방어세팅된 영웅을 공격영웅으로 설정함에 따라
             //		  타켓팅된 방어영웅이있다면 출전지 제거해준다.
-            else if (m_AtkHeroInfo != null && uTID == m_AtkHeroInfo._TID)
+            if (m_AtkHeroInfo != null && uTID == m_AtkHeroInfo._TID)
             {
                 ChangeAtkHeroInfo(0, false);
             }

@@ -81,8 +81,8 @@ namespace GameServerStandIn
             w.Write(h == null ? (byte)0 : h.Lv);
             w.Write(h == null ? 0u : h.Piece);
             w.Write((byte)0); w.Write((byte)0); // sp, total sp
-            w.Write((byte)0);                   // state
-            w.Write(0u);                        // revival time
+            w.Write(h == null ? (byte)0 : h.State);
+            w.Write(h == null ? 0u : VillageArea.Remain(h.RevivalEnd));   // revival time left
             for (int i = 0; i < 4; i++) w.Write(h == null ? (byte)0 : h.SkillLv[i]);
             w.Write(h == null || h.DefenceStructureNo == 0 ? (ushort)65535 : h.DefenceStructureNo);   // 65535: on no tower
         }

@@ -10,7 +10,7 @@ public class ArmyTests : WorldFixture
 {
     const uint Barrack = 63000, Camp = 63100, GoldMine = 61000, Soldier = 10100, RaceSkill = 900001, RaceSkillHall = 66000;
     const uint Lab = 67000, Tower = 68000;
-    const uint Hero = 12000, HeroHall = 65000, HeroCamp = 65100, HeroTower = 65200, Request = 1;
+    const uint Hero = 12000, HeroHall = 65000, HeroCamp = 65100, HeroTower = 65200, Request = 1, Area = 1;
 
     /// <summary>A list slot of a screen: its object TID, enabled.</summary>
     static GameObject Slot(uint tid)
@@ -115,9 +115,10 @@ public class ArmyTests : WorldFixture
         Structure hall = null, camp = null, tower = null;
         Pc pc = EnterVillage(p =>
         {
-            hall = Add(p, HeroHall, 2, 4, 4); camp = Add(p, HeroCamp, 1, 10, 4); tower = Add(p, HeroTower, 1, 4, 10);
+            hall = Add(p, HeroHall, 2, 4, 4); camp = p.Structures.Find(s => s.Tid == HeroCamp); tower = Add(p, HeroTower, 1, 4, 10);   // its hero camp comes with the PC
             p.Rune[0] = 50; p.Account.Cash = 100;
             p.Heroes.Clear(); p.MainHeroTid = 0;                                 // a PC without its race's hero yet
+            BattleModesArea.OccupiedBy(p)[Area] = BattleOccupationState.Occupation;   // an area that offers a hero request
         });
         ulong gold = pc.Money[0];
         Assert.True(Run(() => GameMgr.PcOwn.GetHeroInfo(Hero) != null));       // listed by the hero list, not hired (level 0)
@@ -136,6 +137,7 @@ public class ArmyTests : WorldFixture
         Assert.Equal(50 - GameMgr.TableObjectLvStat.Get(Hero + 2).ReqRune, pc.Rune[0]);
         list.Callback_MainHeroOK();
         Assert.True(Run(() => GameMgr.PcOwn.MainHeroTID == Hero));
+        Confirm();                                                               // the leader hero box's OK
         list.Callback_Close();
 
         HeroCampUI campScreen = Act<HeroCampUI>(camp, "UIHeroCamp");
@@ -147,10 +149,77 @@ public class ArmyTests : WorldFixture
         HeroDefenceUI towerScreen = Act<HeroDefenceUI>(tower, "UIHeroDefence");
         Assert.False(list.IsOpen());                                             // the hall's action, once on the same button, stays off the tower's
         towerScreen.Callback_HeroListClick(Hero);
-        towerScreen.Callback_HeroSelectOK();                                     // the attack hero moves to the tower: confirmed
+        towerScreen.Callback_HeroSelectClick();
+        Confirm();                                                               // the attack hero moves to the tower: confirmed
         Assert.True(Run(() => GameMgr.PcOwn.GetHeroInfo(Hero)._DefenceStructureNo == tower.Id));
         Assert.Equal(tower.Id, pc.Heroes[0].DefenceStructureNo);
         Assert.Equal(0u, pc.AttackHeroTid);
+        Assert.Equal(0u, GameMgr.PcOwn.AttackHeroTID);                           // it left the attack slot on the client too
+        Assert.Null(GameMgr.PcOwn.m_AtkHeroInfo);
+
+        GameMgr.ProcGame.m_MainUI.Callback_ClickBattleOccupation();              // the area's request mark opens the hero request
+        BattleOccupationUI map = (BattleOccupationUI)GameMgr.UI.Get("UIBattleOccupation");
+        Assert.True(Run(() => map.IsOpen() && GameMgr.PcOwn.m_BattleOccupationInfoDic.TryGetValue(Area, out var a) && a._State == (byte)BattleOccupationState.Event));
+        map.Callback_ClickStage(Area);
+        HeroRequestUI request = (HeroRequestUI)GameMgr.UI.Get("UIHeroRequest");
+        Assert.True(Run(() => request.IsOpen()));
+        request.Callback_HeroListClick(Hero);
+        request.Callback_Start();
+        Confirm();                                                               // one box takes the hero off its tower, and the request starts
+        Assert.True(Run(() => GameMgr.PcOwn.GetHereRequestInfo(Request)?._State == (byte)HeroRequestState.Processing));
+        Assert.Equal(Hero, pc.HeroQuests.Find(q => q.Tid == Request).HeroTid);
+    }
+
+    public enum Revival { ByTime, ByTheCampsBoost, ByCashFromTheMainScreen }
+
+    /// <summary>
+    /// The attack hero fell in a battle: the main screen's train starts its revival for its level's money; it comes back when
+    /// its time is up, or sooner for cash from the hero camp's boost (after a cancel that gave the money back) or the main
+    /// screen's cash train.
+    /// </summary>
+    [Theory]
+    [InlineData(Revival.ByTime)]
+    [InlineData(Revival.ByTheCampsBoost)]
+    [InlineData(Revival.ByCashFromTheMainScreen)]
+    public void FallenAttackHero_TrainedFromTheMainScreen_IsRevived(Revival way)
+    {
+        Structure camp = null;
+        Pc pc = EnterVillage(p => { p.AttackHeroTid = Hero; p.Heroes[0].State = (byte)HeroState.Dead; camp = p.Structures.Find(s => s.Tid == HeroCamp); });
+        Hero hero = pc.Heroes[0];
+        TableObjectLvStatData level = GameMgr.TableObjectLvStat.Get(Hero + 1);
+        ulong gold = pc.Money[0];
+        uint cash = pc.Account.Cash;
+        Assert.True(Run(() => GameMgr.PcOwn.m_AtkHeroInfo?._State == (byte)HeroState.Dead));
+        Assert.Null(GameMgr.PcOwn.GetHeroCampStructure().m_HeroCreature);                      // no hero stands on its camp
+
+        void Train()
+        {
+            GameMgr.ProcGame.m_MainUI.Callback_Train_Click();
+            Confirm();                                                           // the reinforcement box's OK
+            Assert.True(Run(() => GameMgr.PcOwn.m_AtkHeroInfo._State == (byte)HeroState.Revival && GameMgr.PcOwn.m_AtkHeroInfo._RevivalTime > 0));
+            Assert.Equal(((byte)HeroState.Revival, gold - level.ReqMoney[0]), (hero.State, pc.Money[0]));
+        }
+        Train();
+        if (way == Revival.ByTheCampsBoost)
+        {
+            Touch(camp, "CancelBtn");                                            // the reviving camp's menu
+            Confirm();
+            Assert.True(Run(() => GameMgr.PcOwn.m_AtkHeroInfo._State == (byte)HeroState.Dead));
+            Assert.Equal(gold, pc.Money[0]);
+            Train();
+            Touch(camp, "BoostBtn");
+            Confirm();
+        }
+        else if (way == Revival.ByCashFromTheMainScreen)
+        {
+            GameMgr.ProcGame.m_MainUI.Callback_TrainBoost_Click();
+            Confirm();
+        }
+
+        Assert.True(Run(() => GameMgr.PcOwn.m_AtkHeroInfo._State == 0, way == Revival.ByTime ? level.BuildTime + 5 : level.BuildTime / 2));
+        Assert.Equal(0, hero.State);
+        Assert.Equal(way == Revival.ByTime, cash == pc.Account.Cash);
+        Assert.True(Run(() => GameMgr.PcOwn.GetHeroCampStructure().m_HeroCreature != null));   // it stands on its camp again
     }
 
     [Fact]

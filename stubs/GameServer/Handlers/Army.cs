@@ -1,5 +1,5 @@
 // Stands in for the game server: structure jobs (training, unit and race skill research, hero level ups, ancient towers made
-// in the lab), heroes (hire, attack, main and defence hero) and hero requests, with costs, times and limits from the client's tables.
+// in the lab), heroes (hire, attack, main and defence hero, revival) and hero requests, with costs, times and limits from the client's tables.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -48,6 +48,9 @@ namespace GameServerStandIn
                 if (tid != 0 && pc.AttackHeroTid == tid) pc.AttackHeroTid = 0;      // a defending hero no longer attacks
                 c.Reply(r, w => { w.Write(no); w.Write(tid); });
             });
+            h[PacketID.Protocol_Hero_OnHeroRevivalStart] = VillageArea.Pc(RevivalStart);
+            h[PacketID.Protocol_Hero_OnHeroRevivalEnd] = VillageArea.Pc(RevivalEnd);
+            h[PacketID.Protocol_Hero_OnHeroRevivalCancel] = VillageArea.Pc(RevivalCancel);
             h[PacketID.Protocol_HeroRequest_OnHeroRequestEx] = VillageArea.Pc((c, r, pc) =>
             {
                 HeroQuest q = Quest(pc, r._Reader.ReadUInt32());
@@ -82,6 +85,54 @@ namespace GameServerStandIn
                 SendMoney(c, pc);
                 c.Reply(r, w => w.Write(tid));
             });
+        }
+
+        // ---- revival: a hero fallen in a battle comes back for its level row's ReqMoney after its BuildTime, or sooner for cash ----
+
+        /// <summary>A fallen hero's revival starts: its level row's ReqMoney is paid (the money held; the flag asks cash for what is missing) and its BuildTime runs.</summary>
+        static void RevivalStart(Client c, PacketReader r, Pc pc)
+        {
+            uint tid = r._Reader.ReadUInt32(); byte flag = r._Reader.ReadByte();
+            Hero hero = Owned(pc, tid);
+            LvStatRow st = hero == null ? null : ObjectTables.Stat(tid, hero.Lv);
+            if (st == null) { c.Nak(r._ID, Err.NoHero, tid); return; }
+            if (hero.State != (byte)HeroState.Dead) { c.Nak(r._ID, Err.HeroBusy, tid); return; }
+            if (!StructureArea.Pay(pc, st.ReqMoney)) { c.Nak(r._ID, StructureArea.Err.NotEnoughMoney, tid); return; }
+            SendMoney(c, pc);
+            hero.State = (byte)HeroState.Revival; hero.RevivalEnd = DateTime.UtcNow.AddSeconds(st.BuildTime);
+            c.Reply(r, w => { w.HeroInfo(hero); w.Write(flag); });
+        }
+
+        /// <summary>A revival ends when its time is up, or before it for the cash of the time left (priced as the client's MoneyMgr prices it).</summary>
+        static void RevivalEnd(Client c, PacketReader r, Pc pc)
+        {
+            uint tid = r._Reader.ReadUInt32(); bool cash = r._Reader.ReadBoolean();
+            Hero hero = Owned(pc, tid);
+            if (hero == null) { c.Nak(r._ID, Err.NoHero, tid); return; }
+            if (hero.State != (byte)HeroState.Revival) { c.Nak(r._ID, Err.HeroBusy, tid); return; }
+            uint remain = VillageArea.Remain(hero.RevivalEnd);
+            if (remain > StructureArea.FinishToleranceSec)
+            {
+                if (!cash) { c.Nak(r._ID, StructureArea.Err.NotFinished, remain); return; }
+                if (!StructureArea.PayCash(pc, StructureArea.TimeCash(c.World, remain, ObjectTables.Stat(tid, hero.Lv)?.BuildTime ?? remain, 1))) { c.Nak(r._ID, StructureArea.Err.NotEnoughCash, tid); return; }
+                EconomyArea.SendCash(c, pc);
+            }
+            hero.State = (byte)HeroState.None; hero.RevivalEnd = default;
+            c.Reply(r, w => { w.HeroInfo(hero); w.Write(true); });
+        }
+
+        /// <summary>A cancelled revival gives its ReqMoney back; the hero stays fallen.</summary>
+        static void RevivalCancel(Client c, PacketReader r, Pc pc)
+        {
+            uint tid = r._Reader.ReadUInt32();
+            Hero hero = Owned(pc, tid);
+            if (hero == null) { c.Nak(r._ID, Err.NoHero, tid); return; }
+            if (hero.State != (byte)HeroState.Revival) { c.Nak(r._ID, Err.HeroBusy, tid); return; }
+            ulong[] refund = ObjectTables.Stat(tid, hero.Lv)?.ReqMoney ?? new ulong[3];
+            for (int i = 0; i < 3; i++) pc.Money[i] += refund[i];
+            hero.State = (byte)HeroState.Dead; hero.RevivalEnd = default;
+            SendMoney(c, pc);
+            c.Reply(r, w => { w.HeroInfo(hero); foreach (ulong m in refund) w.Write(m); });
         }
 
         // ---- hero requests: offered from TableHeroRequest by the hall level, one hero each, a limited number running at once ----

@@ -199,11 +199,16 @@ namespace GameServerStandIn
             foreach (var a in army) { w.Write(a.Tid); w.Write(a.Lv); w.Write(a.Camp); w.Write(a.Cnt); w.Write(a.Dead); }
         }
 
-        /// <summary>The units dropped leave their camps (the camp's storage is told to the client).</summary>
+        /// <summary>The units dropped leave their camps (the camp's storage is told to the client); the attack hero that fell waits for its revival.</summary>
         static void Spend(Client c, BattleRecord rec, Pc pc)
         {
             foreach (var a in Army(rec))
             {
+                if (a.Dead > 0 && a.Tid == pc.AttackHeroTid && pc.Heroes.Find(h => h.Tid == a.Tid) is Hero hero)
+                {
+                    hero.State = (byte)HeroState.Dead;
+                    c.Send((ushort)SgTrGameHero.eSgTrGameHeroUpdateNtf, w => w.HeroInfo(hero));
+                }
                 Structure camp = pc.Structures.Find(s => s.Id == a.Camp && s.StorageTid == a.Tid);
                 if (camp == null) continue;
                 camp.StorageCnt -= Math.Min(a.Cnt, camp.StorageCnt);
