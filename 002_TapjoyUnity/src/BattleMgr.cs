@@ -1517,6 +1517,7 @@ public class BattleMgr : MonoBehaviour
         while (iter.MoveNext())
         {
             iter.Current.Value.m_CreatureBase.Reset(ObjectBase.ResetKind.BattleEnd);
+            iter.Current.Value.m_CreatureBase.SetActive(false);     // the battle's units leave the field; the camps show what they still hold
         }
 
         // The map is cleared only after every creature has had its BattleEnd reset.
