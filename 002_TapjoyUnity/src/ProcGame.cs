@@ -453,6 +453,8 @@ public class ProcGame : ProcBase
 			case BattleType.ISLAND_CHIEFTAIN:
 			case BattleType.GUILD_RAID:
 			case BattleType.GUILD_RAID_TEST:
+			case BattleType.GuildWar:
+			case BattleType.Friendly:
 				eKind = BattleMgr.BattleKind.Normal;
 				break;
 
