@@ -153,6 +153,7 @@ public class BattleModesTests : WorldFixture
         field.Callback_ClickSubWindowScoutBtn();
 
         BattleRecord rec = FightScouted(foe.Structures[0].Id, pc);
+        Assert.False(GameMgr.Message.IsActivatedMessageBox(), "a message box is left open (the ready's battle type unknown)");
         Assert.Equal((byte)BattleResultType.Victory, rec.Result);
         Assert.Equal(BattlesArea.WarPointsPerRate, GuildBattles.Of(m_Server.World).WarPoints(ours.No));
         Assert.Equal(trophy, pc.Trophy[0]);

@@ -4,6 +4,7 @@
 using System.Linq;
 using System.Reflection;
 using GameServerStandIn;
+using UnityEngine;
 using Xunit;
 
 [Collection("Player")]
@@ -11,6 +12,8 @@ public class BattleTests : WorldFixture
 {
     const uint Camp = 63100, HeroCamp = 65100, Soldier = 10100;
     const ulong BattleCost = 20;                 // a level-1 PC's versus: TablePcLvUp's BattleStartReqGold
+
+    static T Field<T>(object o, string name) => (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
 
     /// <summary>Fights the scouted target from the scout screen until its units fell the enemy hall, which ends the battle; returns the server's record of the battle.</summary>
     BattleRecord FightScouted(ushort hallId, Pc pc)
@@ -35,6 +38,8 @@ public class BattleTests : WorldFixture
         Assert.True(Run(() => versus.IsOpen() && trophies.text == pc.Trophy[0].ToString()));   // shown once the rivals' buffs are in
         versus.Callback_ClickEnemy(target.No);
         versus.Callback_ClickScoutBtn();
+        BattleUI ui = GameMgr.ProcGame.m_BattleUI;                           // the versus battle screen's opponent panel
+        Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Scout && Field<GameObject>(ui, "m_PcInfo").activeSelf && Field<UILabel>(ui, "m_PcName").text == target.Name, 30));
         return FightScouted(target.Structures[0].Id, pc);
     }
 
@@ -54,8 +59,11 @@ public class BattleTests : WorldFixture
         Pc target = OtherPc("member:target", 2, "Target");
         target.Trophy[0] = 100; target.Money[0] = 2000;
         target.Structures[0].Z = 4;                                          // the hall near the left drop area
-        Pc pc = EnterWithArmy(p => p.Trophy[0] = 390);
-        Structure camp = pc.Structures.Find(s => s.Tid == Camp);
+        Pc second = OtherPc("member:second", 2, "Second");
+        second.Structures[0].Z = 4;
+        Structure campB = null;
+        Pc pc = EnterWithArmy(p => { p.Trophy[0] = 390; campB = Add(p, Camp, 1, 4, 10); p.Money[0] = 5000; p.Account.Cash = 1000; });
+        Structure camp = pc.Structures.Find(s => s.Tid == Camp && s.StorageCnt > 0);
         int trophy = pc.Trophy[0];
         ulong gold = pc.Money[0];
 
@@ -73,6 +81,38 @@ public class BattleTests : WorldFixture
             && GameMgr.PcOwn.GetStructureStorage(camp.Id).m_Storage._Cnt == 0));
         Assert.Equal(1, pc.Rank);                                            // 420 trophies reach the next grade of the rank table
         Assert.True(Run(() => GameMgr.PcOwn.Rank == 1));
+
+        ((BattleResultUI)GameMgr.UI.Get("UIBattleResult")).Callback_ReturnClick();   // back in the village, the other camp trains and is boosted
+        Assert.True(Run(() => GameMgr.ProcGame.IsMode(ProcGame.Step.NormalMode)));
+        Touch(campB, "ActionBtn");
+        GameObject slot = new GameObject("Slot");                           // the soldier's slot of the camp's list
+        UI_Data unit = slot.AddComponent<UI_Data>(); unit.m_UInt32 = Soldier; unit.m_Bool = true;
+        ((CreatureListUI)GameMgr.UI.Get("UICreatureList")).Callback_CreatureListClick(slot);
+        Assert.True(Run(() => GameMgr.PcOwn.GetStructure(campB.Id, out StructureBase b) && b.IsWorking()));
+        Touch(campB, "BoostBtn");
+        Confirm();
+        Assert.True(Run(() => GameMgr.PcOwn.GetStructureStorage(campB.Id)?.m_Storage._Cnt > 0));
+
+        BattleVersusUI versus = (BattleVersusUI)GameMgr.UI.Get("UIBattleVersus");   // the versus screen counts the win on its gauge
+        GameMgr.ProcGame.m_MainUI.Callback_ClickBattleVersus();
+        UISprite gauge = Field<UISprite>(versus, "m_PerfectRewardGauge");
+        Assert.True(Run(() => versus.IsOpen() && gauge.gameObject.activeSelf && gauge.fillAmount == 1f / GameMgr.PcOwn.BattleRewardCountMax));
+        versus.Callback_ClickEnemy(second.No);                               // a second rival, its hall where the first one's stood
+        versus.Callback_ClickScoutBtn();
+        Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Scout && !GameMgr.Loading.IsClosed(), 30));
+        BattleUI ui = GameMgr.ProcGame.m_BattleUI;
+        ui.Callback_Scout_Attack();
+        Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Normal && GameMgr.Battle.IsPlayBattleState(), 30));
+        Assert.True(GameMgr.PcOther.GetStructure(second.Structures[0].Id, out StructureBase hall));
+        ui.Callback_Unit(ui.NormalUI.m_Unit[0]);
+        GameMgr.Battle.StartCoroutine(GameMgr.Battle.DropBattleCreature(GameMgr.Terrain.m_DropAreaRightCollider.bounds.center, BattleMgr.DropAreaType.Right));
+        Assert.True(Run(() => GameMgr.Battle.m_BattleCreatureMap.Count > 0));  // the first unit lands
+        Assert.Equal(hall.m_StatPoint.GetMaxHP(), hall.m_nHP);                // the rival's village whole: the first battle's units left the field
+        ui.Callback_BattleBackReady();                                       // the back button, then its give-up
+        ui.Callback_BattleBackAction();
+        BattlesArea.Book book = BattlesArea.Of(m_Server.World);
+        Assert.True(Run(() => book.History.Any(b => b.DefNo == second.No), 30));
+        Assert.Equal((byte)BattleResultType.Defeat, book.History.Last().Result);
     }
 
     [Fact]
@@ -118,6 +158,7 @@ public class BattleTests : WorldFixture
         Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Replay && GameMgr.PcOther.GetStructure(target.Structures[0].Id, out hall), 30));
         Assert.False(hall.IsDie());
         Assert.True(Run(() => GameMgr.Battle.m_BattleCreatureMap.Values.Count(b => b.m_CreatureBase.m_Info._TID == Soldier) == 5, 30));   // the recorded drop lands them
+        Assert.Equal(5, GameMgr.PcOwn.DicCreature.Values.Count(c => c.m_bLoad && c.m_ObjectBase.m_Info._TID == Soldier && c.m_ObjectBase.gameObject.activeInHierarchy));   // and only them
         Assert.True(Run(() => hall.IsDie(), 30));                              // the recorded destruction plays back
     }
 }

@@ -68,8 +68,9 @@ public abstract class WorldFixture : IDisposable
     {
         BattleUI ui = GameMgr.ProcGame.m_BattleUI;
         ui.Callback_Scout_Attack();
-        if (GameMgr.ProcGame.m_eBattleType == BattleType.GuildRaid || GameMgr.ProcGame.m_eBattleType == BattleType.GuildWar) ui.MsgCB_AttackClickOK();   // the confirmation box's OK
+        if (GameMgr.ProcGame.m_eBattleType == BattleType.GuildRaid || GameMgr.ProcGame.m_eBattleType == BattleType.GuildWar) Confirm();   // the confirmation box's OK
         Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Normal && GameMgr.Battle.IsPlayBattleState(), 30));
+        Assert.True(ui.NormalUI.m_BattleTimer.activeInHierarchy && ui.NormalUI.m_Unit[0].activeInHierarchy, "the fight's battle screen (timer, unit bar) is not shown");
         Assert.True(GameMgr.PcOther.GetStructure(hallId, out StructureBase hall));
         BoxCollider box = area == BattleMgr.DropAreaType.Left ? GameMgr.Terrain.m_DropAreaLeftCollider
             : area == BattleMgr.DropAreaType.Right ? GameMgr.Terrain.m_DropAreaRightCollider : GameMgr.Terrain.m_DropAreaFrontCollider;
