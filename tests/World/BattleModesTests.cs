@@ -9,7 +9,7 @@ using Xunit;
 [Collection("Player")]
 public class BattleModesTests : WorldFixture
 {
-    const uint HeroCamp = 65100, Cannon = 64000, Camp = 63100, Soldier = 10100, GuildCastle = 70000;
+    const uint Cannon = 64000, Camp = 63100, Soldier = 10100, GuildCastle = 70000;
     const ushort OccupationBox = 42000, LeagueBox = 42001, GuildWarBox = 42002, GuildRaidBox = 42003;
     /// <summary>The war's and the raid's time in their tests: room for their fight, then they end.</summary>
     const uint WarSec = 60, RaidSec = 70;
@@ -27,7 +27,7 @@ public class BattleModesTests : WorldFixture
     {
         return EnterVillage(p =>
         {
-            Add(p, HeroCamp, 1, 10, 10); Add(p, GuildCastle, 1, 20, 20);
+            Add(p, GuildCastle, 1, 20, 20);
             Structure camp = Add(p, Camp, 1, 4, 4); camp.StorageTid = Soldier; camp.StorageCnt = 5;
             setup?.Invoke(p);
         });
@@ -80,7 +80,7 @@ public class BattleModesTests : WorldFixture
     [Fact]
     public void DefenceRound_FromTheAlarmTap_WaveLandsAndTheCannonFires_HallStandsAndATryIsUsed()
     {
-        Pc pc = EnterVillage(p => { Add(p, HeroCamp, 1, 30, 30); Add(p, Cannon, 1, 17, 20); });
+        Pc pc = EnterVillage(p => Add(p, Cannon, 1, 17, 20));
         ulong gold = pc.Money[0];
         CreatureBase alarm = null;                                           // the defence event told at login walks in its alarm creature
         Assert.True(Run(() => GameMgr.PcOwn.GetCreature((ushort)CreatureType.DefenceScout, out alarm)));
@@ -171,6 +171,7 @@ public class BattleModesTests : WorldFixture
         field.Callback_ClickSubWindowScoutBtn();
 
         BattleRecord rec = FightScouted(foe.Structures[0].Id, pc);
+        Assert.False(GameMgr.Message.IsActivatedMessageBox(), "a message box is left open (the ready's battle type unknown)");
         Assert.Equal((byte)BattleResultType.Victory, rec.Result);
         Assert.Equal(BattlesArea.WarPointsPerRate, GuildBattles.Of(m_Server.World).WarPoints(ours.No));
         Assert.Equal(trophy, pc.Trophy[0]);
@@ -227,7 +228,7 @@ public class BattleModesTests : WorldFixture
         GameMgr.ObjectSelector.Select(hall);
         ui.Callback_Scout_Back();                                            // leaving the scout keeps the marks
         Assert.True(Run(() => GameMgr.ProcGame.IsMode(ProcGame.Step.NormalMode) && state.Bases[0].Marks.Contains((1, 1))));
-        Assert.True(Run(() => raid.IsOpen() && GameMgr.Guild.GuildRaidFieldInfo != null));   // back on the raid's field: scouted again, the camp shows the marks
+        Assert.True(Run(() => raid.IsOpen() && GameMgr.Guild.GuildRaidFieldInfo != null && !GameMgr.Loading.IsClosed()));   // back on the raid's field, the doors open: scouted again, the camp shows the marks
         Assert.True(Run(() => { raid.Callback_SelectObject(RaidCamp); return raid.RaidStagePopupTID == RaidCamp; }));
         raid.Callback_RSP_Scout();
         Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Scout && GameMgr.PcOther.GetStructure(1, out hall)

@@ -5,6 +5,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using GameServerStandIn;
+using UnityEngine;
 using Xunit;
 
 [Collection("Player")]
@@ -14,6 +15,8 @@ public class BattleTests : WorldFixture
     const ulong BattleCost = 20;                 // a level-1 PC's versus: TablePcLvUp's BattleStartReqGold
     const uint RaceSkillHall = 66000, RaceSkill = 900001, ElfCannon = 164000;
     const int RaceSkillMana = 10;                // the race skill hall's Capacity at level 1, the race skill's MP
+
+    static T Field<T>(object o, string name) => (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
 
     /// <summary>Fights the scouted target from the scout screen until its units fell the enemy hall, which ends the battle; returns the server's record of the battle.</summary>
     BattleRecord FightScouted(ushort hallId, Pc pc, System.Action fighting = null)
@@ -38,6 +41,8 @@ public class BattleTests : WorldFixture
         Assert.True(Run(() => versus.IsOpen() && trophies.text == pc.Trophy[0].ToString()));   // shown once the rivals' buffs are in
         versus.Callback_ClickEnemy(target.No);
         versus.Callback_ClickScoutBtn();
+        BattleUI ui = GameMgr.ProcGame.m_BattleUI;                           // the versus battle screen's opponent panel
+        Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Scout && Field<GameObject>(ui, "m_PcInfo").activeSelf && Field<UILabel>(ui, "m_PcName").text == target.Name, 30));
         return FightScouted(target.Structures[0].Id, pc, fighting);
     }
 
@@ -88,8 +93,11 @@ public class BattleTests : WorldFixture
         target.Trophy[0] = 100; target.Money[0] = 2000;
         target.Structures[0].Z = 4;                                          // the hall near the left drop area
         Add(target, ElfCannon, 1, 23, 8);                                    // a cannon beside it, in range of the units at the hall
-        Pc pc = EnterWithArmy(p => { p.Trophy[0] = 390; p.AttackHeroTid = Hero; Add(p, RaceSkillHall, 1, 16, 16); });   // the hero fights beside the soldiers
-        Structure camp = pc.Structures.Find(s => s.Tid == Camp);
+        Pc second = OtherPc("member:second", 2, "Second");
+        second.Structures[0].Z = 4;
+        Structure campB = null;
+        Pc pc = EnterWithArmy(p => { p.Trophy[0] = 390; p.AttackHeroTid = Hero; Add(p, RaceSkillHall, 1, 16, 16); campB = Add(p, Camp, 1, 4, 10); p.Money[0] = 5000; p.Account.Cash = 1000; });   // the hero fights beside the soldiers
+        Structure camp = pc.Structures.Find(s => s.Tid == Camp && s.StorageCnt > 0);
         int trophy = pc.Trophy[0];
         ulong gold = pc.Money[0];
 
@@ -117,7 +125,37 @@ public class BattleTests : WorldFixture
         Assert.True(badge.gameObject.activeSelf);                            // the main screen's mark: two rewards to take
         Assert.Equal("2", badge.Find("PopupCount").GetComponent<UILabel>().text);
         Assert.True(HeroDropped(rec, pc));
-        ReturnToTheVillage();
+
+        ReturnToTheVillage();                                                // back in the village, the other camp trains and is boosted
+        Touch(campB, "ActionBtn");
+        GameObject slot = new GameObject("Slot");                           // the soldier's slot of the camp's list
+        UI_Data unit = slot.AddComponent<UI_Data>(); unit.m_UInt32 = Soldier; unit.m_Bool = true;
+        ((CreatureListUI)GameMgr.UI.Get("UICreatureList")).Callback_CreatureListClick(slot);
+        Assert.True(Run(() => GameMgr.PcOwn.GetStructure(campB.Id, out StructureBase b) && b.IsWorking()));
+        Touch(campB, "BoostBtn");
+        Confirm();
+        Assert.True(Run(() => GameMgr.PcOwn.GetStructureStorage(campB.Id)?.m_Storage._Cnt > 0));
+
+        BattleVersusUI versus = (BattleVersusUI)GameMgr.UI.Get("UIBattleVersus");   // the versus screen counts the win on its gauge
+        GameMgr.ProcGame.m_MainUI.Callback_ClickBattleVersus();
+        UISprite gauge = Field<UISprite>(versus, "m_PerfectRewardGauge");
+        Assert.True(Run(() => versus.IsOpen() && gauge.gameObject.activeSelf && gauge.fillAmount == 1f / GameMgr.PcOwn.BattleRewardCountMax));
+        versus.Callback_ClickEnemy(second.No);                               // a second rival, its hall where the first one's stood
+        versus.Callback_ClickScoutBtn();
+        Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Scout && !GameMgr.Loading.IsClosed(), 30));
+        BattleUI ui = GameMgr.ProcGame.m_BattleUI;
+        ui.Callback_Scout_Attack();
+        Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Normal && GameMgr.Battle.IsPlayBattleState(), 30));
+        Assert.True(GameMgr.PcOther.GetStructure(second.Structures[0].Id, out StructureBase hall));
+        ui.Callback_Unit(ui.NormalUI.m_Unit[0]);
+        GameMgr.Battle.StartCoroutine(GameMgr.Battle.DropBattleCreature(GameMgr.Terrain.m_DropAreaRightCollider.bounds.center, BattleMgr.DropAreaType.Right));
+        Assert.True(Run(() => GameMgr.Battle.m_BattleCreatureMap.Count > 0));  // the first unit lands
+        Assert.Equal(hall.m_StatPoint.GetMaxHP(), hall.m_nHP);                // the rival's village whole: the first battle's units left the field
+        ui.Callback_BattleBackReady();                                       // the back button, then its give-up
+        ui.Callback_BattleBackAction();
+        BattlesArea.Book book = BattlesArea.Of(m_Server.World);
+        Assert.True(Run(() => book.History.Any(b => b.DefNo == second.No), 30));
+        Assert.Equal((byte)BattleResultType.Defeat, book.History.Last().Result);
     }
 
     [Fact]
@@ -175,6 +213,7 @@ public class BattleTests : WorldFixture
         Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Replay && GameMgr.PcOther.GetStructure(target.Structures[0].Id, out hall), 30));
         Assert.False(hall.IsDie());
         Assert.True(Run(() => GameMgr.Battle.m_BattleCreatureMap.Values.Count(b => b.m_CreatureBase.m_Info._TID == Soldier) == 5, 30));   // the recorded drop lands them
+        Assert.Equal(5, GameMgr.PcOwn.DicCreature.Values.Count(c => c.m_bLoad && c.m_ObjectBase.m_Info._TID == Soldier && c.m_ObjectBase.gameObject.activeInHierarchy));   // and only them
         Assert.True(Run(() => hall.IsDie(), 30));                              // the recorded destruction plays back
     }
 }

@@ -191,7 +191,7 @@ public class VillageTests : WorldFixture
     public void TheInfoAndUpgradeScreens_ShowEachKindsFigures()
     {
         Structure mine = null, camp = null, lab = null, heroCamp = null;
-        Village(p => { mine = Add(p, GoldMine, 1, 4, 4); camp = Add(p, 63100, 1, 10, 4); lab = Add(p, 67000, 1, 4, 10); heroCamp = Add(p, 65100, 1, 10, 10); });
+        Village(p => { mine = Add(p, GoldMine, 1, 4, 4); camp = Add(p, 63100, 1, 10, 4); lab = Add(p, 67000, 1, 4, 10); heroCamp = p.Structures.Find(s => s.Tid == 65100); });   // the hero camp comes with the PC
         StructureUpgradeUI ui = (StructureUpgradeUI)GameMgr.UI.Get("UIStructureUpgrade");
         var figures = new (Structure s, IconStatKind kind, string figure, bool upgrade)[]
         {
