@@ -123,6 +123,15 @@ public class SocialTests : ScreenTestBase
         army.Callback_ClickRemoveOK();
         Assert.True(Run(() => GameMgr.Guild.GuildArmyList.Single()._Cnt == 1));
         Assert.Equal(1, Social.Of(m_Server.World).CastleUnits[pc.No].Single().cnt);
+
+        uint cash = pc.Account.Cash;
+        GameMgr.UI.Open("UIGuildRequestArmy");                             // asked again within the cool time: the boost's cash, then the text
+        army.Callback_ClickReqBtn();
+        box = GameMgr.Message.GetMessgeBox().GetComponent<MessageBox>();
+        box.Callback_Button1_Click(box.m_Parameters);
+        box = GameMgr.Message.GetMessgeBox().GetComponent<MessageBox>();
+        box.Callback_Button1_Click(box.m_Parameters);
+        Assert.True(Run(() => pc.Account.Cash < cash && GameMgr.PcOwn.PcCash == pc.Account.Cash));   // the server takes the time left's cash
         applicantDevice.Destroy();
         allyDevice.Destroy();
     }
@@ -368,6 +377,7 @@ public class SocialTests : ScreenTestBase
         Assert.Equal(hunters.No, GameMgr.Guild.MyGuildInfoEx._GuildNo);
         Assert.Equal(2, GameMgr.Guild.MyGuildInfoEx._MemberCnt);
         Assert.Equal(10100u, GameMgr.Guild.GuildArmyList.Single()._Tid);
+        Assert.True(GameMgr.Guild.ReqArmyRemainTime > 0);                  // the army request's cool time, kept by the server
         Assert.True(GameMgr.Event.GetEventInfos(GameEventType.FreeTime, out _));
     }
 

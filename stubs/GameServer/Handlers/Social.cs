@@ -48,6 +48,8 @@ namespace GameServerStandIn
         public readonly Dictionary<long, (uint tid, DateTime end)> Buffs = new Dictionary<long, (uint, DateTime)>();
         /// <summary>PC number -> the units in its guild castle, given by other members (unit TID, level, count).</summary>
         public readonly Dictionary<long, List<(uint tid, byte lv, int cnt)>> CastleUnits = new Dictionary<long, List<(uint, byte, int)>>();
+        /// <summary>PC number -> when the cool time of its last army request ends.</summary>
+        public readonly Dictionary<long, DateTime> UnitRequestWait = new Dictionary<long, DateTime>();
         uint m_NextGuildNo = 1;
 
         public Guild GuildOf(Pc pc) => pc == null ? null : Guilds.FirstOrDefault(g => g.Members.ContainsKey(pc.No));
@@ -246,7 +248,11 @@ namespace GameServerStandIn
 
         // ---- army requests -------------------------------------------------------------------------------------
 
-        /// <summary>A member with a guild castle asks the guild for units, up to the castle's capacity (unit cost); the request shows in the guild chat.</summary>
+        /// <summary>
+        /// A member with a guild castle asks the guild for units, up to the castle's capacity (unit cost); the request shows
+        /// in the guild chat. The next request waits the cool time (contents option 122), or costs the cash of the time
+        /// left, as the castle screen's boost prices it.
+        /// </summary>
         static void UnitRequestPost(Client c, PacketReader r, Pc pc)
         {
             string text = r._Reader.Str(Define.GUILD_UNIT_REQUEST_MSG_MAX);
@@ -254,6 +260,13 @@ namespace GameServerStandIn
             {
                 LvStatRow castle = Castle(pc).stat;
                 if (castle == null) { c.Nak(r._ID, ErrNoCastle); return; }
+                Social s = Social.Of(c.World);
+                uint coolTime = (uint)c.World.ContentsOptions[(int)ContentsOptionGuildKind.TowerUnitRequestCoolTimeSec];
+                uint wait = s.UnitRequestWait.TryGetValue(pc.No, out DateTime end) ? VillageArea.Remain(end) : 0;
+                uint cash = wait <= Economy.Of(c.World).FreeTime ? 0 : StructureArea.TimeCash(c.World, wait, coolTime, 1);
+                if (!StructureArea.PayCash(pc, cash)) { c.Nak(r._ID, StructureArea.Err.NotEnoughCash); return; }
+                if (cash > 0) EconomyArea.SendCash(c, pc);
+                s.UnitRequestWait[pc.No] = DateTime.UtcNow.AddSeconds(coolTime);
                 int held = Social.Of(c.World).CastleUnits.TryGetValue(pc.No, out var units) ? units.Sum(u => UnitCost(u.tid) * u.cnt) : 0;
                 g.UnitRequests[pc.No] = new UnitRequest { Max = (byte)Math.Min(byte.MaxValue, castle.Capacity), Curr = (byte)Math.Min(byte.MaxValue, held), Text = text };
                 g.Chat.RemoveAll(l => l.kind == (byte)ChatGuildKind.UnitReq && l.pc == pc);
@@ -296,8 +309,8 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// The units in a PC's guild castle (the donors' gifts) and how many times the asker gave to its open request
-        /// (the support dialog's count); no request cool time is kept.
+        /// The units in a PC's guild castle (the donors' gifts), the seconds left of its request cool time, and how many
+        /// times the asker gave to its open request (the support dialog's count).
         /// </summary>
         static void CastleUnitsInfo(Client c, PacketReader r, Pc pc)
         {
@@ -308,7 +321,7 @@ namespace GameServerStandIn
             s.GuildOf(pc)?.UnitRequests.TryGetValue(target, out q);
             c.Reply(r, w =>
             {
-                w.Write(target); w.Write(0);
+                w.Write(target); w.Write((int)(s.UnitRequestWait.TryGetValue(target, out DateTime end) ? VillageArea.Remain(end) : 0));
                 w.Write((byte)(q == null ? 0 : q.Donors.Count(d => d == pc.No)));
                 w.Write((byte)units.Count);
                 foreach (var u in units) { w.Write(u.tid); w.Write(u.lv); w.Write(u.cnt); }
