@@ -186,9 +186,11 @@ public class BattleModesTests : WorldFixture
         Assert.Equal(BattlesArea.WarPointsPerRate, GameMgr.PcOwn.m_RankingGuildInfos[(int)RankingGuildType.GuildWar][0]._Value);
         GameMgr.UI.Get("UIBattleRanking").Close();
 
-        Assert.True(Run(() => GameMgr.Guild.GuildWarState == GuildWarStateType.End, WarSec));   // the war's time is up: ours won
+        Assert.True(Run(() => GameMgr.Guild.GuildWarState == GuildWarStateType.None, WarSec));   // the war's time is up: ours won, the war is over
         Collect(GuildWarBox, box => box.Callback_OK());
         Assert.Equal(gold + 500, pc.Money[0]);                               // the war's reward row
+        GameMgr.ProcGame.m_MainUI.Callback_ClickBattleGuildWar();            // the war button opens the apply form again
+        Assert.True(Run(() => request.IsOpen() && Member<UnityEngine.GameObject>(request, "m_Request").activeSelf));
     }
 
     [Fact]

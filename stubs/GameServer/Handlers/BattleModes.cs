@@ -271,10 +271,14 @@ namespace GameServerStandIn
             TellMembers(server, war.Guilds, (x, m) => { WarState(x, m); RewardBoxes.WarInfo(x, m); });
         }
 
-        /// <summary>The state of the PC's guild: seeking a rival with its applied members, at war, after a war, or none.</summary>
+        /// <summary>
+        /// The state of the PC's guild: seeking a rival with its applied members, at war, at its time's end until the server
+        /// ends it, or none; a war ended is over (the client shows its result on the step from the battle to none), and the
+        /// guild may apply again.
+        /// </summary>
         static void WarState(Client c, Pc pc) => c.Send((ushort)SgTrGameGuildWar.eSgTrGameGuildWarStateNtf, w =>
         {
-            GuildWar war = WarOf(c, pc);
+            GuildWar war = WarOf(c, pc) is GuildWar at && !at.Ended ? at : null;
             Guild g = Social.Of(c.World).GuildOf(pc);
             long[] applied = g != null && GuildBattles.Of(c.World).Applied.TryGetValue(g.No, out long[] a) ? a : null;
             w.Write((byte)(applied != null ? GuildWarStateType.Seek : war == null ? GuildWarStateType.None : war.InBattle ? GuildWarStateType.Battle : GuildWarStateType.End));
