@@ -43,7 +43,8 @@ public class FSMSystem
 
     /// <summary>
     /// Follows the transition from the current state: leaves it and enters the state it leads to.
-    /// A transition the current state does not have changes nothing.
+    /// A transition the current state does not have changes nothing, but death (the die state's id, as CreatureBase.SetDead
+    /// and the states' TR_DIE give it) leads from every state to the die state, which the hero's and boss's states don't list.
     /// </summary>
     public void PerformTransition(int transition)
     {
@@ -52,6 +53,7 @@ public class FSMSystem
             return;
         }
         int id = m_CurrentState.GetOutputState(transition);
+        if (id == FSMState.s_NullTransition && transition == FSMState.StateTable.ST_DIE && m_CurrentState.ID != transition) id = transition;
         if (id == FSMState.s_NullTransition)
         {
             return;

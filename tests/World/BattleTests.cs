@@ -13,7 +13,7 @@ public class BattleTests : WorldFixture
 {
     const uint Camp = 63100, Soldier = 10100, Hero = 12000;
     const ulong BattleCost = 20;                 // a level-1 PC's versus: TablePcLvUp's BattleStartReqGold
-    const uint RaceSkillHall = 66000, RaceSkill = 900001, ElfCannon = 164000;
+    const uint RaceSkillHall = 66000, RaceSkill = 900001, ElfCannon = 164000, HumanCannon = 64000;
     const int RaceSkillMana = 10;                // the race skill hall's Capacity at level 1, the race skill's MP
 
     static T Field<T>(object o, string name) => (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
@@ -186,9 +186,14 @@ public class BattleTests : WorldFixture
     {
         Pc target = OtherPc("member:target", 1, "Target");
         target.Structures[0].Z = 4;
+        foreach (byte x in new byte[] { 17, 23 }) Add(target, HumanCannon, 2, x, 8);   // cannons beside the hall: the hero, there first, falls
         Pc pc = EnterVillage(p => { p.Structures[0].Lv = 2; p.AttackHeroTid = 112000; Structure camp = Add(p, 163100, 1, 4, 4); camp.StorageTid = 110100; camp.StorageCnt = 5; }, 2);
         Assert.True(HeroDropped(WinAgainst(target, pc), pc));
+        Assert.Equal((byte)HeroState.Dead, pc.Heroes.Find(h => h.Tid == 112000).State);   // fallen: it waits for its revival
         ReturnToTheVillage();
+        Assert.True(Run(() => GameMgr.PcOwn.m_AtkHeroInfo._State == (byte)HeroState.Dead));
+        StructureHeroCamp heroCamp = GameMgr.PcOwn.GetHeroCampStructure();
+        Assert.True(Run(() => !heroCamp.m_HeroCreature.gameObject.activeSelf && Field<bool>(heroCamp, "m_bShowReviveIcon")));   // the fallen hero left the field; its camp offers the revival
     }
 
     [Fact]
