@@ -25,6 +25,7 @@ namespace GameServerStandIn
     {
         public uint Tid; public byte Lv = 1; public uint Piece; public byte[] SkillLv = { 1, 1, 1, 1 }; public ushort DefenceStructureNo;
         public byte State; public DateTime RevivalEnd;   // HeroState: fallen in a battle (Dead), reviving until RevivalEnd (Revival)
+        public ulong[] RevivalPaid;                       // the money the revival took (a cancel gives it back; cash paid for a lack is not)
     }
 
     /// <summary>A hero request (TableHeroRequest row) offered to a PC: state 0 offered, 1 running until End; its result is fixed at the start.</summary>

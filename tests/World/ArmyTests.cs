@@ -176,7 +176,7 @@ public class ArmyTests : WorldFixture
     /// <summary>
     /// The attack hero fell in a battle: the main screen's train starts its revival for its level's money; it comes back when
     /// its time is up, or sooner for cash from the hero camp's boost (after a cancel that gave the money back) or the main
-    /// screen's cash train.
+    /// screen's cash train (with too little gold for the revival: the gold held and cash for the rest).
     /// </summary>
     [Theory]
     [InlineData(Revival.ByTime)]
@@ -185,7 +185,8 @@ public class ArmyTests : WorldFixture
     public void FallenAttackHero_TrainedFromTheMainScreen_IsRevived(Revival way)
     {
         Structure camp = null;
-        Pc pc = EnterVillage(p => { p.AttackHeroTid = Hero; p.Heroes[0].State = (byte)HeroState.Dead; camp = p.Structures.Find(s => s.Tid == HeroCamp); });
+        bool shortOfGold = way == Revival.ByCashFromTheMainScreen;
+        Pc pc = EnterVillage(p => { p.AttackHeroTid = Hero; p.Heroes[0].State = (byte)HeroState.Dead; camp = p.Structures.Find(s => s.Tid == HeroCamp); if (shortOfGold) p.Money[0] = 40; });
         Hero hero = pc.Heroes[0];
         TableObjectLvStatData level = GameMgr.TableObjectLvStat.Get(Hero + 1);
         ulong gold = pc.Money[0];
@@ -197,10 +198,12 @@ public class ArmyTests : WorldFixture
         {
             GameMgr.ProcGame.m_MainUI.Callback_Train_Click();
             Confirm();                                                           // the reinforcement box's OK
+            if (shortOfGold) Confirm();                                          // the buy-resource box's OK
             Assert.True(Run(() => GameMgr.PcOwn.m_AtkHeroInfo._State == (byte)HeroState.Revival && GameMgr.PcOwn.m_AtkHeroInfo._RevivalTime > 0));
-            Assert.Equal(((byte)HeroState.Revival, gold - level.ReqMoney[0]), (hero.State, pc.Money[0]));
+            Assert.Equal(((byte)HeroState.Revival, gold - System.Math.Min(gold, level.ReqMoney[0])), (hero.State, pc.Money[0]));
         }
         Train();
+        if (shortOfGold) Assert.Equal(cash - StructureArea.MoneyCash(m_Server.World, new[] { level.ReqMoney[0] - gold, 0ul, 0ul }), pc.Account.Cash);
         if (way == Revival.ByTheCampsBoost)
         {
             Touch(camp, "CancelBtn");                                            // the reviving camp's menu

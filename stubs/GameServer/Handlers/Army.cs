@@ -89,7 +89,10 @@ namespace GameServerStandIn
 
         // ---- revival: a hero fallen in a battle comes back for its level row's ReqMoney after its BuildTime, or sooner for cash ----
 
-        /// <summary>A fallen hero's revival starts: its level row's ReqMoney is paid (the money held; the flag asks cash for what is missing) and its BuildTime runs.</summary>
+        /// <summary>
+        /// A fallen hero's revival starts: its level row's ReqMoney is paid and its BuildTime runs. A flag (1 from the main screen's
+        /// cash box, 5 from the hero camp's) pays the money held and the rest in cash, priced as the structures price it.
+        /// </summary>
         static void RevivalStart(Client c, PacketReader r, Pc pc)
         {
             uint tid = r._Reader.ReadUInt32(); byte flag = r._Reader.ReadByte();
@@ -97,8 +100,13 @@ namespace GameServerStandIn
             LvStatRow st = hero == null ? null : ObjectTables.Stat(tid, hero.Lv);
             if (st == null) { c.Nak(r._ID, Err.NoHero, tid); return; }
             if (hero.State != (byte)HeroState.Dead) { c.Nak(r._ID, Err.HeroBusy, tid); return; }
-            if (!StructureArea.Pay(pc, st.ReqMoney)) { c.Nak(r._ID, StructureArea.Err.NotEnoughMoney, tid); return; }
+            uint cash = 0;
+            ulong[] money = StructureArea.MoneyPart(c.World, pc, st.ReqMoney, flag == 0 ? (byte)0 : (byte)CashUseFlag.FlagLackMoney, ref cash);
+            if (!StructureArea.PayCash(pc, cash)) { c.Nak(r._ID, StructureArea.Err.NotEnoughCash, tid); return; }
+            if (!StructureArea.Pay(pc, money)) { c.Nak(r._ID, StructureArea.Err.NotEnoughMoney, tid); return; }
             SendMoney(c, pc);
+            if (cash > 0) EconomyArea.SendCash(c, pc);
+            hero.RevivalPaid = money;
             hero.State = (byte)HeroState.Revival; hero.RevivalEnd = DateTime.UtcNow.AddSeconds(st.BuildTime);
             c.Reply(r, w => { w.HeroInfo(hero); w.Write(flag); });
         }
@@ -121,14 +129,14 @@ namespace GameServerStandIn
             c.Reply(r, w => { w.HeroInfo(hero); w.Write(true); });
         }
 
-        /// <summary>A cancelled revival gives its ReqMoney back; the hero stays fallen.</summary>
+        /// <summary>A cancelled revival gives the money it took back; the hero stays fallen.</summary>
         static void RevivalCancel(Client c, PacketReader r, Pc pc)
         {
             uint tid = r._Reader.ReadUInt32();
             Hero hero = Owned(pc, tid);
             if (hero == null) { c.Nak(r._ID, Err.NoHero, tid); return; }
             if (hero.State != (byte)HeroState.Revival) { c.Nak(r._ID, Err.HeroBusy, tid); return; }
-            ulong[] refund = ObjectTables.Stat(tid, hero.Lv)?.ReqMoney ?? new ulong[3];
+            ulong[] refund = hero.RevivalPaid ?? ObjectTables.Stat(tid, hero.Lv)?.ReqMoney ?? new ulong[3];
             for (int i = 0; i < 3; i++) pc.Money[i] += refund[i];
             hero.State = (byte)HeroState.Dead; hero.RevivalEnd = default;
             SendMoney(c, pc);
