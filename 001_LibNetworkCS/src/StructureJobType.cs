@@ -10,7 +10,6 @@ public enum StructureJobType : byte
     UnitUpgrade,
     UNIT_UPGRADE = UnitUpgrade,
     UPGRADE = UnitUpgrade,
-    Upgrade = UnitUpgrade,
     BuffUpgrade,
     BUFF_UPGRADE = BuffUpgrade,
     UPGRADEGBFAC = BuffUpgrade,
@@ -32,6 +31,7 @@ public enum StructureJobType : byte
     Max,
     Produce = UnitTrain,
     Receive = HeroLvUp,
+    Upgrade = HeroLvUp,     // the hero level-up push (NotificationMgr.UpdateNoticeData)
     Cooking = 13,
     Hall = 14,
     MainCamp = 15,

@@ -235,6 +235,7 @@ public class ArmyTests : WorldFixture
         list.Callback_HeroListClick(Slot(Hero));
         list.Callback_HeroLevelUpClick();                                         // for fire runes, in its time
         Assert.True(Run(() => hall.JobType == (byte)StructureJobType.HeroLvUp));
+        Assert.True(Run(() => GameMgr.Notification.HaveReservedInfo(NotificationMgr.PushType.Normal, (int)NotificationMgr.PushNormalKind.UpgradeHero)));   // the "level up done" push
         GameMgr.ProcGame.m_MainUI.Callback_ClickBattleVersus();                   // meanwhile on the versus map, a full screen: the hall is out of sight
         Assert.True(Run(() => GameMgr.UI.Get("UIBattleVersus").IsOpen()));
 
@@ -242,6 +243,7 @@ public class ArmyTests : WorldFixture
         Assert.True(Run(() => Field<System.Collections.Generic.List<NoticeMessageUI>>(GameMgr.Message, "m_NoticeMessageList").Exists(n => Field<UILabel>(n, "m_Text").text == notice),
             GameMgr.TableObjectLvStat.Get(Hero + 2).UpgradeTime + 10));
         Assert.Equal(2, pc.Heroes.Find(h => h.Tid == Hero).Lv);
+        Assert.False(GameMgr.Notification.HaveReservedInfo(NotificationMgr.PushType.Normal, (int)NotificationMgr.PushNormalKind.UpgradeHero));   // taken back at the end
     }
 
     [Fact]
