@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 /// <summary>
 /// Base class of NetworkMgr; the manager keeps its sessions itself. GetString turns a server error
 /// number into the key that TableStringError is looked up by: the name the receive handlers compare
@@ -5,7 +7,7 @@
 /// </summary>
 public class Error
 {
-    static readonly System.Collections.Generic.Dictionary<uint, string> s_Names = new System.Collections.Generic.Dictionary<uint, string>
+    static readonly Dictionary<uint, string> s_Names = new Dictionary<uint, string>
     {
         { 2, "eErrUser_Duplication" },          // the account logged in on another connection
         { 505, "eErrMail_AlreadyDeleted" },     // the mail to take is gone (taken, deleted or expired)

@@ -2270,7 +2270,7 @@ public class PcOwnMgr : PcBaseMgr
         }
 
 
-        // The attack hero counts as empty when fallen (no revival started) and as producible while reviving.
+        // The attack hero counts as empty when idle and as producible while reviving.
         if (m_AtkHeroInfo != null)
         {
             if (m_AtkHeroInfo._State == (byte)HeroState.Idle)
@@ -2647,7 +2647,7 @@ public class PcOwnMgr : PcBaseMgr
                 camp.UpdateAtkHeroCreature(bRevive);
             }
 
-            // A fallen attack hero (no revival started) cancels the train-unit notification.
+            // An idle attack hero cancels the train-unit notification.
             if (m_AtkHeroInfo._State == (byte)HeroState.Idle)
                 GameMgr.Notification.CancleTrainUnit();
         }

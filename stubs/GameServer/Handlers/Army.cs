@@ -136,7 +136,7 @@ namespace GameServerStandIn
             Hero hero = Owned(pc, tid);
             if (hero == null) { c.Nak(r._ID, Err.NoHero, tid); return; }
             if (hero.State != (byte)HeroState.Revival) { c.Nak(r._ID, Err.HeroBusy, tid); return; }
-            ulong[] refund = hero.RevivalPaid ?? ObjectTables.Stat(tid, hero.Lv)?.ReqMoney ?? new ulong[3];
+            ulong[] refund = hero.RevivalPaid ?? new ulong[3];
             for (int i = 0; i < 3; i++) pc.Money[i] += refund[i];
             hero.State = (byte)HeroState.Dead; hero.RevivalEnd = default;
             SendMoney(c, pc);

@@ -54,7 +54,7 @@ namespace GameServerStandIn
 
         static IEnumerable<Pc> Others(Client c, Pc pc) => c.World.Accounts.Values.SelectMany(a => a.Pcs.Values).Where(p => p.No != pc.No);
         static Pc Defender(Client c, BattleRecord rec) => rec.TableTarget ?? PcByNo(c, rec.DefNo);
-        static Pc PcByNo(Client c, long no) => c.World.Accounts.Values.SelectMany(a => a.Pcs.Values).FirstOrDefault(p => p.No == no);
+        internal static Pc PcByNo(Client c, long no) => c.World.Accounts.Values.SelectMany(a => a.Pcs.Values).FirstOrDefault(p => p.No == no);
 
         /// <summary>ReadBattleTarget, with the defender's race village as the map (a map of 0 aborts on the client).</summary>
         static void Target(BinaryWriter w, Pc t, byte result = 0, uint map = 0)

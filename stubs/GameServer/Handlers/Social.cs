@@ -149,8 +149,6 @@ namespace GameServerStandIn
             if (g == null) c.Nak(r._ID, ErrGuildNotFound); else then(g);
         }
 
-        static Pc PcOf(Client c, long no) => c.World.Accounts.Values.SelectMany(a => a.Pcs.Values).FirstOrDefault(p => p.No == no);
-
         /// <summary>A master or an elder.</summary>
         static bool Manages(Guild g, Pc pc) => g.Members[pc.No] >= (byte)GuildMemberGrade.Elder;
 
@@ -456,7 +454,7 @@ namespace GameServerStandIn
             bool accept = r._Reader.ReadBoolean();
             InGuild(c, r, pc, g =>
             {
-                Pc p = PcOf(c, no);
+                Pc p = BattlesArea.PcByNo(c, no);
                 if (!Manages(g, pc) || p == null || !g.JoinQueue.Remove(no)) { c.Nak(r._ID, ErrNoJoinRequest); return; }
                 g.Chat.RemoveAll(l => l.kind == (byte)ChatGuildKind.JoinReq && l.pc == p);
                 GuildJoinResult result = !accept ? GuildJoinResult.Reject
@@ -489,7 +487,7 @@ namespace GameServerStandIn
             if (g.Members.Count == 0) { Social.Of(c.World).Guilds.Remove(g); return; }
             AddHistory(c, g, by == null ? GuildHistoryType.Out : GuildHistoryType.KickOut, pc, by == null ? 0 : g.Members[by.No]);
             if (grade != (byte)GuildMemberGrade.Master) return;
-            Pc heir = PcOf(c, g.Members.OrderByDescending(m => m.Value).First().Key);
+            Pc heir = BattlesArea.PcByNo(c, g.Members.OrderByDescending(m => m.Value).First().Key);
             g.Members[heir.No] = grade;
             ToMembers(c, g, (ushort)SgTrGameGuild.eSgTrGameGuildMemberInfoNtf, w => MemberInfo(w, g, heir));
         }
@@ -499,7 +497,7 @@ namespace GameServerStandIn
             long no = r._Reader.ReadInt64();
             InGuild(c, r, pc, g =>
             {
-                Pc p = PcOf(c, no);
+                Pc p = BattlesArea.PcByNo(c, no);
                 if (p == null || !g.Members.TryGetValue(no, out byte grade) || grade >= g.Members[pc.No]) { c.Nak(r._ID, ErrNotAllowed); return; }
                 Leave(c, g, p, pc);
             });
@@ -528,7 +526,7 @@ namespace GameServerStandIn
             InGuild(c, r, pc, g =>
             {
                 byte mine = g.Members[pc.No];
-                Pc p = PcOf(c, no);
+                Pc p = BattlesArea.PcByNo(c, no);
                 if (p == null || !g.Members.TryGetValue(no, out byte old) || old >= mine || grade > mine || grade == old || grade < (byte)GuildMemberGrade.Member)
                 { c.Nak(r._ID, ErrNotAllowed); return; }
                 g.Members[no] = grade;
