@@ -27,9 +27,9 @@ public class VillageTests : WorldFixture
     }
 
     /// <summary>The village entered, with its workers known to the client.</summary>
-    Pc Village(System.Action<Pc> setup = null)
+    Pc Village(System.Action<Pc> setup = null, byte race = 1)
     {
-        Pc pc = EnterVillage(setup);
+        Pc pc = EnterVillage(setup, race);
         Assert.True(Run(() => GameMgr.Worker.m_DicWorkerInfo.Count == pc.Workers.Count));
         return pc;
     }
@@ -58,21 +58,30 @@ public class VillageTests : WorldFixture
         GameMgr.Build.MoveStructureComplete();
     }
 
-    [Fact]
-    public void BuildingAStructure_TakesTheTableCostAndTime()
+    [Theory]
+    [InlineData(1)]
+    [InlineData(2)]
+    [InlineData(3)]
+    public void BuildingEachKindOfTheRacesShop_TakesTheTableCostAndTime(byte race)
     {
-        Pc pc = Village();
-        ulong[] before = (ulong[])pc.Money.Clone();
+        // The mine, hero hall, hero tower, race skill hall, ancient tower lab and guild castle: the race's rows step by 100000
+        uint[] kinds = new uint[] { GoldMine, 65000, 65200, 66000, 67000, 70000 }.Select(k => k + (race - 1u) * 100000).ToArray();
+        Pc pc = Village(p => { for (uint n = 2; n <= kinds.Length; n++) p.Workers.Add(new Worker { Tid = p.Workers[0].Tid, No = n, StructureNo = StructureArea.NoStructure, Default = true }); }, race);
 
-        Structure s = Build(pc, GoldMine, 4, 4);
+        for (int k = 0; k < kinds.Length; k++)
+        {
+            ulong[] before = (ulong[])pc.Money.Clone();
 
-        TableObjectLvStatData stat = GameMgr.TableObjectLvStat.Get(GoldMine + 1);
-        for (int i = 0; i < 3; i++) Assert.Equal(before[i] - stat.ReqMoney[i], pc.Money[i]);
-        Assert.Equal(0, s.Lv);
-        Assert.InRange(StructureArea.Remain(s), stat.BuildTime - 2, stat.BuildTime);
-        Assert.True(Client(s).IsBuilding());
-        Assert.Equal(s.Id, pc.Workers[0].StructureNo);
-        Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == pc.Money[0]));
+            Structure s = Build(pc, kinds[k], 4 + 6 * (k % 4), 4 + 6 * (k / 4));
+
+            TableObjectLvStatData stat = GameMgr.TableObjectLvStat.Get(kinds[k] + 1);
+            for (int i = 0; i < 3; i++) Assert.Equal(before[i] - stat.ReqMoney[i], pc.Money[i]);
+            Assert.Equal(0, s.Lv);
+            Assert.InRange(StructureArea.Remain(s), stat.BuildTime - 2, stat.BuildTime);
+            Assert.True(Client(s).IsBuilding());
+            Assert.Equal(s.Id, pc.Workers[k].StructureNo);
+            Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == pc.Money[0]));
+        }
     }
 
     [Fact]
