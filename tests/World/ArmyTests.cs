@@ -274,26 +274,30 @@ public class ArmyTests : WorldFixture
         Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[2] == pc.Money[2]));
     }
 
-    [Fact]
-    public void AncientTowerLab_MakesATowerFromAncientItems()
+    [Theory]
+    [InlineData(1)]
+    [InlineData(2)]
+    [InlineData(3)]
+    public void AncientTowerLab_MakesATowerFromAncientItems(byte race)
     {
         m_Server.World.ContentsOptions[ServerContents.ANCIENT_TOWER_LAB] = 1;
+        uint raceLab = Lab + (race - 1u) * 100000, raceTower = Tower + (race - 1u) * 100000;   // the race's rows step by 100000
         Structure lab = null;
-        Pc pc = EnterVillage(p => { lab = Add(p, Lab, 1, 4, 4); p.AncientItem[0] = 5; });
+        Pc pc = EnterVillage(p => { lab = Add(p, raceLab, 1, 4, 4); p.AncientItem[0] = 5; p.Tutorials.UnionWith(new uint[] { 1, 2 }); }, race);   // past the Undead greeting
         AncientTowerLabUI screen = Act<AncientTowerLabUI>(lab, "UIAncientTowerLab");
         Assert.True(screen.IsOpen());
 
-        TableObjectLvStatData level1 = GameMgr.TableObjectLvStat.Get(Tower + 1);
+        TableObjectLvStatData level1 = GameMgr.TableObjectLvStat.Get(raceTower + 1);
         screen.Callback_ClickedDetailSlot(level1);                                   // the tower's level-1 row in the lab's list
         Assert.True(Run(() => GameMgr.PcOwn.CurrentAncientItem[0] == 5 - level1.ReqAncientItem[0]));
 
         Structure tower = null;                                                       // the client finishes the job when its time is up
-        Assert.True(Run(() => (tower = pc.Structures.Find(x => x.Tid == Tower)) != null, level1.BuildTime + 10));
+        Assert.True(Run(() => (tower = pc.Structures.Find(x => x.Tid == raceTower)) != null, level1.BuildTime + 10));
         Assert.Equal((ArmyArea.InvisibleFlag, lab.Tid, lab.Id), (tower.StateFlag, tower.ParentTid, tower.ParentId));
         Assert.Equal(0, lab.JobType);
 
         // The lab offers it; its screen's set button puts it in build mode, and the build is confirmed where it stands.
-        Assert.True(Run(() => { GameMgr.PcOwn.GetCanArrangeAncientTowerID(lab.Id, Lab, out ushort id, out _); return id == tower.Id; }));
+        Assert.True(Run(() => { GameMgr.PcOwn.GetCanArrangeAncientTowerID(lab.Id, raceLab, out ushort id, out _); return id == tower.Id; }));
         screen.Close();
         GameMgr.Build.SetLastBuiltPos(10, 10);
         screen = Act<AncientTowerLabUI>(lab, "UIAncientTowerLab");
