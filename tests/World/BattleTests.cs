@@ -52,17 +52,22 @@ public class BattleTests : WorldFixture
         return EnterVillage(p => { p.Structures[0].Lv = 2; Structure camp = Add(p, Camp, 1, 4, 4); camp.StorageTid = Soldier; camp.StorageCnt = 5; setup?.Invoke(p); });
     }
 
-    /// <summary>During the fight: the rival's cannon shoots the units that come in its range; then the battle screen's race skill
-    /// (its slot, then a touch on the hall as ProcGame hands it to SkillMgr) spends the mana of the race skill hall, and a second
-    /// cast beyond the mana left is refused.</summary>
+    /// <summary>During the fight: the rival's cannon shoots the units that come in its range; then the race skill spends the mana.</summary>
     void CannonFiresAndRaceSkillSpendsMana(ushort hallId)
     {
         Assert.True(Run(() => GameMgr.Battle.m_BattleCreatureMap.Values.Any(b => b.m_CreatureBase.m_Own && b.m_CreatureBase.m_nHP < b.m_CreatureBase.m_StatPoint.GetMaxHP())));
+        RaceSkillSpendsMana(hallId, RaceSkill);
+    }
+
+    /// <summary>The battle screen's race skill (its slot, then a touch on the hall as ProcGame hands it to SkillMgr) spends the mana
+    /// of the race skill hall, and a second cast beyond the mana left is refused.</summary>
+    void RaceSkillSpendsMana(ushort hallId, uint skill)
+    {
         BattleUI ui = GameMgr.ProcGame.m_BattleUI;
         UILabel mana = (UILabel)typeof(BattleUI.BattleNormalUI).GetField("m_ManaText", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ui.NormalUI);
         Assert.Equal(RaceSkillMana.ToString(), mana.text);
         ui.Callback_Command(ui.NormalUI.m_Skill[0]);
-        Assert.Equal(RaceSkill, ui.m_SelectSkillTID);
+        Assert.Equal(skill, ui.m_SelectSkillTID);
         Assert.True(GameMgr.PcOther.GetStructure(hallId, out StructureBase hall));
         GameMgr.Skill.UseRaceSkill(ui.m_SelectSkillTID, hall.m_Transform.localPosition);
         Assert.Equal("0", mana.text);
@@ -163,7 +168,7 @@ public class BattleTests : WorldFixture
     {
         Pc target = OtherPc("member:target", 1, "Target");
         target.Structures[0].X = 34;                                         // the hall near the right drop area
-        Pc pc = EnterVillage(p => { Structure camp = Add(p, 263100, 1, 4, 4); camp.StorageTid = 210100; camp.StorageCnt = 5; p.AttackHeroTid = 212000; }, 3);
+        Pc pc = EnterVillage(p => { Structure camp = Add(p, 263100, 1, 4, 4); camp.StorageTid = 210100; camp.StorageCnt = 5; p.AttackHeroTid = 212000; Add(p, 266000, 1, 16, 16); }, 3);
         DialogUI dialog = (DialogUI)GameMgr.UI.Get("UIDialog");              // the tutorial's greeting, read as the player taps through it
         for (uint step = 1; step <= 2; step++)
         {
@@ -175,9 +180,10 @@ public class BattleTests : WorldFixture
 
         GameMgr.ProcGame.SendBattleScouting(BattleType.VERSUS, target.No);
         Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Scout && !GameMgr.Loading.IsClosed(), 30));
-        Assert.True(Fight(target.Structures[0].Id, BattleMgr.DropAreaType.Right));
+        Assert.True(Fight(target.Structures[0].Id, BattleMgr.DropAreaType.Right, fighting: () => RaceSkillSpendsMana(target.Structures[0].Id, 1100001)));   // its race skill hall's mana
         Assert.True(Run(() => BattlesArea.Of(m_Server.World).History.Any(b => b.AtkNo == pc.No && b.Result == (byte)BattleResultType.Victory)));
         Assert.True(HeroDropped(BattlesArea.Of(m_Server.World).History.Last(), pc));
+        Assert.Single(BattlesArea.Of(m_Server.World).History.Last().Events, e => e[2] == (byte)BattleEventType.UseRaceSkill);
         ReturnToTheVillage();                                                // its hero camp came with the PC
     }
 
@@ -187,8 +193,10 @@ public class BattleTests : WorldFixture
         Pc target = OtherPc("member:target", 1, "Target");
         target.Structures[0].Z = 4;
         foreach (byte x in new byte[] { 17, 23 }) Add(target, HumanCannon, 2, x, 8);   // cannons beside the hall: the hero, there first, falls
-        Pc pc = EnterVillage(p => { p.Structures[0].Lv = 2; p.AttackHeroTid = 112000; Structure camp = Add(p, 163100, 1, 4, 4); camp.StorageTid = 110100; camp.StorageCnt = 5; }, 2);
-        Assert.True(HeroDropped(WinAgainst(target, pc), pc));
+        Pc pc = EnterVillage(p => { p.Structures[0].Lv = 2; p.AttackHeroTid = 112000; Structure camp = Add(p, 163100, 1, 4, 4); camp.StorageTid = 110100; camp.StorageCnt = 5; Add(p, 166000, 1, 16, 16); }, 2);
+        BattleRecord rec = WinAgainst(target, pc, () => RaceSkillSpendsMana(target.Structures[0].Id, 1000001));   // its race skill hall's mana
+        Assert.True(HeroDropped(rec, pc));
+        Assert.Single(rec.Events, e => e[2] == (byte)BattleEventType.UseRaceSkill);
         Assert.Equal((byte)HeroState.Dead, pc.Heroes.Find(h => h.Tid == 112000).State);   // fallen: it waits for its revival
         ReturnToTheVillage();
         Assert.True(Run(() => GameMgr.PcOwn.m_AtkHeroInfo._State == (byte)HeroState.Dead));
