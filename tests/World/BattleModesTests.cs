@@ -55,12 +55,15 @@ public class BattleModesTests : WorldFixture
         Assert.True(Run(() => !GameMgr.PcOwn.GetStructure(box, out reward)));
     }
 
-    [Fact]
-    public void RankingScreen_ListsLeagueAndPcsByTrophies_TheLeaguesDailyBoxPays()
+    [Theory]
+    [InlineData(1)]
+    [InlineData(2)]
+    [InlineData(3)]
+    public void RankingScreen_ListsLeagueAndPcsByTrophies_TheLeaguesDailyBoxPays(byte race)
     {
         Pc top = OtherPc("member:top", 2, "Top"); top.Trophy[0] = 900;
         Pc low = OtherPc("member:low", 3, "Low"); low.Trophy[0] = 5;
-        Pc pc = EnterVillage(p => { p.Trophy[0] = 420; p.Rank = 1; });
+        Pc pc = EnterVillage(p => { p.Trophy[0] = 420; p.Rank = 1; p.Tutorials.UnionWith(new uint[] { 1, 2 }); }, race);   // past the Undead greeting; each race's league box (GlobalValue.s_VersusRankRewardTID)
         ulong gold = pc.Money[0];
 
         BattleRankingUI ranking = (BattleRankingUI)GameMgr.UI.Get("UIBattleRanking");
