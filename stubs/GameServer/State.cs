@@ -66,6 +66,7 @@ namespace GameServerStandIn
         public Dictionary<uint, (byte step, ulong progress)> Achieves = new Dictionary<uint, (byte, ulong)>();
         public Dictionary<uint, (bool complete, ulong progress)> DailyQuests = new Dictionary<uint, (bool, ulong)>();
         public uint FreeBoxOpened; public DateTime FreeBoxNext, FreeBoxRefill;
+        public uint VersusWins; public DateTime VersusBoxEnd;                                       // the versus win box: wins counted toward it, the end of its cool time
         public byte LayoutIdx;
         public DateTime Created = DateTime.UtcNow;
         public ushort NextStructureId = 1;
@@ -97,7 +98,8 @@ namespace GameServerStandIn
         public static readonly (int index, float value)[] DefaultOptions =
         {
             (2, GuildWar.AttacksPerMember),                     // a guild war member's attacks (the screen's totals)
-            (3, 24), (5, 3),                                    // occupation rewards: collected up to 24 hours, up to 3 boxes
+            (3, 24),                                            // occupation rewards: collected up to 24 hours
+            (5, 3), ((int)ContentsOptionBattle2Kind.PvPReWardCoolTime, 3600),   // the versus win box: full after 3 wins, then shut for an hour
             (10, 1), (11, 1),                                   // hero skill upgrades; the ancient tower lab
             ((int)ContentsSwitchType.HeroRequest, 1),           // the hero request screen reads its switch's number as an option
             (82, 30), (83, 10), (84, 180),                      // seconds: the attacker's ready time, a defence wave's, a fight's

@@ -40,9 +40,12 @@ public class BattleTests : WorldFixture
         GameMgr.ProcGame.m_MainUI.Callback_ClickBattleVersus();
         Assert.True(Run(() => versus.IsOpen() && trophies.text == pc.Trophy[0].ToString()));   // shown once the rivals' buffs are in
         versus.Callback_ClickEnemy(target.No);
+        string guild = Social.Of(m_Server.World).GuildOf(target)?.Name ?? "";
+        Assert.Equal(guild, Field<UILabel>(versus, "m_SubGuildLabel").gameObject.activeSelf ? Field<UILabel>(versus, "m_SubGuildLabel").text : "");   // the rival's panel
         versus.Callback_ClickScoutBtn();
         BattleUI ui = GameMgr.ProcGame.m_BattleUI;                           // the versus battle screen's opponent panel
-        Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Scout && Field<GameObject>(ui, "m_PcInfo").activeSelf && Field<UILabel>(ui, "m_PcName").text == target.Name, 30));
+        Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Scout && Field<GameObject>(ui, "m_PcInfo").activeSelf && Field<UILabel>(ui, "m_PcName").text == target.Name
+            && Field<UILabel>(ui, "m_PcGuildName").text == guild, 30));
         return FightScouted(target.Structures[0].Id, pc, fighting);
     }
 
@@ -93,10 +96,11 @@ public class BattleTests : WorldFixture
         target.Trophy[0] = 100; target.Money[0] = 2000;
         target.Structures[0].Z = 4;                                          // the hall near the left drop area
         Add(target, ElfCannon, 1, 23, 8);                                    // a cannon beside it, in range of the units at the hall
+        Social.Of(m_Server.World).Create(target, "Ironclad");
         Pc second = OtherPc("member:second", 2, "Second");
         second.Structures[0].Z = 4;
         Structure campB = null;
-        Pc pc = EnterWithArmy(p => { p.Trophy[0] = 390; p.AttackHeroTid = Hero; Add(p, RaceSkillHall, 1, 16, 16); campB = Add(p, Camp, 1, 4, 10); p.Money[0] = 5000; p.Account.Cash = 1000; });   // the hero fights beside the soldiers
+        Pc pc = EnterWithArmy(p => { p.Trophy[0] = 390; p.AttackHeroTid = Hero; Add(p, RaceSkillHall, 1, 16, 16); campB = Add(p, Camp, 1, 4, 10); p.Money[0] = 5000; p.Account.Cash = 1000; p.VersusWins = 2; });   // the hero fights beside the soldiers; two versus wins counted
         Structure camp = pc.Structures.Find(s => s.Tid == Camp && s.StorageCnt > 0);
         int trophy = pc.Trophy[0];
         ulong gold = pc.Money[0];
@@ -105,6 +109,7 @@ public class BattleTests : WorldFixture
         Assert.Equal((byte)BattleResultType.Victory, rec.Result);
         Assert.Contains(target.Structures[0].Id, BattlesArea.Destroyed(rec));
         Assert.Single(rec.Events, e => e[2] == (byte)BattleEventType.UseRaceSkill);   // the one cast the mana allowed
+        Assert.Equal(3u, pc.VersusWins);                                     // the third win fills the win box
         Assert.Equal(trophy + BattlesArea.WinTrophy, pc.Trophy[0]);
         Assert.Equal(100 - BattlesArea.WinTrophy, target.Trophy[0]);
         Assert.Equal(200ul, rec.Loot[0]);                                     // a tenth of their gold, all structures down
@@ -136,10 +141,22 @@ public class BattleTests : WorldFixture
         Confirm();
         Assert.True(Run(() => GameMgr.PcOwn.GetStructureStorage(campB.Id)?.m_Storage._Cnt > 0));
 
-        BattleVersusUI versus = (BattleVersusUI)GameMgr.UI.Get("UIBattleVersus");   // the versus screen counts the win on its gauge
+        Singleton<GameMgr>.Instance.RestartGame();                          // a new login: the versus screen shows the win box full
+        Assert.True(Run(() => m_Server.Logins >= 2 && m_Player.InVillage, 60));
+        BattleVersusUI versus = (BattleVersusUI)GameMgr.UI.Get("UIBattleVersus");
         GameMgr.ProcGame.m_MainUI.Callback_ClickBattleVersus();
-        UISprite gauge = Field<UISprite>(versus, "m_PerfectRewardGauge");
-        Assert.True(Run(() => versus.IsOpen() && gauge.gameObject.activeSelf && gauge.fillAmount == 1f / GameMgr.PcOwn.BattleRewardCountMax));
+        Assert.True(Run(() => versus.IsOpen() && Field<GameObject>(versus, "m_FxRewardBox").activeSelf));
+        ulong[] money = (ulong[])pc.Money.Clone(); uint cash = pc.Account.Cash;
+        versus.Callback_ClickBoxOpen();                                      // the box's tap, its opening closed, then the popup of each reward
+        Assert.True(Run(() => pc.VersusWins == 0));
+        versus.Callback_PerfectWinClose();
+        RewardPopupUI popup = (RewardPopupUI)GameMgr.UI.Get("UIRewardPopup");
+        int shown = 0;
+        Assert.True(Run(() => { if (popup.IsOpen()) { popup.Callback_Close(); shown++; } return shown == 4; }));   // its cash and three moneys
+        RewardRow box = Economy.Reward(BattleArea.WinBoxReward);
+        Assert.Equal(money.Select((m, i) => m + box.Money[i]), pc.Money);
+        Assert.Equal(cash + box.Cash, pc.Account.Cash);
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney.SequenceEqual(pc.Money) && Field<UILabel>(versus, "m_RewardRemainTime").gameObject.activeSelf));   // the box shut for its cool time
         versus.Callback_ClickEnemy(second.No);                               // a second rival, its hall where the first one's stood
         versus.Callback_ClickScoutBtn();
         Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Scout && !GameMgr.Loading.IsClosed(), 30));

@@ -627,7 +627,7 @@ namespace GameServerStandIn
             BattleRecord rec = new BattleRecord { Key = Of(c.World).NextKey++, Type = type, AtkNo = pc.No, TargetTid = (uint)tid, TableTarget = field, Seed = seed, Start = DateTime.UtcNow,
                 DefStructures = field.Structures.Where(s => s.Lv > 0 && s.StateFlag != ArmyArea.InvisibleFlag).Select(s => new Structure { Tid = s.Tid, Lv = s.Lv, Id = s.Id, X = s.X, Z = s.Z }).ToList() };
             Begin(c, rec);
-            c.Reply(r, w => { w.Write(type); Target(w, field, 0, map); Village(w, field); });
+            c.Reply(r, w => { w.Write(type); Target(c, w, field, 0, map); Village(w, field); });
         }
 
         /// <summary>

@@ -57,10 +57,10 @@ namespace GameServerStandIn
         internal static Pc PcByNo(Client c, long no) => c.World.Accounts.Values.SelectMany(a => a.Pcs.Values).FirstOrDefault(p => p.No == no);
 
         /// <summary>ReadBattleTarget, with the defender's race village as the map (a map of 0 aborts on the client).</summary>
-        static void Target(BinaryWriter w, Pc t, byte result = 0, uint map = 0)
+        static void Target(Client c, BinaryWriter w, Pc t, byte result = 0, uint map = 0)
         {
             MemoryStream ms = new MemoryStream();
-            using (BinaryWriter tw = new BinaryWriter(ms, Encoding.Unicode, true)) BattleArea.Target(tw, t);
+            using (BinaryWriter tw = new BinaryWriter(ms, Encoding.Unicode, true)) BattleArea.Target(c, tw, t);
             byte[] b = ms.ToArray();
             BitConverter.GetBytes(t == null ? 0u : map != 0 ? map : (uint)t.Race).CopyTo(b, 8 + 34);
             b[b.Length - 25] = result;                                   // last result, before the three reward amounts
@@ -107,7 +107,7 @@ namespace GameServerStandIn
         {
             List<Pc> found = Others(c, pc).Take(7).ToList();
             w.Write((byte)0); w.Write(SearchCooldownSec); w.Write(SearchCashPrice);
-            for (int i = 0; i < 7; i++) Target(w, i < found.Count ? found[i] : null);
+            for (int i = 0; i < 7; i++) Target(c, w, i < found.Count ? found[i] : null);
         });
 
         static void Scout(Client c, PacketReader r, Pc pc)
@@ -116,7 +116,7 @@ namespace GameServerStandIn
             long no = r._Reader.ReadInt64();
             Pc field = Field(c, pc, no, out uint map), t = field ?? PcByNo(c, no);   // table numbers of areas and raid bases lie below the PC numbers
             if (t == null || t == pc) { c.Nak(r._ID, Err.NoTarget); return; }
-            c.Reply(r, w => { Target(w, t, 0, map); Village(w, t, field == null ? Stake(type, pc) : default); });
+            c.Reply(r, w => { Target(c, w, t, 0, map); Village(w, t, field == null ? Stake(type, pc) : default); });
         }
 
         static void Ready(Client c, PacketReader r, Pc pc)
@@ -134,7 +134,7 @@ namespace GameServerStandIn
                 DefStructures = t.Structures.Where(s => s.Lv > 0 && s.StateFlag != ArmyArea.InvisibleFlag).Select(s => new Structure { Tid = s.Tid, Lv = s.Lv, Id = s.Id, X = s.X, Z = s.Z }).ToList() };
             Begin(c, rec);
             if (type == (byte)BattleType.GuildWar) WarAttackBegun(c, pc, t);
-            c.Reply(r, w => { w.Write(type); Target(w, t); Village(w, t, Stake(type, pc)); });
+            c.Reply(r, w => { w.Write(type); Target(c, w, t); Village(w, t, Stake(type, pc)); });
         }
 
         /// <summary>Keeps the battle under way for its attacker and hands the client the hash its later requests carry.</summary>
@@ -268,11 +268,12 @@ namespace GameServerStandIn
             ArmyArea.SendMoney(c, pc);
             c.Send((ushort)SgTrGamePc.eSgTrGamePcTrophyNtf, w => { foreach (int t in pc.Trophy) w.Write(t); });
             if (rec.Result == (byte)BattleResultType.Victory) EconomyArea.Count(c, pc, AchieveType.Battle, (byte)AchieveBattleKind.Win);
+            BattleArea.CountWin(rec, pc);
             c.Server.Log($"[server] battle {rec.Key}: PC {pc.No} vs {def.No}, {down.Count}/{rec.DefStructures.Count} destroyed, {(BattleResultType)rec.Result}");
             c.Reply(r, w =>
             {
                 w.Write(rec.Type);
-                w.Write(rec.Key); Target(w, def, rec.Result, MapOf(rec));
+                w.Write(rec.Key); Target(c, w, def, rec.Result, MapOf(rec));
                 w.Write(rec.AtkTrophy); w.Write(rec.DefTrophy);
                 Reward(w, rec.Loot);
                 w.Write(rec.RunSec); w.Write(rec.RunSec); w.Write((byte)0); w.Write(0u);
@@ -306,7 +307,7 @@ namespace GameServerStandIn
             c.Reply(r, w =>
             {
                 w.Write(rec.Type); w.Write(pc.No); w.Write(rec.Key);
-                Target(w, PcByNo(c, rec.AtkNo)); Target(w, Defender(c, rec), rec.Result, MapOf(rec));
+                Target(c, w, PcByNo(c, rec.AtkNo)); Target(c, w, Defender(c, rec), rec.Result, MapOf(rec));
                 w.Write(rec.AtkTrophy); w.Write(rec.DefTrophy);
                 Reward(w, rec.Loot);
                 w.Write(rec.RunSec); w.Write(rec.RunSec);
@@ -326,7 +327,7 @@ namespace GameServerStandIn
             Pc def = Defender(c, rec);
             c.Reply(r, w =>
             {
-                w.Write(rec.Key); w.Write(rec.Type); w.Write(rec.AtkNo); Target(w, def, rec.Result, MapOf(rec));
+                w.Write(rec.Key); w.Write(rec.Type); w.Write(rec.AtkNo); Target(c, w, def, rec.Result, MapOf(rec));
                 w.Write(rec.Seed); w.Write(rec.RunSec); EmptyBuff(w);
                 w.Write((byte)0); for (int i = 0; i < 8; i++) { w.Write(0u); w.Write((byte)0); w.Write(0); }
                 w.Write((uint)Math.Min(rec.Events.Count, 512));

@@ -441,7 +441,7 @@ namespace GameServerStandIn
             }
         }
 
-        static void PayReward(Client c, Pc pc, uint reward)
+        internal static void PayReward(Client c, Pc pc, uint reward)
         {
             RewardRow x = Economy.Reward(reward);
             if (x != null) Grant(pc, x);
