@@ -11,8 +11,8 @@ public class BattleModesTests : WorldFixture
 {
     const uint Cannon = 64000, Camp = 63100, Soldier = 10100, GuildCastle = 70000;
     const ushort OccupationBox = 42000, LeagueBox = 42001, GuildWarBox = 42002, GuildRaidBox = 42003;
-    /// <summary>The war's and the raid's time in their tests: room for their fight, then they end.</summary>
-    const uint WarSec = 60, RaidSec = 70;
+    /// <summary>The raid's time in its test: room for its fight, then it ends.</summary>
+    const uint RaidSec = 70;
 
     /// <summary>A screen's private state (field or property), read as its own code keeps it.</summary>
     static T Member<T>(object o, string name)
@@ -33,11 +33,11 @@ public class BattleModesTests : WorldFixture
         });
     }
 
-    /// <summary>The scouted target fought from the scout screen until the units fell its hall; back from the result screen; the server's record.</summary>
-    BattleRecord FightScouted(ushort hallId, Pc pc)
+    /// <summary>The scouted target fought from the scout screen (the units of the first <paramref name="slots"/>, then <paramref name="fighting"/>) until they fell its hall; back from the result screen; the server's record.</summary>
+    BattleRecord FightScouted(ushort hallId, Pc pc, int slots = int.MaxValue, System.Action fighting = null)
     {
         Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Scout && !GameMgr.Loading.IsClosed(), 30));
-        Assert.True(Fight(hallId));
+        Assert.True(Fight(hallId, fighting: fighting, slots: slots));
         Assert.True(Run(() => GameMgr.UI.Get("UIBattleResult").IsOpen(), 30));
         ((BattleResultUI)GameMgr.UI.Get("UIBattleResult")).Callback_ReturnClick();
         Assert.True(Run(() => GameMgr.ProcGame.IsMode(ProcGame.Step.NormalMode)));
@@ -137,7 +137,7 @@ public class BattleModesTests : WorldFixture
     }
 
     [Fact]
-    public void GuildWar_AppliedForFromTheWarScreen_EnemyMemberTappedScoutedAndAttacked_ScoresWarPoints_TheWarEndsAtItsTime_ItsBoxCollected()
+    public void GuildWar_AppliedForFromTheWarScreen_CancelledAndAppliedAgain_EnemyMemberTappedScoutedAndAttacked_ScoresWarPoints_TheWarEndsAtItsTime_ABattleOverItsEndScoresNothing_ItsBoxCollected()
     {
         Pc foe = OtherPc("member:foe", 2, "Foe"), foe2 = OtherPc("member:foe2", 2, "Foe2"), late = OtherPc("member:late", 2, "Late");
         Guild theirs = Social.Of(m_Server.World).Create(foe, "Theirs");
@@ -145,9 +145,11 @@ public class BattleModesTests : WorldFixture
         Pc mate = OtherPc("member:mate", 3, "Mate");
         Guild ours = null;
         GuildBattles battles = GuildBattles.Of(m_Server.World);
-        battles.WarSec = WarSec;
-        battles.Applied[theirs.No] = new[] { foe.No, foe2.No, late.No };    // the other guild seeks a war
-        Pc pc = EnterWithArmy(p => { ours = Social.Of(m_Server.World).Create(p, "Ours"); ours.Members[mate.No] = (byte)GuildMemberGrade.Member; });
+        Pc pc = EnterWithArmy(p =>
+        {
+            ours = Social.Of(m_Server.World).Create(p, "Ours"); ours.Members[mate.No] = (byte)GuildMemberGrade.Member;
+            Structure camp = Add(p, Camp, 1, 4, 10); camp.StorageTid = Soldier; camp.StorageCnt = 5;   // a second camp's soldiers for a second attack
+        });
         ulong gold = pc.Money[0];
         int trophy = pc.Trophy[0];
         GameMgr.ProcGame.m_MainUI.Callback_ClickBattleGuildWar();            // no war yet: the apply form lists the members
@@ -155,6 +157,16 @@ public class BattleModesTests : WorldFixture
         var members = Member<GridPool<GuildWarRequestUI.GuildMemberFrame>>(request, "m_GridPoolGuildMember");
         Assert.True(Run(() => request.IsOpen() && members.GetFrameByIndex(1) != null));
         for (int i = 0; i < 2; i++) request.Callback_MemberRequestChange(members.GetFrameByIndex(i).m_Data.gameObject);   // both take part
+        request.Callback_GuildWarRequest();
+        Assert.True(Run(() => GameMgr.Guild.GuildWarState == GuildWarStateType.Seek && Member<UnityEngine.GameObject>(request, "m_SearchPopup").activeSelf));   // no rival yet: ours seeks
+        request.Callback_RequestCancel();                                    // the search popup's cancel, and its OK
+        Confirm();
+        Assert.True(Run(() => GameMgr.Guild.GuildWarState == GuildWarStateType.None && !request.IsOpen()));
+        Assert.False(battles.Applied.ContainsKey(ours.No));                  // the application is taken back
+        lock (m_Server.World.Lock) battles.Applied[theirs.No] = new[] { foe.No, foe2.No, late.No };    // the other guild seeks a war
+        GameMgr.ProcGame.m_MainUI.Callback_ClickBattleGuildWar();            // the apply form again, its members listed anew
+        Assert.True(Run(() => request.IsOpen() && Member<byte>(request, "m_TotalRequestCount") == 0 && members.GetFrameByIndex(1) != null));
+        for (int i = 0; i < 2; i++) request.Callback_MemberRequestChange(members.GetFrameByIndex(i).m_Data.gameObject);
         request.Callback_GuildWarRequest();
         Assert.True(Run(() => GameMgr.Guild.GuildWarState == GuildWarStateType.Battle));   // matched with the guild that seeks
         GuildWar war = battles.Wars[ours.No];
@@ -170,7 +182,7 @@ public class BattleModesTests : WorldFixture
         Assert.True(Run(() => Member<long>(field, "SelectedPcNo") == foe.No));
         field.Callback_ClickSubWindowScoutBtn();
 
-        BattleRecord rec = FightScouted(foe.Structures[0].Id, pc);
+        BattleRecord rec = FightScouted(foe.Structures[0].Id, pc, 1);       // one camp's soldiers
         Assert.False(GameMgr.Message.IsActivatedMessageBox(), "a message box is left open (the ready's battle type unknown)");
         Assert.Equal((byte)BattleResultType.Victory, rec.Result);
         Assert.Equal(BattlesArea.WarPointsPerRate, GuildBattles.Of(m_Server.World).WarPoints(ours.No));
@@ -186,7 +198,15 @@ public class BattleModesTests : WorldFixture
         Assert.Equal(BattlesArea.WarPointsPerRate, GameMgr.PcOwn.m_RankingGuildInfos[(int)RankingGuildType.GuildWar][0]._Value);
         GameMgr.UI.Get("UIBattleRanking").Close();
 
-        Assert.True(Run(() => GameMgr.Guild.GuildWarState == GuildWarStateType.None, WarSec));   // the war's time is up: ours won, the war is over
+        Assert.True(Run(() => field.IsOpen() && !GameMgr.Loading.IsClosed()));   // back on the war's field, the doors open
+        field.Callback_ClickCloneGuildPc(foe2.No);                           // a second attack, begun before the war's time is up
+        Assert.True(Run(() => Member<long>(field, "SelectedPcNo") == foe2.No));
+        field.Callback_ClickSubWindowScoutBtn();
+        rec = FightScouted(foe2.Structures[0].Id, pc, fighting: () => { lock (m_Server.World.Lock) war.End = System.DateTime.UtcNow; });   // its time is up as the units land
+        Assert.Equal(foe2.No, rec.DefNo);
+        Assert.Equal(BattlesArea.WarPointsPerRate, GuildBattles.Of(m_Server.World).WarPoints(ours.No));   // judged after the end: the points stand
+        Assert.Equal(BattlesArea.WarPointsPerRate, war.Points(ours.No));
+        Assert.True(Run(() => GameMgr.Guild.GuildWarState == GuildWarStateType.None));   // the war's time is up: ours won, the war is over
         Collect(GuildWarBox, box => box.Callback_OK());
         Assert.Equal(gold + 500, pc.Money[0]);                               // the war's reward row
         GameMgr.ProcGame.m_MainUI.Callback_ClickBattleGuildWar();            // the war button opens the apply form again

@@ -63,8 +63,8 @@ public abstract class WorldFixture : IDisposable
         EventDelegate.Execute(btn.GetComponent<UIButton>().onClick);
     }
 
-    /// <summary>Fights the scouted battle as the user does (Attack; per unit slot: the slot, then a touch on the drop area; then <paramref name="fighting"/>, the user's moves during the fight); true when the hall falls in time.</summary>
-    protected bool Fight(ushort hallId, BattleMgr.DropAreaType area = BattleMgr.DropAreaType.Left, double seconds = 60, Action fighting = null)
+    /// <summary>Fights the scouted battle as the user does (Attack; per unit slot, the first <paramref name="slots"/>: the slot, then a touch on the drop area; then <paramref name="fighting"/>, the user's moves during the fight); true when the hall falls in time.</summary>
+    protected bool Fight(ushort hallId, BattleMgr.DropAreaType area = BattleMgr.DropAreaType.Left, double seconds = 60, Action fighting = null, int slots = int.MaxValue)
     {
         BattleUI ui = GameMgr.ProcGame.m_BattleUI;
         ui.Callback_Scout_Attack();
@@ -81,7 +81,7 @@ public abstract class WorldFixture : IDisposable
             GameMgr.Battle.StartCoroutine(GameMgr.Battle.DropBattleCreature(touch, area));
             Assert.True(Run(() => GameMgr.Battle.m_BattleHero?.m_FSMSystem.CurrentStateID == StateID.Attack));
         }
-        for (int slot = 0; slot < ui.NormalUI.m_Unit.Length && ui.NormalUI.m_Unit[slot].activeSelf; slot++)
+        for (int slot = 0; slot < slots && slot < ui.NormalUI.m_Unit.Length && ui.NormalUI.m_Unit[slot].activeSelf; slot++)
         {
             ui.Callback_Unit(ui.NormalUI.m_Unit[slot]);
             Assert.True(ui.IsSelectDropUnit());

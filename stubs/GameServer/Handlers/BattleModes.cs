@@ -22,7 +22,7 @@ namespace GameServerStandIn
         public readonly Dictionary<uint, GuildWar> Wars = new Dictionary<uint, GuildWar>();
         /// <summary>The guilds seeking a rival, with the members they applied with.</summary>
         public readonly Dictionary<uint, long[]> Applied = new Dictionary<uint, long[]>();
-        /// <summary>A war's time, and a raid's when set (else its table row's): a test's setup shortens them.</summary>
+        /// <summary>A war's time, and a raid's when set (else its table row's): a test's setup shortens the raid's; a war may be ended sooner by moving its End.</summary>
         public uint WarSec = 3600, RaidSec;
 
         /// <summary>Matches two guilds with their rosters: their war is in its battle stage at once.</summary>
@@ -116,6 +116,7 @@ namespace GameServerStandIn
         {
             h[PacketID.Protocol_GuildWar_OnGuildWarState] = VillageArea.Pc((c, r, pc) => WarState(c, pc));
             h[PacketID.Protocol_GuildWar_OnGuildWarApply] = VillageArea.Pc(WarApply);
+            h[PacketID.Protocol_GuildWar_OnGuildWarApplyCancel] = VillageArea.Pc(WarApplyCancel);
             h[PacketID.Protocol_GuildWar_OnGuildWarFieldInfo] = VillageArea.Pc(WarField);
             h[PacketID.Protocol_GuildWar_OnGuildWarProgressOurMember] = VillageArea.Pc(WarOurMember);
             h[PacketID.Protocol_GuildWar_OnGuildWarProgressEnemyMember] = VillageArea.Pc(WarEnemyMember);
@@ -228,13 +229,17 @@ namespace GameServerStandIn
             GuildWar war = battles.StartWar(a, b, Members(a).Take(size).ToArray(), Members(b).Take(size).ToArray());
             battles.Applied.Remove(a); battles.Applied.Remove(b);
             TellMembers(server, war.Guilds, WarState);
-            At(server, war.End, () => EndWar(server, war));
+            At(server, () => war.End, () => EndWar(server, war));
             return war;
         }
 
-        /// <summary>Runs <paramref name="then"/> at <paramref name="time"/>, under the world's lock as a request would.</summary>
-        static void At(GameServer server, DateTime time, Action then) =>
-            System.Threading.Tasks.Task.Delay(time > DateTime.UtcNow ? time - DateTime.UtcNow : TimeSpan.Zero).ContinueWith(_ => { lock (server.World.Lock) then(); });
+        /// <summary>
+        /// Runs <paramref name="then"/> once <paramref name="time"/> has come, under the world's lock as a request would; the
+        /// time is read again each second, so a time moved sooner is kept.
+        /// </summary>
+        static void At(GameServer server, Func<DateTime> time, Action then) =>
+            System.Threading.Tasks.Task.Delay(TimeSpan.FromSeconds(Math.Clamp((time() - DateTime.UtcNow).TotalSeconds, 0, 1)))
+                .ContinueWith(_ => { lock (server.World.Lock) { if (DateTime.UtcNow < time()) At(server, time, then); else then(); } });
 
         /// <summary>
         /// The master or an elder applies with the members it picked: the guild seeks a rival, and its members online
@@ -244,14 +249,33 @@ namespace GameServerStandIn
         {
             long[] roster = new long[r._Reader.ReadByte()];
             for (int i = 0; i < roster.Length; i++) roster[i] = r._Reader.ReadInt64();
-            Guild g = Social.Of(c.World).GuildOf(pc);
-            if (g == null || g.Members[pc.No] < (byte)GuildMemberGrade.Elder) { c.Nak(r._ID, SocialArea.ErrNotInGuild); return; }
+            Guild g = WarLeader(c, r, pc);
+            if (g == null) return;
             GuildBattles battles = GuildBattles.Of(c.World);
             battles.Applied[g.No] = roster.Where(g.Members.ContainsKey).ToArray();
             c.Reply(r);
             uint rival = battles.Applied.Keys.FirstOrDefault(x => x != g.No);
             if (rival != 0) MatchWar(c.Server, rival, g.No);
             else TellMembers(c.Server, new[] { g.No }, WarState);
+        }
+
+        /// <summary>The guild of the PC if it is its master or an elder, who apply for wars; else the request is refused.</summary>
+        static Guild WarLeader(Client c, PacketReader r, Pc pc)
+        {
+            Guild g = Social.Of(c.World).GuildOf(pc);
+            if (g != null && g.Members[pc.No] >= (byte)GuildMemberGrade.Elder) return g;
+            c.Nak(r._ID, SocialArea.ErrNotInGuild);
+            return null;
+        }
+
+        /// <summary>The master or an elder takes the guild's application back: it seeks a rival no more, and its members online hear of it.</summary>
+        static void WarApplyCancel(Client c, PacketReader r, Pc pc)
+        {
+            Guild g = WarLeader(c, r, pc);
+            if (g == null) return;
+            GuildBattles.Of(c.World).Applied.Remove(g.No);
+            c.Reply(r);
+            TellMembers(c.Server, new[] { g.No }, WarState);
         }
 
         /// <summary>
@@ -441,7 +465,7 @@ namespace GameServerStandIn
                 foreach (Client x in c.Server.ClientsOf(m.Account).Where(x => x.Pc == m))
                     x.Send((ushort)SgTrGameGuildRaid.eSgTrGameGuildRaidStateNtf, w => RaidState(w, raid));
             GameServer server = c.Server;
-            At(server, raid.End, () => { if (GuildBattles.Of(server.World).Raids[g.No] == raid) CloseRaid(server, g.No); });
+            At(server, () => raid.End, () => { if (GuildBattles.Of(server.World).Raids[g.No] == raid) CloseRaid(server, g.No); });
         }
 
         /// <summary>The base of the guild's raid whose table number the request carries.</summary>
@@ -551,6 +575,7 @@ namespace GameServerStandIn
             rec.Ended = true;
             rec.RunSec = (uint)Math.Max(0, (DateTime.UtcNow - rec.Start).TotalSeconds);
             GuildWar war = BattleModesArea.WarOf(c, pc);
+            if (!war.InBattle) return;                                                          // the war's time is up: it is scored as it stood
             war.Attacks[pc.No] = (war.Attacks.TryGetValue(pc.No, out int used) ? used : 0) + 1;
             war.Battles.Add(new GuildWar.Battle { Atk = pc.No, Def = rec.DefNo, Rate = rate, Key = rec.Key, Won = rec.Result == (byte)BattleResultType.Victory });
             float best = war.DestroyRate.TryGetValue(rec.DefNo, out float b) ? b : 0f;
