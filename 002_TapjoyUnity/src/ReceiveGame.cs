@@ -6200,6 +6200,7 @@ public class ReceiveGame {
 				EffectMgr.RecycleEffect (ref structure.m_CastEffectLoad);
 				structure.m_eStatus = StructureBase.StructureStatus.Normal;
 				structure.m_bShowWorkingBar = false;
+				GameMgr.PcOwn.m_StructureJobMap.Remove(structureNo);
 
 				structure.ShowMoneyIconEffectRefund((StructureJobType)jobType, refundResources, expValue);
 			}

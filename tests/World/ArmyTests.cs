@@ -91,7 +91,7 @@ public class ArmyTests : WorldFixture
     public void RaceSkillUpgrade_FromItsScreen_RaisesTheSkillLevel()
     {
         Structure hall = null, barrack = null, mine = null;
-        Pc pc = EnterVillage(p => { hall = Add(p, RaceSkillHall, 2, 4, 4); barrack = Add(p, Barrack, 1, 10, 4); mine = Add(p, GoldMine, 1, 4, 10); p.Account.Cash = 100; });
+        Pc pc = EnterVillage(p => { hall = Add(p, RaceSkillHall, 3, 4, 4); barrack = Add(p, Barrack, 1, 10, 4); mine = Add(p, GoldMine, 1, 4, 10); p.Account.Cash = 100; });
         ulong gold = pc.Money[0];
         Act<CreatureUpgradeUI>(barrack, "UICreatureUpgrade").Close();
         RaceSkillUpgradeUI screen = Act<RaceSkillUpgradeUI>(hall, "UIRaceSkillUpgrade");
@@ -108,6 +108,18 @@ public class ArmyTests : WorldFixture
         Assert.Equal(2, pc.Upgrades[(byte)UpgradeType.RaceSkill][RaceSkill]);
         Assert.Equal(gold - GameMgr.TableSkillValue.Get(RaceSkill + 2).ReqMoney, pc.Money[0]);
         Assert.True(Run(() => Field<ObjectHeader>(screen, "m_SelectSkill")._Lv == 2));      // the screen moved on to the next level
+
+        screen.Callback_UpgradeClick();                                           // the next level in its time, cancelled: its gold comes back, the hall keeps no job
+        Assert.True(Run(() => hall.JobType == (byte)StructureJobType.Research && GameMgr.PcOwn.GetStructure(hall.Id, out StructureBase b) && b.IsWorking()));
+        gold = pc.Money[0] + GameMgr.TableSkillValue.Get(RaceSkill + 3).ReqMoney;
+        Touch(hall, "CancelBtn");
+        Confirm();
+        Assert.True(Run(() => hall.JobType == 0 && !GameMgr.PcOwn.IsStructureJobInfo(hall.Id)));
+        Assert.Equal(gold, pc.Money[0]);
+        screen = Act<RaceSkillUpgradeUI>(hall, "UIRaceSkillUpgrade");             // a new one starts
+        screen.Callback_SkillUpgradeClick(Slot(RaceSkill));
+        screen.Callback_UpgradeClick();
+        Assert.True(Run(() => hall.JobType == (byte)StructureJobType.Research));
     }
 
     [Fact]
@@ -236,6 +248,18 @@ public class ArmyTests : WorldFixture
         list.Callback_HeroLevelUpClick();                                         // for fire runes, in its time
         Assert.True(Run(() => hall.JobType == (byte)StructureJobType.HeroLvUp));
         Assert.True(Run(() => GameMgr.Notification.HaveReservedInfo(NotificationMgr.PushType.Normal, (int)NotificationMgr.PushNormalKind.UpgradeHero)));   // the "level up done" push
+
+        Assert.True(Run(() => GameMgr.PcOwn.GetStructure(hall.Id, out StructureBase b) && b.IsWorking()));     // the client counts it: the working menu
+        Touch(hall, "CancelBtn");                                                 // cancelled: the runes come back, the hall keeps no job
+        Confirm();
+        string rune = GameMgr.Icon.GetResourceSpriteName(IconResourceKind.RuneFire);
+        Assert.True(Run(() => GameMgr.ProcGame.m_MainUI.GetComponentsInChildren<UISprite>().Any(i => i.name == "IconTemplete(Clone)" && i.spriteName == rune)));   // the reply's rune icons fly to the counter
+        Assert.False(GameMgr.PcOwn.IsStructureJobInfo(hall.Id));
+        Assert.Equal((0, 50u, 50u), (hall.JobType, GameMgr.PcOwn.CurrentRune[0], pc.Rune[0]));
+        list = Act<HeroListUI>(hall, "UIHeroList");                               // a new one starts
+        list.Callback_HeroListClick(Slot(Hero));
+        list.Callback_HeroLevelUpClick();
+        Assert.True(Run(() => hall.JobType == (byte)StructureJobType.HeroLvUp));
         GameMgr.ProcGame.m_MainUI.Callback_ClickBattleVersus();                   // meanwhile on the versus map, a full screen: the hall is out of sight
         Assert.True(Run(() => GameMgr.UI.Get("UIBattleVersus").IsOpen()));
 

@@ -361,7 +361,7 @@ namespace GameServerStandIn
             });
         }
 
-        /// <summary>A cancelled job gives back what it cost.</summary>
+        /// <summary>A cancelled job gives back what it cost; its reply tells the money given back, for a hero level-up the runes (StructureBase.ShowMoneyIconEffectRefund).</summary>
         static void Cancel(Client c, Pc pc, Structure s)
         {
             ulong[] refund = s_Jobs.TryGetValue(s, out JobTimer t) ? t.Paid : new ulong[3];
@@ -369,6 +369,7 @@ namespace GameServerStandIn
             if (t != null && t.PaidRune > 0) { pc.Rune[0] += t.PaidRune; SendRune(c, pc); }
             if (t != null && t.PaidAncient.Any(x => x > 0)) { for (int i = 0; i < 5; i++) pc.AncientItem[i] += t.PaidAncient[i]; SendAncientItems(c, pc); }
             byte job = s.JobType; uint tid = s.JobTid, cnt = s.JobCnt;
+            if (job == (byte)StructureJobType.HeroLvUp) refund = new ulong[] { t?.PaidRune ?? 0, 0, 0 };
             ClearJob(s);
             SendMoney(c, pc);
             c.Send((ushort)SgTrGameStructure.eSgTrGameStructureJobUpdateAck, w =>
