@@ -65,7 +65,7 @@ public class ArmyTests : WorldFixture
 
         Assert.True(Run(() => GameMgr.PcOwn.GetUpgradeLv(UpgradeType.Object, Soldier) == 2));
         Assert.Equal(2, pc.Upgrades[(byte)UpgradeType.Object][Soldier]);
-        Assert.Equal(gold - GameMgr.TableObjectLvStat.Get(Soldier + 2).UnitUpgradeMoney[0], pc.Money[0]);
+        Assert.Equal(gold, pc.Money[0]);                       // the box's cash is the money's worth and the time's (flag 3)
         Assert.True(pc.Account.Cash < 100);
         Assert.Equal(0, barrack.JobType);
     }

@@ -143,24 +143,40 @@ public class VillageTests : WorldFixture
     }
 
     [Fact]
-    public void AnUpgradeAndABuild_ShortOfGold_ArePaidWithTheGoldThereIsAndCashForTheRest()
+    public void AnUpgradeAndABuild_ShortOfGoldOrWorkers_ArePaidWithTheGoldThereIsAndCashForTheRest_ACashUpgradeWithCashAlone()
     {
-        Structure mine = null;
+        Structure mine = null, store = null;
         Pc pc = Village(p =>
         {
             p.Structures[0].Lv = 2; mine = Add(p, GoldMine, 1, 10, 4);         // a level-2 mine needs a level-2 hall
-            p.Workers.Add(new Worker { Tid = p.Workers[0].Tid, No = 2, StructureNo = StructureArea.NoStructure, Default = true });   // a second builder, not a hired one
+            store = Add(p, Storage, 1, 4, 10);
             p.Money[0] = 150;                                                 // the upgrade costs 200 gold and 100 wood
+            p.Account.Cash = 1000;
         });
         uint cash = pc.Account.Cash;
         ulong wood = pc.Money[1];
         Assert.True(Run(() => GameMgr.PcOwn.CurrentCash == cash));           // the client holds the cash the server holds
 
-        Client(mine).DoUpgradeStructure();
+        Client(store).DoUpgradeStructure();
         int frames = 0;
         Assert.True(Run(() => ++frames > 4));
-        ((StructureUpgradeUI)GameMgr.UI.Get("UIStructureUpgrade")).Callback_UpgradeClick();   // 50 gold short: the box offers cash for it
+        StructureUpgradeUI ui = (StructureUpgradeUI)GameMgr.UI.Get("UIStructureUpgrade");
+        ui.Callback_CashUpgradeClick();                                       // the cash upgrade: the money's worth and the time in cash
         uint price = ConfirmCash();
+        Assert.Equal(StructureArea.MoneyCash(m_Server.World, new ulong[] { 200, 100, 0 }) + 1, price);   // and a started minute's time
+        Assert.True(Run(() => store.Lv == 2 && Client(store)?.m_Info._Lv == 2));
+        Assert.False(Run(() => Client(store)?.m_Info._Lv != 2, 2));          // levelled up once
+        Assert.Equal((150ul, wood), (pc.Money[0], pc.Money[1]));
+        Assert.Equal(cash - price, pc.Account.Cash);
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentCash == pc.Account.Cash && GameMgr.PcOwn.CurrentMoney[0] == 150));
+        ui.Close();
+
+        cash = pc.Account.Cash;
+        Client(mine).DoUpgradeStructure();
+        frames = 0;
+        Assert.True(Run(() => ++frames > 4));
+        ui.Callback_UpgradeClick();                                           // 50 gold short: the box offers cash for it
+        price = ConfirmCash();
         Assert.Equal(1u, price);                                              // below contents option 200: option 208's cash
         Assert.True(Run(() => StructureArea.Working(mine) && Client(mine).IsUpgrading()));
         Assert.Equal(0ul, pc.Money[0]);
@@ -172,11 +188,13 @@ public class VillageTests : WorldFixture
         GameMgr.Build.SetLastBuiltPos(4, 4);
         GameMgr.Build.BuildReadyStructure(GoldMine);
         Assert.True(Run(() => GameMgr.Build.m_BuildingStructure != null));
-        GameMgr.Build.CheckBuildStructure();                                  // a new mine: 100 gold short
+        GameMgr.Build.CheckBuildStructure();                                  // a new mine: 100 gold short, and the one worker on the upgrade
         price = ConfirmCash();
-        Assert.Equal(StructureArea.MoneyCash(m_Server.World, new ulong[] { 100, 0, 0 }), price);   // the curve of options 201-215, as the server prices it
+        Assert.Equal(StructureArea.MoneyCash(m_Server.World, new ulong[] { 100, 0, 0 }) + 1, price);   // the curve of options 201-215, and the upgrade's minute
         Structure s = null;
         Assert.True(Run(() => (s = pc.Structures.Find(k => k.Tid == GoldMine && k != mine)) != null && Client(s) != null));
+        Assert.True(Run(() => mine.Lv == 2 && Client(mine)?.m_Info._Lv == 2 && !Client(mine).IsUpgrading()));   // the upgrade ended for the cash
+        Assert.Equal(s.Id, pc.Workers[0].StructureNo);
         Assert.Equal(wood - 150, pc.Money[1]);
         Assert.Equal(cash - price, pc.Account.Cash);
         Assert.True(Run(() => GameMgr.PcOwn.CurrentCash == pc.Account.Cash));

@@ -36,13 +36,15 @@ namespace GameServerStandIn
             Structure hall = StructureArea.Hall(pc);
             if (hall != null && st.LimitLevel > hall.Lv) { c.Nak(r._ID, StructureArea.Err.HallLevel, s.Id); return; }
             bool instant = (cashFlag & (byte)CashUseFlag.FlagTime) != 0;
-            List<Worker> free = pc.Workers.Where(k => k.StructureNo == StructureArea.NoStructure || k.StructureNo == 0).Take(instant ? 0 : st.ReqWorker).ToList();
-            if (!instant && free.Count < st.ReqWorker) { c.Nak(r._ID, StructureArea.Err.NoWorker, s.Id); return; }
             uint cash = st.ReqCash + (instant ? StructureArea.TimeCash(c.World, st.BuildTime, st.BuildTime, st.ReqWorker) : 0);
+            List<Structure> busy = instant ? new List<Structure>() : StructureArea.BusyJobs(c.World, pc, st.ReqWorker, cashFlag, ref cash);
+            if (busy == null) { c.Nak(r._ID, StructureArea.Err.NoWorker, s.Id); return; }
             ulong[] money = StructureArea.MoneyPart(c.World, pc, st.ReqMoney, cashFlag, ref cash);
             if (pc.Account.Cash < cash) { c.Nak(r._ID, StructureArea.Err.NotEnoughCash, s.Id); return; }
             if (!StructureArea.Pay(pc, money)) { c.Nak(r._ID, StructureArea.Err.NotEnoughMoney, s.Id); return; }
             StructureArea.PayCash(pc, cash);
+            StructureArea.EndJobs(c, pc, busy);
+            List<Worker> free = pc.Workers.Where(k => k.StructureNo == StructureArea.NoStructure || k.StructureNo == 0).Take(instant ? 0 : st.ReqWorker).ToList();
             s_Gathering.AddOrUpdate(s, new Gathering { End = DateTime.UtcNow.AddSeconds(instant ? 0 : st.BuildTime), Paid = st.ReqMoney });
             foreach (Worker k in free)
             {
@@ -74,6 +76,20 @@ namespace GameServerStandIn
                 if (!useCash) { c.Nak(r._ID, StructureArea.Err.NotFinished, remain); return; }
                 if (!StructureArea.PayCash(pc, StructureArea.TimeCash(c.World, remain, st?.BuildTime ?? remain, st?.ReqWorker ?? 1))) { c.Nak(r._ID, StructureArea.Err.NotEnoughCash, s.Id); return; }
             }
+            Finish(c, pc, s);
+        }
+
+        /// <summary>Whether the object is being gathered, with the seconds left.</summary>
+        public static bool Gathers(Structure s, out uint remain)
+        {
+            bool on = s_Gathering.TryGetValue(s, out Gathering g);
+            remain = on ? VillageArea.Remain(g.End) : 0;
+            return on;
+        }
+
+        /// <summary>A gathering ends: the reward, the object gone, the workers free, the client told by the end's reply.</summary>
+        public static void Finish(Client c, Pc pc, Structure s)
+        {
             uint reward = DrawReward(s.Tid + Math.Max((uint)s.Lv, 1));
             if (s_Rewards.TryGetValue(reward, out ulong[] money))
                 for (int i = 0; i < 3; i++) pc.Money[i] += Math.Min(money[i], pc.MoneyMax[i] > pc.Money[i] ? pc.MoneyMax[i] - pc.Money[i] : 0);
@@ -81,7 +97,7 @@ namespace GameServerStandIn
             Release(c, pc, s, WorkerObjUpdateReason.StructureBuildEnd);
             pc.Structures.Remove(s);
             foreach (List<LayoutSlot> layout in pc.Layouts) layout.RemoveAll(l => l.No == s.Id);
-            c.Reply(r, w => { w.Write(s.Id); w.Write(reward); for (int i = 1; i < 5; i++) w.Write(0u); });
+            c.Send((ushort)SgTrGameGather.eSgTrGameGatherEndAck, w => { w.Write(s.Id); w.Write(reward); for (int i = 1; i < 5; i++) w.Write(0u); });
             ArmyArea.SendMoney(c, pc);
         }
 

@@ -122,11 +122,13 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// The money a PC pays of <paramref name="cost"/>: all of it, or with the lack-money flag (CashUseFlag.FlagLackMoney)
-        /// what it holds, the rest added to <paramref name="cash"/> at the price of <see cref="MoneyCash"/>.
+        /// The money a PC pays of <paramref name="cost"/>: all of it; with the whole-money flag (CashUseFlag.FlagWholeMoney) none,
+        /// all of it added to <paramref name="cash"/> at the price of <see cref="MoneyCash"/>; or with the lack-money flag
+        /// (CashUseFlag.FlagLackMoney) what it holds, the rest added to <paramref name="cash"/>.
         /// </summary>
         public static ulong[] MoneyPart(World world, Pc pc, ulong[] cost, byte cashFlag, ref uint cash)
         {
+            if ((cashFlag & (byte)CashUseFlag.FlagWholeMoney) != 0) { cash += MoneyCash(world, cost); return new ulong[cost.Length]; }
             if ((cashFlag & (byte)CashUseFlag.FlagLackMoney) == 0) return cost;
             ulong[] lack = cost.Select((m, i) => m > pc.Money[i] ? m - pc.Money[i] : 0).ToArray();
             cash += MoneyCash(world, lack);
@@ -170,7 +172,44 @@ namespace GameServerStandIn
         }
 
         /// <summary>An idle worker of the PC (null when all are busy: the workers limit parallel builds).</summary>
-        public static Worker FreeWorker(Client c, Pc pc) => pc.Workers.Find(k => k.StructureNo == NoStructure || k.StructureNo == 0);
+        public static Worker FreeWorker(Client c, Pc pc) => pc.Workers.Find(Idle);
+
+        static bool Idle(Worker k) => k.StructureNo == NoStructure || k.StructureNo == 0;
+
+        /// <summary>
+        /// The busy jobs to end now for <paramref name="need"/> workers, as the client's MoneyMgr.GetNeedCashAmountWorker prices
+        /// them (the worker flag, CashUseFlag.FlagWorker): the jobs of the busy workers, fewest worker-seconds first, until enough
+        /// are free; each one's cash to end now (<see cref="EndCash"/>) is added to <paramref name="cash"/>. None when enough
+        /// workers are idle; null when they are not and the flag is not set or the jobs free too few.
+        /// </summary>
+        public static List<Structure> BusyJobs(World world, Pc pc, int need, byte cashFlag, ref uint cash)
+        {
+            int lack = need - pc.Workers.Count(Idle);
+            List<Structure> jobs = new List<Structure>();
+            if (lack <= 0) return jobs;
+            if ((cashFlag & (byte)CashUseFlag.FlagWorker) == 0) return null;
+            var busy = pc.Workers.Select(k => Find(pc, k.StructureNo)).Where(s => s != null).Select(s =>
+            {
+                bool gathering = GatherArea.Gathers(s, out uint remain);
+                LvStatRow st = ObjectTables.Stat(s.Tid, gathering ? Math.Max((int)s.Lv, 1) : s.Lv + 1);
+                return (s, remain: gathering ? remain : Remain(s), st, working: gathering || Working(s));
+            }).Where(j => j.working && j.st != null).OrderBy(j => j.st.ReqWorker * (ulong)j.remain);
+            foreach (var j in busy)
+            {
+                cash += EndCash(world, j.remain, j.st);
+                jobs.Add(j.s);
+                if ((lack -= j.st.ReqWorker) <= 0) return jobs;
+            }
+            return null;
+        }
+
+        /// <summary>Ends the busy jobs of <see cref="BusyJobs"/> now, as their ends do: the workers come free (a structure's new level told silently).</summary>
+        public static void EndJobs(Client c, Pc pc, List<Structure> jobs)
+        {
+            foreach (Structure s in jobs.Distinct())
+                if (GatherArea.Gathers(s, out _)) GatherArea.Finish(c, pc, s);
+                else { Finish(c, pc, s); SendInfo(c, pc, s, true); }
+        }
 
         /// <summary>The first (default) worker every new PC gets: its race's worker object (type 0, kind 0, no property).</summary>
         public static Worker DefaultWorker(byte race) => new Worker
@@ -211,13 +250,15 @@ namespace GameServerStandIn
             if (o == null || o.Type != 1 || st == null || o.Race != pc.Race) { c.Nak(r._ID, Err.NoObject, idx); return; }
             if (!Fits(pc, o, x, z)) { c.Nak(r._ID, Err.Occupied, idx); return; }
             bool instant = (cashFlag & (byte)CashUseFlag.FlagTime) != 0 || st.BuildTime == 0;
-            Worker k = instant ? null : FreeWorker(c, pc);
-            if (!instant && k == null) { c.Nak(r._ID, Err.NoWorker, idx); return; }
             uint cash = st.ReqCash + (instant ? TimeCash(c.World, st.BuildTime, st.BuildTime, st.ReqWorker) : 0);
+            List<Structure> busy = instant ? new List<Structure>() : BusyJobs(c.World, pc, 1, cashFlag, ref cash);
+            if (busy == null) { c.Nak(r._ID, Err.NoWorker, idx); return; }
             ulong[] money = MoneyPart(c.World, pc, st.ReqMoney, cashFlag, ref cash);
             if (pc.Account.Cash < cash) { c.Nak(r._ID, Err.NotEnoughCash, idx); return; }
             if (!Pay(pc, money)) { c.Nak(r._ID, Err.NotEnoughMoney, idx); return; }
             PayCash(pc, cash);
+            EndJobs(c, pc, busy);
+            Worker k = instant ? null : FreeWorker(c, pc);
 
             Structure s = new Structure { Tid = tid, Lv = 0, Id = pc.NextStructureId++, X = x, Z = z };
             pc.Structures.Add(s);
@@ -247,13 +288,15 @@ namespace GameServerStandIn
             Structure hall = Hall(pc);
             if (o.Kind != 0 && hall != null && next.LimitLevel > hall.Lv) { c.Nak(r._ID, Err.HallLevel, s.Id); return; }
             bool instant = (cashFlag & (byte)CashUseFlag.FlagTime) != 0 || next.BuildTime == 0;
-            Worker k = instant ? null : FreeWorker(c, pc);
-            if (!instant && k == null) { c.Nak(r._ID, Err.NoWorker, s.Id); return; }
             uint cash = next.ReqCash + (instant ? TimeCash(c.World, next.BuildTime, next.BuildTime, next.ReqWorker) : 0);
+            List<Structure> busy = instant ? new List<Structure>() : BusyJobs(c.World, pc, 1, cashFlag, ref cash);
+            if (busy == null) { c.Nak(r._ID, Err.NoWorker, s.Id); return; }
             ulong[] money = MoneyPart(c.World, pc, next.ReqMoney, cashFlag, ref cash);
             if (pc.Account.Cash < cash) { c.Nak(r._ID, Err.NotEnoughCash, s.Id); return; }
             if (!Pay(pc, money)) { c.Nak(r._ID, Err.NotEnoughMoney, s.Id); return; }
             PayCash(pc, cash);
+            EndJobs(c, pc, busy);
+            Worker k = instant ? null : FreeWorker(c, pc);
 
             if (instant) s.Lv++;
             else
@@ -265,7 +308,7 @@ namespace GameServerStandIn
             ArmyArea.SendMoney(c, pc);
             if (cash > 0) EconomyArea.SendCash(c, pc);
             c.Reply(r, w => { w.Write(s.Id); w.Write(cashFlag); });
-            SendInfo(c, pc, s, instant);
+            if ((cashFlag & (byte)CashUseFlag.FlagWholeMoney) == 0) SendInfo(c, pc, s, instant);   // a whole-money upgrade's reply levels it up itself
             if (k != null) SendWorker(c, WorkerObjUpdateReason.StructureUpgrade, k);     // last: the worker goes to the site the info set up
         }
 
@@ -279,17 +322,25 @@ namespace GameServerStandIn
             if (remain > FinishToleranceSec)
             {
                 if (!useCash) { c.Nak(r._ID, Err.NotFinished, remain); return; }
-                LvStatRow st = ObjectTables.Stat(s.Tid, s.Lv + 1);
-                uint cash = remain <= Economy.Of(c.World).FreeTime ? 0 : TimeCash(c.World, remain, st?.BuildTime ?? remain, st?.ReqWorker ?? 1);   // a running FreeTime event finishes it free
-                if (!PayCash(pc, cash)) { c.Nak(r._ID, Err.NotEnoughCash, s.Id); return; }
+                if (!PayCash(pc, EndCash(c.World, remain, ObjectTables.Stat(s.Tid, s.Lv + 1)))) { c.Nak(r._ID, Err.NotEnoughCash, s.Id); return; }
                 EconomyArea.SendCash(c, pc);
             }
+            Finish(c, pc, s);
+            c.Reply(r, w => w.Write(s.Id));
+            CapMoney(c, pc);
+        }
+
+        /// <summary>Cash to end now work of <paramref name="st"/> with <paramref name="remain"/> seconds left (a running FreeTime event finishes it free).</summary>
+        static uint EndCash(World world, uint remain, LvStatRow st) =>
+            remain <= Economy.Of(world).FreeTime ? 0 : TimeCash(world, remain, st?.BuildTime ?? remain, st?.ReqWorker ?? 1);
+
+        /// <summary>A build or upgrade ends: the next level and its exp, the workers free.</summary>
+        static void Finish(Client c, Pc pc, Structure s)
+        {
             StartTimer(s, 0);
             s.Lv++;
             pc.Exp += ObjectTables.Stat(s.Tid, s.Lv)?.Exp ?? 0;
             ReleaseWorker(c, pc, s, WorkerObjUpdateReason.StructureBuildEnd);
-            c.Reply(r, w => w.Write(s.Id));
-            CapMoney(c, pc);
         }
 
         /// <summary>The storage cap follows the hall's and storages' levels (World.MoneyMax); the client is told when it changed.</summary>
