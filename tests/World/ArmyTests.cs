@@ -106,7 +106,7 @@ public class ArmyTests : WorldFixture
 
         Assert.True(Run(() => GameMgr.PcOwn.GetUpgradeLv(UpgradeType.RaceSkill, RaceSkill) == 2));
         Assert.Equal(2, pc.Upgrades[(byte)UpgradeType.RaceSkill][RaceSkill]);
-        Assert.Equal(gold - GameMgr.TableSkillValue.Get(RaceSkill + 2).ReqMoney, pc.Money[0]);
+        Assert.Equal(gold, pc.Money[0]);                       // the box's cash is the gold's worth and the time's (flag 3)
         Assert.True(Run(() => Field<ObjectHeader>(screen, "m_SelectSkill")._Lv == 2));      // the screen moved on to the next level
     }
 

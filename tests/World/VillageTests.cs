@@ -111,24 +111,41 @@ public class VillageTests : WorldFixture
     public void AnUpgrade_FromTheUpgradeScreen_TakesTheNextLevelsCost_AndEndsAtThatLevel()
     {
         CashPerSecond();
-        Structure s = null;
-        Pc pc = Village(p => { p.Structures[0].Lv = 2; s = Add(p, GoldMine, 1, 4, 4); });   // a level-2 mine needs a level-2 hall
+        Structure s = null, store = null;
+        Pc pc = Village(p => { p.Structures[0].Lv = 2; s = Add(p, GoldMine, 1, 4, 4); store = Add(p, Storage, 1, 4, 10); });   // a level-2 mine needs a level-2 hall
         ulong gold = pc.Money[0];
 
         Client(s).DoUpgradeStructure();
         int frames = 0;
         Assert.True(Run(() => ++frames > 4));   // the screen loads its preview over a few frames before the tap
-        ((StructureUpgradeUI)GameMgr.UI.Get("UIStructureUpgrade")).Callback_UpgradeClick();
+        StructureUpgradeUI ui = (StructureUpgradeUI)GameMgr.UI.Get("UIStructureUpgrade");
+        ui.Callback_UpgradeClick();
 
         Assert.True(Run(() => StructureArea.Working(s) && GameMgr.Worker.GetAvailableWorkerCount(0) == 0));
         Assert.Equal(gold - GameMgr.TableObjectLvStat.Get(GoldMine + 2).ReqMoney[0], pc.Money[0]);
         Assert.Equal(s.Id, pc.Workers[0].StructureNo);
         Assert.True(Client(s).IsUpgrading());
 
-        Client(s).DoBoost();
+        uint cash = pc.Account.Cash;
+        gold = pc.Money[0];
+        Client(store).DoUpgradeStructure();
+        frames = 0;
+        Assert.True(Run(() => ++frames > 4));
+        ui.Callback_UpgradeClick();                                           // the one worker is busy: the box offers cash for it
+        uint price = ConfirmCash();
+        Assert.InRange(price, 15u, 20u);                                      // the mine's upgrade time left, a cash a second
+
+        Assert.True(Run(() => s.Lv == 2 && Client(s)?.m_Info._Lv == 2 && !Client(s).IsUpgrading(), 5));   // ended for the cash
+        Assert.True(Run(() => StructureArea.Working(store) && Client(store).IsUpgrading()));
+        Assert.Equal(store.Id, pc.Workers[0].StructureNo);
+        Assert.Equal(gold - GameMgr.TableObjectLvStat.Get(Storage + 2).ReqMoney[0], pc.Money[0]);
+        Assert.InRange(cash - pc.Account.Cash, price - 1, price);              // priced a moment later on the server
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentCash == pc.Account.Cash));
+
+        Client(store).DoBoost();
         Confirm();
 
-        Assert.True(Run(() => s.Lv == 2 && Client(s)?.m_Info._Lv == 2 && !Client(s).IsUpgrading(), 5));
+        Assert.True(Run(() => store.Lv == 2 && Client(store)?.m_Info._Lv == 2 && !Client(store).IsUpgrading(), 5));
         Assert.Equal(StructureArea.NoStructure, pc.Workers[0].StructureNo);
     }
 
@@ -355,18 +372,24 @@ public class VillageTests : WorldFixture
     }
 
     [Fact]
-    public void GatheringATree_TakesAWorkerAndItsCost_ThenGivesItsReward()
+    public void GatheringATree_TakesAWorkerOrCashToFreeTheBusyOne_AndItsCost_ThenGivesItsReward()
     {
         Structure tree = null;
         Pc pc = Village(p => tree = Add(p, Tree, 1, 2, 2));
+        Structure mine = Build(pc, GoldMine, 4, 4);                          // the one worker builds
         ulong gold = pc.Money[0], wood = pc.Money[1];
+        uint cash = pc.Account.Cash;
         Assert.True(Run(() => Client(tree) != null));
 
         GameMgr.Gather.OnSelected(Client(tree));
         GameMgr.Gather.OnClickedGatherStartBtn();
         Confirm();
+        uint price = ConfirmCash();                                           // the box's cash for the busy worker: the build's minute left
 
         Assert.True(Run(() => pc.Workers[0].StructureNo == tree.Id && GameMgr.Gather.IsGathering(1, tree.Id)));
+        Assert.True(Run(() => mine.Lv == 1 && Client(mine)?.m_Info._Lv == 1 && !Client(mine).IsBuilding()));   // ended for the cash
+        Assert.Equal((1u, cash - price), (price, pc.Account.Cash));
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentCash == pc.Account.Cash));
         Assert.Equal(gold - 10, pc.Money[0]);
         Assert.True(Run(() => !pc.Structures.Contains(tree) && Client(tree) == null, 10));
         Assert.Equal(wood + 50, pc.Money[1]);
