@@ -178,11 +178,16 @@ public class VillageTests : WorldFixture
         int frames = 0;
         Assert.True(Run(() => ++frames > 4));
         StructureUpgradeUI ui = (StructureUpgradeUI)GameMgr.UI.Get("UIStructureUpgrade");
+        int thrown = 0;
+        UnityEngine.Application.LogCallback watch = (text, stack, type) => thrown += type == UnityEngine.LogType.Exception ? 1 : 0;
+        UnityEngine.Application.logMessageReceived += watch;
         ui.Callback_CashUpgradeClick();                                       // the cash upgrade: the money's worth and the time in cash
         uint price = ConfirmCash();
         Assert.Equal(StructureArea.MoneyCash(m_Server.World, new ulong[] { 200, 100, 0 }) + 1, price);   // and a started minute's time
         Assert.True(Run(() => store.Lv == 2 && Client(store)?.m_Info._Lv == 2));
-        Assert.False(Run(() => Client(store)?.m_Info._Lv != 2, 2));          // levelled up once
+        Assert.False(Run(() => Client(store)?.m_Info._Lv != 2, 2));
+        UnityEngine.Application.logMessageReceived -= watch;
+        Assert.Equal(0, thrown);                                              // levelled up once (twice, the second threw in PcBaseMgr.DeleteStructure)
         Assert.Equal((150ul, wood), (pc.Money[0], pc.Money[1]));
         Assert.Equal(cash - price, pc.Account.Cash);
         Assert.True(Run(() => GameMgr.PcOwn.CurrentCash == pc.Account.Cash && GameMgr.PcOwn.CurrentMoney[0] == 150));
