@@ -208,7 +208,7 @@ namespace GameServerStandIn
         {
             foreach (Structure s in jobs.Distinct())
                 if (GatherArea.Gathers(s, out _)) GatherArea.Finish(c, pc, s);
-                else { Finish(c, pc, s); SendInfo(c, pc, s, true); }
+                else { Finish(c, pc, s); SendInfo(c, pc, s, true); CapMoney(c, pc); }
         }
 
         /// <summary>The first (default) worker every new PC gets: its race's worker object (type 0, kind 0, no property).</summary>
