@@ -120,24 +120,41 @@ public class VillageTests : WorldFixture
     public void AnUpgrade_FromTheUpgradeScreen_TakesTheNextLevelsCost_AndEndsAtThatLevel()
     {
         CashPerSecond();
-        Structure s = null;
-        Pc pc = Village(p => { p.Structures[0].Lv = 2; s = Add(p, GoldMine, 1, 4, 4); });   // a level-2 mine needs a level-2 hall
+        Structure s = null, store = null;
+        Pc pc = Village(p => { p.Structures[0].Lv = 2; s = Add(p, GoldMine, 1, 4, 4); store = Add(p, Storage, 1, 4, 10); });   // a level-2 mine needs a level-2 hall
         ulong gold = pc.Money[0];
 
         Client(s).DoUpgradeStructure();
         int frames = 0;
         Assert.True(Run(() => ++frames > 4));   // the screen loads its preview over a few frames before the tap
-        ((StructureUpgradeUI)GameMgr.UI.Get("UIStructureUpgrade")).Callback_UpgradeClick();
+        StructureUpgradeUI ui = (StructureUpgradeUI)GameMgr.UI.Get("UIStructureUpgrade");
+        ui.Callback_UpgradeClick();
 
         Assert.True(Run(() => StructureArea.Working(s) && GameMgr.Worker.GetAvailableWorkerCount(0) == 0));
         Assert.Equal(gold - GameMgr.TableObjectLvStat.Get(GoldMine + 2).ReqMoney[0], pc.Money[0]);
         Assert.Equal(s.Id, pc.Workers[0].StructureNo);
         Assert.True(Client(s).IsUpgrading());
 
-        Client(s).DoBoost();
+        uint cash = pc.Account.Cash;
+        gold = pc.Money[0];
+        Client(store).DoUpgradeStructure();
+        frames = 0;
+        Assert.True(Run(() => ++frames > 4));
+        ui.Callback_UpgradeClick();                                           // the one worker is busy: the box offers cash for it
+        uint price = ConfirmCash();
+        Assert.InRange(price, 15u, 20u);                                      // the mine's upgrade time left, a cash a second
+
+        Assert.True(Run(() => s.Lv == 2 && Client(s)?.m_Info._Lv == 2 && !Client(s).IsUpgrading(), 5));   // ended for the cash
+        Assert.True(Run(() => StructureArea.Working(store) && Client(store).IsUpgrading()));
+        Assert.Equal(store.Id, pc.Workers[0].StructureNo);
+        Assert.Equal(gold - GameMgr.TableObjectLvStat.Get(Storage + 2).ReqMoney[0], pc.Money[0]);
+        Assert.InRange(cash - pc.Account.Cash, price - 1, price);              // priced a moment later on the server
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentCash == pc.Account.Cash));
+
+        Client(store).DoBoost();
         Confirm();
 
-        Assert.True(Run(() => s.Lv == 2 && Client(s)?.m_Info._Lv == 2 && !Client(s).IsUpgrading(), 5));
+        Assert.True(Run(() => store.Lv == 2 && Client(store)?.m_Info._Lv == 2 && !Client(store).IsUpgrading(), 5));
         Assert.Equal(StructureArea.NoStructure, pc.Workers[0].StructureNo);
     }
 
@@ -152,24 +169,45 @@ public class VillageTests : WorldFixture
     }
 
     [Fact]
-    public void AnUpgradeAndABuild_ShortOfGold_ArePaidWithTheGoldThereIsAndCashForTheRest()
+    public void AnUpgradeAndABuild_ShortOfGoldOrWorkers_ArePaidWithTheGoldThereIsAndCashForTheRest_ACashUpgradeWithCashAlone()
     {
-        Structure mine = null;
+        Structure mine = null, store = null;
         Pc pc = Village(p =>
         {
             p.Structures[0].Lv = 2; mine = Add(p, GoldMine, 1, 10, 4);         // a level-2 mine needs a level-2 hall
-            p.Workers.Add(new Worker { Tid = p.Workers[0].Tid, No = 2, StructureNo = StructureArea.NoStructure, Default = true });   // a second builder, not a hired one
+            store = Add(p, Storage, 1, 4, 10);
             p.Money[0] = 150;                                                 // the upgrade costs 200 gold and 100 wood
+            p.Account.Cash = 1000;
         });
         uint cash = pc.Account.Cash;
         ulong wood = pc.Money[1];
         Assert.True(Run(() => GameMgr.PcOwn.CurrentCash == cash));           // the client holds the cash the server holds
 
-        Client(mine).DoUpgradeStructure();
+        Client(store).DoUpgradeStructure();
         int frames = 0;
         Assert.True(Run(() => ++frames > 4));
-        ((StructureUpgradeUI)GameMgr.UI.Get("UIStructureUpgrade")).Callback_UpgradeClick();   // 50 gold short: the box offers cash for it
+        StructureUpgradeUI ui = (StructureUpgradeUI)GameMgr.UI.Get("UIStructureUpgrade");
+        int thrown = 0;
+        UnityEngine.Application.LogCallback watch = (text, stack, type) => thrown += type == UnityEngine.LogType.Exception ? 1 : 0;
+        UnityEngine.Application.logMessageReceived += watch;
+        ui.Callback_CashUpgradeClick();                                       // the cash upgrade: the money's worth and the time in cash
         uint price = ConfirmCash();
+        Assert.Equal(StructureArea.MoneyCash(m_Server.World, new ulong[] { 200, 100, 0 }) + 1, price);   // and a started minute's time
+        Assert.True(Run(() => store.Lv == 2 && Client(store)?.m_Info._Lv == 2));
+        Assert.False(Run(() => Client(store)?.m_Info._Lv != 2, 2));
+        UnityEngine.Application.logMessageReceived -= watch;
+        Assert.Equal(0, thrown);                                              // levelled up once (twice, the second threw in PcBaseMgr.DeleteStructure)
+        Assert.Equal((150ul, wood), (pc.Money[0], pc.Money[1]));
+        Assert.Equal(cash - price, pc.Account.Cash);
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentCash == pc.Account.Cash && GameMgr.PcOwn.CurrentMoney[0] == 150));
+        ui.Close();
+
+        cash = pc.Account.Cash;
+        Client(mine).DoUpgradeStructure();
+        frames = 0;
+        Assert.True(Run(() => ++frames > 4));
+        ui.Callback_UpgradeClick();                                           // 50 gold short: the box offers cash for it
+        price = ConfirmCash();
         Assert.Equal(1u, price);                                              // below contents option 200: option 208's cash
         Assert.True(Run(() => StructureArea.Working(mine) && Client(mine).IsUpgrading()));
         Assert.Equal(0ul, pc.Money[0]);
@@ -181,11 +219,13 @@ public class VillageTests : WorldFixture
         GameMgr.Build.SetLastBuiltPos(4, 4);
         GameMgr.Build.BuildReadyStructure(GoldMine);
         Assert.True(Run(() => GameMgr.Build.m_BuildingStructure != null));
-        GameMgr.Build.CheckBuildStructure();                                  // a new mine: 100 gold short
+        GameMgr.Build.CheckBuildStructure();                                  // a new mine: 100 gold short, and the one worker on the upgrade
         price = ConfirmCash();
-        Assert.Equal(StructureArea.MoneyCash(m_Server.World, new ulong[] { 100, 0, 0 }), price);   // the curve of options 201-215, as the server prices it
+        Assert.Equal(StructureArea.MoneyCash(m_Server.World, new ulong[] { 100, 0, 0 }) + 1, price);   // the curve of options 201-215, and the upgrade's minute
         Structure s = null;
         Assert.True(Run(() => (s = pc.Structures.Find(k => k.Tid == GoldMine && k != mine)) != null && Client(s) != null));
+        Assert.True(Run(() => mine.Lv == 2 && Client(mine)?.m_Info._Lv == 2 && !Client(mine).IsUpgrading()));   // the upgrade ended for the cash
+        Assert.Equal(s.Id, pc.Workers[0].StructureNo);
         Assert.Equal(wood - 150, pc.Money[1]);
         Assert.Equal(cash - price, pc.Account.Cash);
         Assert.True(Run(() => GameMgr.PcOwn.CurrentCash == pc.Account.Cash));
@@ -346,18 +386,24 @@ public class VillageTests : WorldFixture
     }
 
     [Fact]
-    public void GatheringATree_TakesAWorkerAndItsCost_ThenGivesItsReward()
+    public void GatheringATree_TakesAWorkerOrCashToFreeTheBusyOne_AndItsCost_ThenGivesItsReward()
     {
         Structure tree = null;
         Pc pc = Village(p => tree = Add(p, Tree, 1, 2, 2));
+        Structure mine = Build(pc, GoldMine, 4, 4);                          // the one worker builds
         ulong gold = pc.Money[0], wood = pc.Money[1];
+        uint cash = pc.Account.Cash;
         Assert.True(Run(() => Client(tree) != null));
 
         GameMgr.Gather.OnSelected(Client(tree));
         GameMgr.Gather.OnClickedGatherStartBtn();
         Confirm();
+        uint price = ConfirmCash();                                           // the box's cash for the busy worker: the build's minute left
 
         Assert.True(Run(() => pc.Workers[0].StructureNo == tree.Id && GameMgr.Gather.IsGathering(1, tree.Id)));
+        Assert.True(Run(() => mine.Lv == 1 && Client(mine)?.m_Info._Lv == 1 && !Client(mine).IsBuilding()));   // ended for the cash
+        Assert.Equal((1u, cash - price), (price, pc.Account.Cash));
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentCash == pc.Account.Cash));
         Assert.Equal(gold - 10, pc.Money[0]);
         Assert.True(Run(() => !pc.Structures.Contains(tree) && Client(tree) == null, 10));
         Assert.Equal(wood + 50, pc.Money[1]);
