@@ -39,7 +39,7 @@ public static class PacketUnanimous { public enum StructureJobUpdate { Create = 
 // Cash flags of a job request (CashUseFlag).
 public enum CashFlag { None = (int)CashUseFlag.FlagNone }
 public enum ResultStatusCode { SUCCESS = (int)CashUseFlag.FlagNone }
-public enum IncreaseResultStatusCode { RAPID = (int)CashUseFlag.FlagTime }
+public enum IncreaseResultStatusCode { RAPID = (int)CashUseFlag.FlagLackMoney }
 public static class PurchaseHandler { public enum CashUseSendFlag { NOT = (int)CashUseFlag.FlagNone, Force = (int)CashUseFlag.Force } }
 /// <summary>The worker count GetNeedCashAmountTime takes by default: the time alone is priced.</summary>
 public enum TimeUnitType { SEC = 1 }

@@ -14,11 +14,11 @@ public static class eENUM
         UPGRADE = (int)NotificationMgr.PushNormalKind.UpgradeStructure,
     }
 
-    /// <summary>How a structure job is paid: with money, or finished at once with cash.</summary>
+    /// <summary>How a structure job is paid: with money, or with the money held and cash for the rest (CashUseFlag).</summary>
     public enum CashUseType
     {
         STRUCTURE_DEFAULT = 0,
-        STRUCTURE_CASH = 1,
+        STRUCTURE_CASH = (int)CashUseFlag.FlagLackMoney,
     }
 
     public enum StructureStateFlag

@@ -70,20 +70,27 @@ public class ArmyTests : WorldFixture
         Assert.Equal(0, barrack.JobType);
     }
 
+    /// <summary>The camp's list trains short of gold (the gold held and cash for the rest), then its boost finishes it for cash; the client's cash follows the server's.</summary>
     [Fact]
-    public void ACampThatTrains_IsTouchedAndBoosted_AndItsUnitsArrive()
+    public void ACampThatTrainsShortOfGold_IsTouchedAndBoosted_AndItsUnitsArrive()
     {
         Structure camp = null;
-        Pc pc = EnterVillage(p => { camp = Add(p, Camp, 1, 4, 4); p.Money[0] = 5000; p.Account.Cash = 1000; });
+        Pc pc = EnterVillage(p => { camp = Add(p, Camp, 1, 4, 4); p.Money[0] = 1500; p.Account.Cash = 1000; });
+        uint units = GameMgr.TableObjectLvStat.Get(Camp + 1).Capacity;
+        ulong lack = GameMgr.TableObjectLvStat.Get(Soldier + 1).ReqMoney[0] * units - 1500;
         Act<CreatureListUI>(camp, "UICreatureList").Callback_CreatureListClick(Slot(Soldier));
+        Confirm();                                                                // the buy-resource box's OK
         Assert.True(Run(() => camp.JobType != 0 && GameMgr.PcOwn.GetStructure(camp.Id, out StructureBase b) && b.IsWorking()));
+        uint cash = 1000 - StructureArea.MoneyCash(m_Server.World, new[] { lack, 0ul, 0ul });
+        Assert.Equal((0ul, cash), (pc.Money[0], pc.Account.Cash));
+        Assert.True(Run(() => GameMgr.PcOwn.PcCash == cash && GameMgr.PcOwn.CurrentMoney[0] == 0));
 
         Touch(camp, "BoostBtn");                                                  // the working camp's menu
         Confirm();
 
-        uint units = GameMgr.TableObjectLvStat.Get(Camp + 1).Capacity;
         Assert.True(Run(() => camp.StorageCnt == units && GameMgr.PcOwn.GetStructureStorage(camp.Id)?.m_Storage._Cnt == units));
-        Assert.True(pc.Account.Cash < 1000);
+        Assert.True(pc.Account.Cash < cash);
+        Assert.True(Run(() => GameMgr.PcOwn.PcCash == pc.Account.Cash));
         Assert.Equal(0, camp.JobType);
     }
 

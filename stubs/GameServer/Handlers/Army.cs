@@ -90,7 +90,7 @@ namespace GameServerStandIn
         // ---- revival: a hero fallen in a battle comes back for its level row's ReqMoney after its BuildTime, or sooner for cash ----
 
         /// <summary>
-        /// A fallen hero's revival starts: its level row's ReqMoney is paid and its BuildTime runs. A flag (1 from the main screen's
+        /// A fallen hero's revival starts: its level row's ReqMoney is paid and its BuildTime runs. A flag (4 from the main screen's
         /// cash box, 5 from the hero camp's) pays the money held and the rest in cash, priced as the structures price it.
         /// </summary>
         static void RevivalStart(Client c, PacketReader r, Pc pc)
@@ -102,8 +102,9 @@ namespace GameServerStandIn
             if (hero.State != (byte)HeroState.Dead) { c.Nak(r._ID, Err.HeroBusy, tid); return; }
             uint cash = 0;
             ulong[] money = StructureArea.MoneyPart(c.World, pc, st.ReqMoney, flag == 0 ? (byte)0 : (byte)CashUseFlag.FlagLackMoney, ref cash);
-            if (!StructureArea.PayCash(pc, cash)) { c.Nak(r._ID, StructureArea.Err.NotEnoughCash, tid); return; }
+            if (pc.Account.Cash < cash) { c.Nak(r._ID, StructureArea.Err.NotEnoughCash, tid); return; }
             if (!StructureArea.Pay(pc, money)) { c.Nak(r._ID, StructureArea.Err.NotEnoughMoney, tid); return; }
+            StructureArea.PayCash(pc, cash);
             SendMoney(c, pc);
             if (cash > 0) EconomyArea.SendCash(c, pc);
             hero.RevivalPaid = money;
@@ -281,8 +282,9 @@ namespace GameServerStandIn
             bool instant = (cashFlag & (byte)CashUseFlag.FlagTime) != 0 || sec == 0;
             uint cash = instant ? StructureArea.TimeCash(sec) : 0;
             cost = StructureArea.MoneyPart(c.World, pc, cost, cashFlag, ref cash);
-            if (!StructureArea.PayCash(pc, cash)) { c.Nak(r._ID, StructureArea.Err.NotEnoughCash, tid); return; }
+            if (pc.Account.Cash < cash) { c.Nak(r._ID, StructureArea.Err.NotEnoughCash, tid); return; }
             if (!StructureArea.Pay(pc, cost)) { c.Nak(r._ID, StructureArea.Err.NotEnoughMoney, tid); return; }
+            StructureArea.PayCash(pc, cash);
             SendMoney(c, pc);
             if (cash > 0) EconomyArea.SendCash(c, pc);
             if (rune > 0) { pc.Rune[0] -= rune; SendRune(c, pc); }
@@ -303,6 +305,7 @@ namespace GameServerStandIn
             {
                 if ((cashFlag & (byte)CashUseFlag.FlagTime) == 0) { c.Nak(r._ID, StructureArea.Err.NotFinished, remain); return; }
                 if (!StructureArea.PayCash(pc, StructureArea.TimeCash(remain))) { c.Nak(r._ID, StructureArea.Err.NotEnoughCash, s.Id); return; }
+                EconomyArea.SendCash(c, pc);
             }
             StructureJobType job = (StructureJobType)s.JobType;
             uint tid = s.JobTid, cnt = s.JobCnt;
