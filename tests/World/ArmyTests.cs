@@ -391,6 +391,8 @@ public class ArmyTests : WorldFixture
 
         Assert.True(Run(() => camp.StorageCnt == 19 && GameMgr.PcOwn.GetStructureStorage(camp.Id).m_Storage._Cnt == 19, unit + 5));
         Assert.Equal(1u, camp.JobCnt);                                            // the second trains on
+        Assert.True(Run(() => GameMgr.PcOwn.GetStructureJobInfo(camp.Id, out JobInfo job) && job.m_StructureJob._Cnt == 1));   // the rest's job is told
+        Assert.False(Run(() => !GameMgr.Notification.HaveReservedInfo(NotificationMgr.PushType.Normal, (int)NotificationMgr.PushNormalKind.TrainUnit), 1));   // the push waits for it
         Assert.True(Run(() => camp.StorageCnt == 20 && GameMgr.PcOwn.GetStructureStorage(camp.Id).m_Storage._Cnt == 20, unit + 5));
         Assert.Equal(0, camp.JobType);
         Assert.False(GameMgr.Notification.HaveReservedInfo(NotificationMgr.PushType.Normal, (int)NotificationMgr.PushNormalKind.TrainUnit));   // taken back at the end

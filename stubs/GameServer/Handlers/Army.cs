@@ -356,12 +356,12 @@ namespace GameServerStandIn
             if (s_Jobs.TryGetValue(s, out JobTimer t)) for (int i = 0; i < 3; i++) t.Paid[i] -= t.Paid[i] / s.JobCnt * units;   // a cancel refunds the rest
             s.JobCnt -= units;
             SendStorage(c, s);
-            SendJob(c, s);
             c.Send((ushort)SgTrGameStructure.eSgTrGameStructureJobUpdateAck, w =>
             {
                 w.Write(s.Id); w.Write(s.JobType); w.Write(JobEnd); w.Write(s.JobTid); w.Write(units); w.Write((byte)0);
                 for (int i = 0; i < 3; i++) w.Write(0ul);
             });
+            SendJob(c, s);                      // after the end reply, whose handler takes the "units ready" push back: the job's notice schedules it again
         }
 
         /// <summary>A cancelled job gives back what it cost; its reply tells the money given back, for a hero level-up the runes (StructureBase.ShowMoneyIconEffectRefund).</summary>
