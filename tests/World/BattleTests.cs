@@ -105,7 +105,7 @@ public class BattleTests : WorldFixture
         Pc second = OtherPc("member:second", 2, "Second");
         second.Structures[0].Z = 4;
         Structure campB = null;
-        Pc pc = EnterWithArmy(p => { p.Trophy[0] = 390; p.AttackHeroTid = Hero; Add(p, RaceSkillHall, 1, 16, 16); campB = Add(p, Camp, 1, 4, 10); p.Money[0] = 5000; p.Account.Cash = 1000; p.VersusWins = 2; });   // the hero fights beside the soldiers; two versus wins counted
+        Pc pc = EnterWithArmy(p => { p.Trophy[0] = 390; p.AttackHeroTid = Hero; Add(p, RaceSkillHall, 1, 16, 16); campB = Add(p, Camp, 1, 4, 10); p.Money[0] = 5000; p.Money[1] = 500; p.Account.Cash = 1000; p.VersusWins = 2; });   // the hero fights beside the soldiers; two versus wins counted
         Structure camp = pc.Structures.Find(s => s.Tid == Camp && s.StorageCnt > 0);
         int trophy = pc.Trophy[0];
         ulong gold = pc.Money[0];
@@ -136,15 +136,26 @@ public class BattleTests : WorldFixture
         Assert.Equal("2", badge.Find("PopupCount").GetComponent<UILabel>().text);
         Assert.True(HeroDropped(rec, pc));
 
-        ReturnToTheVillage();                                                // back in the village, the other camp trains and is boosted
-        Touch(campB, "ActionBtn");
+        ReturnToTheVillage();                                                // back in the village, short of wood: the main screen's Train refills the emptied camp
+        Confirm();                                                           // the new league's box: closed
+        Assert.True(Run(() => !GameMgr.Message.IsActivatedMessageBox()));
+        uint held = pc.Account.Cash;
+        GameMgr.ProcGame.m_MainUI.Callback_Train_Click();
+        Confirm();                                                           // the reinforcement box's OK
+        Confirm();                                                           // the buy-resource box's OK: the wood held and cash for the rest
+        Assert.True(Run(() => camp.JobType != 0 && camp.JobTid == Soldier && GameMgr.PcOwn.GetStructure(camp.Id, out StructureBase b) && b.IsWorking()));
+        Assert.True(pc.Money[1] == 0 && pc.Account.Cash < held);
+        Assert.True(Run(() => GameMgr.PcOwn.PcCash == pc.Account.Cash));
+        Touch(campB, "ActionBtn");                                           // the other camp trains from its list, and is boosted
         GameObject slot = new GameObject("Slot");                           // the soldier's slot of the camp's list
         UI_Data unit = slot.AddComponent<UI_Data>(); unit.m_UInt32 = Soldier; unit.m_Bool = true;
         ((CreatureListUI)GameMgr.UI.Get("UICreatureList")).Callback_CreatureListClick(slot);
+        Confirm();                                                           // the buy-resource box's OK
         Assert.True(Run(() => GameMgr.PcOwn.GetStructure(campB.Id, out StructureBase b) && b.IsWorking()));
         Touch(campB, "BoostBtn");
         Confirm();
         Assert.True(Run(() => GameMgr.PcOwn.GetStructureStorage(campB.Id)?.m_Storage._Cnt > 0));
+        Assert.True(Run(() => GameMgr.PcOwn.PcCash == pc.Account.Cash));
 
         Singleton<GameMgr>.Instance.RestartGame();                          // a new login: the versus screen shows the win box full
         Assert.True(Run(() => m_Server.Logins >= 2 && m_Player.InVillage, 60));

@@ -211,8 +211,7 @@ namespace GameServerStandIn
                 }
                 Structure camp = pc.Structures.Find(s => s.Id == a.Camp && s.StorageTid == a.Tid);
                 if (camp == null) continue;
-                camp.StorageCnt -= Math.Min(a.Cnt, camp.StorageCnt);
-                if (camp.StorageCnt == 0) camp.StorageTid = 0;
+                camp.StorageCnt -= Math.Min(a.Cnt, camp.StorageCnt);     // an emptied camp keeps its unit kind: the main screen's Train refills it
                 ArmyArea.SendStorage(c, camp);
             }
         }
