@@ -44,7 +44,7 @@ namespace GameServerStandIn
             if (!StructureArea.Pay(pc, money)) { c.Nak(r._ID, StructureArea.Err.NotEnoughMoney, s.Id); return; }
             StructureArea.PayCash(pc, cash);
             StructureArea.EndJobs(c, pc, busy);
-            List<Worker> free = pc.Workers.Where(k => k.StructureNo == StructureArea.NoStructure || k.StructureNo == 0).Take(instant ? 0 : st.ReqWorker).ToList();
+            List<Worker> free = pc.Workers.Where(StructureArea.Idle).Take(instant ? 0 : st.ReqWorker).ToList();
             s_Gathering.AddOrUpdate(s, new Gathering { End = DateTime.UtcNow.AddSeconds(instant ? 0 : st.BuildTime), Paid = st.ReqMoney });
             foreach (Worker k in free)
             {

@@ -174,7 +174,7 @@ namespace GameServerStandIn
         /// <summary>An idle worker of the PC (null when all are busy: the workers limit parallel builds).</summary>
         public static Worker FreeWorker(Client c, Pc pc) => pc.Workers.Find(Idle);
 
-        static bool Idle(Worker k) => k.StructureNo == NoStructure || k.StructureNo == 0;
+        internal static bool Idle(Worker k) => k.StructureNo == NoStructure || k.StructureNo == 0;
 
         /// <summary>
         /// The busy jobs to end now for <paramref name="need"/> workers, as the client's MoneyMgr.GetNeedCashAmountWorker prices
