@@ -121,7 +121,7 @@ public class VillageTests : WorldFixture
     {
         CashPerSecond();
         Structure s = null, store = null;
-        Pc pc = Village(p => { p.Structures[0].Lv = 2; s = Add(p, GoldMine, 1, 4, 4); store = Add(p, Storage, 1, 4, 10); });   // a level-2 mine needs a level-2 hall
+        Pc pc = Village(p => { p.Structures[0].Lv = 3; s = Add(p, GoldMine, 1, 4, 4); store = Add(p, Storage, 1, 4, 10); });   // a level-3 mine needs a level-3 hall
         ulong gold = pc.Money[0];
 
         Client(s).DoUpgradeStructure();
@@ -156,6 +156,22 @@ public class VillageTests : WorldFixture
 
         Assert.True(Run(() => store.Lv == 2 && Client(store)?.m_Info._Lv == 2 && !Client(store).IsUpgrading(), 5));
         Assert.Equal(StructureArea.NoStructure, pc.Workers[0].StructureNo);
+
+        Client(s).DoUpgradeStructure();
+        frames = 0;
+        Assert.True(Run(() => ++frames > 4));
+        ui.Callback_UpgradeClick();
+        Assert.True(Run(() => StructureArea.Working(s) && Client(s).IsUpgrading()));
+        cash = pc.Account.Cash;
+        Client(store).DoUpgradeStructure();
+        frames = 0;
+        Assert.True(Run(() => ++frames > 4));
+        ui.Callback_CashUpgradeClick();                                       // the cash upgrade, the one worker busy: its box prices the mine's time left too
+        price = ConfirmCash();
+        Assert.True(Run(() => store.Lv == 3 && Client(store)?.m_Info._Lv == 3));
+        Assert.True(Run(() => s.Lv == 3 && Client(s)?.m_Info._Lv == 3 && !Client(s).IsUpgrading(), 5));   // ended for the cash
+        Assert.InRange(cash - pc.Account.Cash, price - 1, price);
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentCash == pc.Account.Cash && GameMgr.Worker.GetAvailableWorkerCount(0) == 1));
     }
 
     /// <summary>The cash the open box's "use cash" button asks (its first button's parameter), then the tap on it.</summary>

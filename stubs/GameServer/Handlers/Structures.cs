@@ -289,7 +289,8 @@ namespace GameServerStandIn
             if (o.Kind != 0 && hall != null && next.LimitLevel > hall.Lv) { c.Nak(r._ID, Err.HallLevel, s.Id); return; }
             bool instant = (cashFlag & (byte)CashUseFlag.FlagTime) != 0 || next.BuildTime == 0;
             uint cash = next.ReqCash + (instant ? TimeCash(c.World, next.BuildTime, next.BuildTime, next.ReqWorker) : 0);
-            List<Structure> busy = instant ? new List<Structure>() : BusyJobs(c.World, pc, 1, cashFlag, ref cash);
+            bool whole = (cashFlag & (byte)CashUseFlag.FlagWholeMoney) != 0;   // the cash upgrade's box prices a busy worker as the worker flag does
+            List<Structure> busy = instant && !whole ? new List<Structure>() : BusyJobs(c.World, pc, 1, whole ? (byte)(cashFlag | (byte)CashUseFlag.FlagWorker) : cashFlag, ref cash);
             if (busy == null) { c.Nak(r._ID, Err.NoWorker, s.Id); return; }
             ulong[] money = MoneyPart(c.World, pc, next.ReqMoney, cashFlag, ref cash);
             if (pc.Account.Cash < cash) { c.Nak(r._ID, Err.NotEnoughCash, s.Id); return; }
@@ -308,7 +309,7 @@ namespace GameServerStandIn
             ArmyArea.SendMoney(c, pc);
             if (cash > 0) EconomyArea.SendCash(c, pc);
             c.Reply(r, w => { w.Write(s.Id); w.Write(cashFlag); });
-            if ((cashFlag & (byte)CashUseFlag.FlagWholeMoney) == 0) SendInfo(c, pc, s, instant);   // a whole-money upgrade's reply levels it up itself
+            if (!whole) SendInfo(c, pc, s, instant);   // a whole-money upgrade's reply levels it up itself
             if (k != null) SendWorker(c, WorkerObjUpdateReason.StructureUpgrade, k);     // last: the worker goes to the site the info set up
         }
 
