@@ -334,9 +334,9 @@ public class StructureHUD
                 else if (m_StructureBase.m_eActionType == StructureBase.ActionType.HeroSelect)
                 {
                     HeroInfo heroInfo = GameMgr.PcOwn.m_AtkHeroInfo;
-                    // The revival timer is shown only while the attacking hero exists and is dead.
+                    // The revival timer is shown only while the attacking hero exists and is reviving.
                     // Otherwise the bar and labels keep their last values.
-                    if (heroInfo != null && heroInfo._State == (byte)(HeroState.Dead))
+                    if (heroInfo != null && heroInfo._State == (byte)(HeroState.Revival))
                     {
                         float progress = 0f;
                         string time = string.Empty;

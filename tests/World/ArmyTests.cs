@@ -222,6 +222,17 @@ public class ArmyTests : WorldFixture
             Assert.Equal(((byte)HeroState.Revival, gold - System.Math.Min(gold, level.ReqMoney[0])), (hero.State, pc.Money[0]));
         }
         Train();
+        if (way == Revival.ByTime)
+        {   // the selected camp's bar shows the revival: it fills as its time counts down
+            Assert.True(GameMgr.PcOwn.GetStructure(camp.Id, out StructureBase b));
+            GameMgr.ObjectSelector.Select(b);
+            UISprite bar = b.m_StructureHUD.m_refSelectBuildBar;
+            UILabel time = b.m_StructureHUD.m_refSelectBuildTimeLabel;
+            string shown = time.text;
+            Assert.True(Run(() => bar.fillAmount > 0 && time.text != shown, 3));
+            (float, string) first = (bar.fillAmount, time.text);
+            Assert.True(Run(() => bar.fillAmount > first.Item1 && time.text != first.Item2, 3));
+        }
         if (shortOfGold) Assert.Equal(cash - StructureArea.MoneyCash(m_Server.World, new[] { level.ReqMoney[0] - gold, 0ul, 0ul }), pc.Account.Cash);
         if (way == Revival.ByTheCampsBoost)
         {

@@ -82,6 +82,11 @@ public class VillageTests : WorldFixture
             Assert.Equal(s.Id, pc.Workers[k].StructureNo);
             Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == pc.Money[0]));
         }
+
+        // The ancient tower is the lab's product: no tab of the shop lists it
+        ((MainUI)GameMgr.UI.Get("UIMain")).Callback_ClickBuildBtn();
+        ShopUI shop = (ShopUI)GameMgr.UI.Get("UIShop");
+        for (uint c = 0; c < (uint)GlobalType.ShopCategory.Count; c++) { shop.Callback_SelectCategory(c); Assert.Null(shop.GetShopUIObject(68000 + (race - 1u) * 100000)); }
     }
 
     [Fact]
