@@ -116,13 +116,15 @@ public class ArmyTests : WorldFixture
         Assert.Equal(gold, pc.Money[0]);                       // the box's cash is the gold's worth and the time's (flag 3)
         Assert.True(Run(() => Field<ObjectHeader>(screen, "m_SelectSkill")._Lv == 2));      // the screen moved on to the next level
 
-        screen.Callback_UpgradeClick();                                           // the next level in its time, cancelled: its gold comes back, the hall keeps no job
+        screen.Callback_UpgradeClick();                                           // the next level in its time, cancelled: half its gold comes back, as the box tells, the hall keeps no job
         Assert.True(Run(() => hall.JobType == (byte)StructureJobType.Research && GameMgr.PcOwn.GetStructure(hall.Id, out StructureBase b) && b.IsWorking()));
-        gold = pc.Money[0] + GameMgr.TableSkillValue.Get(RaceSkill + 3).ReqMoney;
+        uint back = GameMgr.TableSkillValue.Get(RaceSkill + 3).ReqMoney / 2;
+        gold = pc.Money[0] + back;
         Touch(hall, "CancelBtn");
         Confirm();
         Assert.True(Run(() => hall.JobType == 0 && !GameMgr.PcOwn.IsStructureJobInfo(hall.Id)));
         Assert.Equal(gold, pc.Money[0]);
+        Assert.True(Shown($"+{back} gold"));                                      // and its icons show that
         screen = Act<RaceSkillUpgradeUI>(hall, "UIRaceSkillUpgrade");             // a new one starts
         screen.Callback_SkillUpgradeClick(Slot(RaceSkill));
         screen.Callback_UpgradeClick();
@@ -257,12 +259,13 @@ public class ArmyTests : WorldFixture
         Assert.True(Run(() => GameMgr.Notification.HaveReservedInfo(NotificationMgr.PushType.Normal, (int)NotificationMgr.PushNormalKind.UpgradeHero)));   // the "level up done" push
 
         Assert.True(Run(() => GameMgr.PcOwn.GetStructure(hall.Id, out StructureBase b) && b.IsWorking()));     // the client counts it: the working menu
-        Touch(hall, "CancelBtn");                                                 // cancelled: the runes come back, the hall keeps no job
+        Touch(hall, "CancelBtn");                                                 // cancelled: half the runes come back, as the box tells, the hall keeps no job
         Confirm();
         string rune = GameMgr.Icon.GetResourceSpriteName(IconResourceKind.RuneFire);
         Assert.True(Run(() => GameMgr.ProcGame.m_MainUI.GetComponentsInChildren<UISprite>().Any(i => i.name == "IconTemplete(Clone)" && i.spriteName == rune)));   // the reply's rune icons fly to the counter
         Assert.False(GameMgr.PcOwn.IsStructureJobInfo(hall.Id));
-        Assert.Equal((0, 50u, 50u), (hall.JobType, GameMgr.PcOwn.CurrentRune[0], pc.Rune[0]));
+        uint paid = GameMgr.TableObjectLvStat.Get(Hero + 2).ReqRune, left = 50 - paid + paid / 2;
+        Assert.Equal((0, left, left), (hall.JobType, GameMgr.PcOwn.CurrentRune[0], pc.Rune[0]));
         list = Act<HeroListUI>(hall, "UIHeroList");                               // a new one starts
         list.Callback_HeroListClick(Slot(Hero));
         list.Callback_HeroLevelUpClick();
@@ -383,8 +386,17 @@ public class ArmyTests : WorldFixture
         Structure camp = null;
         Pc pc = EnterVillage(p => { camp = Add(p, Camp, 1, 0, 0); camp.StorageTid = Soldier; camp.StorageCnt = 18; });   // room for two more
         uint unit = GameMgr.TableObjectLvStat.Get(Soldier + 1).BuildTime;
+        ulong[] money = (ulong[])pc.Money.Clone(), cost = GameMgr.TableObjectLvStat.Get(Soldier + 1).ReqMoney.ToArray();
         CreatureListUI screen = Act<CreatureListUI>(camp, "UICreatureList");
+        screen.Callback_CreatureListClick(Slot(Soldier));                         // two, cancelled from the camp's menu: half of the two's cost comes back, as the box tells
+        Assert.True(Run(() => GameMgr.PcOwn.GetStructure(camp.Id, out StructureBase b) && b.IsWorking()));
+        Touch(camp, "CancelBtn");
+        Confirm();
+        Assert.True(Run(() => camp.JobType == 0 && !GameMgr.PcOwn.IsStructureJobInfo(camp.Id)));
+        Assert.Equal(new[] { money[0] - cost[0], money[1] - cost[1], money[2] }, pc.Money);
+        Assert.True(Shown($"+{cost[0]} gold") && Shown($"+{cost[1]} wood"));     // and its icons show that
 
+        screen = Act<CreatureListUI>(camp, "UICreatureList");
         screen.Callback_CreatureListClick(Slot(Soldier));
         Assert.True(Run(() => camp.JobCnt == 2));
         Assert.True(Run(() => GameMgr.Notification.HaveReservedInfo(NotificationMgr.PushType.Normal, (int)NotificationMgr.PushNormalKind.TrainUnit)));   // the "units ready" push

@@ -42,6 +42,9 @@ public abstract class WorldFixture : IDisposable
         return pc;
     }
 
+    /// <summary>A label over the main screen shows the text: a money icon effect's tells its amount (IconEffectUI).</summary>
+    protected bool Shown(string text) => Run(() => GameMgr.ProcGame.m_MainUI.GetComponentsInChildren<UILabel>(true).Any(l => l.text == text));
+
     /// <summary>The tap on the open message box's first (confirm) button, with the parameters the box hands its buttons.</summary>
     protected static void Confirm()
     {

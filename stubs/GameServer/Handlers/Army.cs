@@ -364,13 +364,18 @@ namespace GameServerStandIn
             SendJob(c, s);                      // after the end reply, whose handler takes the "units ready" push back: the job's notice schedules it again
         }
 
-        /// <summary>A cancelled job gives back what it cost; its reply tells the money given back, for a hero level-up the runes (StructureBase.ShowMoneyIconEffectRefund).</summary>
+        /// <summary>
+        /// A cancelled job gives back half of what it cost, as the client's cancel box tells (50%); its reply carries the cost,
+        /// of which the client shows half (StructureBase.ShowMoneyIconEffectRefund): a training's per unit (the client multiplies
+        /// it by the count), a hero level-up's runes.
+        /// </summary>
         static void Cancel(Client c, Pc pc, Structure s)
         {
-            ulong[] refund = s_Jobs.TryGetValue(s, out JobTimer t) ? t.Paid : new ulong[3];
-            for (int i = 0; i < 3; i++) pc.Money[i] += refund[i];
-            if (t != null && t.PaidRune > 0) { pc.Rune[0] += t.PaidRune; SendRune(c, pc); }
-            if (t != null && t.PaidAncient.Any(x => x > 0)) { for (int i = 0; i < 5; i++) pc.AncientItem[i] += t.PaidAncient[i]; SendAncientItems(c, pc); }
+            uint units = s.JobType == (byte)StructureJobType.UnitTrain ? s.JobCnt : 1;
+            ulong[] refund = s_Jobs.TryGetValue(s, out JobTimer t) ? t.Paid.Select(m => m / units).ToArray() : new ulong[3];
+            for (int i = 0; i < 3; i++) pc.Money[i] += refund[i] * units / 2;
+            if (t != null && t.PaidRune > 0) { pc.Rune[0] += t.PaidRune / 2; SendRune(c, pc); }
+            if (t != null && t.PaidAncient.Any(x => x > 0)) { for (int i = 0; i < 5; i++) pc.AncientItem[i] += t.PaidAncient[i] / 2; SendAncientItems(c, pc); }
             byte job = s.JobType; uint tid = s.JobTid, cnt = s.JobCnt;
             if (job == (byte)StructureJobType.HeroLvUp) refund = new ulong[] { t?.PaidRune ?? 0, 0, 0 };
             ClearJob(s);
