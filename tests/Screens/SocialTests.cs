@@ -297,7 +297,9 @@ public class SocialTests : ScreenTestBase
         Assert.True(EnterVillage(p =>
         {
             p.Structures.Add(new Structure { Tid = 70000, Id = p.NextStructureId++, X = 10, Z = 10 });                   // a guild castle
-            p.Structures.Add(camp = new Structure { Tid = 63100, Id = p.NextStructureId++, StorageTid = 10100, StorageCnt = 5 });   // soldiers; a camp's X is its assemble slot (0)
+            p.Structures.Add(camp = new Structure { Tid = 63100, Id = p.NextStructureId++, StorageTid = 10100, StorageCnt = 3 });   // soldiers; a camp's X is its assemble slot (0)
+            p.Structures.Add(new Structure { Tid = 63100, Id = p.NextStructureId++, X = 1, StorageTid = 10100, StorageCnt = 2 });   // and another camp's
+            p.Money[0] = p.Money[1] = 5000;                                // the two camps' training
         }));
         Pc pc = ServerPc;
         Guild hunters;
@@ -329,15 +331,22 @@ public class SocialTests : ScreenTestBase
         Assert.True(Run(() => Field<Dictionary<long, ChatGuildItem>>(chat, "m_UnitReqChatItemList").ContainsKey(founder.No)));
         chat.Callback_GuildChatSupportDlgBtnClicked(Field<Dictionary<long, ChatGuildItem>>(chat, "m_UnitReqChatItemList")[founder.No]);
         Assert.True(Run(() => Field<GameObject>(chat, "m_SupportDialogObject").activeSelf));
-        chat.Callback_GuildChatSupportDlgPossessionUnitClicked(new GameObject(camp.Id.ToString()));
-        Assert.True(Run(() => hunters.UnitRequests[founder.No].Curr == 1));   // one soldier, cost 1
-        Assert.Equal(4u, camp.StorageCnt);
-        Assert.True(Run(() => Field<Dictionary<long, ChatGuildItem>>(chat, "m_UnitReqChatItemList")[founder.No].DataIndex > 0));   // the request's line, renewed
+        for (uint left = 3; left-- > 0;)                                   // the camp given one soldier (cost 1) at a time, until empty
+        {
+            chat.Callback_GuildChatSupportDlgPossessionUnitClicked(new GameObject(camp.Id.ToString()));
+            Assert.True(Run(() => hunters.UnitRequests[founder.No].Curr == 3 - left && GameMgr.PcOwn.GetStructureStorage(camp.Id).m_Storage._Cnt == left));   // the client's camp at once
+            Assert.Equal(left, camp.StorageCnt);
+        }
         chat.Callback_GuildChatSupportDlgCloseBtnClicked();                 // opened again: the founder's castle as the server holds it
         chat.Callback_GuildChatSupportDlgBtnClicked(Field<Dictionary<long, ChatGuildItem>>(chat, "m_UnitReqChatItemList")[founder.No]);
         Assert.True(Run(() => Field<System.Collections.IList>(chat, "m_SupportedUnitInfoList").Count == 1));
-        Assert.Equal(1, Field<GuildTowerUnit>(Field<System.Collections.IList>(chat, "m_SupportedUnitInfoList")[0], "info")._Cnt);
-        Assert.Equal(1, Field<Dictionary<long, ChatGuildItem>>(chat, "m_UnitReqChatItemList")[founder.No].GetSupportCount());   // given once
+        Assert.Equal(3, Field<GuildTowerUnit>(Field<System.Collections.IList>(chat, "m_SupportedUnitInfoList")[0], "info")._Cnt);
+        Assert.Equal(3, Field<Dictionary<long, ChatGuildItem>>(chat, "m_UnitReqChatItemList")[founder.No].GetSupportCount());   // given three times
+        Assert.False(Field<System.Collections.IDictionary>(chat, "m_PossessionUnitInfoList").Contains(camp.Id));   // only the other camp is offered
+        chat.Callback_GuildChatSupportDlgCloseBtnClicked();
+        GameMgr.ProcGame.m_MainUI.Callback_Train_Click();                  // the main screen's Train offers the emptied camp in full
+        Assert.True(GameMgr.PcOwn.GetStructure(camp.Id, out StructureBase emptied) && emptied.m_NeedCreatures == 20);
+        GameMgr.Message.GetMessgeBox().GetComponent<MessageBox>().Callback_Close();
 
         GuildRequestArmyUI army = Screen<GuildRequestArmyUI>("UIGuildRequestArmy");
         army.Callback_ClickReqBtn();
@@ -379,6 +388,10 @@ public class SocialTests : ScreenTestBase
         Assert.Equal(10100u, GameMgr.Guild.GuildArmyList.Single()._Tid);
         Assert.True(GameMgr.Guild.ReqArmyRemainTime > 0);                  // the army request's cool time, kept by the server
         Assert.True(GameMgr.Event.GetEventInfos(GameEventType.FreeTime, out _));
+        GameMgr.ProcGame.m_MainUI.Callback_Train_Click();                  // the main screen's Train refills the emptied camp
+        box = GameMgr.Message.GetMessgeBox().GetComponent<MessageBox>();
+        box.Callback_Button1_Click(box.m_Parameters);
+        Assert.True(Run(() => camp.JobTid == 10100 && camp.JobCnt == 20));
     }
 
     [Fact]

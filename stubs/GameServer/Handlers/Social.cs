@@ -276,8 +276,8 @@ namespace GameServerStandIn
 
         /// <summary>
         /// Units given from one of the donor's camps to a guild mate's open request: they leave the camp, fill the
-        /// request by their cost, and go into the requester's castle (told to the requester before its request's renewed line,
-        /// which replaces the progress the client adds for them).
+        /// request by their cost, and go into the requester's castle; every member's chat adds their cost to the request's line
+        /// in place (a renewed line would replace the item the donor's open support dialog belongs to).
         /// </summary>
         static void UnitDonate(Client c, PacketReader r, Pc pc)
         {
@@ -290,19 +290,17 @@ namespace GameServerStandIn
                 if (cnt <= 0 || camp == null || camp.StorageTid != tid || camp.StorageCnt < cnt) { c.Nak(r._ID, ErrNoUnits); return; }
                 int cost = UnitCost(tid) * cnt;
                 if (q.Curr + cost > q.Max || q.Donors.Count(d => d == pc.No) >= UnitRequest.DonationsPerDonor || q.Donors.Count >= UnitRequest.DonorMax) { c.Nak(r._ID, ErrCastleFull); return; }
-                camp.StorageCnt -= (uint)cnt;
-                if (camp.StorageCnt == 0) camp.StorageTid = 0;
+                camp.StorageCnt -= (uint)cnt;                                         // an emptied camp keeps its unit kind: the main screen's Train refills it
                 q.Curr += (byte)cost;
                 q.Donors.Add(pc.No);
                 Social s = Social.Of(c.World);
                 if (!s.CastleUnits.TryGetValue(target, out var units)) s.CastleUnits[target] = units = new List<(uint, byte, int)>();
                 int i = units.FindIndex(u => u.tid == tid && u.lv == lv);
                 if (i < 0) units.Add((tid, lv, cnt)); else units[i] = (tid, lv, units[i].cnt + cnt);
+                ArmyArea.SendStorage(c, camp);                                           // the donor's camp as the server holds it
                 c.Send((ushort)SgTrGameStructure.eSgTrGameStructureGuildUnitDonateNtf);
-                Pc requester = c.World.Accounts.Values.SelectMany(a => a.Pcs.Values).First(p => p.No == target);
-                foreach (Client x in Players(c, x => x.Pc == requester))                 // the requester's castle takes them in
+                foreach (Client x in Players(c, x => g.Members.ContainsKey(x.Pc.No)))    // the request's line grows in place; the requester's castle takes them in
                     x.Send((ushort)SgTrGameStructure.eSgTrGameStructureGuildUnitInfoNtf, w => { w.Write(target); w.Write(pc.No); w.Write(tid); w.Write(lv); w.Write(cnt); });
-                SendGuildChat(c, g, (byte)ChatGuildKind.UnitReq, requester, q.Text);
             });
         }
 
