@@ -774,8 +774,10 @@ public class CreatureListUI : WrapUIBase
             iTotalCost[i] = m_SelectStorage.m_Storage._Tid != kData.m_UInt32 && m_CurStorageCost[i] > iMoneys[i] ? m_CurStorageCost[i] - iMoneys[i] : 0;
             // The value of the troops already stored is credited against the new order, and the
             // result is floored at zero so it can never wrap. For example, new cost 300 and stored
-            // 500 give 0 to pay, while new cost 800 and stored 500 give 300.
-            iMoneys[i] = iMoneys[i] > m_CurStorageCost[i] ? iMoneys[i] - m_CurStorageCost[i] : 0;
+            // 500 give 0 to pay, while new cost 800 and stored 500 give 300. Only a switch to another
+            // unit is credited: a refill of the same unit already orders only the missing units.
+            if (m_SelectStorage.m_Storage._Tid != kData.m_UInt32)
+                iMoneys[i] = iMoneys[i] > m_CurStorageCost[i] ? iMoneys[i] - m_CurStorageCost[i] : 0;
         }
 
         m_SelectStructure.ShowMoneyIconEffect(iTotalCost, 1);

@@ -3580,12 +3580,10 @@ public class PcOwnMgr : PcBaseMgr
                 {
                     lackResource[j] += GameMgr.Money.LackMoney[j];
 
-                    if (lackResource[j] != 0)
-                    {
-                        // The money left is used toward this group and then counted as spent.
-                        trainRawList[i][j] -= curResource[j];
-                        curResource[j] = 0;
-                    }
+                    // The money left of every kind is used toward this group and counted as spent.
+                    ulong used = Math.Min(trainRawList[i][j], curResource[j]);
+                    trainRawList[i][j] -= used;
+                    curResource[j] -= used;
                 }
                 GameMgr.Money.GetNeedCashAmountMoney(trainRawList[i], out curNeedCash, out curNeedCashDiscount);
                 needCash += curNeedCash;

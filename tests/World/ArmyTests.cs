@@ -70,20 +70,38 @@ public class ArmyTests : WorldFixture
         Assert.Equal(0, barrack.JobType);
     }
 
-    /// <summary>The camp's list trains short of gold (the gold held and cash for the rest), then its boost finishes it for cash; the client's cash follows the server's.</summary>
+    /// <summary>The camps' lists train short of gold (the gold held and cash for the rest): a camp holding 5 archers switches to soldiers, their
+    /// value credited, and one holding 15 soldiers is refilled; the slot's gold and the box's cash are what the server charges. Then a boost.</summary>
     [Fact]
     public void ACampThatTrainsShortOfGold_IsTouchedAndBoosted_AndItsUnitsArrive()
     {
-        Structure camp = null;
-        Pc pc = EnterVillage(p => { camp = Add(p, Camp, 1, 4, 4); p.Money[0] = 1500; p.Account.Cash = 1000; });
+        const uint Archer = 10200;
+        Structure camp = null, other = null;
+        Pc pc = EnterVillage(p =>
+        {
+            camp = Add(p, Camp, 1, 4, 4); camp.StorageTid = Soldier; camp.StorageCnt = 15;
+            other = Add(p, Camp, 1, 10, 4); other.StorageTid = Archer; other.StorageCnt = 5;
+            p.Money[0] = 1450; p.Account.Cash = 1000;
+        });
         uint units = GameMgr.TableObjectLvStat.Get(Camp + 1).Capacity;
-        ulong lack = GameMgr.TableObjectLvStat.Get(Soldier + 1).ReqMoney[0] * units - 1500;
-        Act<CreatureListUI>(camp, "UICreatureList").Callback_CreatureListClick(Slot(Soldier));
-        Confirm();                                                                // the buy-resource box's OK
-        Assert.True(Run(() => camp.JobType != 0 && GameMgr.PcOwn.GetStructure(camp.Id, out StructureBase b) && b.IsWorking()));
-        uint cash = 1000 - StructureArea.MoneyCash(m_Server.World, new[] { lack, 0ul, 0ul });
-        Assert.Equal((0ul, cash), (pc.Money[0], pc.Account.Cash));
-        Assert.True(Run(() => GameMgr.PcOwn.PcCash == cash && GameMgr.PcOwn.CurrentMoney[0] == 0));
+        ulong price = GameMgr.TableObjectLvStat.Get(Soldier + 1).ReqMoney[0];
+        void Train(Structure s, ulong gold)
+        {
+            CreatureListUI list = Act<CreatureListUI>(s, "UICreatureList");
+            list.Callback_ChageCreatureClick();                                   // the held troops' frame: its change button opens the list
+            UI_Data slot = Field<UIGrid>(list, "m_Grid").GetComponentsInChildren<UI_Data>().First(d => d.m_UInt32 == Soldier && d.m_Bool);
+            Assert.Equal(UIMgr.MakeCommaNum(gold), slot.transform.Find("Enable/GoldText").GetComponent<UILabel>().text);
+            list.Callback_CreatureListClick(slot.gameObject);
+            uint held = pc.Account.Cash, shown = BoxCash();
+            Confirm();                                                            // the buy-resource box's OK
+            Assert.True(Run(() => s.JobType != 0 && GameMgr.PcOwn.GetStructure(s.Id, out StructureBase b) && b.IsWorking()));
+            Assert.Equal((0ul, held - shown), (pc.Money[0], pc.Account.Cash));
+            Assert.True(Run(() => GameMgr.PcOwn.PcCash == pc.Account.Cash && GameMgr.PcOwn.CurrentMoney[0] == 0));
+        }
+        Train(other, price * units - GameMgr.TableObjectLvStat.Get(Archer + 1).ReqMoney[0] * 5);   // 50 gold short, not 550
+        Train(camp, price * (units - 15));                                        // the 5 missing, 500 gold short
+        Assert.Equal(0u, other.StorageCnt);                                       // the archers left
+        uint cash = pc.Account.Cash;
 
         Touch(camp, "BoostBtn");                                                  // the working camp's menu
         Confirm();

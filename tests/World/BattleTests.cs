@@ -142,9 +142,11 @@ public class BattleTests : WorldFixture
         uint held = pc.Account.Cash;
         GameMgr.ProcGame.m_MainUI.Callback_Train_Click();
         Confirm();                                                           // the reinforcement box's OK
+        uint price = BoxCash();                                              // the gold held is not priced in cash
         Confirm();                                                           // the buy-resource box's OK: the wood held and cash for the rest
         Assert.True(Run(() => camp.JobType != 0 && camp.JobTid == Soldier && GameMgr.PcOwn.GetStructure(camp.Id, out StructureBase b) && b.IsWorking()));
-        Assert.True(pc.Money[1] == 0 && pc.Account.Cash < held);
+        Assert.True(pc.Money[1] == 0 && price > 0);
+        Assert.Equal(held - price, pc.Account.Cash);
         Assert.True(Run(() => GameMgr.PcOwn.PcCash == pc.Account.Cash));
         Touch(campB, "ActionBtn");                                           // the other camp trains from its list, and is boosted
         GameObject slot = new GameObject("Slot");                           // the soldier's slot of the camp's list

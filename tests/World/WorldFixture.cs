@@ -50,6 +50,15 @@ public abstract class WorldFixture : IDisposable
         box.Callback_Button1_Click(box.m_Parameters);
     }
 
+    /// <summary>The cash the open buy-resource box shows.</summary>
+    protected static uint BoxCash()
+    {
+        MessageBox box = (MessageBox)typeof(MessageMgr).GetField("m_MessageBox", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameMgr.Message);
+        MessageBox.CashParam param = box == null ? null : typeof(MessageBox).GetField("m_MBParam", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box) as MessageBox.CashParam;
+        Assert.True(param != null, "no buy-resource box is open");
+        return param.CashAmount;
+    }
+
     /// <summary>The touch on the structure, as ProcGame hands it to the selector, then a button of the select menu it shows.</summary>
     protected static void Touch(Structure s, string button)
     {

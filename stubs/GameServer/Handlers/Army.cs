@@ -281,10 +281,13 @@ namespace GameServerStandIn
             if (job == StructureJobType.ChildStructureBuild && pc.Structures.Any(x => x.ParentId == s.Id && x.StateFlag == InvisibleFlag)) { c.Nak(r._ID, StructureArea.Err.Busy, s.Id); return; }
             bool instant = (cashFlag & (byte)CashUseFlag.FlagTime) != 0 || sec == 0;
             uint cash = instant ? StructureArea.TimeCash(sec) : 0;
+            ulong[] old = job == StructureJobType.UnitTrain && s.StorageTid != tid ? Price(pc, job, s.StorageTid, s.StorageCnt)?.cost : null;   // a camp switched to another unit: its troops leave, their value credited (CreatureListUI.Callback_CreatureListClick)
+            if (old != null) cost = cost.Select((m, i) => m > old[i] ? m - old[i] : 0).ToArray();
             cost = StructureArea.MoneyPart(c.World, pc, cost, cashFlag, ref cash);
             if (pc.Account.Cash < cash) { c.Nak(r._ID, StructureArea.Err.NotEnoughCash, tid); return; }
             if (!StructureArea.Pay(pc, cost)) { c.Nak(r._ID, StructureArea.Err.NotEnoughMoney, tid); return; }
             StructureArea.PayCash(pc, cash);
+            if (old != null) s.StorageCnt = 0;
             SendMoney(c, pc);
             if (cash > 0) EconomyArea.SendCash(c, pc);
             if (rune > 0) { pc.Rune[0] -= rune; SendRune(c, pc); }
