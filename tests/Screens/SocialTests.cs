@@ -293,12 +293,12 @@ public class SocialTests : ScreenTestBase
         foreach (ContentsSwitchType open in new[] { ContentsSwitchType.GuildBuff, ContentsSwitchType.FriendlyBattle, ContentsSwitchType.FriendlyBattleRequest })
             m_Server.World.ContentsSwitches[(uint)open] = true;
         m_Server.World.ContentsOptions[122] = 3600;                       // an army request stays open an hour
-        Structure camp = null;
+        Structure camp = null, other = null;
         Assert.True(EnterVillage(p =>
         {
             p.Structures.Add(new Structure { Tid = 70000, Id = p.NextStructureId++, X = 10, Z = 10 });                   // a guild castle
             p.Structures.Add(camp = new Structure { Tid = 63100, Id = p.NextStructureId++, StorageTid = 10100, StorageCnt = 3 });   // soldiers; a camp's X is its assemble slot (0)
-            p.Structures.Add(new Structure { Tid = 63100, Id = p.NextStructureId++, X = 1, StorageTid = 10100, StorageCnt = 2 });   // and another camp's
+            p.Structures.Add(other = new Structure { Tid = 63100, Id = p.NextStructureId++, X = 1, StorageTid = 10100, StorageCnt = 2 });   // and another camp's
             p.Money[0] = p.Money[1] = 5000;                                // the two camps' training
         }));
         Pc pc = ServerPc;
@@ -343,10 +343,21 @@ public class SocialTests : ScreenTestBase
         Assert.Equal(3, Field<GuildTowerUnit>(Field<System.Collections.IList>(chat, "m_SupportedUnitInfoList")[0], "info")._Cnt);
         Assert.Equal(3, Field<Dictionary<long, ChatGuildItem>>(chat, "m_UnitReqChatItemList")[founder.No].GetSupportCount());   // given three times
         Assert.False(Field<System.Collections.IDictionary>(chat, "m_PossessionUnitInfoList").Contains(camp.Id));   // only the other camp is offered
+        for (uint left = 2; left-- > 0;)                                   // and given too, until empty: the main screen's Train refills it after the next login
+        {
+            chat.Callback_GuildChatSupportDlgPossessionUnitClicked(new GameObject(other.Id.ToString()));
+            Assert.True(Run(() => GameMgr.PcOwn.GetStructureStorage(other.Id).m_Storage._Cnt == left && other.StorageCnt == left));
+        }
         chat.Callback_GuildChatSupportDlgCloseBtnClicked();
         GameMgr.ProcGame.m_MainUI.Callback_Train_Click();                  // the main screen's Train offers the emptied camp in full
         Assert.True(GameMgr.PcOwn.GetStructure(camp.Id, out StructureBase emptied) && emptied.m_NeedCreatures == 20);
         GameMgr.Message.GetMessgeBox().GetComponent<MessageBox>().Callback_Close();
+        GameMgr.ObjectSelector.Select(emptied);                            // the camp touched: its list shows its kept soldiers, and refills it
+        EventDelegate.Execute(emptied.m_StructureHUD.m_refStructureSelect_Normal.transform.Find("ActionBtn").GetComponent<UIButton>().onClick);
+        CreatureListUI list = Screen<CreatureListUI>("UICreatureList");
+        Assert.True(list.IsOpen() && Field<GameObject>(list, "m_SelectFrame").activeSelf && Field<UILabel>(list, "m_EmptyCreatureCount").text == "20");
+        list.Callback_AddCreatureClick();
+        Assert.True(Run(() => camp.JobTid == 10100 && camp.JobCnt == 20 && emptied.IsWorking()));
 
         GuildRequestArmyUI army = Screen<GuildRequestArmyUI>("UIGuildRequestArmy");
         army.Callback_ClickReqBtn();
@@ -388,10 +399,10 @@ public class SocialTests : ScreenTestBase
         Assert.Equal(10100u, GameMgr.Guild.GuildArmyList.Single()._Tid);
         Assert.True(GameMgr.Guild.ReqArmyRemainTime > 0);                  // the army request's cool time, kept by the server
         Assert.True(GameMgr.Event.GetEventInfos(GameEventType.FreeTime, out _));
-        GameMgr.ProcGame.m_MainUI.Callback_Train_Click();                  // the main screen's Train refills the emptied camp
+        GameMgr.ProcGame.m_MainUI.Callback_Train_Click();                  // the main screen's Train refills the other emptied camp
         box = GameMgr.Message.GetMessgeBox().GetComponent<MessageBox>();
         box.Callback_Button1_Click(box.m_Parameters);
-        Assert.True(Run(() => camp.JobTid == 10100 && camp.JobCnt == 20));
+        Assert.True(Run(() => other.JobTid == 10100 && other.JobCnt == 20));
     }
 
     [Fact]
