@@ -182,9 +182,7 @@ public class VillageTests : WorldFixture
     /// <summary>The cash the open box's "use cash" button asks (its first button's parameter), then the tap on it.</summary>
     static uint ConfirmCash()
     {
-        MessageBox box = (MessageBox)typeof(MessageMgr).GetField("m_MessageBox", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameMgr.Message);
-        Assert.True(box != null, "no message box is open");
-        uint cash = System.Convert.ToUInt32(box.m_Parameters[MessageMgr.ParamType.Btn][0]);
+        uint cash = System.Convert.ToUInt32(Box().m_Parameters[MessageMgr.ParamType.Btn][0]);
         Confirm();
         return cash;
     }

@@ -45,19 +45,25 @@ public abstract class WorldFixture : IDisposable
     /// <summary>A label over the main screen shows the text: a money icon effect's tells its amount (IconEffectUI).</summary>
     protected bool Shown(string text) => Run(() => GameMgr.ProcGame.m_MainUI.GetComponentsInChildren<UILabel>(true).Any(l => l.text == text));
 
-    /// <summary>The tap on the open message box's first (confirm) button, with the parameters the box hands its buttons.</summary>
-    protected static void Confirm()
+    /// <summary>The open message box.</summary>
+    protected static MessageBox Box()
     {
         MessageBox box = (MessageBox)typeof(MessageMgr).GetField("m_MessageBox", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameMgr.Message);
         Assert.True(box != null, "no message box is open");
+        return box;
+    }
+
+    /// <summary>The tap on the open message box's first (confirm) button, with the parameters the box hands its buttons.</summary>
+    protected static void Confirm()
+    {
+        MessageBox box = Box();
         box.Callback_Button1_Click(box.m_Parameters);
     }
 
     /// <summary>The cash the open buy-resource box shows.</summary>
     protected static uint BoxCash()
     {
-        MessageBox box = (MessageBox)typeof(MessageMgr).GetField("m_MessageBox", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameMgr.Message);
-        MessageBox.CashParam param = box == null ? null : typeof(MessageBox).GetField("m_MBParam", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box) as MessageBox.CashParam;
+        MessageBox.CashParam param = typeof(MessageBox).GetField("m_MBParam", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Box()) as MessageBox.CashParam;
         Assert.True(param != null, "no buy-resource box is open");
         return param.CashAmount;
     }
