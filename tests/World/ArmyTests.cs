@@ -214,7 +214,7 @@ public class ArmyTests : WorldFixture
 
     /// <summary>
     /// The attack hero fell in a battle: the main screen's train starts its revival for its level's money; it comes back when
-    /// its time is up, or sooner for cash from the hero camp's boost (after a cancel that gave the money back) or the main
+    /// its time is up, or sooner for cash from the hero camp's boost (after a cancel that gave half the money back) or the main
     /// screen's cash train (with too little gold for the revival: the gold held and cash for the rest).
     /// </summary>
     [Theory]
@@ -229,6 +229,7 @@ public class ArmyTests : WorldFixture
         Hero hero = pc.Heroes[0];
         TableObjectLvStatData level = GameMgr.TableObjectLvStat.Get(Hero + 1);
         ulong gold = pc.Money[0];
+        ulong[] money = (ulong[])pc.Money.Clone();
         uint cash = pc.Account.Cash;
         Assert.True(Run(() => GameMgr.PcOwn.m_AtkHeroInfo?._State == (byte)HeroState.Dead));
         Assert.Null(GameMgr.PcOwn.GetHeroCampStructure().m_HeroCreature);                      // no hero stands on its camp
@@ -256,10 +257,14 @@ public class ArmyTests : WorldFixture
         if (shortOfGold) Assert.Equal(cash - StructureArea.MoneyCash(m_Server.World, new[] { level.ReqMoney[0] - gold, 0ul, 0ul }), pc.Account.Cash);
         if (way == Revival.ByTheCampsBoost)
         {
-            Touch(camp, "CancelBtn");                                            // the reviving camp's menu
+            Touch(camp, "CancelBtn");                                            // the reviving camp's menu: half the money comes back, as the box tells
             Confirm();
             Assert.True(Run(() => GameMgr.PcOwn.m_AtkHeroInfo._State == (byte)HeroState.Dead));
-            Assert.Equal(gold, pc.Money[0]);
+            ulong[] left = money.Select((m, i) => m - level.ReqMoney[i] + level.ReqMoney[i] / 2).ToArray();
+            Assert.Equal(left, pc.Money);
+            Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney.SequenceEqual(left)));                // the client's counters too
+            Assert.True(Shown($"+{level.ReqMoney[0] / 2} gold") && Shown($"+{level.ReqMoney[1] / 2} wood"));   // and its icons show that
+            gold = left[0];
             Train();
             Touch(camp, "BoostBtn");
             Confirm();

@@ -130,7 +130,10 @@ namespace GameServerStandIn
             c.Reply(r, w => { w.HeroInfo(hero); w.Write(true); });
         }
 
-        /// <summary>A cancelled revival gives the money it took back; the hero stays fallen.</summary>
+        /// <summary>
+        /// A cancelled revival gives back half of the money it took, as the hero camp's cancel box tells (50%); the hero stays fallen.
+        /// Its reply carries the money paid, of which the client shows half (StructureBase.ShowMoneyIconEffectRefund).
+        /// </summary>
         static void RevivalCancel(Client c, PacketReader r, Pc pc)
         {
             uint tid = r._Reader.ReadUInt32();
@@ -138,7 +141,7 @@ namespace GameServerStandIn
             if (hero == null) { c.Nak(r._ID, Err.NoHero, tid); return; }
             if (hero.State != (byte)HeroState.Revival) { c.Nak(r._ID, Err.HeroBusy, tid); return; }
             ulong[] refund = hero.RevivalPaid ?? new ulong[3];
-            for (int i = 0; i < 3; i++) pc.Money[i] += refund[i];
+            for (int i = 0; i < 3; i++) pc.Money[i] += refund[i] / 2;
             hero.State = (byte)HeroState.Dead; hero.RevivalEnd = default;
             SendMoney(c, pc);
             c.Reply(r, w => { w.HeroInfo(hero); foreach (ulong m in refund) w.Write(m); });
