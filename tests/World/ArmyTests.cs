@@ -70,35 +70,42 @@ public class ArmyTests : WorldFixture
         Assert.Equal(0, barrack.JobType);
     }
 
-    /// <summary>The camps' lists train short of gold (the gold held and cash for the rest): a camp holding 5 archers switches to soldiers, their
-    /// value credited, and one holding 15 soldiers is refilled; the slot's gold and the box's cash are what the server charges. Then a boost.</summary>
+    /// <summary>The camps' lists train short of gold (the gold held and cash for the rest): a camp holding 5 (researched) archers switches to soldiers, their
+    /// value credited, and one holding 15 soldiers is refilled; the slot's gold and the box's cash are what the server charges. Then a boost.
+    /// A third camp's 20 archers, worth more than a full load of soldiers, switch to soldiers: half of what they leave over comes back, as its icons show.</summary>
     [Fact]
     public void ACampThatTrainsShortOfGold_IsTouchedAndBoosted_AndItsUnitsArrive()
     {
         const uint Archer = 10200;
-        Structure camp = null, other = null;
+        Structure camp = null, other = null, rich = null;
         Pc pc = EnterVillage(p =>
         {
             camp = Add(p, Camp, 1, 4, 4); camp.StorageTid = Soldier; camp.StorageCnt = 15;
             other = Add(p, Camp, 1, 10, 4); other.StorageTid = Archer; other.StorageCnt = 5;
-            p.Money[0] = 1450; p.Account.Cash = 1000;
+            rich = Add(p, Camp, 1, 16, 4); rich.StorageTid = Archer; rich.StorageCnt = 20;
+            p.Upgrades[(byte)UpgradeType.Object][Archer] = 2;                    // archers at level 2, dearer than soldiers
+            p.Money[0] = 950; p.Account.Cash = 1000;
         });
         uint units = GameMgr.TableObjectLvStat.Get(Camp + 1).Capacity;
         ulong price = GameMgr.TableObjectLvStat.Get(Soldier + 1).ReqMoney[0];
-        void Train(Structure s, ulong gold)
+        void Order(Structure s, ulong gold)
         {
             CreatureListUI list = Act<CreatureListUI>(s, "UICreatureList");
             list.Callback_ChageCreatureClick();                                   // the held troops' frame: its change button opens the list
             UI_Data slot = Field<UIGrid>(list, "m_Grid").GetComponentsInChildren<UI_Data>().First(d => d.m_UInt32 == Soldier && d.m_Bool);
             Assert.Equal(UIMgr.MakeCommaNum(gold), slot.transform.Find("Enable/GoldText").GetComponent<UILabel>().text);
             list.Callback_CreatureListClick(slot.gameObject);
+        }
+        void Train(Structure s, ulong gold)
+        {
+            Order(s, gold);
             uint held = pc.Account.Cash, shown = BoxCash();
             Confirm();                                                            // the buy-resource box's OK
             Assert.True(Run(() => s.JobType != 0 && GameMgr.PcOwn.GetStructure(s.Id, out StructureBase b) && b.IsWorking()));
             Assert.Equal((0ul, held - shown), (pc.Money[0], pc.Account.Cash));
             Assert.True(Run(() => GameMgr.PcOwn.PcCash == pc.Account.Cash && GameMgr.PcOwn.CurrentMoney[0] == 0));
         }
-        Train(other, price * units - GameMgr.TableObjectLvStat.Get(Archer + 1).ReqMoney[0] * 5);   // 50 gold short, not 550
+        Train(other, price * units - GameMgr.TableObjectLvStat.Get(Archer + 2).ReqMoney[0] * 5);   // 50 gold short, not 1050
         Train(camp, price * (units - 15));                                        // the 5 missing, 500 gold short
         Assert.Equal(0u, other.StorageCnt);                                       // the archers left
         uint cash = pc.Account.Cash;
@@ -110,6 +117,14 @@ public class ArmyTests : WorldFixture
         Assert.True(pc.Account.Cash < cash);
         Assert.True(Run(() => GameMgr.PcOwn.PcCash == pc.Account.Cash));
         Assert.Equal(0, camp.JobType);
+
+        ulong[] money = (ulong[])pc.Money.Clone(), back = GameMgr.TableObjectLvStat.Get(Archer + 2).ReqMoney
+            .Select((m, i) => (m * 20 - GameMgr.TableObjectLvStat.Get(Soldier + 1).ReqMoney[i] * units) / 2).ToArray();   // 1,000 gold and 500 wood
+        Order(rich, 0);                                                           // nothing to pay
+        Assert.True(Run(() => rich.JobType != 0 && GameMgr.PcOwn.GetStructure(rich.Id, out StructureBase b) && b.IsWorking()));
+        Assert.Equal(new[] { money[0] + back[0], money[1] + back[1], money[2] }, pc.Money);
+        Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == money[0] + back[0] && GameMgr.PcOwn.CurrentMoney[1] == money[1] + back[1]));   // the counters too
+        Assert.True(Shown($"+{UIMgr.MakeCommaNum(back[0])} gold") && Shown($"+{UIMgr.MakeCommaNum(back[1])} wood"));
     }
 
     [Fact]

@@ -282,12 +282,13 @@ namespace GameServerStandIn
             bool instant = (cashFlag & (byte)CashUseFlag.FlagTime) != 0 || sec == 0;
             uint cash = instant ? StructureArea.TimeCash(sec) : 0;
             ulong[] old = job == StructureJobType.UnitTrain && s.StorageTid != tid ? Price(pc, job, s.StorageTid, s.StorageCnt)?.cost : null;   // a camp switched to another unit: its troops leave, their value credited (CreatureListUI.Callback_CreatureListClick)
+            ulong[] back = cost.Select((m, i) => old != null && old[i] > m ? (old[i] - m) / 2 : 0).ToArray();   // and half of what it leaves over given back, as the client's icons show (StructureBase.ShowMoneyIconEffect)
             if (old != null) cost = cost.Select((m, i) => m > old[i] ? m - old[i] : 0).ToArray();
             cost = StructureArea.MoneyPart(c.World, pc, cost, cashFlag, ref cash);
             if (pc.Account.Cash < cash) { c.Nak(r._ID, StructureArea.Err.NotEnoughCash, tid); return; }
             if (!StructureArea.Pay(pc, cost)) { c.Nak(r._ID, StructureArea.Err.NotEnoughMoney, tid); return; }
             StructureArea.PayCash(pc, cash);
-            if (old != null) s.StorageCnt = 0;
+            if (old != null) { s.StorageCnt = 0; for (int i = 0; i < 3; i++) pc.Money[i] += back[i]; }
             SendMoney(c, pc);
             if (cash > 0) EconomyArea.SendCash(c, pc);
             if (rune > 0) { pc.Rune[0] -= rune; SendRune(c, pc); }
