@@ -91,7 +91,7 @@ public class BattleBuff
 	}
 	public void CopyMember(BattleBuff o) {
 		_GuildBuffTid = o._GuildBuffTid;
-		_GlobalBuff = o._GlobalBuff;
+		_GlobalBuff.CopyMember(o._GlobalBuff);
 		_PcBuffCnt = o._PcBuffCnt;
 		// Copies as many elements as the source holds, so the source array must not be longer than
 		// this one. Both get the same length from the constructor.
