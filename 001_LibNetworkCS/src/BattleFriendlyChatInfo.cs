@@ -14,6 +14,16 @@ public class BattleFriendlyChatInfo
     public ushort _StructureCnt;
     public StructureInfo[] _Structures = new StructureInfo[512];
 
+    public BattleFriendlyChatInfo()
+    {
+        for (int i = 0; i < _DefenceHeroes.Length; ++i)
+            _DefenceHeroes[i] = new HeroInfo();
+        for (int i = 0; i < _Histories.Length; ++i)
+            _Histories[i] = new BattleFriendlyChatHistory();
+        for (int i = 0; i < _Structures.Length; ++i)
+            _Structures[i] = new StructureInfo();
+    }
+
     /// <summary>
     /// Resets every slot of every array, not just the first count entries, so each slot must
     /// already hold an object.
