@@ -67,8 +67,11 @@ public class CashShopItem
         _Desc = o._Desc;
         _Order = o._Order;
         _ID = o._ID ;
-        _SellFlag = 0;
+        _SellFlag = o._SellFlag;
         _LimitCntType = o._LimitCntType;
+        _LimitCnt = o._LimitCnt;
+        _BuyCnt = o._BuyCnt;
+        _ProductType = o._ProductType;
         _ProductKind = o._ProductKind;
         _ProductValue = o._ProductValue;
         _SalesStartTime = o._SalesStartTime;       
