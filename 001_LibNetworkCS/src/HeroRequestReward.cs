@@ -27,7 +27,7 @@ public class HeroRequestReward
 	{
 		// Copies references, so both rewards then share the same normal reward objects.
 		o._Normal.CopyTo(_Normal, 0);
-		// Throws if _Great is still null, as nothing here creates it.
-		_Great.CopyMember( o._Great );
+		// Copies the reference, as for the normal rewards.
+		_Great = o._Great;
 	}
 }
