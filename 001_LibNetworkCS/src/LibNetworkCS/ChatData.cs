@@ -50,6 +50,7 @@ namespace LibNetworkCS
                 // INVALID_PC_NO marks a message with no sending player.
                 _PcNo = ServerCommon.INVALID_PC_NO;
                 _Trophy = 0;    
+                _Rank = 0;
                 _GuildInfo.Clear();
                 _Name = string.Empty;
                 _Message = string.Empty;
@@ -70,6 +71,7 @@ namespace LibNetworkCS
                 _ElaspedTime = o._ElaspedTime;
                 _PcNo = o._PcNo;
                 _Trophy = o._Trophy;   
+                _Rank = o._Rank;
                 _GuildInfo.CopyMember(o._GuildInfo);
                 _Name = o._Name;
                 _Message = o._Message;
