@@ -79,6 +79,12 @@ namespace LibNetworkCS.Network.Packet_
                 return null;
             }
             Int16 size = ParseSize();
+            if (size < Packet.HeaderSize || size > m_buffer.Length)
+            {
+                Clear();
+                length = 0;
+                return null;
+            }
             Int16 key = ParseKey();
 
             Packet pk = null;
