@@ -76,7 +76,8 @@ public class ReceiveBase : PacketReadBuffer
 				if (m_Session.m_Log != null)
 					m_Session.m_Log(r._ID);
 
-				m_dicEventReceive[r._ID](m_Session, r);
+				if (m_dicEventReceive.ContainsKey(r._ID))
+					m_dicEventReceive[r._ID](m_Session, r);
 			}
 			m_listBigTrPacketReader.Clear();
 		}
@@ -89,6 +90,8 @@ public class ReceiveBase : PacketReadBuffer
 		while (_Size >= PacketBase.s_HeaderSize)
 		{
 			int pktSize = GetPacketSize();
+			if (pktSize <= 0)
+				return false;
 			if (pktSize > _Size)
 				break;
 
