@@ -276,9 +276,10 @@ public class AncientTowerLabUI : WrapUIBase
 		m_ObjectViewInfo = null;
 		m_ObjectLvStatTbl = null;
 		m_ObjectShapeTID = 0;
-		// The TID is reset to ushort.MaxValue but the ID is not reset here; it is overwritten only
-		// when Open gets a non-null second parameter.
+		// The TID is reset to ushort.MaxValue and the ID to 0 so the next Open starts without a
+		// finished tower unless its parameters give one.
 		m_CompleteStructureTID = ushort.MaxValue;
+		m_CompleteStructureID = 0;
 		m_SelectKindData = null;
 		m_SelectDetailData = null;
 	}
