@@ -113,16 +113,13 @@ public class AnimateTiledTexture : MonoBehaviour
     }
 
     /// <summary>
-    /// Restarts the effect. The coroutines left over from an earlier play are not stopped here,
-    /// except UpdateTiling.
+    /// Restarts the effect. The coroutines left over from an earlier play are stopped first.
     /// </summary>
     public void Play()
     {
+        StopAllCoroutines();
         if (_IsPlaying)
         {
-            // The string overload stops only coroutines started with a string name, while
-            // UpdateTiling is started from the IEnumerator.
-            StopCoroutine("UpdateTiling");
             _IsPlaying = false;
         }
         _Renderer.enabled = true;
@@ -183,6 +180,7 @@ public class AnimateTiledTexture : MonoBehaviour
         _IsPlaying = true;
 
         int checkAgainst = UVTileY * UVTileX;
+        bool playedFirstRow = false;
 
         while (true)
         {
@@ -198,9 +196,8 @@ public class AnimateTiledTexture : MonoBehaviour
                 _Index = 0;
                 if (PlayType != AnimateTiledTexture.EPlayType.Loop)
                 {
-                    // checkAgainst already equal to UVTileX means the first row has been played,
-                    // so the run is complete.
-                    if (checkAgainst == UVTileX)
+                    // Once the first row has been played as the tail, the run is complete.
+                    if (playedFirstRow)
                     {
                         // When a lifetime is set, ObjectLife hides the renderer instead, so the
                         // last frame stays on screen until then.
@@ -214,6 +211,7 @@ public class AnimateTiledTexture : MonoBehaviour
                     }
 
                     checkAgainst = UVTileX;
+                    playedFirstRow = true;
                 }
 
             }
@@ -278,12 +276,11 @@ public class AnimateTiledTexture : MonoBehaviour
 
     /// <summary>
     /// Fades the tint from each colour to the next, taking AnimColorTime divided by the colour
-    /// count for each step. With a single colour, _TempAnimColorTime keeps whatever value it had
-    /// before.
+    /// count for each step.
     /// </summary>
     private IEnumerator ApplyAnimColor()
     {
-        if (AnimColor.Length > 1)
+        if (AnimColor.Length > 0)
         {
             _TempAnimColorTime = AnimColorTime / AnimColor.Length;
         }
@@ -399,7 +396,7 @@ public class AnimateTiledTexture : MonoBehaviour
             {
                 _BillBoardRotate.z = 0;
             }
-            transform.Rotate(transform.forward, (_BillBoardRotate.z * 0.1f));
+            transform.Rotate(transform.forward, (_BillBoardRotate.z * 0.1f), Space.World);
         }
         else
         {
@@ -419,17 +416,17 @@ public class AnimateTiledTexture : MonoBehaviour
             {
                 case ERotateAxis.Forward:
                 {
-                    transform.Rotate(transform.forward, AnimRotateValue * 0.1f);
+                    transform.Rotate(transform.forward, AnimRotateValue * 0.1f, Space.World);
                     break;
                 }
                 case ERotateAxis.Up:
                 {
-                    transform.Rotate(transform.up, AnimRotateValue * 0.1f);
+                    transform.Rotate(transform.up, AnimRotateValue * 0.1f, Space.World);
                     break;
                 }
                 default:
                 {
-                    transform.Rotate(transform.right, AnimRotateValue * 0.1f);
+                    transform.Rotate(transform.right, AnimRotateValue * 0.1f, Space.World);
                     break;
                 }
             }

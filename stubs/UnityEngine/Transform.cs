@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { Self = 1 }
+    public enum Space { World = 0, Self = 1 }
 
     public class Transform : Component, IEnumerable
     {
