@@ -347,17 +347,17 @@ public class AnimateTiledTexture2 : MonoBehaviour
         {
             case ERotateAxis.Forward:
             {
-                m_Transform.Rotate(m_Transform.forward, RotateValue * Time.smoothDeltaTime);
+                m_Transform.Rotate(m_Transform.forward, RotateValue * Time.smoothDeltaTime, Space.World);
                 break;
             }
             case ERotateAxis.Up:
             {
-                m_Transform.Rotate(m_Transform.up, RotateValue * Time.smoothDeltaTime);
+                m_Transform.Rotate(m_Transform.up, RotateValue * Time.smoothDeltaTime, Space.World);
                 break;
             }
             default:
             {
-                m_Transform.Rotate(m_Transform.right, RotateValue * Time.smoothDeltaTime);
+                m_Transform.Rotate(m_Transform.right, RotateValue * Time.smoothDeltaTime, Space.World);
                 break;
             }
         }
@@ -422,17 +422,19 @@ public class AnimateTiledTexture2 : MonoBehaviour
 				if (m_ColorNormalIndex)
 				{
 					m_ColorIndex		+= 1;
-					// With a single colour the index goes to 1, which is past the end of the list.
-					if (m_ColorIndex == ColorList.Length-1)
+					// With a single colour the index stays at 0.
+					if (m_ColorIndex >= ColorList.Length-1)
 					{
+						m_ColorIndex			= ColorList.Length-1;
 						m_ColorNormalIndex		= false;
 					}
 				}
 				else
 				{
 					m_ColorIndex		-= 1;
-					if (m_ColorIndex == 0)
+					if (m_ColorIndex <= 0)
 					{
+						m_ColorIndex			= 0;
 						m_ColorNormalIndex		= true;
 					}
 				}
