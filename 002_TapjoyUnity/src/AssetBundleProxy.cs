@@ -79,6 +79,18 @@ public class AssetBundleProxy
 		{
 			_WebAccessor.assetBundle.Unload(unloadAll);
 		}
+
+		if (_DecryptedAssetBundle != null)
+		{
+			_DecryptedAssetBundle.Unload(unloadAll);
+			_DecryptedAssetBundle = null;
+		}
+
+		if (_WebAccessor != null)
+		{
+			_WebAccessor.Dispose();
+			_WebAccessor = null;
+		}
 	}
 
 	/// <summary>
@@ -99,7 +111,18 @@ public class AssetBundleProxy
 
 	public T LoadAssetImmediately<T>(string assetName) where T : Object
 	{
-		return GameObject.Instantiate(_WebAccessor.assetBundle.LoadAsset(assetName)) as T;
+		return GameObject.Instantiate(GetLoadedBundle().LoadAsset(assetName)) as T;
+	}
+
+	private AssetBundle GetLoadedBundle()
+	{
+		if (_NeedToDecrypt)
+		{
+			LoadEncryptedAssetBundle();
+			if (_DecryptedAssetBundle)
+				return _DecryptedAssetBundle;
+		}
+		return _WebAccessor.assetBundle;
 	}
 
 	/// <summary>
@@ -112,7 +135,7 @@ public class AssetBundleProxy
 		AssetBundleRequest request;
 		if (!_Requests.TryGetValue(assetNameHash, out request))
 		{
-			request = _WebAccessor.assetBundle.LoadAssetAsync(loadedBase.m_Name);
+			request = GetLoadedBundle().LoadAssetAsync(loadedBase.m_Name);
 			// A failed request is not cached, so the next call with the same hash tries the load
 			// again.
 			if (request == null ||
