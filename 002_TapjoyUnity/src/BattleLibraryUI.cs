@@ -84,10 +84,9 @@ public class BattleLibraryUI : WrapUIBase
 		PcBuffSmallInfo[] info = (PcBuffSmallInfo[])param[4];
 		m_TargetPcBuffInfo	= info;
 
-		// Only the first two entries of the buff array are read, so the fifth argument must hold
-		// at least two items or this throws. WarLvl entries are skipped, and a repeated buff type
+		// Every entry of the buff array is read. WarLvl entries are skipped, and a repeated buff type
 		// keeps the first entry seen.
-		for(int i =0; i<2;i++)
+		for(int i =0; i<info.Length;i++)
 		{
 			if(info[i]._Type == (byte)PcBuffType.WarLvl)
 				continue;
