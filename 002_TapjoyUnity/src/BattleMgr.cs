@@ -1967,9 +1967,8 @@ public class BattleMgr : MonoBehaviour
         // checkPlus 5 (distance 2), so cell 2 is used. On a tie the plus side is chosen.
         if (checkList[idx])
         {
-            // checkMinus must be above zero before it is read, so cell 0 is never picked by this
-            // search even when it is free.
-            if (checkMinus > 0)
+            // checkMinus must be zero or above before it is read.
+            if (checkMinus >= 0)
             {
                 while (checkList[checkMinus])
                 {
@@ -1986,9 +1985,8 @@ public class BattleMgr : MonoBehaviour
                 checkMinus = int.MaxValue;
             }
 
-            // checkPlus must be below the last index before the loop, so the last cell is never
-            // picked by this search.
-            if (checkPlus < checkList.Count - 1)
+            // checkPlus must be a valid index before the loop reads it.
+            if (checkPlus < checkList.Count)
             {
                 while (checkList[checkPlus])
                 {
@@ -2005,7 +2003,11 @@ public class BattleMgr : MonoBehaviour
                 checkPlus = int.MaxValue;
             }
 
-            if (Mathf.Abs(idx - checkMinus) < Mathf.Abs(idx - checkPlus))
+            if (checkMinus == int.MaxValue && checkPlus == int.MaxValue)
+            {
+                // Every cell is taken, so the computed cell is used again.
+            }
+            else if (Mathf.Abs(idx - checkMinus) < Mathf.Abs(idx - checkPlus))
             {
                 idx = checkMinus;
             }
