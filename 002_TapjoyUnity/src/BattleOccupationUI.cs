@@ -1167,9 +1167,9 @@ public class BattleOccupationUI : WrapUIBase
             foreach (KeyValuePair<uint, TableBattleIntrusionEventData> item in GameMgr.TableBattleIntrusionEvent)
             {
                 // Event battle type 11 is the ancient event (see IsAncient). When the ancient
-                // event is inactive or can't be fought, the no-event icon is returned at the first
-                // type-11 row in table order.
-                if (item.Value.BattleType == 11)
+                // event is inactive or can't be fought, the no-event icon is returned at this
+                // stage's own type-11 row.
+                if (item.Value.BattleType == 11 && item.Value.OccupationTID == m_Table.TID)
                 {
                     if (!bActiveEvent || !CanAncientBattle())
                     {
@@ -2608,7 +2608,8 @@ public class BattleOccupationUI : WrapUIBase
 
         // A stage plays one effect at a time. This coroutine waits while another entry is still
         // queued ahead of it in the list for the same stage.
-        while (effectInfos.Count >= 2)
+        EffectInfo ownInfo = effectInfos[effectInfos.Count - 1];
+        while (effectInfos.IndexOf(ownInfo) > 0)
         {
             yield return null;
         }
