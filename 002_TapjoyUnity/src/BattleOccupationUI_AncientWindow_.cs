@@ -56,6 +56,7 @@ public class BattleOccupationUI_AncientWindow : MonoBehaviour
         }
 
 
+        m_DungeonFrame = new DungeonFrame[m_DungeonFrameTRs.Length];
         for (int i = 0; i < m_DungeonFrameTRs.Length; ++i)
         {
             DungeonFrame frame = new DungeonFrame(m_DungeonFrameTRs[i]);
