@@ -1399,6 +1399,12 @@ public class BattleRankingUI : WrapUIBase
 			return;
         }
 		
+		for(int i = 0; i < (int)RankingType.Max; ++i)
+		{
+			m_SubUI[i].Close();
+			UtilGameObject.SetActive(m_TabSelectedImg[i], false);
+		}
+		
 		Close();
 		
 		UtilGameUI.AddBattleStartEndEvent();
