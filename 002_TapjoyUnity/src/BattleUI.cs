@@ -940,13 +940,22 @@ public class BattleUI : WrapUIBase
         {
             case BattleMgr.BattleKind.Normal:
             case BattleMgr.BattleKind.Practice:
-                vPosDest = m_BattleNormalUI.ManaIcon.transform.position;
-                manaIcon = m_BattleNormalUI.ManaIcon;
-                manaEffect = m_BattleNormalUI.ManaEffect;
+                if (GameMgr.ProcGame.m_eBattleType == BattleType.Defence)
+                {
+                    vPosDest = m_BattleDefenceUI.ManaIcon.transform.position;
+                    manaIcon = m_BattleDefenceUI.ManaIcon;
+                    manaEffect = m_BattleDefenceUI.ManaEffect;
+                }
+                else
+                {
+                    vPosDest = m_BattleNormalUI.ManaIcon.transform.position;
+                    manaIcon = m_BattleNormalUI.ManaIcon;
+                    manaEffect = m_BattleNormalUI.ManaEffect;
+                }
                 break;
         }
 
-        // With no normal mana icon, as in Defence battles, the mana flies nowhere and AddSkillMana
+        // With no mana icon for the current battle kind, the mana flies nowhere and AddSkillMana
         // is not called.
         if (vPosDest.Equals(Vector3.zero))
             yield break;
