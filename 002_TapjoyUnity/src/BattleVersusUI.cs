@@ -503,9 +503,9 @@ public class BattleVersusUI : WrapUIBase
 
     void Invoke_SearchBtn()
     {
-        // Remaining seconds are the server value minus the time since login when it was received;
+        // Remaining seconds are the server value minus the time elapsed since it was received;
         // clamped at zero, so a stale value never shows a negative timer.
-        int nSearchRemainTime = Math.Max( 0, (int)(GameMgr.PcOwn.m_uBattleSearchRemainTime - GameMgr.ProcGame.AfterLoginTime - GameMgr.PcOwn.m_fBattleSearchRecvTime ));
+        int nSearchRemainTime = Math.Max( 0, (int)(GameMgr.PcOwn.m_uBattleSearchRemainTime - GameMgr.ProcGame.AfterLoginTime + GameMgr.PcOwn.m_fBattleSearchRecvTime ));
 
         // With all seven slots beaten the refresh is shown as free even while the timer is still
         // running.
