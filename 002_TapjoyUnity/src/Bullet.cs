@@ -164,8 +164,8 @@ public class Bullet : MonoBehaviour
             case BulletType.LaserContinue:
                 m_fDestroyDelayTime = 0.5f;
                 m_fDamageTick = m_fDamageTickTime = 0.1f;
-                // When m_User is null, the else branch dereferences it.
-                if (m_User && m_User.m_TableObjectAI.Type == 100)
+                // When m_User is null, the global laser effect tick is used.
+                if (!m_User || m_User.m_TableObjectAI.Type == 100)
                     m_fHitEffectTick = m_fHitEffectTickTime = GlobalValue.s_BulletLaserEffectTick;
                 else
                     m_fHitEffectTick = m_fHitEffectTickTime = m_User.m_StatPoint.GetAS();
@@ -494,7 +494,7 @@ public class Bullet : MonoBehaviour
         if (m_User && nPrevHit != m_OnceDamageCharMap.Count)
             GameMgr.Effect.StartCoroutine(GameMgr.Effect.LoadObjectHitEffect(m_User.m_HitEffect, m_Transform.localPosition, m_Target, valueData.HitRange));
 
-        if (m_SkillValueData.MaxCount > 0 && m_OnceDamageCharMap.Count >= m_SkillValueData.MaxCount)
+        if (m_SkillValueData != null && m_SkillValueData.MaxCount > 0 && m_OnceDamageCharMap.Count >= m_SkillValueData.MaxCount)
             StartCoroutine(BulletDestroy());
     }
 
@@ -589,12 +589,12 @@ public class Bullet : MonoBehaviour
 
         m_TargetPos = target.GetTargetPos();
 
-        if (m_Target.IsStructure())
+        if (target.IsStructure())
         {
             Vector3 dir = m_TargetPos - chainStartPos;
             dir.y = 0.0f;
             Quaternion rot = Quaternion.LookRotation(dir);
-            float radius = m_Target.m_Table.GridX * GameMgr.GameSetting.GridCellSize * 0.5f;
+            float radius = target.m_Table.GridX * GameMgr.GameSetting.GridCellSize * 0.5f;
             // Uses the battle's seeded random rather than UnityEngine.Random, unlike Init.
             m_StructureRandPos.x = radius * (GameMgr.Battle.m_BattleRandom.GetBulletRand() - 0.5f);
             m_StructureRandPos.y = 0.0f;
