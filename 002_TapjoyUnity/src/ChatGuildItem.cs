@@ -33,6 +33,10 @@ public class ChatGuildItem : ChatBaseItem
 	[SerializeField]
 	private GameObject m_BattleBtn;
 
+	private bool m_HasDefaultLayout;
+	private Color m_MessageDefaultColor;
+	private Vector3 m_SupportProgressBasePos;
+
 	/// <summary>
 	/// Shows or hides parts of the entry by guild chat kind, then sizes the background to fit the
 	/// visible parts.
@@ -50,6 +54,15 @@ public class ChatGuildItem : ChatBaseItem
 		m_SupportProgressArea.SetActive(false);
 
 		m_SupportButtonArea.SetActive(false);
+
+		if (m_HasDefaultLayout == false)
+		{
+			m_MessageDefaultColor = m_Message.color;
+			m_SupportProgressBasePos = m_SupportProgressArea.transform.localPosition;
+			m_HasDefaultLayout = true;
+		}
+		m_Message.color = m_MessageDefaultColor;
+		m_SupportProgressArea.transform.localPosition = m_SupportProgressBasePos;
 
 
 		// Base gap above the name; some kinds add to it for spacing.
@@ -188,9 +201,6 @@ public class ChatGuildItem : ChatBaseItem
 			{
 				m_Message.text = GetGuildChatMsgByKind(guildKind, data);
 				nameHeight += 10;
-				// Clears the name on the shared data after the message is built, since the GVG
-				// text already uses it.
-				data._Name = String.Empty;
 			}
 			break;
 		case ChatGuildKind.FRIENDLY_BATTLE:
