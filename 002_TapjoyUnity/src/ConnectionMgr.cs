@@ -384,6 +384,8 @@ public class ConnectionMgr : MonoBehaviour
 
         LogMgr.Message(this.GetType().Name, "CoDisconnect");
 
+        UnregisterFunc();
+
         // 모든 소켓 연결을 종료
         GameMgr.Network.DisconnectAll();
 
