@@ -485,7 +485,7 @@ public class CreatureHero : CreatureBase
 				{
 					SkillMgr.GetSkillTable( m_TableSkill.ChildSkillTID, 1, ref tblChildSkill, ref tblChildSkillValue );
 				}
-				else if( m_HeroSkillData[1].Kind == (int)SkillKind.Passive_DmgBullet )
+				else if( m_HeroSkillData[1] != null && m_HeroSkillData[1].Kind == (int)SkillKind.Passive_DmgBullet )
 				{
 					uint skillTID = m_HeroSkillData[1].TID;
 					SkillMgr.GetSkillTable( skillTID, GetSkillLv( skillTID ), ref tblChildSkill, ref tblChildSkillValue );
