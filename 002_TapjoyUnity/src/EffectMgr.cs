@@ -308,9 +308,9 @@ public class EffectMgr : MonoBehaviour {
 		{
 			effectLoad.m_GameObject.transform.parent		= kEffect.m_AttachObject.transform;
 			effectLoad.m_GameObject.transform.localPosition	= kEffect.m_Pos;
-            // The configured rotation is applied on top of the instance's current local rotation,
-            // so a reused instance keeps the rotation from its previous use.
-            effectLoad.m_GameObject.transform.localRotation = effectLoad.m_GameObject.transform.localRotation * Quaternion.Euler(kEffect.m_Rot.x, kEffect.m_Rot.y, kEffect.m_Rot.z);
+            // The configured rotation is set as the local rotation, so a reused instance does not
+            // keep the rotation from its previous use.
+            effectLoad.m_GameObject.transform.localRotation = Quaternion.Euler(kEffect.m_Rot.x, kEffect.m_Rot.y, kEffect.m_Rot.z);
         }
 		else
 		{
@@ -518,7 +518,7 @@ public class EffectMgr : MonoBehaviour {
 
 		// Checked after the delay, so a target supplied as null skips firing; kBulletData must not
 		// be null.
-		if (null == kTargetBase)
+		if (null == kTargetBase || null == kUserBase)
 			yield break;
 
 		EffectLoad kEffectLoad = Load(EffectMgr.Type.Bullet, kBulletData.BulletName);
