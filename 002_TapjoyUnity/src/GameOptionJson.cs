@@ -144,7 +144,7 @@ public class GameOptionJson
 
             if (arrFile != null)
             {
-                for (int i = 0; i < arrFile.Length; i++)
+                for (int i = 0; i < arrFile.Length && i < tempArray.Length; i++)
                 {
                     tempArray[i] = arrFile[i];
                 }
