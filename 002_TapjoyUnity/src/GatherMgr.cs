@@ -39,7 +39,7 @@ public class GatherMgr : MonoBehaviour
 				Dictionary<ShopProductType, object> rewardUsedItemDatas = GameMgr.Table.GetRewardUsedItemDatas(rewardData);
 				// Walks every product type in enum order, so cash, money, runes and so on always
 				// appear in the same order and take increasing label priorities.
-				for (ShopProductType productType = ShopProductType.MONEY; (int)productType < 13; productType++)
+				for (ShopProductType productType = (ShopProductType)0; (int)productType < 13; productType++)
 				{
 					if (rewardUsedItemDatas.ContainsKey(productType))
 					{
