@@ -42,10 +42,10 @@ public class GlobalBuffData
 
   public uint GetValue(byte kind)
   {
-    // An out-of-range kind also returns 1 here, even though unset values start at 0. The manager's
+    // An out-of-range kind returns 0 here, the same as an unset value. The manager's
     // GetValue returns 0 only for a bad target or type.
     if (kind >= Count)
-      return 1;
+      return 0;
 
     return Values[kind];
   }
