@@ -90,9 +90,9 @@ public class GridAncientFrameResource : GridFrameResource
             normalizeTime       = Mathf.Sin(Mathf.PI * 0.5f * normalizeTime );
 
             // Sin 그래프일 경우
-            m_Widget.alpha      = Mathf.Lerp(1f, 0f, normalizeTime);
-            // At half time the eased value is sin(pi/4), about 0.71, so alpha is about 0.29. The
-            // widget stays hidden for the waiting frame, then appears nearly opaque and fades out.
+            m_Widget.alpha      = Mathf.Lerp(0f, 1f, normalizeTime);
+            // At half time the eased value is sin(pi/4), about 0.71, so alpha is about 0.71. The
+            // widget stays hidden for the waiting frame, then fades in quickly and settles slowly.
             yield return null;
         }
 
@@ -117,7 +117,7 @@ public class GridAncientFrameResource : GridFrameResource
         }
         else
         {
-            m_StapAmount.color      = m_Amount.color    = m_Icon.color = m_StepIcon.color = Color.white;
+            m_Amount.color    = m_Icon.color = m_StepIcon.color = Color.white;
         }
 
         m_ActionRecieveAni = endAnimation;
