@@ -1249,6 +1249,8 @@ public class GuildMgr : MonoBehaviour
 
 		if( m_fTimer >= 1.0f ) 
 		{
+			m_fTimer -= 1.0f;
+
 			if( null != m_GuildArmy )
 				m_GuildArmy.UpdateTimer();
 			
@@ -1286,8 +1288,6 @@ public class GuildMgr : MonoBehaviour
 			{
 				GuildRaidRemainTime = 0;
 			}
-
-			m_fTimer -= 1.0f;
 		}
 	}
 	
@@ -1649,7 +1649,7 @@ public class GuildMgr : MonoBehaviour
 
 		// The list is capped at 100 entries.
 		while (Histories.Count > 100)
-			Histories.RemoveAt(100);
+			Histories.RemoveAt(0);
 		
 		GuildUI UI = GameMgr.UI.Get("UIGuild") as GuildUI;
 
