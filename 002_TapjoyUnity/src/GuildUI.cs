@@ -916,9 +916,9 @@ public class GuildUI : WrapUIBase
                     m_EnemyMemberCount.text = UIMgr.MakeCommaNum(info._MemberCnt);
                     m_EnemyGuildEmblem.SetGuildEmblem(info._RGuild._Emblem);
 
-                    // Ally is the left guild here: a win is more stars or a higher average destroy
-                    // rate, so the destroy rate can count as a win even with fewer stars.
-                    m_bWin                  = (info._LStar > info._RStar || info._LAvgDestroyRate > info._RAvgDestroyRate) ? true : false;
+                    // Ally is the left guild here: a win is more stars, or equal stars and a higher
+                    // average destroy rate.
+                    m_bWin                  = (info._LStar > info._RStar || (info._LStar == info._RStar && info._LAvgDestroyRate > info._RAvgDestroyRate)) ? true : false;
                 }
                 else
                 {
@@ -932,7 +932,7 @@ public class GuildUI : WrapUIBase
                     m_EnemyMemberCount.text = UIMgr.MakeCommaNum(info._MemberCnt);
                     m_EnemyGuildEmblem.SetGuildEmblem( info._LGuild._Emblem );
 
-                    m_bWin                  = (info._LStar < info._RStar || info._LAvgDestroyRate < info._RAvgDestroyRate) ? true : false;
+                    m_bWin                  = (info._LStar < info._RStar || (info._LStar == info._RStar && info._LAvgDestroyRate < info._RAvgDestroyRate)) ? true : false;
                 }
 
                 m_WinBG.SetActive(m_bWin);
@@ -2167,7 +2167,7 @@ public class GuildUI : WrapUIBase
         {
             base.Show(targetPage, parameter);
             if (parameter != null)
-            {   m_Emblem = parameter as GuildEmblem;
+            {   m_Emblem.CopyMember( parameter as GuildEmblem );
                 // Only the last Select refreshes the preview; the earlier calls pass false so the
                 // frame is drawn once.
                 Select(IconGuildEmblemKind.Border, m_Emblem._Border, false);
@@ -2755,10 +2755,10 @@ public class GuildUI : WrapUIBase
             {
                 if( GameMgr.Guild.IsGuildMember() == true )
                 {
-                    // Tab 2 here is the History slot of the 4 tab member layout. The tower level
+                    // Tab 3 here is the Search slot of the 4 tab member layout. The tower level
                     // of 2 is fixed in code, while RefreshTabName reads the level from contents
                     // option 121.
-                    ret = tabIndex == 2;    // 3 tab
+                    ret = tabIndex == 3;    // 4 tab
                 }
                 else
                 {
