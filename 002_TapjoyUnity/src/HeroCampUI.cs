@@ -81,7 +81,7 @@ public class HeroCampUI : WrapUIBase
                 continue;
             if (iter.Current.Value.Type == (byte)ObjectType.Creature &&
                 iter.Current.Value.Kind == (int)CreatureKind.Hero)
-                m_HeroTableList.Add(iter.Current.Key, iter.Current.Value);
+                m_HeroTableList[iter.Current.Key] = iter.Current.Value;
         }
 
         //Tooltip Tween 설정
@@ -458,6 +458,12 @@ public class HeroCampUI : WrapUIBase
             // The selected hero is reread from the map so state changes from the server appear; if
             // the TID is gone m_HeroInfo becomes null.
             GameMgr.PcOwn.m_HeroMap.TryGetValue(m_HeroInfo._TID, out m_HeroInfo);
+            if (m_HeroInfo == null)
+            {
+                m_HeroEnable.SetActive(true);
+                m_HeroDisable.SetActive(false);
+                return;
+            }
 
             for (int i = 0; i < m_Grid.transform.childCount; i++)
             {
