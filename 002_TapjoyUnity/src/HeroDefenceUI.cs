@@ -61,6 +61,7 @@ public class HeroDefenceUI : WrapUIBase
 	{
 		base.InitData();
 
+		m_HeroTableList.Clear();
 		Dictionary<uint, TableObjectData>.Enumerator eDic = GameMgr.TableObject._dicData.GetEnumerator();
 		for (int i = 0; i < GameMgr.TableObject._dicData.Count; i++)
 		{
