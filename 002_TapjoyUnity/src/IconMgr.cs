@@ -50,8 +50,13 @@ public class IconMgr
 			yield return enumerator.Current;
 
 		// After the loop, Current holds the final yield, which is the bundle. If the download
-		// failed, it is the WWW instead, this cast gives null, and the loop below then fails.
+		// failed, it is the WWW instead, this cast gives null, and preloading stops here.
 		AssetBundle bundle = enumerator.Current as AssetBundle;
+		if (bundle == null)
+		{
+			LogMgr.Error("IconMgr::CoPreLoad", "Icon bundle load failed - " + bundleName);
+			yield break;
+		}
 
 		// 번들로부터 아틀라스를 얻어온다.
 		for (Type eType = Type.Common; eType < Type.Max; ++eType)
