@@ -191,7 +191,7 @@ public class IndicatorMgr : MonoBehaviour
                 break;
 
             case BattleType.GUILD_WAR:
-                SendIndicator(IndicatorType.GuildRaid, kind, BattleType.GUILD_WAR.ToString(), s_ParamString[(byte)IParamString.AccountLv] + GameMgr.PcOwn.PcLv);
+                SendIndicator(IndicatorType.GuildWar, kind, BattleType.GUILD_WAR.ToString(), s_ParamString[(byte)IParamString.AccountLv] + GameMgr.PcOwn.PcLv);
                 break;
         }
     }
