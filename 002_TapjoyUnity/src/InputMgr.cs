@@ -180,9 +180,8 @@ public class InputMgr
             }
             else
             {
-                // Distance uses localPosition, which equals world position only for objects
-                // without a parent.
-                dis = hits[i].transform.localPosition - pos;
+                // Distance uses the world position of the hit object.
+                dis = hits[i].transform.position - pos;
 
                 // Once a Tag_StructureMine hit has been seen, later hits without that tag are
                 // skipped. Because hit order is not fixed, hits seen before it can still win.
@@ -275,7 +274,7 @@ public class InputMgr
             return;
 
         // UI Camera는 제외
-        if ((_camera.cullingMask & s_LayerMaskUI) == s_LayerMaskUI)
+        if ((_camera.cullingMask & s_LayerMaskUI) != 0)
             return;
 
         // Touch에 Camera 추가
