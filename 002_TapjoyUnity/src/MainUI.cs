@@ -174,11 +174,11 @@ public class MainUI : WrapUIBase
 
 		/// <summary>
 		/// uiData is the clicked slot. Its m_Int32 picks the text. Empty slots hold -1, not Max, so
-		/// this early return does not catch them.
+		/// this early return checks for both.
 		/// </summary>
 		public void ShowTootip(UI_Data uiData)
 		{
-			if (uiData.m_Int32 == (int)Icon.Max)
+			if (uiData.m_Int32 == (int)Icon.Max || uiData.m_Int32 < 0)
 				return;
 
 			Icon icon = (Icon)uiData.m_Int32;
