@@ -109,6 +109,10 @@ public class MapEditUI : WrapUIBase
 			if (kind == (byte) AOEObjectKind.PC_HEADQUARTERS) {
 				continue;
 			}
+			// 오우거 요새는 배치물 리스트에서 제외
+			if (kind == (byte) AOEObjectKind.PC_OGRE_FORTRESS) {
+				continue;
+			}
 			
 			structure.SetActive(false);	//같이 되므로 index관계없이 비활성화.
 			
