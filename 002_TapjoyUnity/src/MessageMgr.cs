@@ -248,13 +248,19 @@ public class MessageMgr
         {
             string[] split = strMsg.Split('\n');
             List<string> splitList = new List<string>();
+            int restStart = 0;
+            int pos = 0;
 
             for (int i = 0; i < split.Length; i++)
             {
                 // Empty pieces are skipped, so blank lines between lines do not count toward the
                 // two shown.
                 if (string.IsNullOrEmpty(split[i]) == false && split[i].Length > 0 && splitList.Count < 2)
+                {
                     splitList.Add(split[i]);
+                    restStart = pos + split[i].Length;
+                }
+                pos += split[i].Length + 1;
             }
 
             if (splitList.Count > 0)
@@ -267,9 +273,9 @@ public class MessageMgr
 
             if(string.IsNullOrEmpty(kochavaMessage) == false)
             {
-                // The rest is built by deleting the shown text from the whole message. E.g.
+                // The rest is the part of the whole message after the last shown line. E.g.
                 // "A\nB\nC" shows "A\nB" and leaves "\nC".
-                kochavaUrl = strMsg.Replace(kochavaMessage, string.Empty);
+                kochavaUrl = strMsg.Substring(restStart);
             }
         }
         else
