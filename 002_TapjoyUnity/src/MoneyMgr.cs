@@ -316,7 +316,7 @@ public class MoneyMgr : MonoBehaviour {
 
 		bool haveNoCash = (false == IsHavingEnoughCash(param.Cash));
 		bool haveNoMoney = FailedReasonFlag.Success != IsHavingEnoughMoney(param.Money);
-		bool haveNoWorker = !IsHavingEnoughWorker(param.Worker.WorkerCnt, param.Worker.NeedTime);
+		bool haveNoWorker = (null != param.Worker) && !IsHavingEnoughWorker(param.Worker.WorkerCnt, param.Worker.NeedTime);
 
 		if (haveNoCash)
 			return FailedReasonFlag.Cash;
@@ -582,6 +582,7 @@ public class MoneyMgr : MonoBehaviour {
 		// 가장 적은 크리스탈로 일꾼 조달하는 순서로.
 		foreach(var worker in GameMgr.Worker.m_DicWorkerInfo)
 		{
+			curWorkerCnt = 0; curRemainTime = 0; curEntireTime = 0;
 			// A non-default worker whose remaining time is shorter than the time needed cannot
 			// cover the job, so it is skipped.
 			if(worker.Value._bDefaultWorker == 0)
@@ -612,8 +613,8 @@ public class MoneyMgr : MonoBehaviour {
 					}
 				}
 			}
-			// The cur* values are not reset between loop passes, so a worker with no structure
-			// adds the values left from the previous worker.
+			// The cur* values are reset at the start of each loop pass, so a worker with no structure
+			// adds no time and no workers.
 			candidates.Add(new ToDoCompleteCandidate(){
 				TodoIdx = curTodoIdx++,
 				WorkerCnt = curWorkerCnt,
