@@ -110,9 +110,9 @@ public class MonsterInfoUI : WrapUIBase
                     bool bShow = false;
                     float f_PerAdd = GameMgr.PcOwn.m_GlobalBuffMgr.GetAccumulatedPercent(GlobalBuffType.BOOST_GATHER, (byte)3);
                     ulong nValue = 0;
-                    // The row's name holds the comma-formatted amount, so a value of 1000 named
-                    // "1,000" fails to parse and leaves nValue at 0, showing no bonus.
-                    ulong.TryParse(e.Current.Value.name, out nValue);
+                    // The row's name holds the comma-formatted amount, so group separators are
+                    // allowed when parsing, e.g. "1,000" reads as 1000.
+                    ulong.TryParse(e.Current.Value.name, System.Globalization.NumberStyles.AllowThousands, null, out nValue);
                     float f_iValue = (float)nValue;
                     // Bonus is amount times accumulated percent, e.g. 200 with 0.1 shows 20.
                     float f_AddValue = (f_iValue * f_PerAdd);
