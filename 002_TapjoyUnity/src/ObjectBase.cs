@@ -442,8 +442,8 @@ public class ObjectBase : MonoBehaviour
 
 		case AITargetKind.RandomPos:
 			// Spreads the casts evenly around a circle. Example: UseCount 4 gives 90° steps, and
-			// nSkillIndex picks the slot. A UseCount of 0 here would divide by zero.
-			param.m_UsePos = GameMgr.Pc.FindRandPosArcCount( param.m_UsePos, kAIData.Range, kAIData.Range * 0.5f, 360/kAIData.UseCount, nSkillIndex );
+			// nSkillIndex picks the slot. A UseCount of 0 or below uses a single 360° step.
+			param.m_UsePos = GameMgr.Pc.FindRandPosArcCount( param.m_UsePos, kAIData.Range, kAIData.Range * 0.5f, 360/Mathf.Max(kAIData.UseCount, 1), nSkillIndex );
 			break;
 
 		case AITargetKind.Populated:
@@ -1703,6 +1703,15 @@ public class ObjectBase : MonoBehaviour
 			m_TableSkill = new TableSkillData();
 		}
 
+		m_StatPoint.Clear();
+		m_StatPoint.SetBasePoint( m_TableLvStat );
+		if( Singleton<GameMgr>.Instance.IsGameProcMode(ProcGame.Step.BattleMode) )
+		{
+			m_StatPoint.SetPcBuffPoint( m_Own, IsCreature() );
+			m_StatPoint.SetGlobalBuffPoint( m_Own );
+			m_StatPoint.SetGuildBuffPoint( m_Own );
+		}
+
 		m_TableObjectAI = GameMgr.TableObjectAI.Get( m_Table.TID );
 		if( m_TableObjectAI == null )
 		{
@@ -1712,15 +1721,6 @@ public class ObjectBase : MonoBehaviour
 		else
 		{
 			LoadAIData();
-		}
-
-		m_StatPoint.Clear();
-		m_StatPoint.SetBasePoint( m_TableLvStat );
-		if( Singleton<GameMgr>.Instance.IsGameProcMode(ProcGame.Step.BattleMode) )
-		{
-			m_StatPoint.SetPcBuffPoint( m_Own, IsCreature() );
-			m_StatPoint.SetGlobalBuffPoint( m_Own );
-			m_StatPoint.SetGuildBuffPoint( m_Own );
 		}
 
 		m_nHP = m_StatPoint.GetMaxHP();
