@@ -241,12 +241,10 @@ public class ObjectStat
 	public void SetGuildBuffPoint(bool bOwn)
 	{
 		GuildBuffStorage guildBuff = bOwn == true ? GameMgr.PcOwn.m_GuildBuff : GameMgr.PcOther.m_GuildBuff;
-		// The own side gets the attack guild buff and the other side the HP buff, yet both HP and
-		// Atk are computed from that one type.
-		GuildbuffType buffType = bOwn == true ? GuildbuffType.CREATUREATTACK : GuildbuffType.CREATUREHP;
-
-		m_GuildBuffPoint.m_HP = guildBuff.GetAccumulatedPercent(buffType, m_BasePoint.m_HP);
-		m_GuildBuffPoint.m_Atk = guildBuff.GetAccumulatedPercent(buffType, m_BasePoint.m_Atk);
+		// HP uses the HP guild buff; Atk and SAtk use the attack guild buff.
+		m_GuildBuffPoint.m_HP = guildBuff.GetAccumulatedPercent(GuildbuffType.CREATUREHP, m_BasePoint.m_HP);
+		m_GuildBuffPoint.m_Atk = guildBuff.GetAccumulatedPercent(GuildbuffType.CREATUREATTACK, m_BasePoint.m_Atk);
+		m_GuildBuffPoint.m_SAtk = guildBuff.GetAccumulatedPercent(GuildbuffType.CREATUREATTACK, m_BasePoint.m_SAtk);
 	}
 
 
