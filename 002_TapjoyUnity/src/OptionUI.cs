@@ -283,7 +283,7 @@ public class OptionUI : WrapUIBase
     {
         GameMgr.InGameOption.m_EFM = !GameMgr.InGameOption.m_EFM;
         ToggleOption(GameMgr.InGameOption.m_EFM, m_EffectSound);
-        GameMgr.Sound.Mute2D(GameMgr.InGameOption.m_EFM);
+        GameMgr.Sound.Mute2D(!GameMgr.InGameOption.m_EFM);
     }
 
 	public void Callback_PushButton()
