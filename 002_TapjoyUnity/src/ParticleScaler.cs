@@ -17,6 +17,7 @@ public class ParticleScaler : U.MonoBehaviour
 	private U.TrailRenderer[] m_arrTrailRenderer;
 	private NcEffectAniBehaviour[] m_arrEffectAni;
 	private NcCurveAnimation[] m_arrCurveAni;
+	private System.Collections.Generic.Dictionary<U.TrailRenderer, float> m_dicTrailTime = new System.Collections.Generic.Dictionary<U.TrailRenderer, float>();
 
 	/// <summary>
 	/// fMeshScale above zero sets the transform scale alone; particle and trail sizes still follow
@@ -184,10 +185,26 @@ public class ParticleScaler : U.MonoBehaviour
 
 				for (int i = 0; i < arrTrailRenderer.Length; i++)
 				{
-					// Halves the trail time on each disable, so repeated disables keep shortening
-					// it.
-					arrTrailRenderer[i].time *= 0.5f;
+					// Halves the original trail time while disabled; enabling restores it.
+					float fTime;
+					if (!m_dicTrailTime.TryGetValue(arrTrailRenderer[i], out fTime))
+					{
+						fTime = arrTrailRenderer[i].time;
+						m_dicTrailTime[arrTrailRenderer[i]] = fTime;
+					}
+					arrTrailRenderer[i].time = fTime * 0.5f;
 				}
+			}
+		}
+		else
+		{
+			U.TrailRenderer[] arrTrailRenderer = gameObject.GetComponentsInChildren<U.TrailRenderer>();
+
+			for (int i = 0; i < arrTrailRenderer.Length; i++)
+			{
+				float fTime;
+				if (m_dicTrailTime.TryGetValue(arrTrailRenderer[i], out fTime))
+					arrTrailRenderer[i].time = fTime;
 			}
 		}
 	}
