@@ -1215,6 +1215,9 @@ public class PcBaseMgr
         var enumerator = m_StructureMap.GetEnumerator();
         while (enumerator.MoveNext())
         {
+            if (false == enumerator.Current.Value.m_bLoad)
+                continue;
+
             // Gathering structures keep their buff info; all others are re-initialized.
             if (true == enumerator.Current.Value.m_ObjectBase.IsGatherStructure())
                 continue;
