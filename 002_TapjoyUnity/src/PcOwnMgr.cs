@@ -302,9 +302,9 @@ public class PcOwnMgr : PcBaseMgr
                 // The table lookup is not null-checked, so every stored event TID must exist in
                 // the intrusion event table.
                 if (localTableItem.BattleType == (byte)BattleType.Ancient)
-                    mapLocalEffect.Add(BattleOccupationUI.EffectType.AncientClose, localEventInfo);
+                    mapLocalEffect[BattleOccupationUI.EffectType.AncientClose] = localEventInfo;
                 else
-                    mapLocalEffect.Add(BattleOccupationUI.EffectType.EventHide, localEventInfo);
+                    mapLocalEffect[BattleOccupationUI.EffectType.EventHide] = localEventInfo;
             }
         }
 
@@ -1623,7 +1623,7 @@ public class PcOwnMgr : PcBaseMgr
         if (to == m_ActivatedLayoutIndex)
         {
             ApplyStructureLayout(to);
-            m_ActivatedLayoutIndex = from;
+            m_ActivatedLayoutIndex = to;
         }
 
         GameMgr.Network.SendStructureLayoutCopy((byte)Network.PacketContentsReq.OnceExec, (byte)from, (byte)to);
@@ -4544,7 +4544,7 @@ public class PcOwnMgr : PcBaseMgr
             if(IsActiveUpgrade(UpgradeType.Camp, curTid))
             {
                 byte curLv = GetUpgradeLv(UpgradeType.Camp, curTid);
-                TableGlobalBuffData buffInfo = GameMgr.TableGlobalBuff.Get(curTid + curLv);
+                TableGlobalBuffData buffInfo = GameMgr.TableGlobalBuff.Get(tableGbs.Get(curTid).GlobalBuff + curLv);
                 outData.Add(buffInfo);
             }
         }
