@@ -489,10 +489,10 @@ public class PerformanceMgr
     /// </summary>
     private void DetectScreenRatio()
     {
-        // Screen.width and Screen.height are ints, so these divisions truncate before comparing.
+        // The quotients are computed in floats and match when they differ by less than one.
         // Example: 1280x800 gives 80 and 80, a match; a width or height not divisible by the
-        // factors may miss an exact ratio or match a near one.
-        if (Mathf.Approximately(Screen.width / 16, Screen.height / 10))
+        // factors can still match a near ratio.
+        if (Mathf.Abs(Screen.width / 16f - Screen.height / 10f) < 1f)
         {
             m_eRatioType = ScreenRatioType._16x10;
             // The base height is written to a global shared with other code and is only changed
@@ -500,13 +500,13 @@ public class PerformanceMgr
             GlobalValue.s_BaseScreenHeight = 800;
             m_fScreenRatio = (float)16f / 10f;
         }
-        else if (Mathf.Approximately(Screen.width / 3, Screen.height / 2))
+        else if (Mathf.Abs(Screen.width / 3f - Screen.height / 2f) < 1f)
         {
             m_eRatioType = ScreenRatioType._3x2;
             GlobalValue.s_BaseScreenHeight = 853;
             m_fScreenRatio = (float)3f / 2f;
         }
-        else if (Mathf.Approximately(Screen.width / 4, Screen.height / 3))
+        else if (Mathf.Abs(Screen.width / 4f - Screen.height / 3f) < 1f)
         {
             m_eRatioType = ScreenRatioType._4x3;
             GlobalValue.s_BaseScreenHeight = 960;
