@@ -213,9 +213,15 @@ public class ProcGame : ProcBase
 
 		BattleTarget TargetInfo = null;
 		bool isShield = false;
+		int nChecked = 0;
 		while (true)
 		{
 			isShield = false;
+
+			if (GameMgr.PcOwn.m_BattlePVPInfoID.Count < ++nChecked)
+			{
+				return false;
+			}
 
 			// Wraps the index. A byte index keeps at most 256 slots.
 			if (GameMgr.PcOwn.m_BattlePVPInfoID.Count <= m_NextScoutingIdx)
@@ -226,7 +232,7 @@ public class ProcGame : ProcBase
 			TargetInfo = GameMgr.PcOwn.m_BattlePVPInfoDic[GameMgr.PcOwn.m_BattlePVPInfoID[m_NextScoutingIdx]];
 
 			// Interrupted targets and targets with an active shield are skipped. If every target
-			// is skipped, this loop never ends.
+			// is skipped, the search returns false.
 			if (TargetInfo._Result == (byte)BattleResultType.ATTACK_INTERRUPT)
 			{
 				m_NextScoutingIdx++;
