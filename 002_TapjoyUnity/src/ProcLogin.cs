@@ -134,7 +134,8 @@ public class ProcLogin : ProcBase
         public DateTime UpdateDateTimeFromString()
         {
             string dtFormat = "yyyyMMddHHmmss";
-            DateTime dt = DateTime.ParseExact(CheckEndTime, dtFormat, null);
+            DateTime dt;
+            DateTime.TryParseExact(CheckEndTime, dtFormat, null, System.Globalization.DateTimeStyles.None, out dt);
 
             return dt;
         }
@@ -182,9 +183,8 @@ public class ProcLogin : ProcBase
         string json = Encoding.UTF8.GetString(serverStateInfo.bytes);
         Debug.LogFormat("ServerStateInfo : {0} bytes", json.Length);
 
-        // CheckEndTime must be exactly fourteen digits in yyyyMMddHHmmss form, for example
-        // 20240101093000; any other text makes ParseExact throw and ends this coroutine before the
-        // server info is set.
+        // CheckEndTime is expected as fourteen digits in yyyyMMddHHmmss form, for example
+        // 20240101093000; any other text yields a default time that is only logged.
         m_ServerStateInfo = JsonUtility.FromJson<ServerStateInfo>(json);
         DateTime dt = m_ServerStateInfo.UpdateDateTimeFromString();
 
@@ -205,7 +205,8 @@ public class ProcLogin : ProcBase
     /// <summary>
     /// Called every frame once PatchReady has begun. It waits until the server state has downloaded
     /// and then acts only once, guarded by m_bShowCheckServerStateMB; a Check state shows a notice
-    /// whose only button quits the application, and any other state requests PatchReady.
+    /// whose only button quits the application, and any other state requests PatchReady unless a
+    /// later step is already active.
     /// </summary>
     void CheckServerState()
     {
@@ -225,9 +226,11 @@ public class ProcLogin : ProcBase
         else
         {
             // PatchReady is normally the current step at this point, so this request changes
-            // nothing unless a later step is already active, in which case it sends the flow back
-            // to PatchReady.
-            SetNextStep(Step.PatchReady);
+            // nothing; a later step that is already active is left as it is.
+            if (m_StepCurr <= Step.PatchReady)
+            {
+                SetNextStep(Step.PatchReady);
+            }
         }
 
         m_bShowCheckServerStateMB = true;
