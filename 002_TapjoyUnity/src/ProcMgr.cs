@@ -621,9 +621,9 @@ public class ProcMgr : MonoBehaviour
             return true;
 
         // A packet is rejected if its id falls inside any range registered for the stage.
-        for (int i = 0; i < m_UnavailRanges[(int)CurrentProcType].Count; ++i)
+        for (int i = 0; i < m_UnavailRanges[(int)type].Count; ++i)
         {
-            if (m_UnavailRanges[(int)CurrentProcType][i].IsUnion(id))
+            if (m_UnavailRanges[(int)type][i].IsUnion(id))
                 return false;
         }
 
