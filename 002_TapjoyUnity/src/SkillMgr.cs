@@ -651,7 +651,7 @@ public class SkillMgr : MonoBehaviour {
                 AddAreaBuff(kSkillUsePos, skillData, finalSkillValueData);
             }
             else {
-                SetSkill(null, skillData, finalSkillValueData, kSkillUsePos, null);
+                SetSkill(null, skillData, skillValueData, kSkillUsePos, null);
             }
         }
         else {
@@ -670,7 +670,7 @@ public class SkillMgr : MonoBehaviour {
                         targetList[i].AddBuff(skillData, finalSkillValueData, kSkillUsePos, kUserBase);
                     }
                     else {
-                        SetSkill(targetList[i], skillData, finalSkillValueData, kSkillUsePos, kUserBase, false, targetList.Count);
+                        SetSkill(targetList[i], skillData, skillValueData, kSkillUsePos, kUserBase, false, targetList.Count);
                     }
                 }
             }
@@ -937,7 +937,7 @@ public class SkillMgr : MonoBehaviour {
                             }
 
                             float fSize = kUserBase.GetWidth() / (kUserBase.IsCreature() ? 1.0f : GlobalValue.BUILDING_SIZE_DIV);
-                            targets[j].m_CastEffectLoad = GameMgr.Effect.LoadEffect(EffectMgr.Type.Skill, skillData.TargetEffect[i], Vector3.zero, fSize, GlobalValue.RADIUS_INFINITY, targets[j]);
+                            targets[j].m_CastEffectLoad = GameMgr.Effect.LoadEffect(EffectMgr.Type.Skill, skillData.TargetEffect[bIndex], Vector3.zero, fSize, GlobalValue.RADIUS_INFINITY, targets[j]);
                         }
 
                         targets[j].m_eBuffState = ObjectBase.ObjectBuffState.Unbeatable;
