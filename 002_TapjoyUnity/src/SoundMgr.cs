@@ -89,10 +89,19 @@ public class SoundBGM : MonoBehaviour
 			/// 음악끼리 페이드 되도록 FadeIn, FadeOut 사용
 			if (m_AudioSourceChannel[0].clip != null || m_AudioSourceChannel[1].clip != null)
 			{
-				// The channel with no clip takes the new music; if both hold clips, channel 0
-				// fades out and channel 1 is overwritten with the new clip.
-				int nAnotherIndex = m_AudioSourceChannel[0].clip == null ? 0 : 1;
-				int nCurrIndex = m_AudioSourceChannel[0].clip == null ? 1 : 0;
+				// The channel with no clip takes the new music; if both hold clips, the channel
+				// already fading out is released and takes the new clip.
+				bool bBothHeld = m_AudioSourceChannel[0].clip != null && m_AudioSourceChannel[1].clip != null;
+				int nAnotherIndex = bBothHeld ? (m_bIsPlaying[0] ? 1 : 0) : (m_AudioSourceChannel[0].clip == null ? 0 : 1);
+				int nCurrIndex = 1 - nAnotherIndex;
+
+				if (bBothHeld)
+				{
+					m_AudioSourceChannel[nAnotherIndex].Stop();
+					m_LoadedSound[nAnotherIndex].Recycle();
+				}
+				m_bIsPlaying[nAnotherIndex] = true;
+				m_bIsPlaying[nCurrIndex] = false;
 
 				m_LoadedSound[nAnotherIndex] = load;
 				m_AudioSourceChannel[nAnotherIndex].clip = kClip;
@@ -128,6 +137,12 @@ public class SoundBGM : MonoBehaviour
 	{
 		for (int i = 0; i < MAX_BGM_SOURCE; ++i)
 		{
+			if (m_CoFadeBGM[i] != null)
+			{
+				StopCoroutine(m_CoFadeBGM[i]);
+				m_CoFadeBGM[i] = null;
+			}
+
 			if (m_AudioSourceChannel[i].clip != null)
 			{
 				m_AudioSourceChannel[i].Stop();
@@ -147,8 +162,9 @@ public class SoundBGM : MonoBehaviour
 		// mid-fade continues from there.
 		float fStartVolume = m_AudioSourceChannel[nCurrIndex].volume;
 		float fCurVolume = 0.0f;
+		ResourceMgr.LoadedSound kLoad = m_LoadedSound[nCurrIndex];
 
-		while (fTime < fDuration)
+		while (fTime < fDuration && m_LoadedSound[nCurrIndex] == kLoad && m_AudioSourceChannel[nCurrIndex].clip != null)
 		{
 			// A duration of 3 at 60 fps takes about 180 frames; the last step can overshoot 1,
 			// which Lerp clamps to the end volume.
@@ -161,11 +177,14 @@ public class SoundBGM : MonoBehaviour
 			yield return null;
 		}
 
-		m_AudioSourceChannel[nCurrIndex].Stop();
-		m_AudioSourceChannel[nCurrIndex].clip = null;
-		m_LoadedSound[nCurrIndex].Recycle();
+		if (m_LoadedSound[nCurrIndex] == kLoad && m_AudioSourceChannel[nCurrIndex].clip != null)
+		{
+			m_AudioSourceChannel[nCurrIndex].Stop();
+			m_AudioSourceChannel[nCurrIndex].clip = null;
+			m_LoadedSound[nCurrIndex].Recycle();
 
-		m_CoFadeBGM[nCurrIndex] = null;
+			m_CoFadeBGM[nCurrIndex] = null;
+		}
 	}
 
 	IEnumerator Fadein(int nCurrIndex, float fDuration)
