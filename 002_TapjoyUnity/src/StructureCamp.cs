@@ -263,9 +263,9 @@ public class StructureCamp : StructureBase
         }
 
         // Extras are hidden up to the larger of capacity divided by unit cost or the last load
-        // count, so units from a larger earlier load are hidden too. A zero unit cost here is not
-        // guarded, unlike in GetStorageMaxCount.
-        uint maxCount = m_TableLvStat.Capacity / kInfo.m_CreatureCost;
+        // count, so units from a larger earlier load are hidden too. A zero unit cost gives no
+        // capacity-based count, as in GetStorageMaxCount.
+        uint maxCount = (kInfo.m_CreatureCost == 0) ? 0 : m_TableLvStat.Capacity / kInfo.m_CreatureCost;
         //최대 저장량이 현재 저장량보다 작을 경우 처리
         if (kInfo.m_LoadCnt > maxCount)
             maxCount = kInfo.m_LoadCnt;
