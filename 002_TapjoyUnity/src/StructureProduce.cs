@@ -147,7 +147,7 @@ public class StructureProduce : StructureBase
             if (maxMoney < m_fProducedMoney) {
                 // On partial collection elapsed time shrinks by the share taken: 300 of 1000 over
                 // 3600s leaves 2520s, matching the 700 left behind.
-                m_StructureInfo._LastCalcElapsedSec = (uint)(m_StructureInfo._LastCalcElapsedSec * ((float)maxMoney / m_fProducedMoney));
+                m_StructureInfo._LastCalcElapsedSec = (uint)(m_StructureInfo._LastCalcElapsedSec * ((m_fProducedMoney - (float)maxMoney) / m_fProducedMoney));
 
                 m_fProducedMoney -= maxMoney;
                 fTempProduceMoney -= m_fProducedMoney;
