@@ -85,6 +85,12 @@ public class TableBullet : TableBase
 		return _dicData.GetEnumerator();
 	}
 
+	static string FloatCell(float value)
+	{
+		string text = value.ToString();
+		return text.Contains(",") ? "\"" + text + "\"" : text;
+	}
+
 	public void SaveCSV(string path)
 	{
 		SaveCSV(path, System.Text.Encoding.Default);
@@ -153,11 +159,11 @@ public class TableBullet : TableBase
 					writer.Write("\"");
 			}
 			writer.Write(",");
-			// float.ToString uses the current culture, so the saved text may not read back the
-			// same on a machine with a different decimal separator.
-			writer.Write(pair.Value.Scale.ToString());
+			// Floats use the current culture, as SetData reads them; FloatCell quotes one such as
+			// 1,5 so it stays one cell.
+			writer.Write(FloatCell(pair.Value.Scale));
 			writer.Write(",");
-			writer.Write(pair.Value.Speed.ToString());
+			writer.Write(FloatCell(pair.Value.Speed));
 			writer.Write(",");
 			writer.Write(pair.Value.AccelType.ToString());
 			writer.Write(",");
@@ -165,7 +171,7 @@ public class TableBullet : TableBase
 			writer.Write(",");
 			writer.Write(pair.Value.NoneTarget.ToString());
 			writer.Write(",");
-			writer.Write(pair.Value.NoneTargetRand.ToString());
+			writer.Write(FloatCell(pair.Value.NoneTargetRand));
 			writer.Write(",");
 			writer.Write(pair.Value.DontRotate.ToString());
 			writer.Write(",");
@@ -180,7 +186,7 @@ public class TableBullet : TableBase
 					writer.Write("\"");
 			}
 			writer.Write(",");
-			writer.Write(pair.Value.Delay.ToString());
+			writer.Write(FloatCell(pair.Value.Delay));
 			writer.Write(",");
 			writer.Write(pair.Value.BulletCount.ToString());
 			writer.Write(",");
@@ -252,9 +258,9 @@ public class TableBullet : TableBase
 					writer.Write("\"");
 			}
 			writer.Write(",");
-			writer.Write(item.Scale.ToString());
+			writer.Write(FloatCell(item.Scale));
 			writer.Write(",");
-			writer.Write(item.Speed.ToString());
+			writer.Write(FloatCell(item.Speed));
 			writer.Write(",");
 			writer.Write(item.AccelType.ToString());
 			writer.Write(",");
@@ -262,7 +268,7 @@ public class TableBullet : TableBase
 			writer.Write(",");
 			writer.Write(item.NoneTarget.ToString());
 			writer.Write(",");
-			writer.Write(item.NoneTargetRand.ToString());
+			writer.Write(FloatCell(item.NoneTargetRand));
 			writer.Write(",");
 			writer.Write(item.DontRotate.ToString());
 			writer.Write(",");
@@ -277,7 +283,7 @@ public class TableBullet : TableBase
 					writer.Write("\"");
 			}
 			writer.Write(",");
-			writer.Write(item.Delay.ToString());
+			writer.Write(FloatCell(item.Delay));
 			writer.Write(",");
 			writer.Write(item.BulletCount.ToString());
 			writer.Write(",");
