@@ -203,9 +203,14 @@ public class TableDialog : TableBase
 				else
 					DialogSplit += "|" + Str.ToString();
 			}
-			// The joined dialog text is written without quoting, so a comma in any line shifts
-			// every later column on reload.
+			// The joined dialog text is quoted like the other text columns when it contains a
+			// double quote, a comma or an apostrophe.
+			_Comma = DialogSplit.Contains("\"");
+			_Comma |= DialogSplit.Contains(",");
+			_Comma |= DialogSplit.Contains("'");
+			if (_Comma) writer.Write("\"");
 			writer.Write(DialogSplit);
+			if (_Comma) writer.Write("\"");
 			writer.Write(",");
 			writer.Write(pair.Value.NextDialogTID.ToString());
 			writer.Write("\r\n");
@@ -327,7 +332,12 @@ public class TableDialog : TableBase
 				else
 					DialogSplit += "|" + Str.ToString();
 			}
+			_Comma = DialogSplit.Contains("\"");
+			_Comma |= DialogSplit.Contains(",");
+			_Comma |= DialogSplit.Contains("'");
+			if (_Comma) writer.Write("\"");
 			writer.Write(DialogSplit);
+			if (_Comma) writer.Write("\"");
 			writer.Write(",");
 			writer.Write(pair.NextDialogTID.ToString());
 			writer.Write("\r\n");
