@@ -213,7 +213,9 @@ public class TableMgr : MonoBehaviour
         if (uTID == 0) return null;
 
         RewardInfo typeReward = new RewardInfo();
-        Dictionary<ShopProductType, object> UsedItems = GetRewardUsedItemDatas(GetRewardData(uTID));
+        TableRewardData rewardData = GetRewardData(uTID);
+        if (rewardData == null) return typeReward;
+        Dictionary<ShopProductType, object> UsedItems = GetRewardUsedItemDatas(rewardData);
         if (UsedItems.ContainsKey(ShopProductType.Cash)) typeReward._Cash = (uint)(UsedItems[ShopProductType.Cash]);
         if (UsedItems.ContainsKey(ShopProductType.Exp)) typeReward._Exp = (int)(UsedItems[ShopProductType.Exp]);
         if (UsedItems.ContainsKey(ShopProductType.BattleStone)) typeReward._BattleStone = (uint)(UsedItems[ShopProductType.BattleStone]);
