@@ -209,8 +209,8 @@ public class TableShape : TableBase
 			if(__needQute) __stream.Write("\"");
 			__stream.Write(",");
 			// Floats are written with the current culture. Under a locale whose decimal mark is a
-			// comma, 1.5 becomes "1,5", which is not quoted and would add a column.
-			__stream.Write(__kv.Value.ShadowScale.ToString());
+			// comma, 1.5 becomes "1,5", which is quoted so it stays in one column.
+			WriteFloat(__stream, __kv.Value.ShadowScale);
 			__stream.Write(",");
 			__needQute = __kv.Value.WeaponL.Contains("\"");
 			__needQute |= __kv.Value.WeaponL.Contains(","); // csv 필드에서 구분자가 쓰여졌는지 체크.
@@ -226,11 +226,11 @@ public class TableShape : TableBase
 			__stream.Write(__kv.Value.WeaponR);
 			if(__needQute) __stream.Write("\"");
 			__stream.Write(",");
-			__stream.Write(__kv.Value.Scale.ToString());
+			WriteFloat(__stream, __kv.Value.Scale);
 			__stream.Write(",");
-			__stream.Write(__kv.Value.UIScale.ToString());
+			WriteFloat(__stream, __kv.Value.UIScale);
 			__stream.Write(",");
-			__stream.Write(__kv.Value.UIHeight.ToString());
+			WriteFloat(__stream, __kv.Value.UIHeight);
 			__stream.Write(",");
 			// Bytes always print as 0 to 255, so they read back into the same byte range.
 			__stream.Write(__kv.Value.ColorR.ToString());
@@ -328,7 +328,7 @@ public class TableShape : TableBase
 			__stream.Write(__data.Shadow);
 			if(__needQute) __stream.Write("\"");
 			__stream.Write(",");
-			__stream.Write(__data.ShadowScale.ToString());
+			WriteFloat(__stream, __data.ShadowScale);
 			__stream.Write(",");
 			__needQute = __data.WeaponL.Contains("\"");
 			__needQute |= __data.WeaponL.Contains(","); // csv 필드에서 구분자가 쓰여졌는지 체크.
@@ -344,11 +344,11 @@ public class TableShape : TableBase
 			__stream.Write(__data.WeaponR);
 			if(__needQute) __stream.Write("\"");
 			__stream.Write(",");
-			__stream.Write(__data.Scale.ToString());
+			WriteFloat(__stream, __data.Scale);
 			__stream.Write(",");
-			__stream.Write(__data.UIScale.ToString());
+			WriteFloat(__stream, __data.UIScale);
 			__stream.Write(",");
-			__stream.Write(__data.UIHeight.ToString());
+			WriteFloat(__stream, __data.UIHeight);
 			__stream.Write(",");
 			__stream.Write(__data.ColorR.ToString());
 			__stream.Write(",");
@@ -361,6 +361,15 @@ public class TableShape : TableBase
 		__stream.Close();
 	}
 	
+	private static void WriteFloat(SimpleCSVWriter __stream, float __value)
+	{
+		string __ui = __value.ToString();
+		bool __needQute = __ui.Contains(",");
+		if(__needQute) __stream.Write("\"");
+		__stream.Write(__ui);
+		if(__needQute) __stream.Write("\"");
+	}
+
 	/// <summary>
 	/// The number of distinct TIDs loaded, which may be fewer than the data rows.
 	/// </summary>
