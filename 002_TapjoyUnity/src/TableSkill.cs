@@ -217,6 +217,12 @@ public class TableSkill : TableBase {
     public Dictionary<uint, TableSkillData>.Enumerator GetEnumerator() {
         return _dicData.GetEnumerator();
     }
+    // Float cells use the current culture, as SetData reads them; one such as 0,5 is quoted so it
+    // stays one cell.
+    static string Cell(string text) {
+        return text.Contains(",") ? "\"" + text + "\"" : text;
+    }
+
     /// <summary>
     /// Encoding.Default depends on the platform and runtime, so output bytes can differ between
     /// machines. Pass an encoding explicitly for a stable result.
@@ -298,13 +304,14 @@ public class TableSkill : TableBase {
             // Lists are joined back with '|' to match the split in SetData. For example, AffectTID
             // {10, 20} is written as "10|20", and an empty list gives an empty cell.
             strConvert = string.Empty;
-            // This loop indexes UseType by position 0 to Count-1, so what gets written depends on
-            // how UseType is keyed.
+            // This loop writes the position of each UseType bit that is set, matching the ids read in
+            // SetData.
             for (int i = 0, count = tableData.Value.UseType.Count; i < count; i++) {
+                if (!tableData.Value.UseType[i]) continue;
                 if (string.IsNullOrEmpty(strConvert)) {
-                    strConvert = tableData.Value.UseType[i].ToString();
+                    strConvert = i.ToString();
                 } else {
-                    strConvert += "|" + tableData.Value.UseType[i].ToString();
+                    strConvert += "|" + i.ToString();
                 }
             }
             writer.Write(strConvert);
@@ -312,10 +319,11 @@ public class TableSkill : TableBase {
 
             strConvert = string.Empty;
             for (int i = 0, count = tableData.Value.AffectType.Count; i < count; i++) {
+                if (!tableData.Value.AffectType[i]) continue;
                 if (string.IsNullOrEmpty(strConvert)) {
-                    strConvert = tableData.Value.AffectType[i].ToString();
+                    strConvert = i.ToString();
                 } else {
-                    strConvert += "|" + tableData.Value.AffectType[i].ToString();
+                    strConvert += "|" + i.ToString();
                 }
             }
             writer.Write(strConvert);
@@ -371,14 +379,13 @@ public class TableSkill : TableBase {
             for (int i = 0, count = tableData.Value.AniTime.Count; i < count; i++) {
                 if (string.IsNullOrEmpty(strConvert)) {
                     // float.ToString uses the current culture. Writing and reading under different
-                    // cultures can turn "0.5" into "0,5", which also collides with the comma
-                    // separator.
+                    // cultures can turn "0.5" into "0,5"; Cell quotes such a cell.
                     strConvert = tableData.Value.AniTime[i].ToString();
                 } else {
                     strConvert += "|" + tableData.Value.AniTime[i].ToString();
                 }
             }
-            writer.Write(strConvert);
+            writer.Write(Cell(strConvert));
             writer.Write(",");
 
             writer.Write(tableData.Value.EffectAniType.ToString());
@@ -423,7 +430,7 @@ public class TableSkill : TableBase {
             writer.Write(",");
 
             // Written with the current culture, the same as AniTime.
-            writer.Write(tableData.Value.HitDelay.ToString());
+            writer.Write(Cell(tableData.Value.HitDelay.ToString()));
             writer.Write(",");
 
             strConvert = string.Empty;
@@ -434,7 +441,7 @@ public class TableSkill : TableBase {
                     strConvert += "|" + tableData.Value.CameraShake[i].ToString();
                 }
             }
-            writer.Write(strConvert);
+            writer.Write(Cell(strConvert));
             writer.Write(",");
 
             bJugg = tableData.Value.Icon.Contains("\"");
@@ -549,10 +556,11 @@ public class TableSkill : TableBase {
 
             strConvert = string.Empty;
             for (int i = 0, count = tableData.UseType.Count; i < count; i++) {
+                if (!tableData.UseType[i]) continue;
                 if (string.IsNullOrEmpty(strConvert)) {
-                    strConvert = tableData.UseType[i].ToString();
+                    strConvert = i.ToString();
                 } else {
-                    strConvert += "|" + tableData.UseType[i].ToString();
+                    strConvert += "|" + i.ToString();
                 }
             }
             writer.Write(strConvert);
@@ -560,10 +568,11 @@ public class TableSkill : TableBase {
 
             strConvert = string.Empty;
             for (int i = 0, count = tableData.AffectType.Count; i < count; i++) {
+                if (!tableData.AffectType[i]) continue;
                 if (string.IsNullOrEmpty(strConvert)) {
-                    strConvert = tableData.AffectType[i].ToString();
+                    strConvert = i.ToString();
                 } else {
-                    strConvert += "|" + tableData.AffectType[i].ToString();
+                    strConvert += "|" + i.ToString();
                 }
             }
             writer.Write(strConvert);
@@ -623,7 +632,7 @@ public class TableSkill : TableBase {
                     strConvert += "|" + tableData.AniTime[i].ToString();
                 }
             }
-            writer.Write(strConvert);
+            writer.Write(Cell(strConvert));
             writer.Write(",");
 
             writer.Write(tableData.EffectAniType.ToString());
@@ -667,7 +676,7 @@ public class TableSkill : TableBase {
             if (bJugg) writer.Write("\"");
             writer.Write(",");
 
-            writer.Write(tableData.HitDelay.ToString());
+            writer.Write(Cell(tableData.HitDelay.ToString()));
             writer.Write(",");
 
             strConvert = string.Empty;
@@ -678,7 +687,7 @@ public class TableSkill : TableBase {
                     strConvert += "|" + tableData.CameraShake[i].ToString();
                 }
             }
-            writer.Write(strConvert);
+            writer.Write(Cell(strConvert));
             writer.Write(",");
 
             bJugg = tableData.Icon.Contains("\"");
