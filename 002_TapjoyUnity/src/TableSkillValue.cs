@@ -64,6 +64,11 @@ public class TableSkillValue : TableBase {
     {
         return _dicData.GetEnumerator();
     }
+    static string FloatCell(float value)
+    {
+        string text = value.ToString();
+        return text.Contains(",") ? "\"" + text + "\"" : text;
+    }
     public void SaveCSV(string path)
     {
         // Encoding.Default depends on the platform, so the same table can produce different bytes
@@ -118,24 +123,24 @@ public class TableSkillValue : TableBase {
             csv.Write(entry.Value.Name);
             if (bHit) csv.Write("\"");
             csv.Write(",");
-            // Columns must follow the same order as the Dequeue calls in SetData. Numbers use the
-            // current culture's ToString, so a culture with a comma decimal separator would split
-            // a float such as 1.5 into two cells.
-            csv.Write(entry.Value.HitType.ToString());
+            // Columns must follow the same order as the Dequeue calls in SetData. Floats use the
+            // current culture, as SetData reads them; FloatCell quotes one such as 1,5 so it stays
+            // one cell.
+            csv.Write(FloatCell(entry.Value.HitType));
             csv.Write(",");
-            csv.Write(entry.Value.Range.ToString());
+            csv.Write(FloatCell(entry.Value.Range));
             csv.Write(",");
-            csv.Write(entry.Value.HitRange.ToString());
+            csv.Write(FloatCell(entry.Value.HitRange));
             csv.Write(",");
             csv.Write(entry.Value.HitAngle.ToString());
             csv.Write(",");
             csv.Write(entry.Value.HitRate.ToString());
             csv.Write(",");
-            csv.Write(entry.Value.Value.ToString());
+            csv.Write(FloatCell(entry.Value.Value));
             csv.Write(",");
-            csv.Write(entry.Value.KindValue.ToString());
+            csv.Write(FloatCell(entry.Value.KindValue));
             csv.Write(",");
-            csv.Write(entry.Value.AffectTime.ToString());
+            csv.Write(FloatCell(entry.Value.AffectTime));
             csv.Write(",");
             csv.Write(entry.Value.AffectCount.ToString());
             csv.Write(",");
@@ -143,7 +148,7 @@ public class TableSkillValue : TableBase {
             csv.Write(",");
             csv.Write(entry.Value.UseCount.ToString());
             csv.Write(",");
-            csv.Write(entry.Value.CoolTime.ToString());
+            csv.Write(FloatCell(entry.Value.CoolTime));
             csv.Write(",");
             csv.Write(entry.Value.BulletTID.ToString());
             csv.Write(",");
@@ -213,21 +218,21 @@ public class TableSkillValue : TableBase {
             csv.Write(val.Name);
             if (bHit) csv.Write("\"");
             csv.Write(",");
-            csv.Write(val.HitType.ToString());
+            csv.Write(FloatCell(val.HitType));
             csv.Write(",");
-            csv.Write(val.Range.ToString());
+            csv.Write(FloatCell(val.Range));
             csv.Write(",");
-            csv.Write(val.HitRange.ToString());
+            csv.Write(FloatCell(val.HitRange));
             csv.Write(",");
             csv.Write(val.HitAngle.ToString());
             csv.Write(",");
             csv.Write(val.HitRate.ToString());
             csv.Write(",");
-            csv.Write(val.Value.ToString());
+            csv.Write(FloatCell(val.Value));
             csv.Write(",");
-            csv.Write(val.KindValue.ToString());
+            csv.Write(FloatCell(val.KindValue));
             csv.Write(",");
-            csv.Write(val.AffectTime.ToString());
+            csv.Write(FloatCell(val.AffectTime));
             csv.Write(",");
             csv.Write(val.AffectCount.ToString());
             csv.Write(",");
@@ -235,7 +240,7 @@ public class TableSkillValue : TableBase {
             csv.Write(",");
             csv.Write(val.UseCount.ToString());
             csv.Write(",");
-            csv.Write(val.CoolTime.ToString());
+            csv.Write(FloatCell(val.CoolTime));
             csv.Write(",");
             csv.Write(val.BulletTID.ToString());
             csv.Write(",");
