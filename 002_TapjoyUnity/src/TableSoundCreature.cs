@@ -132,6 +132,14 @@ public class TableSoundCreature : TableBase
 		return _dicData.GetEnumerator();
 	}
 	
+	// Float cells use the current culture, as SetData reads them; one such as 0,5 is quoted so
+	// it stays one cell.
+	static string FloatCell(float value)
+	{
+		string text = value.ToString();
+		return text.Contains(",") ? "\"" + text + "\"" : text;
+	}
+
 	public void SaveCSV(string path)
 	{
 		SaveCSV(path, System.Text.Encoding.Default);
@@ -192,10 +200,10 @@ public class TableSoundCreature : TableBase
 			writer.Write(strFire);
 			writer.Write(",");
 			// float.ToString uses the current culture, so the file only reads back correctly under
-			// a culture that parses it the same way.
-			writer.Write(i.Value.FireVolume.ToString());
+			// a culture that parses it the same way; FloatCell quotes a value such as 0,5.
+			writer.Write(FloatCell(i.Value.FireVolume));
 			writer.Write(",");
-			writer.Write(i.Value.FireDelay.ToString());
+			writer.Write(FloatCell(i.Value.FireDelay));
 			writer.Write(",");
 			string strHit = string.Empty;
 			List<string> arrHit = i.Value.Hit;
@@ -207,9 +215,9 @@ public class TableSoundCreature : TableBase
 			}
 			writer.Write(strHit);
 			writer.Write(",");
-			writer.Write(i.Value.HitVolume.ToString());
+			writer.Write(FloatCell(i.Value.HitVolume));
 			writer.Write(",");
-			writer.Write(i.Value.HitDelay.ToString());
+			writer.Write(FloatCell(i.Value.HitDelay));
 			writer.Write(",");
 			// The same quoting rule as the header rows. Beat and the later string fields must not
 			// be null, or Contains throws.
@@ -220,9 +228,9 @@ public class TableSoundCreature : TableBase
 			writer.Write(i.Value.Beat);
 			if(useQuot) writer.Write("\""); 
 			writer.Write(",");
-			writer.Write(i.Value.BeatVolume.ToString());
+			writer.Write(FloatCell(i.Value.BeatVolume));
 			writer.Write(",");
-			writer.Write(i.Value.BeatDelay.ToString());
+			writer.Write(FloatCell(i.Value.BeatDelay));
 			writer.Write(",");
 			useQuot = i.Value.Die.Contains("\"");
 			useQuot |= i.Value.Die.Contains(",");
@@ -231,9 +239,9 @@ public class TableSoundCreature : TableBase
 			writer.Write(i.Value.Die);
 			if(useQuot) writer.Write("\""); 
 			writer.Write(",");
-			writer.Write(i.Value.DieVolume.ToString());
+			writer.Write(FloatCell(i.Value.DieVolume));
 			writer.Write(",");
-			writer.Write(i.Value.DieDelay.ToString());
+			writer.Write(FloatCell(i.Value.DieDelay));
 			writer.Write(",");
 			useQuot = i.Value.Skill.Contains("\"");
 			useQuot |= i.Value.Skill.Contains(",");
@@ -242,9 +250,9 @@ public class TableSoundCreature : TableBase
 			writer.Write(i.Value.Skill);
 			if(useQuot) writer.Write("\""); 
 			writer.Write(",");
-			writer.Write(i.Value.SkillVolume.ToString());
+			writer.Write(FloatCell(i.Value.SkillVolume));
 			writer.Write(",");
-			writer.Write(i.Value.SkillDelay.ToString());
+			writer.Write(FloatCell(i.Value.SkillDelay));
 			writer.Write(",");
 			useQuot = i.Value.Select.Contains("\"");
 			useQuot |= i.Value.Select.Contains(",");
@@ -253,9 +261,9 @@ public class TableSoundCreature : TableBase
 			writer.Write(i.Value.Select);
 			if(useQuot) writer.Write("\""); 
 			writer.Write(",");
-			writer.Write(i.Value.SelectVolume.ToString());
+			writer.Write(FloatCell(i.Value.SelectVolume));
 			writer.Write(",");
-			writer.Write(i.Value.SelectDelay.ToString());
+			writer.Write(FloatCell(i.Value.SelectDelay));
 			writer.Write(",");
 			useQuot = i.Value.Voice.Contains("\"");
 			useQuot |= i.Value.Voice.Contains(",");
@@ -264,9 +272,9 @@ public class TableSoundCreature : TableBase
 			writer.Write(i.Value.Voice);
 			if(useQuot) writer.Write("\""); 
 			writer.Write(",");
-			writer.Write(i.Value.VoiceVolume.ToString());
+			writer.Write(FloatCell(i.Value.VoiceVolume));
 			writer.Write(",");
-			writer.Write(i.Value.VoiceDelay.ToString());
+			writer.Write(FloatCell(i.Value.VoiceDelay));
 			writer.Write(",");
 			useQuot = i.Value.Action1.Contains("\"");
 			useQuot |= i.Value.Action1.Contains(",");
@@ -275,9 +283,9 @@ public class TableSoundCreature : TableBase
 			writer.Write(i.Value.Action1);
 			if(useQuot) writer.Write("\""); 
 			writer.Write(",");
-			writer.Write(i.Value.Action1Volume.ToString());
+			writer.Write(FloatCell(i.Value.Action1Volume));
 			writer.Write(",");
-			writer.Write(i.Value.Action1Delay.ToString());
+			writer.Write(FloatCell(i.Value.Action1Delay));
 			writer.Write(",");
 			useQuot = i.Value.Action2.Contains("\"");
 			useQuot |= i.Value.Action2.Contains(",");
@@ -286,9 +294,9 @@ public class TableSoundCreature : TableBase
 			writer.Write(i.Value.Action2);
 			if(useQuot) writer.Write("\""); 
 			writer.Write(",");
-			writer.Write(i.Value.Action2Volume.ToString());
+			writer.Write(FloatCell(i.Value.Action2Volume));
 			writer.Write(",");
-			writer.Write(i.Value.Action2Delay.ToString());
+			writer.Write(FloatCell(i.Value.Action2Delay));
 			// Rows end in CRLF to match the header lines written above.
 			writer.Write("\r\n");
 		}
@@ -350,9 +358,9 @@ public class TableSoundCreature : TableBase
 			}
 			writer.Write(strFire);
 			writer.Write(",");
-			writer.Write(i.FireVolume.ToString());
+			writer.Write(FloatCell(i.FireVolume));
 			writer.Write(",");
-			writer.Write(i.FireDelay.ToString());
+			writer.Write(FloatCell(i.FireDelay));
 			writer.Write(",");
 			string strHit = string.Empty;
 			List<string> arrHit = i.Hit;
@@ -364,9 +372,9 @@ public class TableSoundCreature : TableBase
 			}
 			writer.Write(strHit);
 			writer.Write(",");
-			writer.Write(i.HitVolume.ToString());
+			writer.Write(FloatCell(i.HitVolume));
 			writer.Write(",");
-			writer.Write(i.HitDelay.ToString());
+			writer.Write(FloatCell(i.HitDelay));
 			writer.Write(",");
 			useQuot = i.Beat.Contains("\"");
 			useQuot |= i.Beat.Contains(",");
@@ -375,9 +383,9 @@ public class TableSoundCreature : TableBase
 			writer.Write(i.Beat);
 			if(useQuot) writer.Write("\""); 
 			writer.Write(",");
-			writer.Write(i.BeatVolume.ToString());
+			writer.Write(FloatCell(i.BeatVolume));
 			writer.Write(",");
-			writer.Write(i.BeatDelay.ToString());
+			writer.Write(FloatCell(i.BeatDelay));
 			writer.Write(",");
 			useQuot = i.Die.Contains("\"");
 			useQuot |= i.Die.Contains(",");
@@ -386,9 +394,9 @@ public class TableSoundCreature : TableBase
 			writer.Write(i.Die);
 			if(useQuot) writer.Write("\""); 
 			writer.Write(",");
-			writer.Write(i.DieVolume.ToString());
+			writer.Write(FloatCell(i.DieVolume));
 			writer.Write(",");
-			writer.Write(i.DieDelay.ToString());
+			writer.Write(FloatCell(i.DieDelay));
 			writer.Write(",");
 			useQuot = i.Skill.Contains("\"");
 			useQuot |= i.Skill.Contains(",");
@@ -397,9 +405,9 @@ public class TableSoundCreature : TableBase
 			writer.Write(i.Skill);
 			if(useQuot) writer.Write("\""); 
 			writer.Write(",");
-			writer.Write(i.SkillVolume.ToString());
+			writer.Write(FloatCell(i.SkillVolume));
 			writer.Write(",");
-			writer.Write(i.SkillDelay.ToString());
+			writer.Write(FloatCell(i.SkillDelay));
 			writer.Write(",");
 			useQuot = i.Select.Contains("\"");
 			useQuot |= i.Select.Contains(",");
@@ -408,9 +416,9 @@ public class TableSoundCreature : TableBase
 			writer.Write(i.Select);
 			if(useQuot) writer.Write("\""); 
 			writer.Write(",");
-			writer.Write(i.SelectVolume.ToString());
+			writer.Write(FloatCell(i.SelectVolume));
 			writer.Write(",");
-			writer.Write(i.SelectDelay.ToString());
+			writer.Write(FloatCell(i.SelectDelay));
 			writer.Write(",");
 			useQuot = i.Voice.Contains("\"");
 			useQuot |= i.Voice.Contains(",");
@@ -419,9 +427,9 @@ public class TableSoundCreature : TableBase
 			writer.Write(i.Voice);
 			if(useQuot) writer.Write("\""); 
 			writer.Write(",");
-			writer.Write(i.VoiceVolume.ToString());
+			writer.Write(FloatCell(i.VoiceVolume));
 			writer.Write(",");
-			writer.Write(i.VoiceDelay.ToString());
+			writer.Write(FloatCell(i.VoiceDelay));
 			writer.Write(",");
 			useQuot = i.Action1.Contains("\"");
 			useQuot |= i.Action1.Contains(",");
@@ -430,9 +438,9 @@ public class TableSoundCreature : TableBase
 			writer.Write(i.Action1);
 			if(useQuot) writer.Write("\""); 
 			writer.Write(",");
-			writer.Write(i.Action1Volume.ToString());
+			writer.Write(FloatCell(i.Action1Volume));
 			writer.Write(",");
-			writer.Write(i.Action1Delay.ToString());
+			writer.Write(FloatCell(i.Action1Delay));
 			writer.Write(",");
 			useQuot = i.Action2.Contains("\"");
 			useQuot |= i.Action2.Contains(",");
@@ -441,9 +449,9 @@ public class TableSoundCreature : TableBase
 			writer.Write(i.Action2);
 			if(useQuot) writer.Write("\""); 
 			writer.Write(",");
-			writer.Write(i.Action2Volume.ToString());
+			writer.Write(FloatCell(i.Action2Volume));
 			writer.Write(",");
-			writer.Write(i.Action2Delay.ToString());
+			writer.Write(FloatCell(i.Action2Delay));
 			writer.Write("\r\n");
 		}
 		writer.Close();
