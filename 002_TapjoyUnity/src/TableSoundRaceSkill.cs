@@ -79,6 +79,14 @@ public class TableSoundRaceSkill : TableBase
 		return _dicData.GetEnumerator();
 	}
 	
+	// Float cells use the current culture, as SetData reads them; one such as 0,5 is quoted so
+	// it stays one cell.
+	static string FloatCell(float value)
+	{
+		string text = value.ToString();
+		return text.Contains(",") ? "\"" + text + "\"" : text;
+	}
+
 	public void SaveCSV(string path)
 	{
 		SaveCSV(path, System.Text.Encoding.Default);
@@ -129,9 +137,9 @@ public class TableSoundRaceSkill : TableBase
 			writer.Write(i.Value.Fire);
 			if(useQuot) writer.Write("\""); 
 			writer.Write(",");
-			writer.Write(i.Value.FireVolume.ToString());
+			writer.Write(FloatCell(i.Value.FireVolume));
 			writer.Write(",");
-			writer.Write(i.Value.FireDelay.ToString());
+			writer.Write(FloatCell(i.Value.FireDelay));
 			writer.Write(",");
 			useQuot = i.Value.Hit.Contains("\"");
 			useQuot |= i.Value.Hit.Contains(",");
@@ -140,9 +148,9 @@ public class TableSoundRaceSkill : TableBase
 			writer.Write(i.Value.Hit);
 			if(useQuot) writer.Write("\""); 
 			writer.Write(",");
-			writer.Write(i.Value.HitVolume.ToString());
+			writer.Write(FloatCell(i.Value.HitVolume));
 			writer.Write(",");
-			writer.Write(i.Value.HitDelay.ToString());
+			writer.Write(FloatCell(i.Value.HitDelay));
 			writer.Write("\r\n");
 		}
 		writer.Close();
@@ -195,9 +203,9 @@ public class TableSoundRaceSkill : TableBase
 			writer.Write(i.Fire);
 			if(useQuot) writer.Write("\""); 
 			writer.Write(",");
-			writer.Write(i.FireVolume.ToString());
+			writer.Write(FloatCell(i.FireVolume));
 			writer.Write(",");
-			writer.Write(i.FireDelay.ToString());
+			writer.Write(FloatCell(i.FireDelay));
 			writer.Write(",");
 			useQuot = i.Hit.Contains("\"");
 			useQuot |= i.Hit.Contains(",");
@@ -206,9 +214,9 @@ public class TableSoundRaceSkill : TableBase
 			writer.Write(i.Hit);
 			if(useQuot) writer.Write("\""); 
 			writer.Write(",");
-			writer.Write(i.HitVolume.ToString());
+			writer.Write(FloatCell(i.HitVolume));
 			writer.Write(",");
-			writer.Write(i.HitDelay.ToString());
+			writer.Write(FloatCell(i.HitDelay));
 			writer.Write("\r\n");
 		}
 		writer.Close();
