@@ -217,11 +217,11 @@ public class TableSoundStructure : TableBase
             csvWriter.Write(",");
             
             // float.ToString uses the current culture, so in a culture with a comma decimal mark,
-            // 0.5 is written as 0,5 and adds an extra unquoted column.
-            csvWriter.Write(kv.Value.CreateVolume.ToString());
+            // 0.5 is written as 0,5 and is wrapped in quotes so it stays one column.
+            csvWriter.Write(FloatCell(kv.Value.CreateVolume));
             csvWriter.Write(",");
             
-            csvWriter.Write(kv.Value.CreateDelay.ToString());
+            csvWriter.Write(FloatCell(kv.Value.CreateDelay));
             csvWriter.Write(",");
             
             bCheck = kv.Value.Complete.Contains("\"");
@@ -234,10 +234,10 @@ public class TableSoundStructure : TableBase
 
             csvWriter.Write(",");
             
-            csvWriter.Write(kv.Value.CompleteVolume.ToString());
+            csvWriter.Write(FloatCell(kv.Value.CompleteVolume));
             csvWriter.Write(",");
             
-            csvWriter.Write(kv.Value.CompleteDelay.ToString());
+            csvWriter.Write(FloatCell(kv.Value.CompleteDelay));
             csvWriter.Write(",");
             
             bCheck = kv.Value.Destroy.Contains("\"");
@@ -250,10 +250,10 @@ public class TableSoundStructure : TableBase
 
             csvWriter.Write(",");
             
-            csvWriter.Write(kv.Value.DestroyVolume.ToString());
+            csvWriter.Write(FloatCell(kv.Value.DestroyVolume));
             csvWriter.Write(",");
             
-            csvWriter.Write(kv.Value.DestroyDelay.ToString());
+            csvWriter.Write(FloatCell(kv.Value.DestroyDelay));
             csvWriter.Write(",");
             
             bCheck = kv.Value.Select.Contains("\"");
@@ -266,10 +266,10 @@ public class TableSoundStructure : TableBase
 
             csvWriter.Write(",");
             
-            csvWriter.Write(kv.Value.SelectVolume.ToString());
+            csvWriter.Write(FloatCell(kv.Value.SelectVolume));
             csvWriter.Write(",");
             
-            csvWriter.Write(kv.Value.SelectDelay.ToString());
+            csvWriter.Write(FloatCell(kv.Value.SelectDelay));
             csvWriter.Write(",");
             
             bCheck = kv.Value.Remove.Contains("\"");
@@ -282,10 +282,10 @@ public class TableSoundStructure : TableBase
 
             csvWriter.Write(",");
             
-            csvWriter.Write(kv.Value.RemoveVolume.ToString());
+            csvWriter.Write(FloatCell(kv.Value.RemoveVolume));
             csvWriter.Write(",");
             
-            csvWriter.Write(kv.Value.RemoveDelay.ToString());
+            csvWriter.Write(FloatCell(kv.Value.RemoveDelay));
             csvWriter.Write(",");
             
             bCheck = kv.Value.Fire.Contains("\"");
@@ -298,10 +298,10 @@ public class TableSoundStructure : TableBase
 
             csvWriter.Write(",");
             
-            csvWriter.Write(kv.Value.FireVolume.ToString());
+            csvWriter.Write(FloatCell(kv.Value.FireVolume));
             csvWriter.Write(",");
             
-            csvWriter.Write(kv.Value.FireDelay.ToString());
+            csvWriter.Write(FloatCell(kv.Value.FireDelay));
             csvWriter.Write(",");
             
             bCheck = kv.Value.Hit.Contains("\"");
@@ -314,10 +314,10 @@ public class TableSoundStructure : TableBase
 
             csvWriter.Write(",");
             
-            csvWriter.Write(kv.Value.HitVolume.ToString());
+            csvWriter.Write(FloatCell(kv.Value.HitVolume));
             csvWriter.Write(",");
             
-            csvWriter.Write(kv.Value.HitDelay.ToString());
+            csvWriter.Write(FloatCell(kv.Value.HitDelay));
             csvWriter.Write(",");
             
             bCheck = kv.Value.Resource.Contains("\"");
@@ -330,10 +330,10 @@ public class TableSoundStructure : TableBase
 
             csvWriter.Write(",");
             
-            csvWriter.Write(kv.Value.ResourceVolume.ToString());
+            csvWriter.Write(FloatCell(kv.Value.ResourceVolume));
             csvWriter.Write(",");
             
-            csvWriter.Write(kv.Value.ResourceDelay.ToString());
+            csvWriter.Write(FloatCell(kv.Value.ResourceDelay));
 			// The last column ends the row with CRLF in place of a comma.
 			csvWriter.Write("\r\n");
         }
@@ -412,10 +412,10 @@ public class TableSoundStructure : TableBase
 
             csvWriter.Write(",");
             
-            csvWriter.Write(kv.CreateVolume.ToString());
+            csvWriter.Write(FloatCell(kv.CreateVolume));
             csvWriter.Write(",");
             
-            csvWriter.Write(kv.CreateDelay.ToString());
+            csvWriter.Write(FloatCell(kv.CreateDelay));
             csvWriter.Write(",");
             
             bCheck = kv.Complete.Contains("\"");
@@ -428,10 +428,10 @@ public class TableSoundStructure : TableBase
 
             csvWriter.Write(",");
             
-            csvWriter.Write(kv.CompleteVolume.ToString());
+            csvWriter.Write(FloatCell(kv.CompleteVolume));
             csvWriter.Write(",");
             
-            csvWriter.Write(kv.CompleteDelay.ToString());
+            csvWriter.Write(FloatCell(kv.CompleteDelay));
             csvWriter.Write(",");
             
             bCheck = kv.Destroy.Contains("\"");
@@ -444,10 +444,10 @@ public class TableSoundStructure : TableBase
 
             csvWriter.Write(",");
             
-            csvWriter.Write(kv.DestroyVolume.ToString());
+            csvWriter.Write(FloatCell(kv.DestroyVolume));
             csvWriter.Write(",");
             
-            csvWriter.Write(kv.DestroyDelay.ToString());
+            csvWriter.Write(FloatCell(kv.DestroyDelay));
             csvWriter.Write(",");
             
             bCheck = kv.Select.Contains("\"");
@@ -460,10 +460,10 @@ public class TableSoundStructure : TableBase
 
             csvWriter.Write(",");
             
-            csvWriter.Write(kv.SelectVolume.ToString());
+            csvWriter.Write(FloatCell(kv.SelectVolume));
             csvWriter.Write(",");
             
-            csvWriter.Write(kv.SelectDelay.ToString());
+            csvWriter.Write(FloatCell(kv.SelectDelay));
             csvWriter.Write(",");
             
             bCheck = kv.Remove.Contains("\"");
@@ -476,10 +476,10 @@ public class TableSoundStructure : TableBase
 
             csvWriter.Write(",");
             
-            csvWriter.Write(kv.RemoveVolume.ToString());
+            csvWriter.Write(FloatCell(kv.RemoveVolume));
             csvWriter.Write(",");
             
-            csvWriter.Write(kv.RemoveDelay.ToString());
+            csvWriter.Write(FloatCell(kv.RemoveDelay));
             csvWriter.Write(",");
             
             bCheck = kv.Fire.Contains("\"");
@@ -492,10 +492,10 @@ public class TableSoundStructure : TableBase
 
             csvWriter.Write(",");
             
-            csvWriter.Write(kv.FireVolume.ToString());
+            csvWriter.Write(FloatCell(kv.FireVolume));
             csvWriter.Write(",");
             
-            csvWriter.Write(kv.FireDelay.ToString());
+            csvWriter.Write(FloatCell(kv.FireDelay));
             csvWriter.Write(",");
             
             bCheck = kv.Hit.Contains("\"");
@@ -508,10 +508,10 @@ public class TableSoundStructure : TableBase
 
             csvWriter.Write(",");
             
-            csvWriter.Write(kv.HitVolume.ToString());
+            csvWriter.Write(FloatCell(kv.HitVolume));
             csvWriter.Write(",");
             
-            csvWriter.Write(kv.HitDelay.ToString());
+            csvWriter.Write(FloatCell(kv.HitDelay));
             csvWriter.Write(",");
             
             bCheck = kv.Resource.Contains("\"");
@@ -524,13 +524,19 @@ public class TableSoundStructure : TableBase
 
             csvWriter.Write(",");
             
-            csvWriter.Write(kv.ResourceVolume.ToString());
+            csvWriter.Write(FloatCell(kv.ResourceVolume));
             csvWriter.Write(",");
             
-            csvWriter.Write(kv.ResourceDelay.ToString());
+            csvWriter.Write(FloatCell(kv.ResourceDelay));
 			csvWriter.Write("\r\n");
         }
         csvWriter.Close();
+    }
+
+    private static string FloatCell(float value)
+    {
+        string text = value.ToString();
+        return text.Contains(",") ? "\"" + text + "\"" : text;
     }
 
     /// <summary>
