@@ -73,8 +73,8 @@ public class TableTutorial : TableBase
 			tableTutorialData.TutorialValue = ((text14.Length != 0) ? Convert.ToUInt32(text14) : 0u);
 			string text15 = (string)queue.Dequeue();
 			// Convert.ToSingle parses with the current culture, and SaveCSV writes with
-			// float.ToString, so a comma-decimal culture writes a value that breaks the column
-			// split.
+			// float.ToString; the saves quote such a cell so a comma-decimal culture keeps the
+			// column split.
 			tableTutorialData.PosX = ((text15.Length != 0) ? Convert.ToSingle(text15) : 0f);
 			string text16 = (string)queue.Dequeue();
 			tableTutorialData.PosZ = ((text16.Length != 0) ? Convert.ToSingle(text16) : 0f);
@@ -101,6 +101,12 @@ public class TableTutorial : TableBase
 	public Dictionary<uint, TableTutorialData>.Enumerator GetEnumerator()
 	{
 		return _dicData.GetEnumerator();
+	}
+
+	static string FloatCell(float value)
+	{
+		string text = value.ToString();
+		return text.Contains(",") ? "\"" + text + "\"" : text;
 	}
 
 	public void SaveCSV(string path)
@@ -209,15 +215,16 @@ public class TableTutorial : TableBase
 					text = text + "|" + guideMessage[k].ToString();
 				}
 			}
-			simpleCSVWriter.Write(text);
+			bool flag3 = text.Contains("\"") || text.Contains(",") || text.Contains("'");
+			simpleCSVWriter.Write(flag3 ? ("\"" + text + "\"") : text);
 			simpleCSVWriter.Write(",");
 			simpleCSVWriter.Write(item.Value.TutorialTID.ToString());
 			simpleCSVWriter.Write(",");
 			simpleCSVWriter.Write(item.Value.TutorialValue.ToString());
 			simpleCSVWriter.Write(",");
-			simpleCSVWriter.Write(item.Value.PosX.ToString());
+			simpleCSVWriter.Write(FloatCell(item.Value.PosX));
 			simpleCSVWriter.Write(",");
-			simpleCSVWriter.Write(item.Value.PosZ.ToString());
+			simpleCSVWriter.Write(FloatCell(item.Value.PosZ));
 			simpleCSVWriter.Write(",");
 			simpleCSVWriter.Write(item.Value.StartUI.ToString());
 			simpleCSVWriter.Write("\r\n");
@@ -323,15 +330,16 @@ public class TableTutorial : TableBase
 					text = text + "|" + guideMessage[k].ToString();
 				}
 			}
-			simpleCSVWriter.Write(text);
+			bool flag3 = text.Contains("\"") || text.Contains(",") || text.Contains("'");
+			simpleCSVWriter.Write(flag3 ? ("\"" + text + "\"") : text);
 			simpleCSVWriter.Write(",");
 			simpleCSVWriter.Write(item.TutorialTID.ToString());
 			simpleCSVWriter.Write(",");
 			simpleCSVWriter.Write(item.TutorialValue.ToString());
 			simpleCSVWriter.Write(",");
-			simpleCSVWriter.Write(item.PosX.ToString());
+			simpleCSVWriter.Write(FloatCell(item.PosX));
 			simpleCSVWriter.Write(",");
-			simpleCSVWriter.Write(item.PosZ.ToString());
+			simpleCSVWriter.Write(FloatCell(item.PosZ));
 			simpleCSVWriter.Write(",");
 			simpleCSVWriter.Write(item.StartUI.ToString());
 			simpleCSVWriter.Write("\r\n");
