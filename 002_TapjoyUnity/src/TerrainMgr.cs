@@ -127,13 +127,13 @@ public class TerrainMgr : MonoBehaviour
 			{
 				GameMgr.Resource.RemoveAssetBundleProxyForce(m_PrevTableMapData.BundleName.GetHashCode());
 			}
-			string terrainSceneName = m_TableMapData.TerrainSceneName;
+			string bundleName = m_TableMapData.BundleName;
 			// string.GetHashCode is not stable across runtimes, so this key is only valid within
 			// the running process.
-			int hashCode = terrainSceneName.GetHashCode();
+			int hashCode = bundleName.GetHashCode();
 			m_AssetbBundle = hashCode;
 			string streamingAssets = Singleton<GameMgr>.Instance._BuildSetting.m_StreamingAssets;
-			GameMgr.Resource.CreateAssetBundleProxy(terrainSceneName, UtilUnity.GetAssetBundlePathForWWW(streamingAssets) + terrainSceneName.ToLower() + ".unity3d", false);
+			GameMgr.Resource.CreateAssetBundleProxy(bundleName, UtilUnity.GetAssetBundlePathForWWW(streamingAssets) + bundleName.ToLower() + ".unity3d", false);
 		}
 		return m_AssetbBundle;
 	}
@@ -244,10 +244,11 @@ public class TerrainMgr : MonoBehaviour
 			if ((bool)m_DropAreaLeft)
 			{
 				m_DropAreaLeftCollider = m_DropAreaLeft.GetComponent<BoxCollider>();
+				m_eDropType = DropType.Left;
 			}
 			m_DropAreaRight = m_goDropArea.transform.Find("Right");
 			// Right alone gives Right, and Left with Right gives Both; a Front child overrides
-			// either. Left alone leaves the previous value.
+			// either. Left alone gives Left.
 			if ((bool)m_DropAreaRight)
 			{
 				m_DropAreaRightCollider = m_DropAreaRight.GetComponent<BoxCollider>();
