@@ -74,8 +74,7 @@ public class TooltipUI : WrapUIBase
     private GameObject      m_TooltipBtnObject;
 
     /// <summary>
-    /// True during the open fade; Close then leaves the worker refresh flag and the background
-    /// anchor alone.
+    /// True during the open fade.
     /// </summary>
     bool m_bIsOpening           = false;
 
@@ -140,15 +139,11 @@ public class TooltipUI : WrapUIBase
         if (base.Close()==false)
             return false;
 
-        // A close that comes during the open fade is the internal close from CommonOpen, so the
-        // worker state is left as it is.
-        if ( m_bIsOpening == false )
-        {
-            m_bOpenedWorkerTooltip = false;
+        // Every close resets the worker state; OpenWorkerTooltip sets the flag again after its open.
+        m_bOpenedWorkerTooltip = false;
 
-            if (m_BGSpriteRightAnchorAbsolute != 0)
-                m_TooltipBGSprite.rightAnchor.absolute = m_BGSpriteRightAnchorAbsolute;
-        }
+        if (m_BGSpriteRightAnchorAbsolute != 0)
+            m_TooltipBGSprite.rightAnchor.absolute = m_BGSpriteRightAnchorAbsolute;
 
         // The close callback is cleared after it runs, so a second Close does not call it again.
         if (m_ParamBase != null)
@@ -251,6 +246,7 @@ public class TooltipUI : WrapUIBase
         ParamSimpleString kParamTooltip = new ParamSimpleString(kParam.m_fPosX, kParam.m_fPosY)
         {
             m_eAlign = kParam.m_eAlign,
+            CloseEvent = kParam.CloseEvent,
             m_strTitle = UIMgr.GetMoneyString(kParam.m_eMoneyType),
         };
 
