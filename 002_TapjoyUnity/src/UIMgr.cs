@@ -85,9 +85,16 @@ public class UIMgr : MonoBehaviour
             // A load still running for the same screen is stopped first, so the screen is never
             // opened twice by overlapping loads.
             if (m_ListLoadUI.ContainsKey(name))
+            {
                 StopCoroutine(m_ListLoadUI[name]);
+                m_ListLoadUI.Remove(name);
+            }
 
-            m_ListLoadUI.Add(name, StartCoroutine(Load(name, param)));
+            // The entry exists before the load starts, so a load that ends at once can remove it.
+            m_ListLoadUI.Add(name, null);
+            Coroutine loadCo = StartCoroutine(Load(name, param));
+            if (m_ListLoadUI.ContainsKey(name))
+                m_ListLoadUI[name] = loadCo;
         }
         else
         {
@@ -106,7 +113,11 @@ public class UIMgr : MonoBehaviour
         // Closing a screen also stops its pending load, so a screen closed mid-load does not pop
         // open afterwards.
         if (m_ListLoadUI.ContainsKey(name))
+        {
             StopCoroutine(m_ListLoadUI[name]);
+            m_ListLoadUI.Remove(name);
+            CloseWaitIndicator();
+        }
 
         WrapUIBase ui = Get(name);
         if (ui)
@@ -243,15 +254,24 @@ public class UIMgr : MonoBehaviour
     {        
         string assetName = GetAssetName(uiName);
         if (assetName == string.Empty)
+        {
+            m_ListLoadUI.Remove(uiName);
             yield break;
+        }
 
         WrapUIBase ui = GameMgr.UI.Get(uiName);
         if(ui == null)
+        {
+            m_ListLoadUI.Remove(uiName);
             yield break;
+        }
 
         // An already open screen is not reopened or reloaded.
         if (ui.IsOpen() == true)
+        {
+            m_ListLoadUI.Remove(uiName);
             yield break;
+        }
         GameMgr.UI.OpenWaitIndicator();
         // Asset Load
         string strFileName = GameMgr.Resource.GetPath(assetName);
@@ -275,7 +295,7 @@ public class UIMgr : MonoBehaviour
 
         ui.Open(newParam);
 
-        // The entry is removed only after a full load. Early exits above leave it in place.
+        // The entry is removed after a full load. Early exits above remove it as well.
         m_ListLoadUI.Remove(uiName);
     }
 
