@@ -38,12 +38,12 @@ public class WeatherMgr
     }
 
     /// <summary>
-    /// Selecting the weather already active skips the unselect, so a second call loads another copy
-    /// of the effects over the existing ones.
+    /// Any active effects are released first, so selecting the weather already active reloads it
+    /// without leaving the previous copy behind.
     /// </summary>
     public void SelectWeather(Type type)
     {
-        if (m_Selected != type)
+        if (m_Selected != Type.Sunny)
         {
             UnselectWeather();
         }
