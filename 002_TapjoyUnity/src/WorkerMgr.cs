@@ -497,7 +497,6 @@ public class WorkerMgr : MonoBehaviour
 	/// </summary>
 	public void UpdateTimer()
 	{
-		int step = 0;
 		foreach (KeyValuePair<uint, WorkerObj> obj in m_DicWorkerInfo)
 		{
             WorkerObj worker = obj.Value;
@@ -523,9 +522,8 @@ public class WorkerMgr : MonoBehaviour
                             CreatureBase creature = null;
                             
                             ushort workerID = 40000;
-                            // step advances once per unit, not once per worker, so only the first
-                            // hired set lines up with the IDs built as 40000+step*100+i.
-                            workerID = (ushort)(workerID + step++ * 100 + i);
+                            // Hired units are spawned with IDs 40100+i, so the same IDs are used here.
+                            workerID = (ushort)(workerID + 100 + i);
 
                             if (GameMgr.PcOwn.GetCreature(workerID, out creature))
                             {
