@@ -66,7 +66,7 @@ public class NoticeMessageUI : MonoBehaviour
     {
         // A new move stops any move still running so two lerps do not fight over the position.
         StopCoroutine("MoveUp");
-        StartCoroutine(MoveUp(nIndex * GetHeight()));
+        StartCoroutine("MoveUp", nIndex * GetHeight());
     }
 
     IEnumerator MoveUp(float fHeight)
