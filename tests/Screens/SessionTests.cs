@@ -43,6 +43,13 @@ public class SessionTests : ScreenTestBase
         GameOptionJson saved = new GameOptionJson();
         saved.Load();
         Assert.Equal(!bgm, saved.m_Option.m_BGM);
+
+        saved.m_Option.m_LastRune = new uint[] { 1, 2, 3, 4, 5, 6 };     // a file saved with a longer array (another build's)
+        saved.Save();
+        GameOptionJson longer = new GameOptionJson();
+        longer.Load();
+        Assert.Equal(new uint[] { 1, 2, 3, 4, 5 }, longer.m_Option.m_LastRune);
+        longer.Save();
     }
 
     [Fact]
