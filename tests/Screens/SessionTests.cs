@@ -35,6 +35,9 @@ public class SessionTests : ScreenTestBase
         lock (m_Server.World.Lock) Assert.Equal(1, Operator.Notice(m_Server, "Maintenance at noon"));
         Assert.True(Run(() => Field<NoticeMessageUI>(GameMgr.Message, "m_UrgentNoticeMessage") is NoticeMessageUI n && n != null
                               && Field<UILabel>(n, "m_Text").text == "Maintenance at noon"));
+        lock (m_Server.World.Lock) Operator.Notice(m_Server, "Maintenance at noon\n\nBack by one\nThanks");   // two lines shown, then the rest
+        Assert.True(Run(() => Field<NoticeMessageUI>(GameMgr.Message, "m_UrgentNoticeMessage") is NoticeMessageUI n && n != null
+                              && Field<UILabel>(n, "m_Text").text == "Thanks", 30));
 
         bool bgm = GameMgr.InGameOption.m_BGM;
         Screen<OptionUI>("UIOption").Callback_BGMClicked();
