@@ -390,6 +390,13 @@ public class VillageTests : WorldFixture
         Assert.True(Run(() => pc.LayoutIdx == 1 && s.X == 12 && s.Z == 12));
         Assert.Equal(12, Client(s).m_StructureInfo._IdxX);
         Assert.Contains(pc.Layouts[0], l => l.No == s.Id && l.X == 4);     // the old layout keeps the old places
+
+        ui.Callback_SelectLayout(0);                          // the old layout copied onto the active one
+        ui.Callback_CopyMapClicked();
+        ui.Callback_SelectLayout(1);
+        Confirm();
+        Assert.True(Run(() => pc.Layouts[1].Exists(l => l.No == s.Id && l.X == 4) && s.X == 4));
+        Assert.Equal(pc.LayoutIdx, GameMgr.PcOwn.m_ActivatedLayoutIndex);    // the active one stays active
     }
 
     [Fact]
