@@ -409,6 +409,7 @@ public class VillageTests : WorldFixture
 
         Assert.True(Run(() => pc.Money[0] == pc.MoneyMax[0] && GameMgr.PcOwn.CurrentMoney[0] == pc.MoneyMax[0]));
         Assert.InRange(s.ElapsedSec, 7u * 3600 - 10, 7u * 3600 + 10);     // 100 made (the cap), 30 taken: 70 stay
+        Assert.InRange(Client(s).m_StructureInfo._LastCalcElapsedSec, 7u * 3600 - 10, 7u * 3600 + 10);   // the client's too
     }
 
     [Fact]
