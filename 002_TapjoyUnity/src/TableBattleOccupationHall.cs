@@ -97,6 +97,14 @@ public class TableBattleOccupationHall : TableBase
         return _dicData.GetEnumerator();
     }
 
+    // Float cells use the current culture, as SetData reads them; one such as 0,5 is quoted so it
+    // stays one cell.
+    static string FloatCell(float value)
+    {
+        string text = value.ToString();
+        return text.Contains(",") ? "\"" + text + "\"" : text;
+    }
+
     public void SaveCSV(string path)
     {
         SaveCSV(path, System.Text.Encoding.Default);
@@ -179,10 +187,10 @@ public class TableBattleOccupationHall : TableBase
             write.Write(item.Value.FOV);
             write.Write(",");
             // Floats are written with default formatting in the current culture, which must match
-            // the culture used when reading.
-            write.Write(item.Value.CameraW);
+            // the culture used when reading; FloatCell quotes a value such as 0,5.
+            write.Write(FloatCell(item.Value.CameraW));
             write.Write(",");
-            write.Write(item.Value.CameraH);
+            write.Write(FloatCell(item.Value.CameraH));
             write.Write("\r\n");
         }
         write.Close();
@@ -264,9 +272,9 @@ public class TableBattleOccupationHall : TableBase
             write.Write(",");
             write.Write(item.FOV);
             write.Write(",");
-            write.Write(item.CameraW);
+            write.Write(FloatCell(item.CameraW));
             write.Write(",");
-            write.Write(item.CameraH);
+            write.Write(FloatCell(item.CameraH));
             write.Write("\r\n");
         }
         write.Close();
