@@ -52,6 +52,13 @@ public class TableGuildBuff : TableBase {
 		return this._dicData.GetEnumerator();
 	}
 
+	// Float cells use the current culture, as SetData reads them; one such as 0,5 is quoted so it
+	// stays one cell.
+	static string FloatCell(float value) {
+		string text = value.ToString();
+		return text.Contains(",") ? "\"" + text + "\"" : text;
+	}
+
 	public void SaveCSV(string path ) {
 		SaveCSV (path, System.Text.Encoding.Default );
 	}
@@ -92,7 +99,7 @@ public class TableGuildBuff : TableBase {
 			Data.Write(",");
 			Data.Write( kvp.Value.Type.ToString() );
 			Data.Write(",");
-			Data.Write( kvp.Value.Value.ToString() );
+			Data.Write( FloatCell(kvp.Value.Value) );
 			Data.Write(",");
 			hasComma = kvp.Value.Icon.Contains("\"");
 			hasComma |=  kvp.Value.Icon.Contains(",");
@@ -151,7 +158,7 @@ public class TableGuildBuff : TableBase {
 			Data.Write(",");
 			Data.Write( table.Type.ToString() );
 			Data.Write(",");
-			Data.Write( table.Value.ToString() );
+			Data.Write( FloatCell(table.Value) );
 			Data.Write(",");
 			hasComma = table.Icon.Contains("\"");
 			hasComma |=  table.Icon.Contains(",");
