@@ -177,6 +177,14 @@ public class TableObject : TableBase
         return _dicData.GetEnumerator();
     }
 
+    // Float cells use the current culture, as SetData reads them; one such as 0,5 is quoted so it
+    // stays one cell.
+    static string FloatCell(float value)
+    {
+        string text = value.ToString();
+        return text.Contains(",") ? "\"" + text + "\"" : text;
+    }
+
     public void SaveCSV(string path)
     {
         SaveCSV(path, Encoding.Default);
@@ -302,9 +310,9 @@ public class TableObject : TableBase
             scsv.Write(",");
             // Floats are written with default ToString, so values such as 0.1 may not keep full
             // precision after a round trip.
-            scsv.Write(pair.Value.Width.ToString());
+            scsv.Write(FloatCell(pair.Value.Width));
             scsv.Write(",");
-            scsv.Write(pair.Value.Height.ToString());
+            scsv.Write(FloatCell(pair.Value.Height));
             scsv.Write(",");
             scsv.Write(pair.Value.GridX.ToString());
             scsv.Write(",");
@@ -321,9 +329,9 @@ public class TableObject : TableBase
             scsv.Write(",");
             scsv.Write(pair.Value.CameraWeight.ToString());
             scsv.Write(",");
-            scsv.Write(pair.Value.CollOffset.ToString());
+            scsv.Write(FloatCell(pair.Value.CollOffset));
             scsv.Write(",");
-            scsv.Write(pair.Value.AniMoveSpeed.ToString());
+            scsv.Write(FloatCell(pair.Value.AniMoveSpeed));
             scsv.Write(",");
             bAddDQ = pair.Value.Icon.Contains("\"");
             bAddDQ = bAddDQ || pair.Value.Icon.Contains(",");
@@ -477,9 +485,9 @@ public class TableObject : TableBase
             scsv.Write(",");
             scsv.Write(pair.AddObjectTID.ToString());
             scsv.Write(",");
-            scsv.Write(pair.Width.ToString());
+            scsv.Write(FloatCell(pair.Width));
             scsv.Write(",");
-            scsv.Write(pair.Height.ToString());
+            scsv.Write(FloatCell(pair.Height));
             scsv.Write(",");
             scsv.Write(pair.GridX.ToString());
             scsv.Write(",");
@@ -496,9 +504,9 @@ public class TableObject : TableBase
             scsv.Write(",");
             scsv.Write(pair.CameraWeight.ToString());
             scsv.Write(",");
-            scsv.Write(pair.CollOffset.ToString());
+            scsv.Write(FloatCell(pair.CollOffset));
             scsv.Write(",");
-            scsv.Write(pair.AniMoveSpeed.ToString());
+            scsv.Write(FloatCell(pair.AniMoveSpeed));
             scsv.Write(",");
             bAddDQ = pair.Icon.Contains("\"");
             bAddDQ = bAddDQ || pair.Icon.Contains(",");
