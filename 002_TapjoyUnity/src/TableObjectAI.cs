@@ -174,6 +174,13 @@ public class TableObjectAI : TableBase
         return _dicData.GetEnumerator();
     }
 
+    // Float cells use the current culture, as SetData reads them; one such as 0,5 is quoted so it
+    // stays one cell.
+    static string Cell(string text)
+    {
+        return text.Contains(",") ? "\"" + text + "\"" : text;
+    }
+
     public void SaveCSV(string path)
     {
         SaveCSV(path, Encoding.Default);
@@ -331,7 +338,7 @@ public class TableObjectAI : TableBase
                     _CoolTimeData = _CoolTimeData + "|" + _CoolTimeDatas[j].ToString();
             }
 
-            wr.Write(_CoolTimeData);
+            wr.Write(Cell(_CoolTimeData));
             wr.Write(",");
             var _RangeData = string.Empty;
             var _RangeDatas = kvp.Value.Range;
@@ -343,11 +350,11 @@ public class TableObjectAI : TableBase
                     _RangeData = _RangeData + "|" + _RangeDatas[j].ToString();
             }
 
-            wr.Write(_RangeData);
+            wr.Write(Cell(_RangeData));
             wr.Write(",");
-            wr.Write(kvp.Value.DelayTime.ToString());
+            wr.Write(Cell(kvp.Value.DelayTime.ToString()));
             wr.Write(",");
-            wr.Write(kvp.Value.InteractionTime.ToString());
+            wr.Write(Cell(kvp.Value.InteractionTime.ToString()));
             wr.Write("\r\n");
         }
 
@@ -507,7 +514,7 @@ public class TableObjectAI : TableBase
                     _CoolTimeData = _CoolTimeData + "|" + _CoolTimeDatas[j].ToString();
             }
 
-            wr.Write(_CoolTimeData);
+            wr.Write(Cell(_CoolTimeData));
             wr.Write(",");
             var _RangeData = string.Empty;
             var _RangeDatas = data.Range;
@@ -519,11 +526,11 @@ public class TableObjectAI : TableBase
                     _RangeData = _RangeData + "|" + _RangeDatas[j].ToString();
             }
 
-            wr.Write(_RangeData);
+            wr.Write(Cell(_RangeData));
             wr.Write(",");
-            wr.Write(data.DelayTime.ToString());
+            wr.Write(Cell(data.DelayTime.ToString()));
             wr.Write(",");
-            wr.Write(data.InteractionTime.ToString());
+            wr.Write(Cell(data.InteractionTime.ToString()));
             wr.Write("\r\n");
         }
 
