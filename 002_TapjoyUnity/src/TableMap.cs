@@ -265,6 +265,13 @@ public class TableMap : TableBase
         return _dicData.GetEnumerator();
     }
 
+    // Float cells use the current culture, as SetData reads them; one such as 0,5 is quoted so it
+    // stays one cell.
+    static String Cell(String text)
+    {
+        return text.Contains(",") ? "\"" + text + "\"" : text;
+    }
+
     /// <summary>
     /// Encoding.Default is the platform's default code page, so the output bytes can differ between
     /// machines.
@@ -372,10 +379,10 @@ public class TableMap : TableBase
             // Floats are written with the current culture's ToString, so the decimal separator
             // follows the machine's culture and must match the culture used by Convert.ToSingle
             // when reloading.
-            sw.Write(item.Value.PosX.ToString());
+            sw.Write(Cell(item.Value.PosX.ToString()));
             sw.Write(",");
         
-            sw.Write(item.Value.PosY.ToString());
+            sw.Write(Cell(item.Value.PosY.ToString()));
             sw.Write(",");
         
             sw.Write(item.Value.GridCountX.ToString());
@@ -419,10 +426,10 @@ public class TableMap : TableBase
                     strTmp = strTmp + "|" + item.Value.CamPosLimit[i].ToString();
                 }
             }
-            sw.Write(strTmp);
+            sw.Write(Cell(strTmp));
             sw.Write(",");
 
-            sw.Write(item.Value.CamPosLimitOffset.ToString());
+            sw.Write(Cell(item.Value.CamPosLimitOffset.ToString()));
             sw.Write(",");
 
             strTmp = string.Empty;
@@ -437,7 +444,7 @@ public class TableMap : TableBase
                     strTmp = strTmp + "|" + item.Value.CamFOV[i].ToString();
                 }
             }
-            sw.Write(strTmp);
+            sw.Write(Cell(strTmp));
             sw.Write(",");
 
             strTmp = string.Empty;
@@ -452,7 +459,7 @@ public class TableMap : TableBase
                     strTmp = strTmp + "|" + item.Value.BattleCamFOV[i].ToString();
                 }
             }
-            sw.Write(strTmp);
+            sw.Write(Cell(strTmp));
             sw.Write(",");
 
             strTmp = string.Empty;
@@ -467,7 +474,7 @@ public class TableMap : TableBase
                     strTmp = strTmp + "|" + item.Value.CamStartPos[i].ToString();
                 }
             }
-            sw.Write(strTmp);
+            sw.Write(Cell(strTmp));
             sw.Write(",");
 
             strTmp = string.Empty;
@@ -482,7 +489,7 @@ public class TableMap : TableBase
                     strTmp = strTmp + "|" + item.Value.BattleCamStartPos[i].ToString();
                 }
             }
-            sw.Write(strTmp);
+            sw.Write(Cell(strTmp));
             sw.Write(",");
 
             strTmp = string.Empty;
@@ -497,7 +504,7 @@ public class TableMap : TableBase
                     strTmp = strTmp + "|" + item.Value.ActionCam[i].ToString();
                 }
             }
-            sw.Write(strTmp);
+            sw.Write(Cell(strTmp));
             sw.Write(",");
 
             bExistSpcialChr = item.Value.TownBGM.Contains("\"");
@@ -514,7 +521,7 @@ public class TableMap : TableBase
             }
             sw.Write(",");
 
-            sw.Write(item.Value.TownBGM_Volume.ToString());
+            sw.Write(Cell(item.Value.TownBGM_Volume.ToString()));
             sw.Write(",");
 
             bExistSpcialChr = item.Value.BattleBGM.Contains("\"");
@@ -532,7 +539,7 @@ public class TableMap : TableBase
             sw.Write(",");
 
             // The last column ends the row with CRLF instead of a comma.
-            sw.Write(item.Value.BattleBGM_Volume.ToString());
+            sw.Write(Cell(item.Value.BattleBGM_Volume.ToString()));
             sw.Write("\r\n");
         }
 
@@ -637,10 +644,10 @@ public class TableMap : TableBase
             }
             sw.Write(",");
 
-            sw.Write(item.PosX.ToString());
+            sw.Write(Cell(item.PosX.ToString()));
             sw.Write(",");
         
-            sw.Write(item.PosY.ToString());
+            sw.Write(Cell(item.PosY.ToString()));
             sw.Write(",");
         
             sw.Write(item.GridCountX.ToString());
@@ -682,10 +689,10 @@ public class TableMap : TableBase
                     strTmp = strTmp + "|" + item.CamPosLimit[i].ToString();
                 }
             }
-            sw.Write(strTmp);
+            sw.Write(Cell(strTmp));
             sw.Write(",");
 
-            sw.Write(item.CamPosLimitOffset.ToString());
+            sw.Write(Cell(item.CamPosLimitOffset.ToString()));
             sw.Write(",");
 
             strTmp = string.Empty;
@@ -700,7 +707,7 @@ public class TableMap : TableBase
                     strTmp = strTmp + "|" + item.CamFOV[i].ToString();
                 }
             }
-            sw.Write(strTmp);
+            sw.Write(Cell(strTmp));
             sw.Write(",");
 
             strTmp = string.Empty;
@@ -715,7 +722,7 @@ public class TableMap : TableBase
                     strTmp = strTmp + "|" + item.BattleCamFOV[i].ToString();
                 }
             }
-            sw.Write(strTmp);
+            sw.Write(Cell(strTmp));
             sw.Write(",");
 
             strTmp = string.Empty;
@@ -730,7 +737,7 @@ public class TableMap : TableBase
                     strTmp = strTmp + "|" + item.CamStartPos[i].ToString();
                 }
             }
-            sw.Write(strTmp);
+            sw.Write(Cell(strTmp));
             sw.Write(",");
 
             strTmp = string.Empty;
@@ -745,7 +752,7 @@ public class TableMap : TableBase
                     strTmp = strTmp + "|" + item.BattleCamStartPos[i].ToString();
                 }
             }
-            sw.Write(strTmp);
+            sw.Write(Cell(strTmp));
             sw.Write(",");
 
             strTmp = string.Empty;
@@ -760,7 +767,7 @@ public class TableMap : TableBase
                     strTmp = strTmp + "|" + item.ActionCam[i].ToString();
                 }
             }
-            sw.Write(strTmp);
+            sw.Write(Cell(strTmp));
             sw.Write(",");
 
             bExistSpcialChr = item.TownBGM.Contains("\"");
@@ -777,7 +784,7 @@ public class TableMap : TableBase
             }
             sw.Write(",");
 
-            sw.Write(item.TownBGM_Volume.ToString());
+            sw.Write(Cell(item.TownBGM_Volume.ToString()));
             sw.Write(",");
 
             bExistSpcialChr = item.BattleBGM.Contains("\"");
@@ -794,7 +801,7 @@ public class TableMap : TableBase
             }
             sw.Write(",");
 
-            sw.Write(item.BattleBGM_Volume.ToString());
+            sw.Write(Cell(item.BattleBGM_Volume.ToString()));
             sw.Write("\r\n");
         }
 
