@@ -1,4 +1,4 @@
-// Jobs G1, G2 and G8 (alive ping, disconnect): the Player's first scene against the game server stand-in in-process.
+// Boot, login and session care (alive ping, disconnect): the Player's first scene against the game server stand-in in-process.
 using System;
 using System.Linq;
 using GameServerStandIn;

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests.LibNetwork
 {
-    // Jobs L1-L3 of the network library, each over a real loopback socket.
+    // The network library's jobs (request writing, receiving, tool server), each over a real loopback socket.
     public class LibNetworkJobTests
     {
         const int Id = 2;

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests.Plugins
 {
-    /// <summary>Job G9: the first scene's TapjoyUnityInit hands a Player run's scene loads and scene queries to the Tapjoy SDK stand-in.</summary>
+    /// <summary>The first scene's TapjoyUnityInit hands a Player run's scene loads and scene queries to the Tapjoy SDK stand-in.</summary>
     [Collection("Player")]
     public class TapjoyHookTests : IDisposable
     {

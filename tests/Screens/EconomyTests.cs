@@ -1,4 +1,4 @@
-// Job G7 (economy): time shop (money and rune goods), free box (a random box draw, refilled each day), cash shop, coupon,
+// Economy: time shop (money and rune goods), free box (a random box draw, refilled each day), cash shop, coupon,
 // attendance and its month's calendar, achievements and daily quests, each from its screen's callback to the server's
 // reply; an operator's event as the client prices with it and the server charges a finish; then a market purchase, which
 // the unpaid billing stand-in refuses.

@@ -1,4 +1,4 @@
-// Jobs G6-G8 (screens): the Player's game against the game server stand-in in-process, taken to the village;
+// Social, economy and session care (screens): the Player's game against the game server stand-in in-process, taken to the village;
 // the screens are the game scene's placeholders, driven through their own button callbacks.
 using System;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Job G8 (session care, the screens' part): an operator's notice, options saved and read back, the delay notice of a
+// Session care, the screens' part: an operator's notice, options saved and read back, the delay notice of a
 // slow server, a build's local push handed to the device in the background and at quit, the tutorial's steps shown as
 // dialogs, stored by the server and read back at the next login, and a silent server's restart during the tutorial.
 using System;

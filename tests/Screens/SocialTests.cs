@@ -1,4 +1,4 @@
-// Job G6 (social): chat in the whole and guild channels, a guild created, mail received; another player's guild
+// Social: chat in the whole and guild channels, a guild created, mail received; another player's guild
 // searched and joined with its members, army given and asked for, history, buff, a friendly battle offered, viewed and
 // taken back; the guild, its castle units and the running events sent again at the next login; the own guild's points,
 // medals, recommended guilds and join queue, and units a mate gives reaching the castle; then the checks the screens

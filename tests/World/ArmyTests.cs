@@ -1,4 +1,4 @@
-// Job G4 (army): unit and race skill research, heroes, hero requests and the ancient tower lab, each from its screen's
+// Army: unit and race skill research, heroes, hero requests and the ancient tower lab, each from its screen's
 // callbacks to the server's state and back into the game's PcOwnMgr; then the rules they rest on (level limits, costs).
 using System.Reflection;
 using GameServerStandIn;

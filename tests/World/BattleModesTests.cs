@@ -1,4 +1,4 @@
-// Job G5 (battles) beside the versus fight: rankings, defence, occupation, guild war and guild raid, each reached from
+// Battles beside the versus fight: rankings, defence, occupation, guild war and guild raid, each reached from
 // its own button and screen, fought by the units the player drops until the code fells the hall, and the reward boxes
 // the modes earn collected from the village; against the game server stand-in.
 using System.Linq;

@@ -1,4 +1,4 @@
-// Job G5 (battles): the Player readies a versus battle against another PC, the enemy village loads in battle
+// Battles: the Player readies a versus battle against another PC, the enemy village loads in battle
 // mode with the seed the client chose, the units dropped from the battle screen walk to the hall and fell it, and
 // the server judges the end from the events the game reports; the stored battle replays with the same seed.
 using System;

@@ -1,4 +1,4 @@
-// Job G3 (village) and the rules it rests on: the Player in the village builds, upgrades, finishes, cancels, moves,
+// The village and the rules it rests on: the Player in the village builds, upgrades, finishes, cancels, moves,
 // swaps and removes structures, keeps layouts, collects production and gathers, through the game's own managers,
 // structures and screens against the game server stand-in; costs and times come from the game's own tables.
 using System.Reflection;
