@@ -52,7 +52,7 @@ namespace Tests.LibNetwork
         }
 
         [Fact]
-        public void L1_SendRequest_ArrivesWithHeaderAndCipheredBody()
+        public void SendRequest_ArrivesWithHeaderAndCipheredBody()
         {
             var (mgr, stream) = Connect(new ReceiveBase());
 
@@ -71,7 +71,7 @@ namespace Tests.LibNetwork
         }
 
         [Fact]
-        public void L2_ReceivedPieces_AreSplitDecipheredAndDispatched_UnlessIgnored()
+        public void ReceivedPieces_AreSplitDecipheredAndDispatched_UnlessIgnored()
         {
             var receive = new ReceiveBase();
             var values = new List<int>();
@@ -119,7 +119,7 @@ namespace Tests.LibNetwork
         }
 
         [Fact]
-        public void L3_AsyncServer_RaisesOnPacketForMonitorLogin_AndOnHttpForGet()
+        public void AsyncServer_RaisesOnPacketForMonitorLogin_AndOnHttpForGet()
         {
             int port = FreeToolPort();
             ServerInfoConfig.g_StarterPort = (short)port;
