@@ -3769,12 +3769,12 @@ public class ReceiveGame {
 			ulongs [I] = packet._Reader.ReadUInt64 ();
 		}
 
-		uint ulonausas = packet._Reader.ReadUInt32 ();
+		uint cash = packet._Reader.ReadUInt32 ();
 
 		BattleGuildWarUI gui = GameMgr.UI.Get ("UIBattleGuildWar") as BattleGuildWarUI;
 
 		if (gui) {
-			gui.RefreshRewardInfo (ulongs, ulonausas);
+			gui.RefreshRewardInfo (ulongs, cash);
 		}
 		return true;
 	}
