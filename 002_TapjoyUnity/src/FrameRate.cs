@@ -25,7 +25,7 @@ public class FrameRate : MonoBehaviour {
 		m_LastSample = Time.realtimeSinceStartup;
 	}
 
-    double Getm_dFPS() { return m_FPS; }
+    double GetFPS() { return m_FPS; }
     bool Hasm_dFPS() {
         // True only after three intervals have finished, so the first two readings are not
         // trusted.
