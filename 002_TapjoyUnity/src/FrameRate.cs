@@ -26,7 +26,7 @@ public class FrameRate : MonoBehaviour {
 	}
 
     double GetFPS() { return m_FPS; }
-    bool Hasm_dFPS() {
+    bool HasFPS() {
         // True only after three intervals have finished, so the first two readings are not
         // trusted.
         return 2 < m_nGotIntervals;
