@@ -947,7 +947,7 @@ public class BattleGuildRaidUI : WrapUIBase
 
 
 		// Total personal attack count comes from contents option 300.
-		int totalAttackCnt = (int)GameMgr.GameOption.GetContentsOption(300);
+		int totalAttackCnt = (int)GameMgr.GameOption.GetContentsOption((int)ContentsOptionGuildRaidKind.LimitMemberAttackCnt);
 		m_RemainChance.text = UIMgr.GetString("MSG_BATTLE_GUILDRAID_ATTACKCOUNT", GameMgr.Guild.GuildRaidFieldInfo._RemainAttackCnt, totalAttackCnt);
 		m_GuildAttackCount.text = UIMgr.GetString("MSG_BATTLE_GUILDRAID_GUILDATTACKCOUNT", GameMgr.Guild.GuildRaidFieldInfo._RemainGuildAttackCnt);
 

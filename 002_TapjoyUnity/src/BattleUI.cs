@@ -2913,7 +2913,7 @@ public class BattleUI : WrapUIBase
                 case BattleType.GuildRaid:
                     UtilGameObject.SetActive(m_AttackCnt, true);
                     byte guildRaidAttackRemain = GameMgr.Guild.GuildRaidFieldInfo._RemainAttackCnt;
-                    int guildRaidMaxCnt = (int)GameMgr.GameOption.GetContentsOption(300);
+                    int guildRaidMaxCnt = (int)GameMgr.GameOption.GetContentsOption((int)ContentsOptionGuildRaidKind.LimitMemberAttackCnt);
                     m_AttackCntLabel.text = UIMgr.GetString("MSGV_COMMON_NUMBER_SEPARATED", guildRaidAttackRemain, guildRaidMaxCnt);
 
                     RefreshGuildRaidMemo();
