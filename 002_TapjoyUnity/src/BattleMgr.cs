@@ -118,7 +118,7 @@ public class BattleMgr : MonoBehaviour
         {
             case BattleState.Ready:
             {
-                    if (m_fBattleTime >= GameMgr.GameOption.GetContentsOption(83))
+                    if (m_fBattleTime >= GameMgr.GameOption.GetContentsOption((int)ContentsOptionBattleKind.DefReadyTimeLimitSec))
                     {
                         // 전투 시작 딜레이가 되면 전투 시작
                         BattleFight();

@@ -2016,7 +2016,7 @@ public class BattleUI : WrapUIBase
         {
             // The defence wave timer starts from contents option 83, and normal battles use 82
             // before the fight and 84 during it.
-            m_fBattleLimitTime = GameMgr.GameOption.GetContentsOption(83);
+            m_fBattleLimitTime = GameMgr.GameOption.GetContentsOption((int)ContentsOptionBattleKind.DefReadyTimeLimitSec);
             SetTimeText((int)m_fBattleLimitTime);
 
             InitSkillList();
