@@ -643,7 +643,7 @@ public class BattleMgr : MonoBehaviour
     /// </summary>
     public bool IsEndBattle()
     {
-        if (m_fBattleTime >= GameMgr.GameOption.GetContentsOption(84))
+        if (m_fBattleTime >= GameMgr.GameOption.GetContentsOption((int)ContentsOptionBattleKind.RunTimeLimitSec))
             return true;
 
         if (m_bUnitDropEnd == false)

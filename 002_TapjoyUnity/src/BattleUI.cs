@@ -2713,7 +2713,7 @@ public class BattleUI : WrapUIBase
             widgetTimer.bottomAnchor.absolute = Mathf.RoundToInt(m_nTimerAnchorHeightDelta - widgetTimer.localSize.y);
             widgetTimer.topAnchor.absolute = m_nTimerAnchorHeightDelta;
             m_TimeDescLabel.text = UIMgr.GetString("&(UI_BATTLE_ENDREMAIN_TIME)");
-            m_fBattleLimitTime = GameMgr.GameOption.GetContentsOption(84);
+            m_fBattleLimitTime = GameMgr.GameOption.GetContentsOption((int)ContentsOptionBattleKind.RunTimeLimitSec);
         }
         protected override void SetTimeText(int nBattleRemainTime)
         {
