@@ -1313,7 +1313,7 @@ public class BattleMgr : MonoBehaviour
     void Start()
     {
         m_BattleCamera = gameObject.AddComponent<BattleCamera>();
-        m_fAtkReadyTime = GameMgr.GameOption.GetContentsOption(82);
+        m_fAtkReadyTime = GameMgr.GameOption.GetContentsOption((int)ContentsOptionBattleKind.AtkReadyTimeLimitSec);
 
         Except_Hall_Rate = GameMgr.GameOption.GetContentsOption(86);
 

@@ -2369,7 +2369,7 @@ public class BattleUI : WrapUIBase
         public override void Init(object[] _param = null)
         {
             m_TimeDescLabel.text = UIMgr.GetString("&(UI_BATTLE_STARTREMAIN_TIME)");
-            m_fBattleLimitTime = GameMgr.GameOption.GetContentsOption(82);
+            m_fBattleLimitTime = GameMgr.GameOption.GetContentsOption((int)ContentsOptionBattleKind.AtkReadyTimeLimitSec);
             SetTimeText((int)m_fBattleLimitTime);
 
             TableRaceData tableRaceData = GameMgr.TableRace.Get((uint)GameMgr.PcOwn.Race);
