@@ -1315,7 +1315,7 @@ public class BattleMgr : MonoBehaviour
         m_BattleCamera = gameObject.AddComponent<BattleCamera>();
         m_fAtkReadyTime = GameMgr.GameOption.GetContentsOption((int)ContentsOptionBattleKind.AtkReadyTimeLimitSec);
 
-        Except_Hall_Rate = GameMgr.GameOption.GetContentsOption(86);
+        Except_Hall_Rate = GameMgr.GameOption.GetContentsOption((int)ContentsOptionBattleKind.WeightExeptHall);
 
         Lose_Reward_Rate = GameMgr.GameOption.GetContentsOption(87);
 
