@@ -1317,7 +1317,7 @@ public class BattleMgr : MonoBehaviour
 
         Except_Hall_Rate = GameMgr.GameOption.GetContentsOption((int)ContentsOptionBattleKind.WeightExeptHall);
 
-        Lose_Reward_Rate = GameMgr.GameOption.GetContentsOption(87);
+        Lose_Reward_Rate = GameMgr.GameOption.GetContentsOption((int)ContentsOptionBattleKind.DefeatLootRateFactor);
 
         StarFactor_High = (int)GameMgr.GameOption.GetContentsOption(93);
 
