@@ -1319,7 +1319,7 @@ public class BattleMgr : MonoBehaviour
 
         Lose_Reward_Rate = GameMgr.GameOption.GetContentsOption((int)ContentsOptionBattleKind.DefeatLootRateFactor);
 
-        StarFactor_High = (int)GameMgr.GameOption.GetContentsOption(93);
+        StarFactor_High = (int)GameMgr.GameOption.GetContentsOption((int)ContentsOptionBattleKind.StarFactorHigh);
 
         StarFactor_Low = (int)GameMgr.GameOption.GetContentsOption(92);
 
