@@ -1321,7 +1321,7 @@ public class BattleMgr : MonoBehaviour
 
         StarFactor_High = (int)GameMgr.GameOption.GetContentsOption((int)ContentsOptionBattleKind.StarFactorHigh);
 
-        StarFactor_Low = (int)GameMgr.GameOption.GetContentsOption(92);
+        StarFactor_Low = (int)GameMgr.GameOption.GetContentsOption((int)ContentsOptionBattleKind.StarFactorLow);
 
         LastBattleResult = BattleResultType.None;
     }
