@@ -1921,7 +1921,7 @@ public class BattleOccupationUI : WrapUIBase
 
     public void RefreshBattleOccupationInfoAll()
     {
-        bool bOpenAncientNopyamda = Convert.ToBoolean(GameMgr.GameOption.GetContentsOption(380));
+        bool bOpenAncientNopyamda = Convert.ToBoolean(GameMgr.GameOption.GetContentsOption((int)ContentsOptionAncient.CActivate));
         
         var it = GameMgr.PcOwn.m_BattleOccupationInfoDic.GetEnumerator();
 
@@ -2377,7 +2377,7 @@ public class BattleOccupationUI : WrapUIBase
 
     void AncientState(OccupationStage occupationStage)
     {
-        var ancientOnff = Convert.ToBoolean(GameMgr.GameOption.GetContentsOption(380));
+        var ancientOnff = Convert.ToBoolean(GameMgr.GameOption.GetContentsOption((int)ContentsOptionAncient.CActivate));
         if(!ancientOnff)
         {
             return;
