@@ -2805,7 +2805,7 @@ public class BattleOccupationUI : WrapUIBase
 	{
         // Content option 345 switches the hero request counter on, and a hall level with a maximum
         // of 0 hides it.
-        bool isContent = Convert.ToBoolean(GameMgr.GameOption.GetContentsOption(345));
+        bool isContent = Convert.ToBoolean(GameMgr.GameOption.GetContentsOption((int)ContentsOptionHeroRequestKind.Activate));
 
         if (!isContent)
         {
