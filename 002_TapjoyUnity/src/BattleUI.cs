@@ -2900,7 +2900,7 @@ public class BattleUI : WrapUIBase
                     if (GameMgr.Guild.IsGuildWarOurGuild(GameMgr.PcOwn.PcNo))
                     {
                         byte attackRemain = GameMgr.Guild.GetGuildWarMember(GameMgr.PcOwn.PcNo)._AttackRemainCnt;
-                        int maxCnt = (int)GameMgr.GameOption.GetContentsOption(289);
+                        int maxCnt = (int)GameMgr.GameOption.GetContentsOption((int)ContentsOptionGuildWarKind.AttackCnt);
                         m_AttackCntLabel.text = UIMgr.GetString("MSGV_COMMON_NUMBER_SEPARATED", attackRemain, maxCnt);
                     }
                     else
