@@ -780,7 +780,7 @@ public class ChatUI : WrapUIBase
             // Compares the time since the request with contents option 122. An expired request
             // only shows the thank-you text and does not open the dialog.
             int diffSeconds = DateTime.Now.Second - (int)data._ElaspedTime;
-            int suppoortExpireTimeSeconds = (int)GameMgr.GameOption.GetContentsOption(122);
+            int suppoortExpireTimeSeconds = (int)GameMgr.GameOption.GetContentsOption((int)ContentsOptionGuildKind.TowerUnitRequestCoolTimeSec);
 
             if (diffSeconds > suppoortExpireTimeSeconds)
             {
