@@ -1844,7 +1844,7 @@ public class GuildMgr : MonoBehaviour
 			case ContentType.GuildWar:
 			{
 				// A contents option of 0 turns the feature off.
-				int switchVar = (int)GameMgr.GameOption.GetContentsOption(294);
+				int switchVar = (int)GameMgr.GameOption.GetContentsOption((int)ContentsOptionGuildWarKind.Activate);
 				if (switchVar == 0)
 				{
 					strErr = "MSG_CONTENTS_SWITCH_TEXT_UPDATE";

@@ -738,7 +738,7 @@ public class GuildUI : WrapUIBase
 
             m_GuildEmblem.SetGuildEmblem( GameMgr.Guild.MyGuildInfoEx._Emblem );
             // Contents option 294 set to 0 turns off the guild war log and the sign-in button.
-            int    contents_switch = (int)GameMgr.GameOption.GetContentsOption( 294 );
+            int    contents_switch = (int)GameMgr.GameOption.GetContentsOption((int)ContentsOptionGuildWarKind.Activate);
             if (contents_switch == m_InvalidGuildWarInfo)
             {
                 m_GuildWarLog.SetActive(false);
