@@ -1875,7 +1875,7 @@ public class GuildMgr : MonoBehaviour
 				// enter.
 				if (CurGuildRaidState == GuildRaidState.None)
 				{
-					int switchVar = (int)GameMgr.GameOption.GetContentsOption(302);
+					int switchVar = (int)GameMgr.GameOption.GetContentsOption((int)ContentsOptionGuildRaidKind.Activate);
 					if (switchVar == 0)
 					{
 						strErr = "MSG_CONTENTS_SWITCH_TEXT_UPDATE";

@@ -2817,7 +2817,7 @@ public class GuildUI : WrapUIBase
             base.Init(parameter);
 
             // Contents option 302 set to 0 disables the raid record and statistics.
-            int contents_switch = (int)GameMgr.GameOption.GetContentsOption(302);
+            int contents_switch = (int)GameMgr.GameOption.GetContentsOption((int)ContentsOptionGuildRaidKind.Activate);
             if(contents_switch == m_InvalidGuildRaidRecord)
             {
                 m_NoticeLabel.gameObject.SetActive(true);
