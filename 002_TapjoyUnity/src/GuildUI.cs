@@ -1504,7 +1504,7 @@ public class GuildUI : WrapUIBase
             GameMgr.Icon.SetIcon(m_GoldIcon, IconResourceKind.Gold, 0);
             // The creation cost is read once in the constructor, so the red or white color does
             // not change if gold changes later.
-            ulong createCost        = (ulong)GameMgr.GameOption.GetContentsOption(120);
+            ulong createCost        = (ulong)GameMgr.GameOption.GetContentsOption((int)ContentsOptionGuildKind.CreateCost);
             m_CreateCost.text       = UIMgr.MakeCommaNum( createCost);
             m_CreateCost.color      = GameMgr.Money.IsHavingEnoughMoney(createCost) == MoneyMgr.FailedReasonFlag.None ? Color.white : Color.red;
 
@@ -3752,7 +3752,7 @@ public class GuildUI : WrapUIBase
         {   return;
         }
 
-        ulong needGold = (ulong)GameMgr.GameOption.GetContentsOption(120);
+        ulong needGold = (ulong)GameMgr.GameOption.GetContentsOption((int)ContentsOptionGuildKind.CreateCost);
         // MoneyLimit is told apart from a lack of money; a storage cap cannot be solved by buying
         // gold.
         MoneyMgr.FailedReasonFlag validate = GameMgr.Money.IsHavingEnoughMoney(needGold);
