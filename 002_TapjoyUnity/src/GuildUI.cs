@@ -3109,7 +3109,7 @@ public class GuildUI : WrapUIBase
     {
         m_CurrTabCount = 0;
         // Contents option 121 gives the tower level needed for the full tab layout.
-        int needTowerLevel = (int)GameMgr.GameOption.GetContentsOption( 121 );
+        int needTowerLevel = (int)GameMgr.GameOption.GetContentsOption((int)ContentsOptionGuildKind.NeedGuildTowerLvForJoin);
         if( GameMgr.Guild.IsHavingGuildTower() && GameMgr.PcOwn.GetStructureLevel( StructureKind.GUILD_TOWER ) >= needTowerLevel )
         {
             if( GameMgr.Guild.IsGuildMember() )
