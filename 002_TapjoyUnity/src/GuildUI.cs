@@ -3208,7 +3208,7 @@ public class GuildUI : WrapUIBase
 
     public void InitManageData()
     {
-        m_GiftCoolTime = TimeSpan.FromSeconds( (double)GameMgr.GameOption.GetContentsOption( 129 ) );
+        m_GiftCoolTime = TimeSpan.FromSeconds( (double)GameMgr.GameOption.GetContentsOption((int)ContentsOptionGuildKind.MedalGiftCoolTimeSec) );
     }
 
     public void RefreshLastGiftTime()
