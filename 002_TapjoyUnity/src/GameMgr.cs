@@ -343,8 +343,8 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            if ((UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null)
-                return (UnityMgr) null;
+            if (Singleton<GameMgr>.Instance == null)
+                return null;
             return Singleton<GameMgr>.Instance._UnityMgr;
         }
     }
@@ -355,8 +355,8 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            if ((UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null || (UnityEngine.Object) Singleton<GameMgr>.Instance._UnityMgr == (UnityEngine.Object) null)
-                return (InputMgr) null;
+            if (Singleton<GameMgr>.Instance == null || Singleton<GameMgr>.Instance._UnityMgr == null)
+                return null;
             return Singleton<GameMgr>.Instance._UnityMgr._InputMgr;
         }
     }
@@ -365,8 +365,8 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            if ((UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null || (UnityEngine.Object) Singleton<GameMgr>.Instance._UnityMgr == (UnityEngine.Object) null)
-                return (NotificationMgr) null;
+            if (Singleton<GameMgr>.Instance == null || Singleton<GameMgr>.Instance._UnityMgr == null)
+                return null;
             return Singleton<GameMgr>.Instance._UnityMgr._NotificationMgr;
         }
     }
@@ -375,8 +375,8 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            if ((UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null || (UnityEngine.Object) Singleton<GameMgr>.Instance._UnityMgr == (UnityEngine.Object) null)
-                return (ResourceMgr) null;
+            if (Singleton<GameMgr>.Instance == null || Singleton<GameMgr>.Instance._UnityMgr == null)
+                return null;
             return Singleton<GameMgr>.Instance._UnityMgr._ResourceMgr;
         }
     }
@@ -386,8 +386,8 @@ public class GameMgr : Singleton<GameMgr>
         get
         {
             // Also checks the resource manager, because the icon manager hangs off it.
-            if ((UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null || (UnityEngine.Object) Singleton<GameMgr>.Instance._UnityMgr == (UnityEngine.Object) null || Singleton<GameMgr>.Instance._UnityMgr._ResourceMgr == null)
-                return (IconMgr) null;
+            if (Singleton<GameMgr>.Instance == null || Singleton<GameMgr>.Instance._UnityMgr == null || Singleton<GameMgr>.Instance._UnityMgr._ResourceMgr == null)
+                return null;
             return Singleton<GameMgr>.Instance._UnityMgr._ResourceMgr.m_IconMgr;
         }
     }
@@ -396,8 +396,8 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            if ((UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null || (UnityEngine.Object) Singleton<GameMgr>.Instance._UnityMgr == (UnityEngine.Object) null || Singleton<GameMgr>.Instance._UnityMgr._WebViewMgr == null)
-                return (WebViewMgr) null;
+            if (Singleton<GameMgr>.Instance == null || Singleton<GameMgr>.Instance._UnityMgr == null || Singleton<GameMgr>.Instance._UnityMgr._WebViewMgr == null)
+                return null;
             return Singleton<GameMgr>.Instance._UnityMgr._WebViewMgr;
         }
     }
@@ -406,8 +406,8 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            if ((UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null || (UnityEngine.Object) Singleton<GameMgr>.Instance._UnityMgr == (UnityEngine.Object) null || Singleton<GameMgr>.Instance._UnityMgr._PerformanceMgr == null)
-                return (PerformanceMgr) null;
+            if (Singleton<GameMgr>.Instance == null || Singleton<GameMgr>.Instance._UnityMgr == null || Singleton<GameMgr>.Instance._UnityMgr._PerformanceMgr == null)
+                return null;
             return Singleton<GameMgr>.Instance._UnityMgr._PerformanceMgr;
         }
     }
@@ -416,8 +416,8 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            if ((UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null)
-                return (GameOption) null;
+            if (Singleton<GameMgr>.Instance == null)
+                return null;
             return Singleton<GameMgr>.Instance._GameOption;
         }
     }
@@ -426,8 +426,8 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            if ((UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null || (UnityEngine.Object) Singleton<GameMgr>.Instance._GameOption == (UnityEngine.Object) null)
-                return (GameOptionJson.Option) null;
+            if (Singleton<GameMgr>.Instance == null || Singleton<GameMgr>.Instance._GameOption == null)
+                return null;
             return Singleton<GameMgr>.Instance._GameOption.GetOption();
         }
     }
@@ -436,8 +436,8 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            if ((UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null)
-                return (GameSettingMgr) null;
+            if (Singleton<GameMgr>.Instance == null)
+                return null;
             return Singleton<GameMgr>.Instance._GameSettingMgr;
         }
     }
@@ -446,8 +446,8 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            if ((UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null)
-                return (NetworkMgr) null;
+            if (Singleton<GameMgr>.Instance == null)
+                return null;
             return Singleton<GameMgr>.Instance._NetworkMgr;
         }
     }
@@ -456,8 +456,8 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            if ((UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null)
-                return (ConnectionMgr) null;
+            if (Singleton<GameMgr>.Instance == null)
+                return null;
             return Singleton<GameMgr>.Instance._ConnectionMgr;
         }
     }
@@ -466,8 +466,8 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            if ((UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null)
-                return (ObjectMgr) null;
+            if (Singleton<GameMgr>.Instance == null)
+                return null;
             return Singleton<GameMgr>.Instance._ObjectMgr;
         }
     }
@@ -476,8 +476,8 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            if ((UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null || (UnityEngine.Object) Singleton<GameMgr>.Instance._ObjectMgr == (UnityEngine.Object) null)
-                return (Selector) null;
+            if (Singleton<GameMgr>.Instance == null || Singleton<GameMgr>.Instance._ObjectMgr == null)
+                return null;
             return Singleton<GameMgr>.Instance._ObjectMgr.m_Selector;
         }
     }
@@ -486,8 +486,8 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            if ((UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null)
-                return (TerrainMgr) null;
+            if (Singleton<GameMgr>.Instance == null)
+                return null;
             return Singleton<GameMgr>.Instance._TerrainMgr;
         }
     }
@@ -496,8 +496,8 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            if ((UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null)
-                return (EffectMgr) null;
+            if (Singleton<GameMgr>.Instance == null)
+                return null;
             return Singleton<GameMgr>.Instance._EffectMgr;
         }
     }
@@ -506,8 +506,8 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            if ((UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null)
-                return (UIMgr) null;
+            if (Singleton<GameMgr>.Instance == null)
+                return null;
             return Singleton<GameMgr>.Instance._UIMgr;
         }
     }
@@ -516,8 +516,8 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            if ((UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null || (UnityEngine.Object) Singleton<GameMgr>.Instance._UIMgr == (UnityEngine.Object) null)
-                return (MessageMgr) null;
+            if (Singleton<GameMgr>.Instance == null || Singleton<GameMgr>.Instance._UIMgr == null)
+                return null;
             return Singleton<GameMgr>.Instance._UIMgr.m_MessageMgr;
         }
     }
@@ -526,8 +526,8 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            if ((UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null)
-                return (SoundMgr) null;
+            if (Singleton<GameMgr>.Instance == null)
+                return null;
             return Singleton<GameMgr>.Instance._SoundMgr;
         }
     }
@@ -536,8 +536,8 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            if ((UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null)
-                return (AuthMgr) null;
+            if (Singleton<GameMgr>.Instance == null)
+                return null;
             return Singleton<GameMgr>.Instance._AuthMgr;
         }
     }
@@ -546,8 +546,8 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            if ((UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null)
-                return (TutorialMgr) null;
+            if (Singleton<GameMgr>.Instance == null)
+                return null;
             return Singleton<GameMgr>.Instance._TutorialMgr;
         }
     }
@@ -556,8 +556,8 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            if ((UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null)
-                return (IAPMgr) null;
+            if (Singleton<GameMgr>.Instance == null)
+                return null;
             return Singleton<GameMgr>.Instance._IAPMgr;
         }
     }
@@ -568,8 +568,8 @@ public class GameMgr : Singleton<GameMgr>
         {
             // The null guard here checks UnityMgr even though the value returned is a field of
             // this object.
-            if ((UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null || (UnityEngine.Object) Singleton<GameMgr>.Instance._UnityMgr == (UnityEngine.Object) null)
-                return (IndicatorMgr) null;
+            if (Singleton<GameMgr>.Instance == null || Singleton<GameMgr>.Instance._UnityMgr == null)
+                return null;
             return Singleton<GameMgr>.Instance._IndicatorMgr;
         }
     }
@@ -578,8 +578,8 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            if ((UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null)
-                return (ProcMgr) null;
+            if (Singleton<GameMgr>.Instance == null)
+                return null;
             return Singleton<GameMgr>.Instance._ProcMgr;
         }
     }
@@ -588,8 +588,8 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            if ((UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null || (UnityEngine.Object) Singleton<GameMgr>.Instance._ProcMgr == (UnityEngine.Object) null)
-                return (ProcLogin) null;
+            if (Singleton<GameMgr>.Instance == null || Singleton<GameMgr>.Instance._ProcMgr == null)
+                return null;
             return Singleton<GameMgr>.Instance._ProcMgr.LoginProc;
         }
     }
@@ -598,8 +598,8 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            if ((UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null || (UnityEngine.Object) Singleton<GameMgr>.Instance._ProcMgr == (UnityEngine.Object) null)
-                return (ProcRaceCreate) null;
+            if (Singleton<GameMgr>.Instance == null || Singleton<GameMgr>.Instance._ProcMgr == null)
+                return null;
             return Singleton<GameMgr>.Instance._ProcMgr.RaceCreateProc;
         }
     }
@@ -608,8 +608,8 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            if ((UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null || (UnityEngine.Object) Singleton<GameMgr>.Instance._ProcMgr == (UnityEngine.Object) null)
-                return (ProcGame) null;
+            if (Singleton<GameMgr>.Instance == null || Singleton<GameMgr>.Instance._ProcMgr == null)
+                return null;
             return Singleton<GameMgr>.Instance._ProcMgr.GameProc;
         }
     }
@@ -618,8 +618,8 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            if ((UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null || (UnityEngine.Object) Singleton<GameMgr>.Instance._ProcMgr == (UnityEngine.Object) null)
-                return (ProcToolCharacter) null;
+            if (Singleton<GameMgr>.Instance == null || Singleton<GameMgr>.Instance._ProcMgr == null)
+                return null;
             return Singleton<GameMgr>.Instance._ProcMgr.ToolCharacterProc;
         }
     }
@@ -628,8 +628,8 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            if ((UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null || (UnityEngine.Object) Singleton<GameMgr>.Instance._ProcMgr == (UnityEngine.Object) null)
-                return (LoadingMgr) null;
+            if (Singleton<GameMgr>.Instance == null || Singleton<GameMgr>.Instance._ProcMgr == null)
+                return null;
             return Singleton<GameMgr>.Instance._ProcMgr._LoadingMgr;
         }
     }
@@ -645,13 +645,13 @@ public class GameMgr : Singleton<GameMgr>
             switch (GameMgr._GameMode)
             {
                 case GameMode.Game:
-                    return (UnityEngine.Object) null == (UnityEngine.Object) GameMgr.ProcGame ? (PcMgr) null : ProcGame._PcMgr;
+                    return null == GameMgr.ProcGame ? null : ProcGame._PcMgr;
                 case GameMode.Sample:
-                    return (UnityEngine.Object) null == (UnityEngine.Object) GameMgr.ProcGame ? (PcMgr) null : ProcGame._PcMgr;
+                    return null == GameMgr.ProcGame ? null : ProcGame._PcMgr;
                 case GameMode.ToolCharacter:
-                    return (UnityEngine.Object) null == (UnityEngine.Object) GameMgr.ProcToolCharacter ? (PcMgr) null : ProcToolCharacter._PcMgr;
+                    return null == GameMgr.ProcToolCharacter ? null : ProcToolCharacter._PcMgr;
             }
-            return (PcMgr) null;
+            return null;
         }
     }
 
@@ -662,7 +662,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) null == (UnityEngine.Object) GameMgr.Pc ? (PcOwnMgr) null : GameMgr.Pc._PcOwnMgr;
+            return null == GameMgr.Pc ? null : GameMgr.Pc._PcOwnMgr;
         }
     }
 
@@ -670,7 +670,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) null == (UnityEngine.Object) GameMgr.Pc ? (PcOtherMgr) null : GameMgr.Pc._PcOtherMgr;
+            return null == GameMgr.Pc ? null : GameMgr.Pc._PcOtherMgr;
         }
     }
 
@@ -685,12 +685,12 @@ public class GameMgr : Singleton<GameMgr>
             switch (GameMgr._GameMode)
             {
                 case GameMode.Game:
-                    return (UnityEngine.Object) null == (UnityEngine.Object) GameMgr.ProcGame ? (MoneyMgr) null : ProcGame._MoneyMgr;
+                    return null == GameMgr.ProcGame ? null : ProcGame._MoneyMgr;
                 case GameMode.Sample:
                 case GameMode.ToolCharacter:
-                    return (UnityEngine.Object) null == (UnityEngine.Object) GameMgr.ProcToolCharacter ? (MoneyMgr) null : ProcToolCharacter._MoneyMgr;
+                    return null == GameMgr.ProcToolCharacter ? null : ProcToolCharacter._MoneyMgr;
             }
-            return (MoneyMgr) null;
+            return null;
         }
     }
 
@@ -701,13 +701,13 @@ public class GameMgr : Singleton<GameMgr>
             switch (GameMgr._GameMode)
             {
                 case GameMode.Game:
-                    return (UnityEngine.Object) null == (UnityEngine.Object) GameMgr.ProcGame ? (BuildMgr) null : ProcGame._BuildMgr;
+                    return null == GameMgr.ProcGame ? null : ProcGame._BuildMgr;
                 case GameMode.Sample:
-                    return (UnityEngine.Object) null == (UnityEngine.Object) GameMgr.ProcGame ? (BuildMgr) null : ProcGame._BuildMgr;
+                    return null == GameMgr.ProcGame ? null : ProcGame._BuildMgr;
                 case GameMode.ToolCharacter:
-                    return (UnityEngine.Object) null == (UnityEngine.Object) GameMgr.ProcToolCharacter ? (BuildMgr) null : ProcToolCharacter._BuildMgr;
+                    return null == GameMgr.ProcToolCharacter ? null : ProcToolCharacter._BuildMgr;
             }
-            return (BuildMgr) null;
+            return null;
         }
     }
 
@@ -718,13 +718,13 @@ public class GameMgr : Singleton<GameMgr>
             switch (GameMgr._GameMode)
             {
                 case GameMode.Game:
-                    return (UnityEngine.Object) null == (UnityEngine.Object) GameMgr.ProcGame ? (SkillMgr) null : ProcGame._SkillMgr;
+                    return null == GameMgr.ProcGame ? null : ProcGame._SkillMgr;
                 case GameMode.Sample:
-                    return (UnityEngine.Object) null == (UnityEngine.Object) GameMgr.ProcGame ? (SkillMgr) null : ProcGame._SkillMgr;
+                    return null == GameMgr.ProcGame ? null : ProcGame._SkillMgr;
                 case GameMode.ToolCharacter:
-                    return (UnityEngine.Object) null == (UnityEngine.Object) GameMgr.ProcToolCharacter ? (SkillMgr) null : ProcToolCharacter._SkillMgr;
+                    return null == GameMgr.ProcToolCharacter ? null : ProcToolCharacter._SkillMgr;
             }
-            return (SkillMgr) null;
+            return null;
         }
     }
 
@@ -735,13 +735,13 @@ public class GameMgr : Singleton<GameMgr>
             switch (GameMgr._GameMode)
             {
                 case GameMode.Game:
-                    return (UnityEngine.Object) null == (UnityEngine.Object) GameMgr.ProcGame ? (GatherMgr) null : ProcGame._GatherMgr;
+                    return null == GameMgr.ProcGame ? null : ProcGame._GatherMgr;
                 case GameMode.Sample:
-                    return (UnityEngine.Object) null == (UnityEngine.Object) GameMgr.ProcGame ? (GatherMgr) null : ProcGame._GatherMgr;
+                    return null == GameMgr.ProcGame ? null : ProcGame._GatherMgr;
                 case GameMode.ToolCharacter:
-                    return (UnityEngine.Object) null == (UnityEngine.Object) GameMgr.ProcToolCharacter ? (GatherMgr) null : ProcToolCharacter._GatherMgr;
+                    return null == GameMgr.ProcToolCharacter ? null : ProcToolCharacter._GatherMgr;
             }
-            return (GatherMgr) null;
+            return null;
         }
     }
 
@@ -752,13 +752,13 @@ public class GameMgr : Singleton<GameMgr>
             switch (GameMgr._GameMode)
             {
                 case GameMode.Game:
-                    return (UnityEngine.Object) null == (UnityEngine.Object) GameMgr.ProcGame ? (WorkerMgr) null : ProcGame._WorkerMgr;
+                    return null == GameMgr.ProcGame ? null : ProcGame._WorkerMgr;
                 case GameMode.Sample:
-                    return (UnityEngine.Object) null == (UnityEngine.Object) GameMgr.ProcGame ? (WorkerMgr) null : ProcGame._WorkerMgr;
+                    return null == GameMgr.ProcGame ? null : ProcGame._WorkerMgr;
                 case GameMode.ToolCharacter:
-                    return (UnityEngine.Object) null == (UnityEngine.Object) GameMgr.ProcToolCharacter ? (WorkerMgr) null : ProcToolCharacter._WorkerMgr;
+                    return null == GameMgr.ProcToolCharacter ? null : ProcToolCharacter._WorkerMgr;
             }
-            return (WorkerMgr) null;
+            return null;
         }
     }
 
@@ -769,13 +769,13 @@ public class GameMgr : Singleton<GameMgr>
             switch (GameMgr._GameMode)
             {
                 case GameMode.Game:
-                    return (UnityEngine.Object) null == (UnityEngine.Object) GameMgr.ProcGame ? (BattleMgr) null : ProcGame._BattleMgr;
+                    return null == GameMgr.ProcGame ? null : ProcGame._BattleMgr;
                 case GameMode.Sample:
-                    return (UnityEngine.Object) null == (UnityEngine.Object) GameMgr.ProcGame ? (BattleMgr) null : ProcGame._BattleMgr;
+                    return null == GameMgr.ProcGame ? null : ProcGame._BattleMgr;
                 case GameMode.ToolCharacter:
-                    return (UnityEngine.Object) null == (UnityEngine.Object) GameMgr.ProcToolCharacter ? (BattleMgr) null : ProcToolCharacter._BattleMgr;
+                    return null == GameMgr.ProcToolCharacter ? null : ProcToolCharacter._BattleMgr;
             }
-            return (BattleMgr) null;
+            return null;
         }
     }
 
@@ -786,13 +786,13 @@ public class GameMgr : Singleton<GameMgr>
             switch (GameMgr._GameMode)
             {
                 case GameMode.Game:
-                    return (UnityEngine.Object) null == (UnityEngine.Object) GameMgr.ProcGame ? (GuildMgr) null : ProcGame._GuildMgr;
+                    return null == GameMgr.ProcGame ? null : ProcGame._GuildMgr;
                 case GameMode.Sample:
-                    return (UnityEngine.Object) null == (UnityEngine.Object) GameMgr.ProcGame ? (GuildMgr) null : ProcGame._GuildMgr;
+                    return null == GameMgr.ProcGame ? null : ProcGame._GuildMgr;
                 case GameMode.ToolCharacter:
-                    return (UnityEngine.Object) null == (UnityEngine.Object) GameMgr.ProcToolCharacter ? (GuildMgr) null : ProcToolCharacter._GuildMgr;
+                    return null == GameMgr.ProcToolCharacter ? null : ProcToolCharacter._GuildMgr;
             }
-            return (GuildMgr) null;
+            return null;
         }
     }
 
@@ -803,13 +803,13 @@ public class GameMgr : Singleton<GameMgr>
             switch (GameMgr._GameMode)
             {
                 case GameMode.Game:
-                    return (UnityEngine.Object) null == (UnityEngine.Object) GameMgr.ProcGame ? (EventMgr) null : ProcGame._EventMgr;
+                    return null == GameMgr.ProcGame ? null : ProcGame._EventMgr;
                 case GameMode.Sample:
-                    return (UnityEngine.Object) null == (UnityEngine.Object) GameMgr.ProcGame ? (EventMgr) null : ProcGame._EventMgr;
+                    return null == GameMgr.ProcGame ? null : ProcGame._EventMgr;
                 case GameMode.ToolCharacter:
-                    return (UnityEngine.Object) null == (UnityEngine.Object) GameMgr.ProcToolCharacter ? (EventMgr) null : ProcToolCharacter._EventMgr;
+                    return null == GameMgr.ProcToolCharacter ? null : ProcToolCharacter._EventMgr;
             }
-            return (EventMgr) null;
+            return null;
         }
     }
 
@@ -817,7 +817,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            if ((UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null)
+            if (Singleton<GameMgr>.Instance == null)
                 return (GameCommonInfo) null;
             return Singleton<GameMgr>.Instance._GameCommon;
         }
@@ -827,7 +827,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableMgr) null : Singleton<GameMgr>.Instance._TableMgr;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr;
         }
     }
 
@@ -837,7 +837,7 @@ public class GameMgr : Singleton<GameMgr>
         {
             // These table accessors guard only against a missing instance. Before Awake has
             // created the table manager they would dereference null.
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableBuiltInString) null : Singleton<GameMgr>.Instance._TableMgr._TableBuiltInString;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableBuiltInString;
         }
     }
 
@@ -845,7 +845,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableLocalize) null : Singleton<GameMgr>.Instance._TableMgr._TableLocalize;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableLocalize;
         }
     }
 
@@ -853,7 +853,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableStringError) null : Singleton<GameMgr>.Instance._TableMgr._TableStringError;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableStringError;
         }
     }
 
@@ -861,7 +861,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableStringBan) null : Singleton<GameMgr>.Instance._TableMgr._TableStringBan;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableStringBan;
         }
     }
 
@@ -869,7 +869,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableSupportLanguage) null : Singleton<GameMgr>.Instance._TableMgr._TableSupportLanguage;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableSupportLanguage;
         }
     }
 
@@ -877,7 +877,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableShape) null : Singleton<GameMgr>.Instance._TableMgr._TableShape;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableShape;
         }
     }
 
@@ -885,7 +885,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableObject) null : Singleton<GameMgr>.Instance._TableMgr._TableObject;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableObject;
         }
     }
 
@@ -893,7 +893,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableObjectLvStat) null : Singleton<GameMgr>.Instance._TableMgr._TableObjectLvStat;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableObjectLvStat;
         }
     }
 
@@ -901,7 +901,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableSoundCreature) null : Singleton<GameMgr>.Instance._TableMgr._TableSoundCreature;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableSoundCreature;
         }
     }
 
@@ -909,7 +909,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableSoundStructure) null : Singleton<GameMgr>.Instance._TableMgr._TableSoundStructure;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableSoundStructure;
         }
     }
 
@@ -917,7 +917,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableSoundRaceSkill) null : Singleton<GameMgr>.Instance._TableMgr._TableSoundRaceSkill;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableSoundRaceSkill;
         }
     }
 
@@ -925,7 +925,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableSkill) null : Singleton<GameMgr>.Instance._TableMgr._TableSkill;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableSkill;
         }
     }
 
@@ -933,7 +933,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableSkillValue) null : Singleton<GameMgr>.Instance._TableMgr._TableSkillValue;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableSkillValue;
         }
     }
 
@@ -941,7 +941,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableMap) null : Singleton<GameMgr>.Instance._TableMgr._TableMap;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableMap;
         }
     }
 
@@ -949,7 +949,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableReward) null : Singleton<GameMgr>.Instance._TableMgr._TableReward;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableReward;
         }
     }
 
@@ -957,7 +957,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableClientSetting) null : Singleton<GameMgr>.Instance._TableMgr._TableClientSetting;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableClientSetting;
         }
     }
 
@@ -965,7 +965,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableRace) null : Singleton<GameMgr>.Instance._TableMgr._TableRace;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableRace;
         }
     }
 
@@ -973,7 +973,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TablePcLvUp) null : Singleton<GameMgr>.Instance._TableMgr._TablePcLvUp;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TablePcLvUp;
         }
     }
 
@@ -981,7 +981,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableBattleOccupation) null : Singleton<GameMgr>.Instance._TableMgr._TableBattleOccupation;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableBattleOccupation;
         }
     }
 
@@ -989,7 +989,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableBattleOccupationHall) null : Singleton<GameMgr>.Instance._TableMgr._TableBattleOccupationHall;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableBattleOccupationHall;
         }
     }
 
@@ -997,7 +997,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableBattleOccupationInvasion) null : Singleton<GameMgr>.Instance._TableMgr._TableBattleOccupationInvasion;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableBattleOccupationInvasion;
         }
     }
 
@@ -1005,7 +1005,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableBattleIntrusionEvent) null : Singleton<GameMgr>.Instance._TableMgr._TableBattleIntrusionEvent;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableBattleIntrusionEvent;
         }
     }
 
@@ -1013,7 +1013,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableBattleSingleRaid) null : Singleton<GameMgr>.Instance._TableMgr._TableBattleSingleRaid;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableBattleSingleRaid;
         }
     }
 
@@ -1021,7 +1021,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableBattleRelay) null : Singleton<GameMgr>.Instance._TableMgr._TableBattleRelay;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableBattleRelay;
         }
     }
 
@@ -1029,7 +1029,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableBattleStair) null : Singleton<GameMgr>.Instance._TableMgr._TableBattleStair;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableBattleStair;
         }
     }
 
@@ -1037,7 +1037,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableBattleDefence) null : Singleton<GameMgr>.Instance._TableMgr._TableBattleDefence;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableBattleDefence;
         }
     }
 
@@ -1045,7 +1045,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableBattleDefenceWave) null : Singleton<GameMgr>.Instance._TableMgr._TableBattleDefenceWave;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableBattleDefenceWave;
         }
     }
 
@@ -1053,7 +1053,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableBattleDefenceWaveShip) null : Singleton<GameMgr>.Instance._TableMgr._TableBattleDefenceWaveShip;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableBattleDefenceWaveShip;
         }
     }
 
@@ -1061,7 +1061,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableBattleRival) null : Singleton<GameMgr>.Instance._TableMgr._TableBattleRival;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableBattleRival;
         }
     }
 
@@ -1069,7 +1069,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableDialog) null : Singleton<GameMgr>.Instance._TableMgr._TableDialog;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableDialog;
         }
     }
 
@@ -1077,7 +1077,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableRandomBox) null : Singleton<GameMgr>.Instance._TableMgr._TableRandomBox;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableRandomBox;
         }
     }
 
@@ -1085,7 +1085,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableGBStructure) null : Singleton<GameMgr>.Instance._TableMgr._TableGBStructure;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableGBStructure;
         }
     }
 
@@ -1093,7 +1093,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableGlobalBuff) null : Singleton<GameMgr>.Instance._TableMgr._TableGlobalBuff;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableGlobalBuff;
         }
     }
 
@@ -1101,8 +1101,8 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            if ((UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null)
-                return (TableObjectAI) null;
+            if (Singleton<GameMgr>.Instance == null)
+                return null;
             return Singleton<GameMgr>.Instance._TableMgr._TableObjectAI;
         }
     }
@@ -1111,8 +1111,8 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            if ((UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null)
-                return (TableAchieve) null;
+            if (Singleton<GameMgr>.Instance == null)
+                return null;
             return Singleton<GameMgr>.Instance._TableMgr._TableAchieve;
         }
     }
@@ -1121,7 +1121,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableAttendance) null : Singleton<GameMgr>.Instance._TableMgr._TableAttendance;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableAttendance;
         }
     }
 
@@ -1129,7 +1129,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableMail) null : Singleton<GameMgr>.Instance._TableMgr._TableMail;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableMail;
         }
     }
 
@@ -1137,7 +1137,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableGuildLvUp) null : Singleton<GameMgr>.Instance._TableMgr._TableGuildLvUp;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableGuildLvUp;
         }
     }
 
@@ -1145,7 +1145,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableGuildBuff) null : Singleton<GameMgr>.Instance._TableMgr._TableGuildBuff;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableGuildBuff;
         }
     }
 
@@ -1153,7 +1153,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableGuildRaid) null : Singleton<GameMgr>.Instance._TableMgr._TableGuildRaid;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableGuildRaid;
         }
     }
 
@@ -1161,7 +1161,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableGuildRaidBase) null : Singleton<GameMgr>.Instance._TableMgr._TableGuildRaidBase;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableGuildRaidBase;
         }
     }
 
@@ -1169,7 +1169,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableTutorial) null : Singleton<GameMgr>.Instance._TableMgr._TableTutorial;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableTutorial;
         }
     }
 
@@ -1177,7 +1177,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableBullet) null : Singleton<GameMgr>.Instance._TableMgr._TableBullet;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableBullet;
         }
     }
 
@@ -1185,7 +1185,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableHeroPieceShop) null : Singleton<GameMgr>.Instance._TableMgr._TableHeroPieceShop;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableHeroPieceShop;
         }
     }
 
@@ -1193,7 +1193,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableHeroRequest) null : Singleton<GameMgr>.Instance._TableMgr._TableHeroRequest;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableHeroRequest;
         }
     }
 
@@ -1201,7 +1201,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TablePcHallLv) null : Singleton<GameMgr>.Instance._TableMgr._TablePcHallLv;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TablePcHallLv;
         }
     }
 
@@ -1209,7 +1209,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableBattleAncient) null : Singleton<GameMgr>.Instance._TableMgr._TableBattleAncient;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableBattleAncient;
         }
     }
 
@@ -1217,7 +1217,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         get
         {
-            return (UnityEngine.Object) Singleton<GameMgr>.Instance == (UnityEngine.Object) null ? (TableBattleAncientBase) null : Singleton<GameMgr>.Instance._TableMgr._TableBattleAncientBase;
+            return Singleton<GameMgr>.Instance == null ? null : Singleton<GameMgr>.Instance._TableMgr._TableBattleAncientBase;
         }
     }
 
@@ -1234,12 +1234,12 @@ public class GameMgr : Singleton<GameMgr>
         LogMgr.Message("GameMgr::Awake", "Awake");
         // The object must outlive scene changes, because every static accessor reads from this
         // single instance.
-        UnityEngine.Object.DontDestroyOnLoad((UnityEngine.Object) this.gameObject);
+        UnityEngine.Object.DontDestroyOnLoad(this.gameObject);
         // A BuildSetting is always ensured on this object. If the scene also holds a separate
         // "BuildSetting" object, its values overwrite the defaults here.
         this._BuildSetting = UtilGameObject.GetComponentForce<BuildSetting>(this.gameObject);
         GameObject gameObject = GameObject.Find("BuildSetting");
-        if ((bool) ((UnityEngine.Object) gameObject))
+        if ((bool) gameObject)
         {
             BuildSetting component = gameObject.GetComponent<BuildSetting>();
             this._BuildSetting.m_BuildServerType = component.m_BuildServerType;
@@ -1253,7 +1253,7 @@ public class GameMgr : Singleton<GameMgr>
         if (this._BuildSetting.m_PublisherType == PublisherType.Stove)
         {
             GameObject root = GameObject.Find(StoveSDK.ListenerObjectName);
-            if ((UnityEngine.Object) null == (UnityEngine.Object) root)
+            if (null == root)
                 root = new GameObject(StoveSDK.ListenerObjectName);
             UtilGameObject.GetComponentForce<StoveSDKListener>(root);
         }
@@ -1292,7 +1292,7 @@ public class GameMgr : Singleton<GameMgr>
         // string is "0.3.11".
         this._UnityMgr._ReportCrash.NetLibVersion = string.Format("{0}.{1}.{2}", (object) 0U, (object) 3U, (object) 11U);
         GameObject gameObject = GameObject.Find("BuildSetting");
-        if ((UnityEngine.Object) null != (UnityEngine.Object) gameObject)
+        if (null != gameObject)
         {
             BuildSetting component = gameObject.GetComponent<BuildSetting>();
             // If the build time is empty, today's short date string is reported instead.
@@ -1309,7 +1309,7 @@ public class GameMgr : Singleton<GameMgr>
     {
         if (GameMgr.IsGameMode())
         {
-            if ((UnityEngine.Object) null != (UnityEngine.Object) this._ConnectionMgr)
+            if (null != this._ConnectionMgr)
                 this._ConnectionMgr.Clear();
             if (this._NetworkMgr != null)
                 this._NetworkMgr.Destroy();
@@ -1359,7 +1359,7 @@ public class GameMgr : Singleton<GameMgr>
         // back, and only if nothing consumed it show the quit dialog or the publisher user centre.
         if (GameMgr.Message != null && GameMgr.Message.IsMessageBox())
             GameMgr.Message.CloseMessageBoxUI();
-        else if ((UnityEngine.Object) null == (UnityEngine.Object) GameMgr.UI || !GameMgr.UI.CheckBack())
+        else if (null == GameMgr.UI || !GameMgr.UI.CheckBack())
         {
             // Auth types other than Basic and Stove do nothing when Back is pressed.
             switch (GameMgr.Auth.ActivatedAuthType)
@@ -1477,7 +1477,7 @@ public class GameMgr : Singleton<GameMgr>
         // Parenthesised, this reads as (Game mode and icons not preloaded) or no default font. So
         // the icon check applies only in Game mode, while the default font is required in every
         // mode, including the tool path that never starts a font load.
-        if (this._Mode == GameMode.Game && !this._UnityMgr._ResourceMgr.m_IconMgr.m_bPreLoaded || !(bool) ((UnityEngine.Object) this._UnityMgr._ResourceMgr.m_FontDefault))
+        if (this._Mode == GameMode.Game && !this._UnityMgr._ResourceMgr.m_IconMgr.m_bPreLoaded || !(bool) this._UnityMgr._ResourceMgr.m_FontDefault)
             return false;
         if (!GameMgr.Sound.m_bPreLoaded)
             return false;
@@ -1602,7 +1602,7 @@ public class GameMgr : Singleton<GameMgr>
         }
         // With no current proc there is nothing to return to, so the network is still rebuilt but
         // no proc change is scheduled.
-        if ((UnityEngine.Object) null == (UnityEngine.Object) GameMgr.Proc.CurrentProc)
+        if (null == GameMgr.Proc.CurrentProc)
         {
             Debug.Log((object) "Proc.CurrentProc is null!!!");
             return;
@@ -1613,7 +1613,7 @@ public class GameMgr : Singleton<GameMgr>
             return;
         }
         // In the game proc the player is logged out before disconnecting.
-        if (GameMgr.Proc.CurrentProcType == ProcBase.Type.Game && (bool) ((UnityEngine.Object) GameMgr.ProcGame))
+        if (GameMgr.Proc.CurrentProcType == ProcBase.Type.Game && (bool) GameMgr.ProcGame)
             GameMgr.ProcGame.PcLogOut();
         // The current proc type is passed along with the disconnect. When the disconnect finishes,
         // the callback schedules the login proc.
@@ -1656,15 +1656,15 @@ public class GameMgr : Singleton<GameMgr>
     /// </summary>
     public void ClearGame()
     {
-        if (!(bool) ((UnityEngine.Object) GameMgr.ProcGame))
+        if (!(bool) GameMgr.ProcGame)
             return;
-        if ((bool) ((UnityEngine.Object) GameMgr.Build))
+        if ((bool) GameMgr.Build)
             GameMgr.Build.CancelBuild();
         if (GameMgr.ProcGame.m_OnBattleStart != null)
             GameMgr.ProcGame.m_OnBattleStart = null;
         if (GameMgr.ProcGame.m_OnBattleEnd != null)
             GameMgr.ProcGame.m_OnBattleEnd = null;
-        if ((bool) ((UnityEngine.Object) GameMgr.Battle) && GameMgr.Battle.m_eKind != BattleMgr.BattleKind.None)
+        if ((bool) GameMgr.Battle && GameMgr.Battle.m_eKind != BattleMgr.BattleKind.None)
         {
             // A scout battle is explicitly ended on the server, and only while the game connection
             // is still up.
@@ -1675,7 +1675,7 @@ public class GameMgr : Singleton<GameMgr>
         }
         if (GameMgr.PcOwn != null)
             GameMgr.PcOwn.RemoveAll();
-        if (!((UnityEngine.Object) GameMgr.Gather != (UnityEngine.Object) null))
+        if (!(GameMgr.Gather != null))
             return;
         GameMgr.Gather.Clear();
     }
@@ -1685,14 +1685,14 @@ public class GameMgr : Singleton<GameMgr>
     /// </summary>
     public bool IsGameProcMode()
     {
-        if ((UnityEngine.Object) null == (UnityEngine.Object) this._ProcMgr.CurrentProc)
+        if (null == this._ProcMgr.CurrentProc)
             return false;
-        return (UnityEngine.Object) (this._ProcMgr.CurrentProc as ProcGame) != (UnityEngine.Object) null;
+        return (this._ProcMgr.CurrentProc as ProcGame) != null;
     }
 
     public bool IsGameProcMode(ProcGame.Step step)
     {
-        if ((UnityEngine.Object) null != (UnityEngine.Object) this._ProcMgr.GameProc)
+        if (null != this._ProcMgr.GameProc)
             return this._ProcMgr.GameProc.IsMode(step);
         return false;
     }
