@@ -51,7 +51,7 @@ public class BuildSetting : MonoBehaviour
             return;
         }
         // Only a running GameMgr is asked; none is created from here.
-        if ((Object)Object.FindObjectOfType<GameMgr>() == (Object)null || (Object)GameMgr.Connection == (Object)null)
+        if (Object.FindObjectOfType<GameMgr>() == null || GameMgr.Connection == null)
         {
             return;
         }

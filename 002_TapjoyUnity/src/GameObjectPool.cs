@@ -23,11 +23,11 @@ public class GameObjectPool
     public GameObject Spawn(Transform parent, Vector3 localPosition, Quaternion localRotation, Vector3 localScale)
     {
         GameObject go = null;
-        while (m_Free.Count > 0 && (Object)go == (Object)null)
+        while (m_Free.Count > 0 && go == null)
         {
             go = m_Free.Pop();
         }
-        if ((Object)go == (Object)null)
+        if (go == null)
         {
             if (m_nCreated >= m_nMaxCount)
             {
@@ -49,7 +49,7 @@ public class GameObjectPool
     /// <summary>Deactivates go and keeps it for the next Spawn.</summary>
     public void Unspawn(GameObject go)
     {
-        if ((Object)go == (Object)null)
+        if (go == null)
         {
             return;
         }

@@ -145,7 +145,7 @@ public static class MathUtil
             return true;
         }
         BattleMgr battle = GameMgr.Battle;
-        if ((Object)battle != (Object)null && battle.m_BattleRandom != null)
+        if (battle != null && battle.m_BattleRandom != null)
         {
             return battle.m_BattleRandom.GetDamageRand() < percent;
         }

@@ -36,7 +36,7 @@ public class ProcToolCharacter : ProcBase
     /// <summary>The object the tool shows; with destroyPrev the previous one is destroyed.</summary>
     public void SetTargetObject(GameObject target, bool destroyPrev)
     {
-        if (destroyPrev && (Object)m_TargetObject != (Object)null && m_TargetObject != target)
+        if (destroyPrev && m_TargetObject != null && m_TargetObject != target)
         {
             Object.Destroy(m_TargetObject);
         }

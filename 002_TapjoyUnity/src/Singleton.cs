@@ -13,10 +13,10 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
     {
         get
         {
-            if ((Object)s_Instance == (Object)null)
+            if (s_Instance == null)
             {
                 s_Instance = (T)Object.FindObjectOfType(typeof(T));
-                if ((Object)s_Instance == (Object)null)
+                if (s_Instance == null)
                 {
                     GameObject go = new GameObject(typeof(T).Name);
                     s_Instance = go.AddComponent<T>();

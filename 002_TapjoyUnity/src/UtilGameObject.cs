@@ -8,7 +8,7 @@ public static class UtilGameObject
     public static T GetComponentForce<T>(GameObject go) where T : Component
     {
         T component = go.GetComponent<T>();
-        if ((Object)component == (Object)null)
+        if (component == null)
         {
             component = go.AddComponent<T>();
         }
@@ -18,7 +18,7 @@ public static class UtilGameObject
     /// <summary>Activates or deactivates go; a missing object is skipped.</summary>
     public static void SetActive(GameObject go, bool active)
     {
-        if ((Object)go == (Object)null)
+        if (go == null)
         {
             return;
         }
@@ -30,7 +30,7 @@ public static class UtilGameObject
 
     public static void SetActive(Component component, bool active)
     {
-        if ((Object)component == (Object)null)
+        if (component == null)
         {
             return;
         }
@@ -40,7 +40,7 @@ public static class UtilGameObject
     /// <summary>Activates go and every object below it.</summary>
     public static void SetActiveRecursive(GameObject go, bool active)
     {
-        if ((Object)go == (Object)null)
+        if (go == null)
         {
             return;
         }
@@ -54,7 +54,7 @@ public static class UtilGameObject
     /// <summary>Puts go (and, with recursive, every object below it) on the named layer.</summary>
     public static void SetLayer(GameObject go, string layerName, bool recursive = false)
     {
-        if ((Object)go == (Object)null)
+        if (go == null)
         {
             return;
         }
@@ -71,7 +71,7 @@ public static class UtilGameObject
 
     public static void SetLayerRecursive(GameObject go, int layer)
     {
-        if ((Object)go == (Object)null)
+        if (go == null)
         {
             return;
         }
@@ -85,7 +85,7 @@ public static class UtilGameObject
     /// <summary>Gives every renderer below go the mat-cap texture of the character shader.</summary>
     public static void SetMatCapCharacterShader(GameObject go, Texture matCap)
     {
-        if ((Object)go == (Object)null)
+        if (go == null)
         {
             return;
         }
@@ -104,7 +104,7 @@ public static class UtilGameObject
     /// <summary>Colours the materials of every mesh renderer below go.</summary>
     public static void SetMeshColor(GameObject go, Color color)
     {
-        if ((Object)go == (Object)null)
+        if (go == null)
         {
             return;
         }
@@ -123,7 +123,7 @@ public static class UtilGameObject
     /// <summary>Colours the materials of every renderer below go.</summary>
     public static void SetColor(GameObject go, Color color)
     {
-        if ((Object)go == (Object)null)
+        if (go == null)
         {
             return;
         }
@@ -142,7 +142,7 @@ public static class UtilGameObject
     /// <summary>The first transform named name below parent (depth first), or null.</summary>
     public static Transform FindChildByName(Transform parent, string name)
     {
-        if ((Object)parent == (Object)null || string.IsNullOrEmpty(name))
+        if (parent == null || string.IsNullOrEmpty(name))
         {
             return null;
         }
@@ -153,7 +153,7 @@ public static class UtilGameObject
                 return child;
             }
             Transform found = FindChildByName(child, name);
-            if ((Object)found != (Object)null)
+            if (found != null)
             {
                 return found;
             }
@@ -166,7 +166,7 @@ public static class UtilGameObject
     {
         System.Type type = original.GetType();
         Component copy = destination.GetComponent(type);
-        if ((Object)copy == (Object)null)
+        if (copy == null)
         {
             copy = destination.AddComponent(type);
         }
