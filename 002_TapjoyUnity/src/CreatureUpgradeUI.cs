@@ -122,8 +122,8 @@ public class CreatureUpgradeUI : WrapUIBase
 			return;
 		}
 		this.m_SelectObject._TID = component.m_UInt32;
-		// (UpgradeType)0 is the upgrade category used for every lookup on this screen.
-		this.m_SelectObject._Lv = GameMgr.PcOwn.GetUpgradeLv((UpgradeType)0, component.m_UInt32);
+		// UpgradeType.Creature is the upgrade category used for every lookup on this screen.
+		this.m_SelectObject._Lv = GameMgr.PcOwn.GetUpgradeLv(UpgradeType.Creature, component.m_UInt32);
 		TableObjectData tableObjectData = GameMgr.TableObject.Get(this.m_SelectObject._TID);
 		if (tableObjectData == null)
 		{
@@ -158,7 +158,7 @@ public class CreatureUpgradeUI : WrapUIBase
 		this.m_ePreveState = CreatureUpgradeUI.UpgradeUIState.Creature;
 		this.SetUpgradeUIState(CreatureUpgradeUI.UpgradeUIState.UpgradeInfo);
 		this.m_SelectObject._TID = component.m_UInt32;
-		this.m_SelectObject._Lv = GameMgr.PcOwn.GetUpgradeLv((UpgradeType)0, component.m_UInt32);
+		this.m_SelectObject._Lv = GameMgr.PcOwn.GetUpgradeLv(UpgradeType.Creature, component.m_UInt32);
 		TableObjectData tableObjectData = GameMgr.TableObject.Get(this.m_SelectObject._TID);
 		if (tableObjectData == null)
 		{
@@ -193,7 +193,7 @@ public class CreatureUpgradeUI : WrapUIBase
 		}
 		else if (GameMgr.PcOwn.GetStructureJobInfo(this.m_StructureBarrack.m_Info._ID, out jobInfo))
 		{
-			byte upgradeLv = GameMgr.PcOwn.GetUpgradeLv((UpgradeType)0, jobInfo.m_StructureJob._Tid);
+			byte upgradeLv = GameMgr.PcOwn.GetUpgradeLv(UpgradeType.Creature, jobInfo.m_StructureJob._Tid);
 			int lv = upgradeLv + 1;
 			// The running job's cost is taken from its own next level, which is its TID + (owned
 			// level + 1). It is not taken from the selected unit.
@@ -941,7 +941,7 @@ public class CreatureUpgradeUI : WrapUIBase
 				// Only entries of the player's own race are shown.
 				if ((int)tableObjectData.Race == (int)GameMgr.PcOwn.Race)
 				{
-					byte upgradeLv = GameMgr.PcOwn.GetUpgradeLv((UpgradeType)0, tableObjectData.TID);
+					byte upgradeLv = GameMgr.PcOwn.GetUpgradeLv(UpgradeType.Creature, tableObjectData.TID);
 					TableObjectLvStatData tableObjectLvStatData = GameMgr.TableObjectLvStat.Get(tableObjectData.TID + (uint)upgradeLv + 1u);
 					GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.m_CreatureSlotItem);
 					gameObject.name = "Scroll Item " + j;
@@ -1280,7 +1280,7 @@ public class CreatureUpgradeUI : WrapUIBase
 		{
 			return;
 		}
-		byte upgradeLv = GameMgr.PcOwn.GetUpgradeLv((UpgradeType)0, uTID);
+		byte upgradeLv = GameMgr.PcOwn.GetUpgradeLv(UpgradeType.Creature, uTID);
 		TableObjectLvStatData tableObjectLvStatData = GameMgr.TableObjectLvStat.Get(uTID + (uint)upgradeLv);
 		if (tableObjectLvStatData == null)
 		{
@@ -1476,7 +1476,7 @@ public class CreatureUpgradeUI : WrapUIBase
 	private IEnumerator coRefreshNewLvObject(uint objTID, ushort prevLv)
 	{
 		CreatureUpgradeUI.UpgradeUIState refreshState = CreatureUpgradeUI.UpgradeUIState.UpgradeSelect;
-		while (prevLv == (ushort)GameMgr.PcOwn.GetUpgradeLv((UpgradeType)0, objTID))
+		while (prevLv == (ushort)GameMgr.PcOwn.GetUpgradeLv(UpgradeType.Creature, objTID))
 		{
 			yield return null;
 		}
