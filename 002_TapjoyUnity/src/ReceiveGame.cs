@@ -6150,7 +6150,7 @@ public class ReceiveGame {
 			refundResources[i] = packet._Reader.ReadUInt64 ();
 
 		// Clears the pending ack for request 6817 no matter what the result is.
-		GameMgr.Connection.RemoveWaitPacketAck (6817);
+		GameMgr.Connection.RemoveWaitPacketAck ((ushort)SgTrGameStructure.eSgTrGameStructureJobUpdateAck);
 
 		StructureBase structure            = null;
 		if (GameMgr.PcOwn.GetStructure (structureNo, out structure)) {
