@@ -55,7 +55,7 @@ public class ReceiveBase : PacketReadBuffer
 					if (m_Session.m_Log != null)
 						m_Session.m_Log(r._ID);
 
-					if (r._ID == 1006)
+					if (r._ID == (ushort)SgTrDice.eCTrTransmitBigTrReq)
 						ProcessBigTr(r);
 					else
 						m_dicEventReceive[r._ID](m_Session, r);
