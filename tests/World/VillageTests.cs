@@ -391,6 +391,7 @@ public class VillageTests : WorldFixture
         Assert.Equal(12, Client(s).m_StructureInfo._IdxX);
         Assert.Contains(pc.Layouts[0], l => l.No == s.Id && l.X == 4);     // the old layout keeps the old places
 
+        Assert.True(Run(() => !GameMgr.Message.IsActivatedMessageBox()));   // the activation's box gone
         ui.Callback_SelectLayout(0);                          // the old layout copied onto the active one
         ui.Callback_CopyMapClicked();
         ui.Callback_SelectLayout(1);
