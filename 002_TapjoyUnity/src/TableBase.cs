@@ -67,6 +67,20 @@ public abstract class TableBase
     public abstract void SetData();
 
     /// <summary>
+    /// A cell for SaveCSV, quoted when it holds a comma so it stays one cell. Float cells are
+    /// written in the current culture, as SetData reads them, so 0,5 is quoted there.
+    /// </summary>
+    protected static string Cell(string text)
+    {
+        return text.Contains(",") ? "\"" + text + "\"" : text;
+    }
+
+    protected static string FloatCell(float value)
+    {
+        return Cell(value.ToString());
+    }
+
+    /// <summary>
     /// Splits CSV text into rows of cells. Cells are separated by ',' and rows by CRLF or LF; a
     /// blank line gives no row. A cell that starts with '"' runs to the next '"' that is followed
     /// by ',' or the end of the line, so it may hold commas and line breaks; quotes inside it are

@@ -97,14 +97,6 @@ public class TableBattleOccupationHall : TableBase
         return _dicData.GetEnumerator();
     }
 
-    // Float cells use the current culture, as SetData reads them; one such as 0,5 is quoted so it
-    // stays one cell.
-    static string FloatCell(float value)
-    {
-        string text = value.ToString();
-        return text.Contains(",") ? "\"" + text + "\"" : text;
-    }
-
     public void SaveCSV(string path)
     {
         SaveCSV(path, System.Text.Encoding.Default);

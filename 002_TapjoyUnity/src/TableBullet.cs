@@ -85,12 +85,6 @@ public class TableBullet : TableBase
 		return _dicData.GetEnumerator();
 	}
 
-	static string FloatCell(float value)
-	{
-		string text = value.ToString();
-		return text.Contains(",") ? "\"" + text + "\"" : text;
-	}
-
 	public void SaveCSV(string path)
 	{
 		SaveCSV(path, System.Text.Encoding.Default);

@@ -265,13 +265,6 @@ public class TableMap : TableBase
         return _dicData.GetEnumerator();
     }
 
-    // Float cells use the current culture, as SetData reads them; one such as 0,5 is quoted so it
-    // stays one cell.
-    static String Cell(String text)
-    {
-        return text.Contains(",") ? "\"" + text + "\"" : text;
-    }
-
     /// <summary>
     /// Encoding.Default is the platform's default code page, so the output bytes can differ between
     /// machines.

@@ -363,11 +363,7 @@ public class TableShape : TableBase
 	
 	private static void WriteFloat(SimpleCSVWriter __stream, float __value)
 	{
-		string __ui = __value.ToString();
-		bool __needQute = __ui.Contains(",");
-		if(__needQute) __stream.Write("\"");
-		__stream.Write(__ui);
-		if(__needQute) __stream.Write("\"");
+		__stream.Write(FloatCell(__value));
 	}
 
 	/// <summary>

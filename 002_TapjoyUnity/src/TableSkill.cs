@@ -217,12 +217,6 @@ public class TableSkill : TableBase {
     public Dictionary<uint, TableSkillData>.Enumerator GetEnumerator() {
         return _dicData.GetEnumerator();
     }
-    // Float cells use the current culture, as SetData reads them; one such as 0,5 is quoted so it
-    // stays one cell.
-    static string Cell(string text) {
-        return text.Contains(",") ? "\"" + text + "\"" : text;
-    }
-
     /// <summary>
     /// Encoding.Default depends on the platform and runtime, so output bytes can differ between
     /// machines. Pass an encoding explicitly for a stable result.

@@ -64,11 +64,6 @@ public class TableSkillValue : TableBase {
     {
         return _dicData.GetEnumerator();
     }
-    static string FloatCell(float value)
-    {
-        string text = value.ToString();
-        return text.Contains(",") ? "\"" + text + "\"" : text;
-    }
     public void SaveCSV(string path)
     {
         // Encoding.Default depends on the platform, so the same table can produce different bytes

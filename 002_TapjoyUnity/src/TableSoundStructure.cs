@@ -533,12 +533,6 @@ public class TableSoundStructure : TableBase
         csvWriter.Close();
     }
 
-    private static string FloatCell(float value)
-    {
-        string text = value.ToString();
-        return text.Contains(",") ? "\"" + text + "\"" : text;
-    }
-
     /// <summary>
     /// Counts distinct TIDs only, since duplicate rows were dropped on load.
     /// </summary>

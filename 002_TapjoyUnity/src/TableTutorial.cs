@@ -103,12 +103,6 @@ public class TableTutorial : TableBase
 		return _dicData.GetEnumerator();
 	}
 
-	static string FloatCell(float value)
-	{
-		string text = value.ToString();
-		return text.Contains(",") ? "\"" + text + "\"" : text;
-	}
-
 	public void SaveCSV(string path)
 	{
 		SaveCSV(path, Encoding.Default);
