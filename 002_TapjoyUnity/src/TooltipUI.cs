@@ -74,11 +74,6 @@ public class TooltipUI : WrapUIBase
     private GameObject      m_TooltipBtnObject;
 
     /// <summary>
-    /// True during the open fade.
-    /// </summary>
-    bool m_bIsOpening           = false;
-
-    /// <summary>
     /// While true, Update rebuilds the worker text every frame, so the remaining times count down
     /// live.
     /// </summary>
@@ -496,13 +491,9 @@ public class TooltipUI : WrapUIBase
 
     IEnumerator CoOpening()
     {
-        m_bIsOpening = true;
-
         GameMgr.ObjectSelector.Unselect();
 
-        // Stays in the opening state for the full alpha fade time.
         yield return new WaitForSeconds(m_TweeningAlphaTime);
-        m_bIsOpening = false;
     }
 
     public void RemoveTooltipButton( long pcNo )
