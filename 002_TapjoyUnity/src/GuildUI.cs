@@ -2231,22 +2231,22 @@ public class GuildUI : WrapUIBase
         private void ShowCurrentEmblemType()
         {
             string swapLabel = "Not defined status";
-            // The tab that is shown is the opposite of the current type. The swap label names the
+            // The tab that is shown is the one of the current type. The swap label names the
             // type that a press would switch to.
             switch ((GuildEmblemType)m_Emblem._EmblemType)
             {
                 case GuildEmblemType.Nation:
                     {
-                        UtilGameObject.SetActive(m_CustomTypeTab, true);
-                        UtilGameObject.SetActive(m_NationFlagTypeTab, false);
+                        UtilGameObject.SetActive(m_CustomTypeTab, false);
+                        UtilGameObject.SetActive(m_NationFlagTypeTab, true);
 
                         swapLabel = UIMgr.GetString("MSG_GUILDEMBLEM_TYPE_NATION");
                     }
                     break;
                 case GuildEmblemType.Custom:
                     {
-                        UtilGameObject.SetActive(m_CustomTypeTab, false);
-                        UtilGameObject.SetActive(m_NationFlagTypeTab, true);
+                        UtilGameObject.SetActive(m_CustomTypeTab, true);
+                        UtilGameObject.SetActive(m_NationFlagTypeTab, false);
 
                         swapLabel = UIMgr.GetString("MSG_GUILDEMBLEM_TYPE_CUSTOM");
                     }

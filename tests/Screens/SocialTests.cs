@@ -234,6 +234,7 @@ public class SocialTests : ScreenTestBase
             p.Structures.Add(new Structure { Tid = 70000, Id = p.NextStructureId++, X = 10, Z = 10 });   // a guild castle: the member's tabs
             builders = Social.Of(m_Server.World).Create(p, "Builders");
             builders.Medal = 50;
+            builders.Emblem[7] = (byte)GuildEmblemType.Nation;              // a national flag for its emblem
             ally = m_Server.World.CreatePc(m_Server.World.GetOrCreateAccount("member:2001", out _), 1, "Ally");
             builders.Members[ally.No] = (byte)GuildMemberGrade.Member;
             BattlesArea.Book book = BattlesArea.Of(m_Server.World);                // a battle the leader won
@@ -244,6 +245,14 @@ public class SocialTests : ScreenTestBase
         GameMgr.UI.Open("UIGuild");
         guild.Callback_ChangeMainTab((int)GuildUI.Page.Visit);
         guild.Callback_Visit_ClickManagement();
+        guild.Callback_Manage_ClickEditEmblem();                           // the flag's own tab is the one to edit
+        Transform emblemWnd = guild.transform.Find("ScreenArea/GuildEmblemEditWnd/BG/Content");
+        Assert.True(emblemWnd.Find("NationFlag").gameObject.activeSelf);
+        Assert.False(emblemWnd.Find("Custom").gameObject.activeSelf);
+        guild.Callback_ClickSwapEmblemType();                              // and the parts' tab once swapped to them
+        Assert.True(emblemWnd.Find("Custom").gameObject.activeSelf);
+        Assert.False(emblemWnd.Find("NationFlag").gameObject.activeSelf);
+        guild.Callback_CloseEmblemEditWnd();
         guild.transform.Find("ScreenArea/Contents/ContentArea/ManageGuild/GuildEditBG/GuildDecsInput/Label").GetComponent<UILabel>().text = "We build";
         guild.Callback_Manage_ClickNextJointype();
         guild.Callback_Manage_ClickChangeGuildInfo();
