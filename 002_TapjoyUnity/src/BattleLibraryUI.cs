@@ -487,9 +487,9 @@ public class BattleLibraryUI : WrapUIBase
 							&& ( !isMyInfoLog && GameMgr.PcOwn.m_BattleResultInfo._RevengeResult != 1 )
 							&& ( !m_TargetPcBuff.ContainsKey(PcBuffType.RevengeWinDefender) );
 
-		// Scout additionally requires that the target has no RevengeLoseDefender buff. The button
-		// at index 2 uses this flag and the one at index 3 uses isNotRevenge, so the Attack button
-		// can show while the Scout button is hidden.
+		// Attack additionally requires that the target has no RevengeLoseDefender buff. The Scout
+		// button at index 2 uses isNotRevenge and the Attack button at index 3 uses this flag, so
+		// such a target can still be scouted but not attacked.
 		bool isAttack = isNotRevenge
 					 && ( !m_TargetPcBuff.ContainsKey(PcBuffType.RevengeLoseDefender) );
 
@@ -497,8 +497,8 @@ public class BattleLibraryUI : WrapUIBase
 		// the player's own log opened from the history screen.
 		UtilGameObject.SetActive(m_CommandBtnGo[1].gameObject, !m_Shared && m_FromHistory );
 
-		UtilGameObject.SetActive(m_CommandBtnGo[2].gameObject, isAttack );		
-		UtilGameObject.SetActive(m_CommandBtnGo[3].gameObject, isNotRevenge );
+		UtilGameObject.SetActive(m_CommandBtnGo[2].gameObject, isNotRevenge );		
+		UtilGameObject.SetActive(m_CommandBtnGo[3].gameObject, isAttack );
 		
 		
 		// IcebreakAttack battles can never be replayed, even when replay data exists.
