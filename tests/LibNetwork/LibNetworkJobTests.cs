@@ -1,4 +1,5 @@
 using System.Collections.Concurrent;
+using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -118,14 +119,34 @@ namespace Tests.LibNetwork
             }
         }
 
+        // The library's error paths assert before they log, and the test host turns a failed assert into an exception
+        // that would end the process from a socket callback; run as a release build does, where they only log.
+        static void WithoutAsserts(Action run)
+        {
+            var listeners = new TraceListener[Trace.Listeners.Count];
+            Trace.Listeners.CopyTo(listeners, 0);
+            Trace.Listeners.Clear();
+            try
+            {
+                run();
+            }
+            finally
+            {
+                Trace.Listeners.Clear();
+                Trace.Listeners.AddRange(listeners);
+            }
+        }
+
         [Fact]
-        public void AsyncServer_RaisesOnPacketForMonitorLogin_AndOnHttpForGet()
+        public void AsyncServer_RaisesOnPacketForMonitorLogin_AndOnHttpForGet_AndKeepsAccepting()
         {
             int port = FreeToolPort();
             ServerInfoConfig.g_StarterPort = (short)port;
             var packets = new BlockingCollection<Packet>();
             var requests = new BlockingCollection<string>();
+            bool refuse = false;
             var server = new AsyncServer();
+            server.OnAccpeted = s => { if (refuse) { refuse = false; throw new InvalidOperationException("refused"); } };
             server.OnPacket = (s, p) => packets.Add(p);
             server.OnHttp = (s, req) => requests.Add(req);
             server.Start();
@@ -148,6 +169,21 @@ namespace Tests.LibNetwork
                 Assert.True(requests.TryTake(out var request, 5000));
                 Assert.StartsWith("GET /status HTTP/1.1", request);
             }
+            WithoutAsserts(() =>
+            {
+                // OnAccpeted throwing for one connection does not stop the server: the next client is still served.
+                refuse = true;
+                using (var refused = new TcpClient("127.0.0.1", port))
+                {
+                    WaitFor(() => !refuse);
+                    using (var client = new TcpClient("127.0.0.1", port))
+                    {
+                        client.GetStream().Write(login.Buffer, 0, login.Size);
+                        Assert.True(packets.TryTake(out var packet, 5000));
+                        Assert.IsType<TrServerLoginReq>(packet);
+                    }
+                }
+            });
             server.Stop();
             Thread.Sleep(50);
         }

@@ -194,6 +194,8 @@ namespace LibNetworkCS.Network
 			catch (Exception ex)
 			{
                 WriteError( __Function, ex.Message );
+				// One failed connection or a throwing OnAccpeted ends only that connection; the next one is still accepted.
+				Accept();
 			}
 		}
 
