@@ -138,17 +138,19 @@ namespace Tests.LibNetwork
         }
 
         [Fact]
-        public void AsyncServer_RaisesOnPacketForMonitorLogin_AndOnHttpForGet_AndKeepsAccepting()
+        public void AsyncServer_RaisesOnPacketForMonitorLogin_AndOnHttpForGet_ClosesFailedSessions_AndKeepsAccepting()
         {
             int port = FreeToolPort();
             ServerInfoConfig.g_StarterPort = (short)port;
             var packets = new BlockingCollection<Packet>();
             var requests = new BlockingCollection<string>();
+            var closed = new BlockingCollection<ServerSession>();
             bool refuse = false;
             var server = new AsyncServer();
             server.OnAccpeted = s => { if (refuse) { refuse = false; throw new InvalidOperationException("refused"); } };
-            server.OnPacket = (s, p) => packets.Add(p);
+            server.OnPacket = (s, p) => { if (p is TrServerCheckReq) throw new InvalidOperationException("not served"); packets.Add(p); };
             server.OnHttp = (s, req) => requests.Add(req);
+            server.OnClosed = s => closed.Add(s);
             server.Start();
 
             var login = new TrServerLoginReq { ID = "monitor", Password = "pw" };
@@ -171,6 +173,17 @@ namespace Tests.LibNetwork
             }
             WithoutAsserts(() =>
             {
+                // A handler that throws on a request ends that session: the client sees it closed, and OnClosed is raised.
+                var check = new TrServerCheckReq { Tick = 1 };
+                check.Write();
+                using (var client = new TcpClient("127.0.0.1", port))
+                {
+                    client.GetStream().Write(check.Buffer, 0, check.Size);
+                    client.GetStream().ReadTimeout = 5000;
+                    Assert.Equal(0, client.GetStream().Read(new byte[1]));
+                }
+                WaitFor(() => closed.Count == 3);   // the two clients above, and this one
+
                 // OnAccpeted throwing for one connection does not stop the server: the next client is still served.
                 refuse = true;
                 using (var refused = new TcpClient("127.0.0.1", port))

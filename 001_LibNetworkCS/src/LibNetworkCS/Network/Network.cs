@@ -214,9 +214,9 @@ namespace LibNetworkCS.Network
 
 		private void Received( IAsyncResult result )
 		{
+			ServerSession session = (ServerSession)result.AsyncState;
 			try
 			{
-				ServerSession session = (ServerSession)result.AsyncState;
 				Int32 readSize = session.Sock.EndReceive(result);
 
 				// 읽을 수 없으면(원격 종단)
@@ -257,6 +257,10 @@ namespace LibNetworkCS.Network
 			catch (Exception ex)
 			{
                 WriteError( __Function, ex.Message );
+				// A failed receive or handler ends the session, as a close by the remote end does.
+				Close(session.Sock);
+				if (OnClosed != null)
+					OnClosed(session);
 			}
 		}
 	};
