@@ -138,7 +138,7 @@ namespace Tests.LibNetwork
         }
 
         [Fact]
-        public void AsyncServer_RaisesOnPacketForMonitorLogin_AndOnHttpForGet_ClosesFailedSessions_AndKeepsAccepting()
+        public void AsyncServer_ServesMonitorLoginAndGet_ClosesEndedOrFailedSessions_AndKeepsAccepting()
         {
             int port = FreeToolPort();
             ServerInfoConfig.g_StarterPort = (short)port;
@@ -165,6 +165,9 @@ namespace Tests.LibNetwork
                 Assert.Equal("monitor", got.ID);
                 Assert.Equal("pw", got.Password);
             }
+            // The client's close is seen: OnClosed is raised, and the server's socket of the session is closed too.
+            Assert.True(closed.TryTake(out var session, 5000));
+            Assert.True(session.Sock.SafeHandle.IsClosed);
             using (var client = new TcpClient("127.0.0.1", port))
             {
                 client.GetStream().Write(Encoding.UTF8.GetBytes("GET /status HTTP/1.1\r\nHost: 127.0.0.1\r\n\r\n"));
@@ -182,7 +185,7 @@ namespace Tests.LibNetwork
                     client.GetStream().ReadTimeout = 5000;
                     Assert.Equal(0, client.GetStream().Read(new byte[1]));
                 }
-                WaitFor(() => closed.Count == 3);   // the two clients above, and this one
+                WaitFor(() => closed.Count == 2);   // the HTTP client above, and this one
 
                 // OnAccpeted throwing for one connection does not stop the server: the next client is still served.
                 refuse = true;

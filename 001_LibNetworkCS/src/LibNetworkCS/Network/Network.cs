@@ -131,6 +131,7 @@ namespace LibNetworkCS.Network
 			{
                 WriteError( __Function, ex.Message );
 			}
+			sock.Close();
 		}
 
 		public void Send( ServerSession session, byte[] buffer, Int32 size )
