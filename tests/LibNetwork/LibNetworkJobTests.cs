@@ -203,5 +203,29 @@ namespace Tests.LibNetwork
             server.Stop();
             Thread.Sleep(50);
         }
+
+        [Fact]
+        public void UdpSession_HandsEveryDatagramToRecvPacket()
+        {
+            int port;
+            using (var probe = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
+            {
+                probe.Bind(new IPEndPoint(IPAddress.Any, 0));
+                port = ((IPEndPoint)probe.LocalEndPoint).Port;
+            }
+            var ticks = new BlockingCollection<int>();
+            var udp = new UdpSession(port);
+            udp.RecvPacket = (ep, p) => ticks.Add(((TrServerCheckReq)p).Tick);
+            udp.Wait();
+
+            for (int tick = 1; tick <= 3; ++tick)
+                udp.Send("127.0.0.1", port, new TrServerCheckReq { Tick = tick });
+            for (int tick = 1; tick <= 3; ++tick)
+            {
+                Assert.True(ticks.TryTake(out var got, 5000));
+                Assert.Equal(tick, got);
+            }
+            WithoutAsserts(udp.Close);
+        }
     }
 }

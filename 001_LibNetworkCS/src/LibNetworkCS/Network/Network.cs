@@ -305,6 +305,8 @@ namespace LibNetworkCS.Network
                 while (true)
                 {
                     EndPoint ep = new IPEndPoint(IPAddress.None, m_port);
+                    // Each datagram is read to the start of the buffer, so it is parsed from there.
+                    packetStream.Clear();
                     int readSize = m_sock.ReceiveFrom(packetStream.Buffer, ref ep);
                     if (readSize < 1)
                     {
