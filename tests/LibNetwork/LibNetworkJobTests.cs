@@ -205,7 +205,7 @@ namespace Tests.LibNetwork
         }
 
         [Fact]
-        public void UdpSession_HandsEveryDatagramToRecvPacket()
+        public void UdpSession_HandsEveryDatagramToRecvPacket_AfterAFailedOne_UntilClosed()
         {
             int port;
             using (var probe = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
@@ -215,17 +215,29 @@ namespace Tests.LibNetwork
             }
             var ticks = new BlockingCollection<int>();
             var udp = new UdpSession(port);
-            udp.RecvPacket = (ep, p) => ticks.Add(((TrServerCheckReq)p).Tick);
+            udp.RecvPacket = (ep, p) =>
+            {
+                int tick = ((TrServerCheckReq)p).Tick;
+                if (tick < 0)
+                    throw new InvalidOperationException("not served");
+                ticks.Add(tick);
+            };
             udp.Wait();
 
-            for (int tick = 1; tick <= 3; ++tick)
-                udp.Send("127.0.0.1", port, new TrServerCheckReq { Tick = tick });
-            for (int tick = 1; tick <= 3; ++tick)
+            WithoutAsserts(() =>
             {
-                Assert.True(ticks.TryTake(out var got, 5000));
-                Assert.Equal(tick, got);
-            }
-            WithoutAsserts(udp.Close);
+                // A handler that throws on one datagram does not end the receiving: the next ones still arrive.
+                udp.Send("127.0.0.1", port, new TrServerCheckReq { Tick = -1 });
+                for (int tick = 1; tick <= 3; ++tick)
+                    udp.Send("127.0.0.1", port, new TrServerCheckReq { Tick = tick });
+                for (int tick = 1; tick <= 3; ++tick)
+                {
+                    Assert.True(ticks.TryTake(out var got, 5000));
+                    Assert.Equal(tick, got);
+                }
+            });
+            // Close ends the receive thread quietly, with no assert in a debug build.
+            udp.Close();
         }
     }
 }

@@ -299,10 +299,9 @@ namespace LibNetworkCS.Network
 		private void Work()
 		{
             Packet_.PacketStream packetStream = new Packet_.PacketStream();
-            try
+            while (true)
             {
-
-                while (true)
+                try
                 {
                     EndPoint ep = new IPEndPoint(IPAddress.None, m_port);
                     // Each datagram is read to the start of the buffer, so it is parsed from there.
@@ -320,10 +319,16 @@ namespace LibNetworkCS.Network
                     }
                     RecvPacket(ep, packet);
                 }
-            }
-            catch (Exception ex)
-            {
-                Debug.Assert(false, ex.Message);
+                catch (Exception ex) when (ex is ObjectDisposedException || (ex as SocketException)?.SocketErrorCode == SocketError.Interrupted)
+                {
+                    // Close closed the socket; the thread ends here.
+                    break;
+                }
+                catch (Exception ex)
+                {
+                    // One failed datagram or handler does not end the thread; the next datagram is still received.
+                    Debug.Assert(false, ex.Message);
+                }
             }
 		}
 
