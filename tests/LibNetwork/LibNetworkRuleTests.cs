@@ -129,6 +129,22 @@ namespace Tests.LibNetwork
             var parsed = Assert.IsType<TrServiceCheckReq>(stream.ParsePacket(ref length));
             Assert.Equal("GameServer", parsed.ServiceName);
             Assert.Equal(0, length);
+
+            // The reply reads its two file records into the ones the packet holds.
+            var ack = new TrServiceCheckAck { ServiceName = "GameServer", ServiceStatus = 4 };
+            ack.ExeFile = new ServiceFileInfo { FileName = "GameServer.exe", FileVersion = "1.0.2", FileSize = 4096 };
+            ack.PdbFile = new ServiceFileInfo { FileName = "GameServer.pdb", FileSize = 8192 };
+            ack.Write();
+            stream = new PacketStream();
+            Buffer.BlockCopy(ack.Buffer, 0, stream.Buffer, 0, ack.Size);
+            length = ack.Size;
+
+            var reply = Assert.IsType<TrServiceCheckAck>(stream.ParsePacket(ref length));
+            Assert.Equal(4, reply.ServiceStatus);
+            Assert.Equal("GameServer.exe", reply.ExeFile.FileName);
+            Assert.Equal("1.0.2", reply.ExeFile.FileVersion);
+            Assert.Equal(8192, reply.PdbFile.FileSize);
+            Assert.Equal(0, length);
         }
     }
 }

@@ -401,8 +401,8 @@ namespace LibNetworkCS.Network.Packet_
     {
         public string ServiceName;
 		public int ServiceStatus;
-		public ServiceFileInfo ExeFile;
-		public ServiceFileInfo PdbFile;
+		public ServiceFileInfo ExeFile = new ServiceFileInfo();
+		public ServiceFileInfo PdbFile = new ServiceFileInfo();
 
         public TrServiceCheckAck()
             : base(5312)
