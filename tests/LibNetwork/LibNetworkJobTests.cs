@@ -1,4 +1,5 @@
 using System.Collections.Concurrent;
+using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -118,16 +119,38 @@ namespace Tests.LibNetwork
             }
         }
 
+        // The library's error paths assert before they log, and the test host turns a failed assert into an exception
+        // that would end the process from a socket callback; run as a release build does, where they only log.
+        static void WithoutAsserts(Action run)
+        {
+            var listeners = new TraceListener[Trace.Listeners.Count];
+            Trace.Listeners.CopyTo(listeners, 0);
+            Trace.Listeners.Clear();
+            try
+            {
+                run();
+            }
+            finally
+            {
+                Trace.Listeners.Clear();
+                Trace.Listeners.AddRange(listeners);
+            }
+        }
+
         [Fact]
-        public void AsyncServer_RaisesOnPacketForMonitorLogin_AndOnHttpForGet()
+        public void AsyncServer_ServesMonitorLoginAndGet_ClosesEndedOrFailedSessions_AndKeepsAccepting()
         {
             int port = FreeToolPort();
             ServerInfoConfig.g_StarterPort = (short)port;
             var packets = new BlockingCollection<Packet>();
             var requests = new BlockingCollection<string>();
+            var closed = new BlockingCollection<ServerSession>();
+            bool refuse = false;
             var server = new AsyncServer();
-            server.OnPacket = (s, p) => packets.Add(p);
+            server.OnAccpeted = s => { if (refuse) { refuse = false; throw new InvalidOperationException("refused"); } };
+            server.OnPacket = (s, p) => { if (p is TrServerCheckReq) throw new InvalidOperationException("not served"); packets.Add(p); };
             server.OnHttp = (s, req) => requests.Add(req);
+            server.OnClosed = s => closed.Add(s);
             server.Start();
 
             var login = new TrServerLoginReq { ID = "monitor", Password = "pw" };
@@ -142,14 +165,79 @@ namespace Tests.LibNetwork
                 Assert.Equal("monitor", got.ID);
                 Assert.Equal("pw", got.Password);
             }
+            // The client's close is seen: OnClosed is raised, and the server's socket of the session is closed too.
+            Assert.True(closed.TryTake(out var session, 5000));
+            Assert.True(session.Sock.SafeHandle.IsClosed);
             using (var client = new TcpClient("127.0.0.1", port))
             {
                 client.GetStream().Write(Encoding.UTF8.GetBytes("GET /status HTTP/1.1\r\nHost: 127.0.0.1\r\n\r\n"));
                 Assert.True(requests.TryTake(out var request, 5000));
                 Assert.StartsWith("GET /status HTTP/1.1", request);
             }
+            WithoutAsserts(() =>
+            {
+                // A handler that throws on a request ends that session: the client sees it closed, and OnClosed is raised.
+                var check = new TrServerCheckReq { Tick = 1 };
+                check.Write();
+                using (var client = new TcpClient("127.0.0.1", port))
+                {
+                    client.GetStream().Write(check.Buffer, 0, check.Size);
+                    client.GetStream().ReadTimeout = 5000;
+                    Assert.Equal(0, client.GetStream().Read(new byte[1]));
+                }
+                WaitFor(() => closed.Count == 2);   // the HTTP client above, and this one
+
+                // OnAccpeted throwing for one connection does not stop the server: the next client is still served.
+                refuse = true;
+                using (var refused = new TcpClient("127.0.0.1", port))
+                {
+                    WaitFor(() => !refuse);
+                    using (var client = new TcpClient("127.0.0.1", port))
+                    {
+                        client.GetStream().Write(login.Buffer, 0, login.Size);
+                        Assert.True(packets.TryTake(out var packet, 5000));
+                        Assert.IsType<TrServerLoginReq>(packet);
+                    }
+                }
+            });
             server.Stop();
             Thread.Sleep(50);
+        }
+
+        [Fact]
+        public void UdpSession_HandsEveryDatagramToRecvPacket_AfterAFailedOne_UntilClosed()
+        {
+            int port;
+            using (var probe = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
+            {
+                probe.Bind(new IPEndPoint(IPAddress.Any, 0));
+                port = ((IPEndPoint)probe.LocalEndPoint).Port;
+            }
+            var ticks = new BlockingCollection<int>();
+            var udp = new UdpSession(port);
+            udp.RecvPacket = (ep, p) =>
+            {
+                int tick = ((TrServerCheckReq)p).Tick;
+                if (tick < 0)
+                    throw new InvalidOperationException("not served");
+                ticks.Add(tick);
+            };
+            udp.Wait();
+
+            WithoutAsserts(() =>
+            {
+                // A handler that throws on one datagram does not end the receiving: the next ones still arrive.
+                udp.Send("127.0.0.1", port, new TrServerCheckReq { Tick = -1 });
+                for (int tick = 1; tick <= 3; ++tick)
+                    udp.Send("127.0.0.1", port, new TrServerCheckReq { Tick = tick });
+                for (int tick = 1; tick <= 3; ++tick)
+                {
+                    Assert.True(ticks.TryTake(out var got, 5000));
+                    Assert.Equal(tick, got);
+                }
+            });
+            // Close ends the receive thread quietly, with no assert in a debug build.
+            udp.Close();
         }
     }
 }

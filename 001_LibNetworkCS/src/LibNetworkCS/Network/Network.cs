@@ -131,6 +131,7 @@ namespace LibNetworkCS.Network
 			{
                 WriteError( __Function, ex.Message );
 			}
+			sock.Close();
 		}
 
 		public void Send( ServerSession session, byte[] buffer, Int32 size )
@@ -194,6 +195,8 @@ namespace LibNetworkCS.Network
 			catch (Exception ex)
 			{
                 WriteError( __Function, ex.Message );
+				// One failed connection or a throwing OnAccpeted ends only that connection; the next one is still accepted.
+				Accept();
 			}
 		}
 
@@ -212,9 +215,9 @@ namespace LibNetworkCS.Network
 
 		private void Received( IAsyncResult result )
 		{
+			ServerSession session = (ServerSession)result.AsyncState;
 			try
 			{
-				ServerSession session = (ServerSession)result.AsyncState;
 				Int32 readSize = session.Sock.EndReceive(result);
 
 				// 읽을 수 없으면(원격 종단)
@@ -255,6 +258,10 @@ namespace LibNetworkCS.Network
 			catch (Exception ex)
 			{
                 WriteError( __Function, ex.Message );
+				// A failed receive or handler ends the session, as a close by the remote end does.
+				Close(session.Sock);
+				if (OnClosed != null)
+					OnClosed(session);
 			}
 		}
 	};
@@ -292,12 +299,13 @@ namespace LibNetworkCS.Network
 		private void Work()
 		{
             Packet_.PacketStream packetStream = new Packet_.PacketStream();
-            try
+            while (true)
             {
-
-                while (true)
+                try
                 {
                     EndPoint ep = new IPEndPoint(IPAddress.None, m_port);
+                    // Each datagram is read to the start of the buffer, so it is parsed from there.
+                    packetStream.Clear();
                     int readSize = m_sock.ReceiveFrom(packetStream.Buffer, ref ep);
                     if (readSize < 1)
                     {
@@ -311,10 +319,16 @@ namespace LibNetworkCS.Network
                     }
                     RecvPacket(ep, packet);
                 }
-            }
-            catch (Exception ex)
-            {
-                Debug.Assert(false, ex.Message);
+                catch (Exception ex) when (ex is ObjectDisposedException || (ex as SocketException)?.SocketErrorCode == SocketError.Interrupted)
+                {
+                    // Close closed the socket; the thread ends here.
+                    break;
+                }
+                catch (Exception ex)
+                {
+                    // One failed datagram or handler does not end the thread; the next datagram is still received.
+                    Debug.Assert(false, ex.Message);
+                }
             }
 		}
 
