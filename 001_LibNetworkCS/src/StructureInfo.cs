@@ -50,9 +50,7 @@ public class StructureInfo : ObjectInfo
 		_DeletedRemainSec = o._DeletedRemainSec;
 		_ParentTid = o._ParentTid;
 		_ParentID = o._ParentID;
-		// Clears job and storage instead of copying them, so the copy never carries the source's
-		// job or stock.
-		_Job.Clear();
-		_Storage.Clear();
+		_Job.CopyMember(o._Job);
+		_Storage.CopyMember(o._Storage);
 	}
 }

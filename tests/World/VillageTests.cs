@@ -125,8 +125,12 @@ public class VillageTests : WorldFixture
     public void AnUpgrade_FromTheUpgradeScreen_TakesTheNextLevelsCost_AndEndsAtThatLevel()
     {
         CashPerSecond();
-        Structure s = null, store = null;
-        Pc pc = Village(p => { p.Structures[0].Lv = 3; s = Add(p, GoldMine, 1, 4, 4); store = Add(p, Storage, 1, 4, 10); });   // a level-3 mine needs a level-3 hall
+        Structure s = null, store = null, camp = null;
+        Pc pc = Village(p =>
+        {
+            p.Structures[0].Lv = 3; s = Add(p, GoldMine, 1, 4, 4); store = Add(p, Storage, 1, 4, 10);   // a level-3 mine needs a level-3 hall
+            camp = Add(p, 63100, 1, 10, 10); camp.StorageTid = 10100; camp.StorageCnt = 15;               // a camp with 15 soldiers
+        });
         ulong gold = pc.Money[0];
 
         Client(s).DoUpgradeStructure();
@@ -177,6 +181,14 @@ public class VillageTests : WorldFixture
         Assert.True(Run(() => s.Lv == 3 && Client(s)?.m_Info._Lv == 3 && !Client(s).IsUpgrading(), 5));   // ended for the cash
         Assert.InRange(cash - pc.Account.Cash, price - 1, price);
         Assert.True(Run(() => GameMgr.PcOwn.CurrentCash == pc.Account.Cash && GameMgr.Worker.GetAvailableWorkerCount(0) == 1));
+
+        Client(camp).DoUpgradeStructure();
+        frames = 0;
+        Assert.True(Run(() => ++frames > 4));
+        ui.Callback_UpgradeClick();
+        Assert.True(Run(() => StructureArea.Working(camp) && Client(camp).IsUpgrading() && GameMgr.Worker.GetAvailableWorkerCount(0) == 0));
+        StructureStorage kept = GameMgr.PcOwn.GetStructureStorage(camp.Id).m_Storage;
+        Assert.Equal((10100u, 15u), (kept._Tid, kept._Cnt));                  // the info of its upgrade leaves its soldiers
     }
 
     /// <summary>The cash the open box's "use cash" button asks (its first button's parameter), then the tap on it.</summary>
