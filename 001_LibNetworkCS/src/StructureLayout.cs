@@ -25,7 +25,11 @@ public class StructureLayout
 	public void CopyMember(StructureLayout o)
 	{
 		_StructureCnt = o._StructureCnt;
-		// Copies references, so both layouts then share the same entry objects.
-		o._Structure.CopyTo(_Structure, 0);
+		// Each entry is copied into a new object, so the layouts share none; null slots stay null.
+		for (int i = 0; i < o._Structure.Length; i++)
+		{
+			_Structure[i] = (o._Structure[i] == null) ? null : new StructureLayoutObject();
+			if (_Structure[i] != null) _Structure[i].CopyMember(o._Structure[i]);
+		}
 	}
 }

@@ -1604,10 +1604,10 @@ public class PcOwnMgr : PcBaseMgr
 
         var target = m_StructureLayouts[from];
 
-        // The target slot is replaced by a new dictionary holding the source entries, and the
-        // disposition flags are copied per structure.
+        // The target slot is replaced by a new dictionary holding copies of the source entries, and
+        // the disposition flags are copied per structure.
         m_StructureLayouts[to].Clear();
-        m_StructureLayouts[to] = target.ToDictionary(e => e.Key, e => e.Value);
+        m_StructureLayouts[to] = target.ToDictionary(e => e.Key, e => { var info = new StructureLayoutObject(); info.CopyMember(e.Value); return info; });
         m_Disposition[to] = m_Disposition[from];
 
         var em = target.GetEnumerator();

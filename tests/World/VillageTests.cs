@@ -394,6 +394,8 @@ public class VillageTests : WorldFixture
         Assert.True(Run(() => !GameMgr.UI.Get("UIMapEdit").IsOpen() && !GameMgr.Loading.IsClosed()));
         Assert.True(Run(() => pc.Layouts[1].Exists(l => l.No == s.Id && l.X == 12 && l.Z == 12)));
         Assert.Equal((4, 4), (s.X, s.Z));
+        Assert.Equal((4, 4), (Client(s).m_StructureInfo._IdxX, Client(s).m_StructureInfo._IdxZ));   // the active layout the copy came from stays
+        Assert.Equal(4, GameMgr.PcOwn.GetStructureLayout(0)[s.Id]._PosX);
 
         ui.Callback_SelectLayout(1);
         ui.Callback_ActiveLayoutClicked();
