@@ -2141,10 +2141,10 @@ public class ChatUI : WrapUIBase
 
 		m_WholeChatDataDic.Add(m_WholeDataIndex, data);
 		m_WholeChatItemUIList.Add(component);
-        // Once the running index has reached 200, each new item also evicts the oldest one at list
+        // Once the list holds more than 200 items, each new item also evicts the oldest one at list
         // position 0. Its dictionary entry and GameObject go with it, so the list and the
         // dictionary stay in step.
-        if (m_WholeDataIndex >= 200)
+        if (m_WholeChatItemUIList.Count > 200)
         {
             var removeItem = m_WholeChatItemUIList[0];
             m_WholeChatDataDic.Remove(removeItem.DataIndex);

@@ -22,6 +22,19 @@ public class SocialTests : ScreenTestBase
         Field<UIInput>(chat, "m_ChatInput").value = "hello village";
         chat.Callback_WholeChatEnterBtnClicked();
         Assert.True(Run(() => Field<Dictionary<uint, ChatData>>(chat, "m_WholeChatDataDic").Values.Any(d => d._Message == "hello village")));
+        for (int i = 0; i < 200; i++)                                     // two hundred lines, then a dropped connection empties the whole chat
+        {
+            Field<UIInput>(chat, "m_ChatInput").value = "line " + i;
+            chat.Callback_WholeChatEnterBtnClicked();
+        }
+        Assert.True(Run(() => Field<Dictionary<uint, ChatData>>(chat, "m_WholeChatDataDic").Values.Any(d => d._Message == "line 199")));
+        chat.OnDisconnected();
+        foreach (string line in new[] { "back again", "still here" })     // the lines said after it all stay
+        {
+            Field<UIInput>(chat, "m_ChatInput").value = line;
+            chat.Callback_WholeChatEnterBtnClicked();
+        }
+        Assert.True(Run(() => Field<Dictionary<uint, ChatData>>(chat, "m_WholeChatDataDic").Values.Count(d => d._Message == "back again" || d._Message == "still here") == 2));
 
         GuildUI guild = Screen<GuildUI>("UIGuild");
         GameMgr.UI.Open("UIGuild");
