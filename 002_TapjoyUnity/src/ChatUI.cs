@@ -166,7 +166,7 @@ public class ChatUI : WrapUIBase
     /// </summary>
     private uint m_SelectedUserDataIndex = uint.MaxValue; // For right click menu
     /// <summary>
-    /// Maps a blocked player name to the minute value at which the block began.
+    /// Maps a blocked player name to the minute count (minutes since 0001-01-01) at which the block began.
     /// </summary>
     private Dictionary<string, uint> m_BlockedList = new Dictionary<string, uint>(); // BlockedList
 
@@ -452,9 +452,9 @@ public class ChatUI : WrapUIBase
         ChatData data = m_WholeChatDataDic[m_SelectedUserDataIndex];
         if (m_BlockedList.ContainsKey(data._Name)) return;
 
-        // Blocks are keyed by name. The current minute value is stored as the start, and
+        // Blocks are keyed by name. The current minute count is stored as the start, and
         // ProcessBlockList compares against it. A name already blocked is left unchanged.
-        m_BlockedList.Add(data._Name, (uint)DateTime.Now.Minute);
+        m_BlockedList.Add(data._Name, (uint)(DateTime.Now.Ticks / TimeSpan.TicksPerMinute));
         // uint.MaxValue marks that no chat line is selected.
         m_SelectedUserDataIndex = uint.MaxValue;
 	}
@@ -747,7 +747,7 @@ public class ChatUI : WrapUIBase
         ChatData data = m_GuildChatDataDic[m_SelectedUserDataIndex];
         if (m_BlockedList.ContainsKey(data._Name) == true) return;
 
-        m_BlockedList.Add(data._Name, (uint)DateTime.Now.Minute);
+        m_BlockedList.Add(data._Name, (uint)(DateTime.Now.Ticks / TimeSpan.TicksPerMinute));
         m_SelectedUserDataIndex = uint.MaxValue;
     }
 
@@ -2266,7 +2266,7 @@ public class ChatUI : WrapUIBase
              return;
 
         uint currentMinute = (uint)DateTime.Now.Minute;
-        if (ProcessBlockList(currentMinute, data) == false)
+        if (ProcessBlockList((uint)(DateTime.Now.Ticks / TimeSpan.TicksPerMinute), data) == false)
             return;
         
         bool isGameNotice = type == ChatType.GUILD_NOTICE_CHAT;
