@@ -183,10 +183,11 @@ public class ChatUI : WrapUIBase
 
     /// <summary>
     /// Remembers which battle screen is open and closes it. If several are open, the last match
-    /// checked wins. onBattleEnd reopens this UI and that screen.
+    /// checked wins, and with none open none is remembered. onBattleEnd reopens this UI and that screen.
     /// </summary>
     public override void onBattleStart()
     {
+        m_BattleEndOpenUIName = null;
         WrapUIBase ui = GameMgr.UI.Get("UIBattleOccupation");
         if (ui.IsOpen())
         {

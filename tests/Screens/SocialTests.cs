@@ -1,8 +1,8 @@
-// Social: chat in the whole and guild channels, a guild created, mail received; another player's guild
-// searched and joined with its members, army given and asked for, history, buff, a friendly battle offered, viewed and
-// taken back; the guild, its castle units and the running events sent again at the next login; the own guild's points,
-// medals, recommended guilds and join queue, and units a mate gives reaching the castle; then the checks the screens
-// make on what the player enters (lengths, banned words).
+// Social: chat in the whole and guild channels, a visit from a chat line, a guild created, mail received; another
+// player's guild searched and joined with its members, army given and asked for, history, buff, a friendly battle
+// offered, viewed and taken back; the guild, its castle units and the running events sent again at the next login; the
+// own guild's points, medals, recommended guilds and join queue, and units a mate gives reaching the castle; then the
+// checks the screens make on what the player enters (lengths, banned words).
 using System.Collections.Generic;
 using System.Linq;
 using GameServerStandIn;
@@ -15,8 +15,13 @@ public class SocialTests : ScreenTestBase
     [Fact]
     public void ChatGuildAndMail_SentFromTheScreensAndShownOnReply()
     {
-        Assert.True(EnterVillage());
-        Pc pc = ServerPc;
+        Pc pc = null;
+        Assert.True(EnterVillage(p =>
+        {
+            pc = p;
+            p.Structures[0].Lv = 2;                                       // its hall opens the versus screen
+            m_Server.World.CreatePc(m_Server.World.GetOrCreateAccount("member:2001", out _), 1, "Ally");
+        }));
         ChatUI chat = Screen<ChatUI>("UIChat");
 
         Field<UIInput>(chat, "m_ChatInput").value = "hello village";
@@ -35,6 +40,26 @@ public class SocialTests : ScreenTestBase
             chat.Callback_WholeChatEnterBtnClicked();
         }
         Assert.True(Run(() => Field<Dictionary<uint, ChatData>>(chat, "m_WholeChatDataDic").Values.Count(d => d._Message == "back again" || d._Message == "still here") == 2));
+
+        NetworkMgr allyDevice = OtherDevice(2001);                        // a line of another player's: its menu's visit, from the versus screen, then from the village
+        allyDevice.SendChat(Device, (ushort)SystemLanguage.English, "come over");
+        Assert.True(Run(() => Field<List<ChatWhloeItem>>(chat, "m_WholeChatItemUIList").Any(i => Field<Dictionary<uint, ChatData>>(chat, "m_WholeChatDataDic")[i.DataIndex]._Message == "come over")));
+        ChatWhloeItem allyLine = Field<List<ChatWhloeItem>>(chat, "m_WholeChatItemUIList").Last();
+        BattleVersusUI versus = Screen<BattleVersusUI>("UIBattleVersus");
+        GameMgr.ProcGame.m_MainUI.Callback_ClickBattleVersus();
+        Assert.True(Run(() => versus.IsOpen()));
+        for (int visit = 0; visit < 2; visit++)
+        {
+            chat.Callback_WholeChatMsgAreaClicked(allyLine);
+            chat.Callback_WholeChatContextVisit();
+            Assert.True(Run(() => GameMgr.Battle.m_eKind == BattleMgr.BattleKind.Visit && !GameMgr.Loading.IsClosed(), 30));
+            Assert.False(versus.IsOpen());
+            GameMgr.ProcGame.m_BattleUI.Callback_Scout_Back();
+            Assert.True(Run(() => GameMgr.ProcGame.IsMode(ProcGame.Step.NormalMode) && !GameMgr.Loading.IsClosed(), 30));
+            Assert.Equal(visit == 0, Run(() => versus.IsOpen(), 2));      // the screen it left is back; none after a visit from the village
+            versus.Callback_Back();
+        }
+        allyDevice.Destroy();
 
         GuildUI guild = Screen<GuildUI>("UIGuild");
         GameMgr.UI.Open("UIGuild");

@@ -1,5 +1,5 @@
-// Stands in for the game server: player-versus-player battles (search, scout, ready, start, events, end and result,
-// history, replay). Ready takes the battle's gold. The client simulates the fight with the seed it sends; the server
+// Stands in for the game server: player-versus-player battles (search, scout, visit, ready, start, events, end and
+// result, history, replay). Ready takes the battle's gold. The client simulates the fight with the seed it sends; the server
 // judges the end from the structures the client reports destroyed, moves the loot and trophies between the two PCs
 // and takes the units dropped from their camps.
 using System;
@@ -41,6 +41,7 @@ namespace GameServerStandIn
             h[PacketID.Protocol_Battle_OnBattleSearch] = VillageArea.Pc(Search);
             h[PacketID.Protocol_Battle_OnBattleScout] = VillageArea.Pc(Scout);
             h[PacketID.Protocol_Battle_OnBattleScoutEnd] = VillageArea.Pc((c, r, pc) => c.Reply(r));
+            h[PacketID.Protocol_Battle_OnBattleVisit] = VillageArea.Pc(Visit);
             h[PacketID.Protocol_Battle_OnBattleReady] = VillageArea.Pc(Ready);
             h[PacketID.Protocol_Battle_OnBattleStart] = VillageArea.Pc(Start);
             h[PacketID.Protocol_Battle_OnBattleEvent] = VillageArea.Pc(Event);
@@ -117,6 +118,15 @@ namespace GameServerStandIn
             Pc field = Field(c, pc, no, out uint map), t = field ?? PcByNo(c, no);   // table numbers of areas and raid bases lie below the PC numbers
             if (t == null || t == pc) { c.Nak(r._ID, Err.NoTarget); return; }
             c.Reply(r, w => { Target(c, w, t, 0, map); Village(w, t, field == null ? Stake(type, pc) : default); });
+        }
+
+        /// <summary>A visit (a chat line's menu): the target and its village as scouting shows them, without the stake, reward, buff and guild army.</summary>
+        static void Visit(Client c, PacketReader r, Pc pc)
+        {
+            Pc t = PcByNo(c, r._Reader.ReadInt64());
+            if (t == null || t == pc) { c.Nak(r._ID, Err.NoTarget); return; }
+            List<Structure> built = t.Structures.Where(s => s.Lv > 0 && s.StateFlag != ArmyArea.InvisibleFlag).ToList();
+            c.Reply(r, w => { Target(c, w, t); w.Write((ushort)built.Count); foreach (Structure s in built) w.StructureInfo(s, t.No); });
         }
 
         static void Ready(Client c, PacketReader r, Pc pc)
