@@ -78,15 +78,15 @@ public class ChatBaseItem : UIDragScrollView
 
     /// <summary>
     /// The time value is compared with the minute field of the clock, not a full timestamp. For
-    /// example, at 12:40 a value of 35 gives a 5 minute result, while a value of 50 is greater and
-    /// is read as 50 seconds.
+    /// example, at 12:40 a value of 35 gives a 5 minute result, while a value of 50 is greater, so
+    /// it is from the hour before and gives 50 minutes.
     /// </summary>
     public void UpdateTime( int time)
     {
         float diffMin = DateTime.Now.Minute - time;
         if (diffMin < 0)
         {
-            TimeSpan ts = new TimeSpan(0, 0, 0, time);
+            TimeSpan ts = TimeSpan.FromMinutes(diffMin + 60);
             string timeString = UIMgr.MakeTimeString(new int[] { ts.Days, ts.Hours, ts.Minutes }, 2, false);
             m_TimeLabel.text = UIMgr.GetString("MSG_COMMON_TIMEEND", timeString);
         }
