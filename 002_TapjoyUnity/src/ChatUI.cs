@@ -166,7 +166,7 @@ public class ChatUI : WrapUIBase
     /// </summary>
     private uint m_SelectedUserDataIndex = uint.MaxValue; // For right click menu
     /// <summary>
-    /// Maps a blocked player name to the minute value at which the block began.
+    /// Maps a blocked player name to the minute count (minutes since 0001-01-01) at which the block began.
     /// </summary>
     private Dictionary<string, uint> m_BlockedList = new Dictionary<string, uint>(); // BlockedList
 
@@ -183,10 +183,11 @@ public class ChatUI : WrapUIBase
 
     /// <summary>
     /// Remembers which battle screen is open and closes it. If several are open, the last match
-    /// checked wins. onBattleEnd reopens this UI and that screen.
+    /// checked wins, and with none open none is remembered. onBattleEnd reopens this UI and that screen.
     /// </summary>
     public override void onBattleStart()
     {
+        m_BattleEndOpenUIName = null;
         WrapUIBase ui = GameMgr.UI.Get("UIBattleOccupation");
         if (ui.IsOpen())
         {
@@ -452,9 +453,9 @@ public class ChatUI : WrapUIBase
         ChatData data = m_WholeChatDataDic[m_SelectedUserDataIndex];
         if (m_BlockedList.ContainsKey(data._Name)) return;
 
-        // Blocks are keyed by name. The current minute value is stored as the start, and
+        // Blocks are keyed by name. The current minute count is stored as the start, and
         // ProcessBlockList compares against it. A name already blocked is left unchanged.
-        m_BlockedList.Add(data._Name, (uint)DateTime.Now.Minute);
+        m_BlockedList.Add(data._Name, (uint)(DateTime.Now.Ticks / TimeSpan.TicksPerMinute));
         // uint.MaxValue marks that no chat line is selected.
         m_SelectedUserDataIndex = uint.MaxValue;
 	}
@@ -747,7 +748,7 @@ public class ChatUI : WrapUIBase
         ChatData data = m_GuildChatDataDic[m_SelectedUserDataIndex];
         if (m_BlockedList.ContainsKey(data._Name) == true) return;
 
-        m_BlockedList.Add(data._Name, (uint)DateTime.Now.Minute);
+        m_BlockedList.Add(data._Name, (uint)(DateTime.Now.Ticks / TimeSpan.TicksPerMinute));
         m_SelectedUserDataIndex = uint.MaxValue;
     }
 
@@ -2141,10 +2142,10 @@ public class ChatUI : WrapUIBase
 
 		m_WholeChatDataDic.Add(m_WholeDataIndex, data);
 		m_WholeChatItemUIList.Add(component);
-        // Once the running index has reached 200, each new item also evicts the oldest one at list
+        // Once the list holds more than 200 items, each new item also evicts the oldest one at list
         // position 0. Its dictionary entry and GameObject go with it, so the list and the
         // dictionary stay in step.
-        if (m_WholeDataIndex >= 200)
+        if (m_WholeChatItemUIList.Count > 200)
         {
             var removeItem = m_WholeChatItemUIList[0];
             m_WholeChatDataDic.Remove(removeItem.DataIndex);
@@ -2266,7 +2267,7 @@ public class ChatUI : WrapUIBase
              return;
 
         uint currentMinute = (uint)DateTime.Now.Minute;
-        if (ProcessBlockList(currentMinute, data) == false)
+        if (ProcessBlockList((uint)(DateTime.Now.Ticks / TimeSpan.TicksPerMinute), data) == false)
             return;
         
         bool isGameNotice = type == ChatType.GUILD_NOTICE_CHAT;
