@@ -166,14 +166,14 @@ public class CreatureListUI : WrapUIBase
         m_BackButton.SetActive(false);
         // 선택된 창고 정보
         m_SelectStorage = GameMgr.PcOwn.GetStructureStorage(iStructureID);
-        // The state is set before the cost array is rebuilt. When _Tid is 0, this returns false
-        // after the create list has already been drawn, and the window has already passed
-        // base.Open.
+        // The cost array is reset on every open, before the state below draws the create list, so
+        // a previous structure's stored value never carries over. It stays all zero when the
+        // storage is empty.
+        m_CurStorageCost = new ulong[(byte)MoneyType.Max];
+        // When _Tid is 0, this returns false after the create list has already been drawn, and
+        // the window has already passed base.Open.
         SetCreatureUIState(m_SelectStorage.m_Storage._Tid == 0 ? CreatureUIState.CreatureCreate_First : CreatureUIState.CreatureSelect);
 
-        // The cost array is reset on every open, so a previous structure's stored value never
-        // carries over. It stays all zero when the storage is empty.
-        m_CurStorageCost = new ulong[(byte)MoneyType.Max];
         if (m_SelectStorage.m_Storage._Tid == 0)
         {
             return false;

@@ -72,17 +72,19 @@ public class ArmyTests : WorldFixture
 
     /// <summary>The camps' lists train short of gold (the gold held and cash for the rest): a camp holding 5 (researched) archers switches to soldiers, their
     /// value credited, and one holding 15 soldiers is refilled; the slot's gold and the box's cash are what the server charges. Then a boost.
-    /// A third camp's 20 archers, worth more than a full load of soldiers, switch to soldiers: half of what they leave over comes back, as its icons show.</summary>
+    /// A third camp's 20 archers, worth more than a full load of soldiers, switch to soldiers: half of what they leave over comes back, as its icons show.
+    /// Then an empty camp's list, opened after the third's, prices a full load with no credit.</summary>
     [Fact]
     public void ACampThatTrainsShortOfGold_IsTouchedAndBoosted_AndItsUnitsArrive()
     {
         const uint Archer = 10200;
-        Structure camp = null, other = null, rich = null;
+        Structure camp = null, other = null, rich = null, empty = null;
         Pc pc = EnterVillage(p =>
         {
             camp = Add(p, Camp, 1, 4, 4); camp.StorageTid = Soldier; camp.StorageCnt = 15;
             other = Add(p, Camp, 1, 10, 4); other.StorageTid = Archer; other.StorageCnt = 5;
             rich = Add(p, Camp, 1, 16, 4); rich.StorageTid = Archer; rich.StorageCnt = 20;
+            empty = Add(p, Camp, 1, 4, 10);
             p.Upgrades[(byte)UpgradeType.Object][Archer] = 2;                    // archers at level 2, dearer than soldiers
             p.Money[0] = 950; p.Account.Cash = 1000;
         });
@@ -91,7 +93,7 @@ public class ArmyTests : WorldFixture
         void Order(Structure s, ulong gold)
         {
             CreatureListUI list = Act<CreatureListUI>(s, "UICreatureList");
-            list.Callback_ChageCreatureClick();                                   // the held troops' frame: its change button opens the list
+            if (s.StorageTid != 0) list.Callback_ChageCreatureClick();            // the held troops' frame: its change button opens the list
             UI_Data slot = Field<UIGrid>(list, "m_Grid").GetComponentsInChildren<UI_Data>().First(d => d.m_UInt32 == Soldier && d.m_Bool);
             Assert.Equal(UIMgr.MakeCommaNum(gold), slot.transform.Find("Enable/GoldText").GetComponent<UILabel>().text);
             list.Callback_CreatureListClick(slot.gameObject);
@@ -125,6 +127,8 @@ public class ArmyTests : WorldFixture
         Assert.Equal(new[] { money[0] + back[0], money[1] + back[1], money[2] }, pc.Money);
         Assert.True(Run(() => GameMgr.PcOwn.CurrentMoney[0] == money[0] + back[0] && GameMgr.PcOwn.CurrentMoney[1] == money[1] + back[1]));   // the counters too
         Assert.True(Shown($"+{UIMgr.MakeCommaNum(back[0])} gold") && Shown($"+{UIMgr.MakeCommaNum(back[1])} wood"));
+
+        Train(empty, price * units);                                              // the list shows at once: no stored troops, nothing credited
     }
 
     [Fact]
