@@ -28,8 +28,11 @@ public class StructureLayout
 		// Each entry is copied into a new object, so the layouts share none; null slots stay null.
 		for (int i = 0; i < o._Structure.Length; i++)
 		{
-			_Structure[i] = (o._Structure[i] == null) ? null : new StructureLayoutObject();
-			if (_Structure[i] != null) _Structure[i].CopyMember(o._Structure[i]);
+			_Structure[i] = null;
+			if (o._Structure[i] == null)
+				continue;
+			_Structure[i] = new StructureLayoutObject();
+			_Structure[i].CopyMember(o._Structure[i]);
 		}
 	}
 }

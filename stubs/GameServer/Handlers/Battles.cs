@@ -92,6 +92,11 @@ namespace GameServerStandIn
             Reward(w, t.Money.Select(m => m / 10).ToArray());
             EmptyBuff(w);
             w.Write((byte)0); for (int i = 0; i < 8; i++) { w.Write(0u); w.Write((byte)0); w.Write(0); }
+            Built(w, t);
+        }
+
+        static void Built(BinaryWriter w, Pc t)
+        {
             List<Structure> built = t.Structures.Where(s => s.Lv > 0 && s.StateFlag != ArmyArea.InvisibleFlag).ToList();   // a made, unplaced tower is no target
             w.Write((ushort)built.Count);
             foreach (Structure s in built) w.StructureInfo(s, t.No);
@@ -125,8 +130,7 @@ namespace GameServerStandIn
         {
             Pc t = PcByNo(c, r._Reader.ReadInt64());
             if (t == null || t == pc) { c.Nak(r._ID, Err.NoTarget); return; }
-            List<Structure> built = t.Structures.Where(s => s.Lv > 0 && s.StateFlag != ArmyArea.InvisibleFlag).ToList();
-            c.Reply(r, w => { Target(c, w, t); w.Write((ushort)built.Count); foreach (Structure s in built) w.StructureInfo(s, t.No); });
+            c.Reply(r, w => { Target(c, w, t); Built(w, t); });
         }
 
         static void Ready(Client c, PacketReader r, Pc pc)
